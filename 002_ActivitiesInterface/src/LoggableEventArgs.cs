@@ -1,0 +1,47 @@
+using System;
+
+namespace ActivitiesInterface
+{
+    /// <summary>
+    /// A timestamped log message raised by a step, with a severity level and a log type.
+    /// </summary>
+    public class LoggableEventArgs : EventArgs
+    {
+        public LoggableEventArgs(string message, DateTime timeStamp, Levels level, Type type)
+        {
+            Message = message;
+            TimeStamp = timeStamp;
+            Level = level;
+            LogType = type;
+        }
+
+        /// <summary>
+        /// Without a type the message defaults to Type.Log.
+        /// </summary>
+        public LoggableEventArgs(string message, DateTime timeStamp, Levels level) : this(message, timeStamp, level, Type.Log) { }
+
+        public string Message { get; }
+        public DateTime TimeStamp { get; }
+
+        public Levels Level { get; }
+
+        public enum Levels
+        {
+            Unknown = 0,	// For logging not specified
+            Info = 1,		// For logging information
+            Error = 2,		// For logging errors
+        }
+
+        public Type LogType { get; }
+
+        /// <summary>
+        /// How the message is to be logged; Log is the default used by the shorter constructor.
+        /// </summary>
+        public enum Type
+        {
+            Log = 0,
+            LogAlways = 1,
+            LogFile = 2,
+        }
+    }
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Property data source with the default properties.
+/// </summary>
+internal class BasePropertyDataSource : PropertyDataSource
+{
+}

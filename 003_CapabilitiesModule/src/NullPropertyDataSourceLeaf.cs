@@ -1,0 +1,6 @@
+/// <summary>
+/// Property data source without property data.
+/// </summary>
+internal class NullPropertyDataSourceLeaf : NullPropertyDataSourceChild
+{
+}

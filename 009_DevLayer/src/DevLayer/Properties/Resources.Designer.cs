@@ -1,0 +1,75 @@
+namespace DevLayer.Properties {
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "4.0.0.0")]
+    [System.Diagnostics.DebuggerNonUserCodeAttribute()]
+    internal class Resources {
+
+        private static System.Resources.ResourceManager resourceMan;
+
+        private static System.Globalization.CultureInfo resourceCulture;
+
+        [System.Diagnostics.CodeAnalysis.SuppressMessageAttribute("Microsoft.Performance", "CA1811:AvoidUncalledPrivateCode")]
+        internal Resources() {
+        }
+
+        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static System.Resources.ResourceManager ResourceManager {
+            get {
+                while (true) {
+                    System.Resources.ResourceManager o = default;
+                    System.Resources.ResourceManager x = resourceMan;
+                    if (x == null) {
+                        o = new System.Resources.ResourceManager(ResourceKeys.hf(20696), typeof(Resources).Assembly);
+                        resourceMan = o;
+                    }
+                    return resourceMan;
+                }
+            }
+        }
+
+        [System.ComponentModel.EditorBrowsableAttribute(System.ComponentModel.EditorBrowsableState.Advanced)]
+        internal static System.Globalization.CultureInfo Culture {
+            get {
+                return resourceCulture;
+            }
+            set {
+                resourceCulture = value;
+            }
+        }
+
+        internal static string LocalizedTextOne {
+            get {
+                return ResourceManager.GetString(ResourceKeys.hf(20734), resourceCulture);
+            }
+        }
+
+        internal static string LocalizedTextTwo {
+            get {
+                return ResourceManager.GetString(ResourceKeys.hf(20721), resourceCulture);
+            }
+        }
+
+        internal static string LocalizedTextThree {
+            get {
+                return ResourceManager.GetString(ResourceKeys.hf(20765), resourceCulture);
+            }
+        }
+
+        internal static string LocalizedTextFour {
+            get {
+                return ResourceManager.GetString(ResourceKeys.hf(20775), resourceCulture);
+            }
+        }
+
+        internal static string LocalizedTextFive {
+            get {
+                return ResourceManager.GetString(ResourceKeys.hf(20785), resourceCulture);
+            }
+        }
+
+        internal static string LocalizedTextSix {
+            get {
+                return ResourceManager.GetString(ResourceKeys.hf(20828), resourceCulture);
+            }
+        }
+    }
+}

@@ -1,0 +1,14 @@
+namespace Utility
+{
+    /// <summary>
+    /// Keys for the adjustable light output minimum. The long and short names differ only by a
+    /// suffix.
+    /// </summary>
+    public class AdjustableLightOutputMinFeatures : IFeatures
+    {
+        public string FeatureId { get { return "ALOM"; } }
+        public string LongName { get { return "ALOMT_EN"; } }
+        public string ShortName { get { return "ALOMT"; } }
+        public string AloMinValue { get { return "VAL"; } }
+    }
+}

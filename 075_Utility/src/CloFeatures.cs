@@ -1,0 +1,14 @@
+namespace Utility
+{
+    /// <summary>
+    /// Keys for closed-loop optimisation. ShortName follows FeatureId.
+    /// </summary>
+    public class CloFeatures : IFeatures
+    {
+        public string Enabled { get { return "ENABLE"; } }
+        public string Values { get { return "VAL"; } }
+        public string FeatureId { get { return "CLO"; } }
+        public string LongName { get { return "CLOT"; } }
+        public string ShortName { get { return FeatureId; } }
+    }
+}

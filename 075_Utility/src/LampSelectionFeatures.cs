@@ -1,0 +1,15 @@
+namespace Utility
+{
+    /// <summary>
+    /// Only FeatureId differs from GenericLampSelectionFeatures. The names and parameter keys are
+    /// the same.
+    /// </summary>
+    public class LampSelectionFeatures : IFeatures
+    {
+        public string SelectedLamp { get { return v.dq(9310); } }
+        public string AvailableLamps { get { return v.dq(9339); } }
+        public string FeatureId { get { return v.dq(2765); } }
+        public string LongName { get { return v.dq(2607); } }
+        public string ShortName { get { return v.dq(2607); } }
+    }
+}

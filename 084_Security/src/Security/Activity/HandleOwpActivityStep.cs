@@ -1,0 +1,18 @@
+namespace Security.Activity
+{
+    /// <summary>
+    /// Different steps within the activity
+    /// </summary>
+    public enum HandleOwpActivityStep
+    {
+        /// <summary>
+        /// Handle owp
+        /// </summary>
+        HandleOwp,
+
+        /// <summary>
+        /// Owp error
+        /// </summary>
+        OwpPasswordError
+    }
+}

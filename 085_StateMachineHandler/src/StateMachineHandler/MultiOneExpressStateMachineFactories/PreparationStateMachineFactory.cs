@@ -1,0 +1,62 @@
+using System.Collections.Generic;
+using ActivitiesExecutor;
+using WorkflowActivities.Generic;
+using WorkflowActivities.MultiOneBasic;
+using WorkflowActivities.Storage;
+
+namespace StateMachineHandler.MultiOneExpressStateMachineFactories
+{
+    /// <summary>
+    /// Builds the opening workflow: prepare the system, then let the user choose an action. The
+    /// choice ends in Stop, the only final state.
+    /// </summary>
+    public class PreparationStateMachineFactory : IMultiOneExpressStateMachineFactory
+    {
+        protected const string PREPARE_SYSTEM = "PrepareSystem";
+        protected const string CHOOSE_ACTION = "ChooseAction";
+
+        protected const string FAIL_STOP = "FailStop";
+        protected const string STOP = "Stop";
+        
+        
+        public StateMachine GetStateMachine(MultiOneExpressStorage workflowStorage, bool waitForUserInput,
+            bool ignoreWarnings)
+        {
+            var stateMachine = new StateMachine();
+
+            //Normal sequence.
+            stateMachine.StartActivityId = PREPARE_SYSTEM;
+            // A chosen action ends in Stop, while a failed choice goes to FailStop, which runs a
+            // different stop activity.
+            stateMachine.AddTransition(CHOOSE_ACTION, new Transition(new ChooseActionActivity(workflowStorage, waitForUserInput)) {OnSuccess = STOP, OnFailure = FAIL_STOP});
+
+            //Failure handling - Shutting down.
+            stateMachine.ShutdownActivityId = STOP;
+            // Stop is both the shutdown state and the only final state, so it has no outgoing
+            // transitions.
+            stateMachine.AddTransition(STOP, new Transition(new StopActivity(workflowStorage, waitForUserInput)));
+
+            //Failure handling - Fail stop.
+            stateMachine.AddTransition(FAIL_STOP, new Transition(new MultiOneBasicStopActivity(workflowStorage, waitForUserInput)));
+
+            //Preparation sequence.
+            stateMachine.AddTransition(PREPARE_SYSTEM, new Transition(new PrepareBasicSystemActivity(workflowStorage,
+                waitForUserInput))
+            {
+                OnSuccess = CHOOSE_ACTION,
+                OnFailure = FAIL_STOP,
+                OnRetry = PREPARE_SYSTEM
+            });
+            
+            // FailStop is not listed as final, so a run that fails ends in FailStop but not in a
+            // final state.
+            stateMachine.FinalActivitiesIds = new List<string> { STOP };
+            return stateMachine;
+        }
+
+        public void ModifyStateMachine(StateMachine stateMachine, MultiOneExpressStorage workflowStorage, bool waitForUserInput)
+        {
+            //Not used for this state machine factory.
+        }
+    }
+}

@@ -1,0 +1,90 @@
+using System.Collections.Generic;
+using ActivitiesExecutor;
+using ActivitiesInterface;
+using DevLayer.Activity;
+using FeaturesHandler.Activity;
+using ScprCommands;
+using ScprCommands.ExecutionVelvonix;
+using SystemControllerCommands.Commands.Devices;
+using Traceability.Activity;
+using WorkflowActivities;
+using WorkflowActivities.Generic;
+using WorkflowActivities.Storage;
+
+namespace StateMachineHandler.WorkflowGuiStateMachineFactories
+{
+    /// <summary>
+    /// This is the GUI VComPort machine: traceability, scheduler designer, then device
+    /// configuration, with no identify step. Failures jump straight to STOP.
+    /// </summary>
+    class VComPortStateMachineFactory : IAbstractStateMachineFactory
+    {
+        private const string PREPARE_SYSTEM = "PrepareSystem";
+        private const string INITIALIZE_COMMUNICATION = "InitializeCommunication";
+        private const string SCHEDULER_DESIGNER = "Scheduler designer";
+        private const string CONFIGURE_VELVONIX_DEVICE = "Configure Velvonix device";
+        private const string TRACEABILITY = "Traceability";
+        private const string FINALIZE_COMMUNICATION = "FinalizeCommunication";
+        private const string STOP = "Stop";
+
+        public StateMachine GetStateMachine(WorkflowStorage workflowStorage, bool waitForUserInput, bool ignoreWarnings)
+        {
+            // STOP is final, and failing steps skip FinalizeCommunication.
+            var stateMachine = new StateMachine
+            {
+                StartActivityId = PREPARE_SYSTEM,
+                ShutdownActivityId = STOP,
+                FinalActivitiesIds = new List<string> { STOP }
+            };
+            stateMachine.AddTransition(PREPARE_SYSTEM,
+                new Transition(new PrepareSystemActivity(workflowStorage, waitForUserInput))
+                {
+                    OnSuccess = INITIALIZE_COMMUNICATION,
+                    OnFailure = STOP
+                });
+            stateMachine.AddTransition(INITIALIZE_COMMUNICATION,
+                new Transition(new InitializeCommunicationActivity(workflowStorage, waitForUserInput))
+                {
+                    OnSuccess = TRACEABILITY,
+                    OnFailure = STOP
+                });
+            // Traceability must succeed before the designer opens.
+            stateMachine.AddTransition(TRACEABILITY,
+                new Transition(new TraceabilityActivity(workflowStorage, waitForUserInput))
+                {
+                    OnSuccess = SCHEDULER_DESIGNER,
+                    OnFailure = STOP
+                });
+            stateMachine.AddTransition(SCHEDULER_DESIGNER,
+                new Transition(new SchedulerDesignerActivity(workflowStorage, waitForUserInput))
+                {
+                    OnSuccess = CONFIGURE_VELVONIX_DEVICE,
+                    OnFailure = STOP
+                });
+            // Configuration only follows a successful designer step.
+            stateMachine.AddTransition(CONFIGURE_VELVONIX_DEVICE,
+                new Transition(new ConfigureVelvonixDeviceActivity(workflowStorage, waitForUserInput))
+                {
+                    OnSuccess = FINALIZE_COMMUNICATION,
+                    OnFailure = STOP
+                });
+            stateMachine.AddTransition(FINALIZE_COMMUNICATION,
+                new Transition(new FinalizeCommunicationActivity(workflowStorage, waitForUserInput))
+                {
+                    OnSuccess = STOP
+                });
+            stateMachine.AddTransition(STOP,
+                new Transition(new StopActivity(workflowStorage, waitForUserInput)));
+
+            return stateMachine;
+        }
+
+        /// <summary>
+        /// Nothing is adjusted after construction.
+        /// </summary>
+        public void ModifyStateMachine(StateMachine stateMachine, WorkflowStorage workflowStorage,
+            bool waitForUserInput)
+        {
+        }
+    }
+}
