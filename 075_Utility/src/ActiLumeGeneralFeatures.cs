@@ -11,7 +11,8 @@ namespace Utility
         /// The same key is used as the feature id by the wireless and wired general sets, so all
         /// three address one feature.
         /// </summary>
-        public string FeatureId { get { return "ACTLGEN"; } }
+        public static string FeatureIdValue { get { return "ACTLGEN"; } }
+        public string FeatureId { get { return FeatureIdValue; } }
         public string Values { get { return "VAL"; } }
         public string LongName { get { return "ACTLTEXTG"; } }
         public string ShortName { get { return "ACTLTEXTG"; } }

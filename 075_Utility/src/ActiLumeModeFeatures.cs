@@ -8,7 +8,8 @@ namespace Utility
     /// </summary>
     public class ActiLumeModeFeatures : IFeatures
     {
-        public string FeatureId { get { return "ACTLMODE"; } }
+        public static string FeatureIdValue { get { return "ACTLMODE"; } }
+        public string FeatureId { get { return FeatureIdValue; } }
         /// <summary>
         /// Points at the general feature's id so mode settings can be read alongside the general
         /// values.

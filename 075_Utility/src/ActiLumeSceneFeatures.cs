@@ -6,7 +6,8 @@ namespace Utility
     /// </summary>
     public class ActiLumeSceneFeatures : IFeatures
     {
-        public string FeatureId { get { return "ACTLSCENE"; } }
+        public static string FeatureIdValue { get { return "ACTLSCENE"; } }
+        public string FeatureId { get { return FeatureIdValue; } }
         public string Values { get { return "VAL"; } }
         public string LongName { get { return "ACTLSTEXTG"; } }
         public string ShortName { get { return "SCENET"; } }

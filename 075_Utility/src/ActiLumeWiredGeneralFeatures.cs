@@ -7,6 +7,12 @@ namespace Utility
     public class ActiLumeWiredGeneralFeatures : IFeatures
     {
         public string FeatureId { get { return "ACTLGEN"; } }
+
+        /// <summary>
+        /// The catalogue key of this group. The id above is shared with other ActiLume groups, so
+        /// the key differs from it to stay unique.
+        /// </summary>
+        public static string FeatureIdValue { get { return "ACTLWIREDGEN"; } }
         public string Values { get { return "VAL"; } }
         /// <summary>
         /// Night-mode hold, background and prolong settings are read from this separate values key.

@@ -8,6 +8,12 @@ namespace Utility
     public class ActiLumeWiredModeFeatures : IFeatures
     {
         public string FeatureId { get { return "ACTLMODE"; } }
+
+        /// <summary>
+        /// The catalogue key of this group. The id above is shared with other ActiLume groups, so
+        /// the key differs from it to stay unique.
+        /// </summary>
+        public static string FeatureIdValue { get { return "ACTLWIREDMODE"; } }
         /// <summary>
         /// Key suffix used together with the feature id.
         /// </summary>

@@ -6,6 +6,12 @@ namespace Utility
     public class ActiLumeWiredSceneFeatures : IFeatures
     {
         public string FeatureId { get { return "ACTLSCENE"; } }
+
+        /// <summary>
+        /// The catalogue key of this group. The id above is shared with other ActiLume groups, so
+        /// the key differs from it to stay unique.
+        /// </summary>
+        public static string FeatureIdValue { get { return "ACTLWIREDSCENE"; } }
         public string Values { get { return "VAL"; } }
         public string LongName { get { return "ACTLSTEXTG"; } }
         public string ShortName { get { return "SCENET"; } }

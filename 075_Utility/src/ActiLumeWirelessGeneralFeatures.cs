@@ -7,6 +7,12 @@ namespace Utility
     public class ActiLumeWirelessGeneralFeatures : IFeatures
     {
         public string FeatureId { get { return "ACTLGEN"; } }
+
+        /// <summary>
+        /// The catalogue key of this group. The id above is shared with other ActiLume groups, so
+        /// the key differs from it to stay unique.
+        /// </summary>
+        public static string FeatureIdValue { get { return "ACTLWIRELESSGEN"; } }
         public string Values { get { return "VAL"; } }
         public string LongName { get { return "ACTLTEXTG"; } }
         public string ShortName { get { return "ACTLTEXTG"; } }

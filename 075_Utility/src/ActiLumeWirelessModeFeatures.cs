@@ -7,7 +7,8 @@ namespace Utility
     /// </summary>
     public class ActiLumeWirelessModeFeatures : IFeatures
     {
-        public string FeatureId { get { return "ACTLWIRELESSMODE"; } }
+        public static string FeatureIdValue { get { return "ACTLWIRELESSMODE"; } }
+        public string FeatureId { get { return FeatureIdValue; } }
         public string GeneralValues { get { return "ACTLGEN"; } }
         public string GroupValues { get { return "ACTLGRP"; } }
         public string LongName { get { return "ACTLMODE"; } }

@@ -6,7 +6,8 @@ namespace Utility
     /// </summary>
     public class ActiveCoolingFeatures : IFeatures
     {
-        public string FeatureId { get { return "ACTCOOL"; } }
+        public static string FeatureIdValue { get { return "ACTCOOL"; } }
+        public string FeatureId { get { return FeatureIdValue; } }
         public string LongName { get { return "ACTCTEXT"; } }
         public string ShortName { get { return "ACTCTEXT"; } }
         public string Values { get { return "VAL"; } }

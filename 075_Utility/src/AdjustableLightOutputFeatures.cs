@@ -8,7 +8,8 @@ namespace Utility
     {
         public string Enabled { get { return "ENABLE"; } }
         public string Value { get { return "VAL"; } }
-        public string FeatureId { get { return "ALOD"; } }
+        public static string FeatureIdValue { get { return "ALOD"; } }
+        public string FeatureId { get { return FeatureIdValue; } }
         public string LongName { get { return "ALODT"; } }
         public string ShortName { get { return FeatureId; } }
     }

@@ -6,7 +6,8 @@ namespace Utility
     /// </summary>
     public class AdjustableLightOutputMinFeatures : IFeatures
     {
-        public string FeatureId { get { return "ALOM"; } }
+        public static string FeatureIdValue { get { return "ALOM"; } }
+        public string FeatureId { get { return FeatureIdValue; } }
         public string LongName { get { return "ALOMT_EN"; } }
         public string ShortName { get { return "ALOMT"; } }
         public string AloMinValue { get { return "VAL"; } }

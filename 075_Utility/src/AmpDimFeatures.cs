@@ -6,7 +6,8 @@ namespace Utility
     /// </summary>
     public class AmpDimFeatures : IFeatures
     {
-        public string FeatureId { get { return "AMP"; } }
+        public static string FeatureIdValue { get { return "AMP"; } }
+        public string FeatureId { get { return FeatureIdValue; } }
         public string Enabled { get { return "ENABLE"; } }
         public string Values { get { return "VAL"; } }
         public string StopVoltage { get { return "VOLTLEVLSTOP"; } }
@@ -23,7 +24,8 @@ namespace Utility
     /// </summary>
     public class AmpDimLedFeatures : IFeatures
     {
-        public string FeatureId { get { return "AMPLED"; } }
+        public static string FeatureIdValue { get { return "AMPLED"; } }
+        public string FeatureId { get { return FeatureIdValue; } }
         public string Values { get { return "VAL"; } }
         public string StopVoltage { get { return "VOLTLEVLSTOP"; } }
         public string StopLevel { get { return "LEVLVOLTSTOP"; } }

@@ -33,8 +33,8 @@ namespace Utility
     /// <returns></returns>
     public static string GetApplicationDataPathWithApplicationSpecificHash()
     {
-      string t_Path = String.Empty;
-      string t_HashedPath = String.Empty;
+      string t_Path = string.Empty;
+      string t_HashedPath = string.Empty;
       string t_Location = Assembly.GetEntryAssembly().Location;
 
       // The entry assembly's full path is hashed so that copies of the same product installed in
@@ -58,7 +58,7 @@ namespace Utility
           Directory.CreateDirectory(t_Path);
       }
       else
-        return String.Empty;
+        return string.Empty;
 
       return t_Path;
     }
@@ -72,7 +72,7 @@ namespace Utility
     {
       string t_Path = Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData);
 
-      string t_AssemblyProductDirName = String.Empty;
+      string t_AssemblyProductDirName = string.Empty;
 
       object[] t_ProductAttributes = Assembly.GetEntryAssembly().GetCustomAttributes(typeof(AssemblyProductAttribute), false);
 
@@ -84,7 +84,7 @@ namespace Utility
       object[] t_ProfileAttributes = Assembly.GetEntryAssembly().GetCustomAttributes(typeof(ProfileAttribute), false);
 
       if (t_ProfileAttributes.Length == 1)
-        t_AssemblyProductDirName += String.Concat("\\", ((ProfileAttribute)t_ProfileAttributes[0]).Profile);
+        t_AssemblyProductDirName += string.Concat("\\", ((ProfileAttribute)t_ProfileAttributes[0]).Profile);
 
       // With neither attribute present, the path would collapse to the ApplicationData root
       // itself, so this case throws instead.
@@ -122,7 +122,7 @@ namespace Utility
     /// <returns>A System.String value.</returns>
     public static string GetProductName()
     {
-      string t_AssemblyProduct = String.Empty;
+      string t_AssemblyProduct = string.Empty;
 
       object[] t_ProductAttributes = Assembly.GetEntryAssembly().GetCustomAttributes(typeof(AssemblyProductAttribute), false);
 
@@ -141,7 +141,7 @@ namespace Utility
     /// <returns>A System.String value.</returns>
     public static string GetApplicationTitle()
     {
-      string t_AssemblyTitle = String.Empty;
+      string t_AssemblyTitle = string.Empty;
 
       object[] t_TitleAttributes = Assembly.GetEntryAssembly().GetCustomAttributes(typeof(AssemblyTitleAttribute), false);
 

@@ -5,7 +5,8 @@ namespace Utility
     /// </summary>
     public class BurnInFeatures : IFeatures
     {
-        public string FeatureId { get { return "BURNIN"; } }
+        public static string FeatureIdValue { get { return "BURNIN"; } }
+        public string FeatureId { get { return FeatureIdValue; } }
         public string BurnInLevel { get { return "BURNINLEVEL"; } }
         public string BurnInTime { get { return "BURNINTIME"; } }
         public string BurnInEnabled { get { return "BURNINEN"; } }

@@ -5,7 +5,8 @@ namespace Utility
     /// </summary>
     public class CctFeatures : IFeatures
     {
-        public string FeatureId { get { return "TUN"; } }
+        public static string FeatureIdValue { get { return "TUN"; } }
+        public string FeatureId { get { return FeatureIdValue; } }
         public string LongName { get { return "TUNT"; } }
         public string ShortName { get { return FeatureId; } }
         public string Values { get { return "TUNV"; } }

@@ -6,7 +6,8 @@ namespace Utility
     /// </summary>
     public class CctMultiChannelFeatures : IFeatures
     {
-        public string FeatureId { get { return "TUNM"; } }
+        public static string FeatureIdValue { get { return "TUNM"; } }
+        public string FeatureId { get { return FeatureIdValue; } }
         public string LongName { get { return "TUNMT"; } }
         public string ShortName { get { return FeatureId; } }
         public string DefaultValues { get { return "TUNMD"; } }

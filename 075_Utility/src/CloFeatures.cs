@@ -7,7 +7,8 @@ namespace Utility
     {
         public string Enabled { get { return "ENABLE"; } }
         public string Values { get { return "VAL"; } }
-        public string FeatureId { get { return "CLO"; } }
+        public static string FeatureIdValue { get { return "CLO"; } }
+        public string FeatureId { get { return FeatureIdValue; } }
         public string LongName { get { return "CLOT"; } }
         public string ShortName { get { return FeatureId; } }
     }

@@ -7,7 +7,8 @@ namespace Utility
     {
         public string Enabled { get { return "ENABLE"; } }
         public string ResetEnabled { get { return "CLOHIDREN"; } }
-        public string FeatureId { get { return "CLOH"; } }
+        public static string FeatureIdValue { get { return "CLOH"; } }
+        public string FeatureId { get { return FeatureIdValue; } }
         public string LongName { get { return "CLOT"; } }
         public string ShortName { get { return "CLO"; } }
     }

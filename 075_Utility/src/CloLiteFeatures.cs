@@ -8,7 +8,8 @@ namespace Utility
     {
         public string Enabled { get { return "ENABLE"; } }
         public string Values { get { return "VAL"; } }
-        public string FeatureId { get { return "CLOL"; } }
+        public static string FeatureIdValue { get { return "CLOL"; } }
+        public string FeatureId { get { return FeatureIdValue; } }
         public string LongName { get { return "CLOT"; } }
         public string ShortName { get { return "CLO"; } }
         public string MaximumWorkingHours { get { return "CLOLMWH"; } }

@@ -6,7 +6,9 @@ namespace Utility {
     public class CloMultiChannelFeatures : IFeatures {
         public string Enabled => v.dq(9432);
 
-        public string FeatureId => v.dq(1743);
+        public static string FeatureIdValue => v.dq(1743);
+
+        public string FeatureId => FeatureIdValue;
 
         public string LongName => v.dq(1759);
 

@@ -3,7 +3,9 @@ namespace Utility {
     /// Coded light group. The long and short names share one v.dq index.
     /// </summary>
     public class CodedLightFeatures : IFeatures {
-        public string FeatureId => v.dq(1127);
+        public static string FeatureIdValue => v.dq(1127);
+
+        public string FeatureId => FeatureIdValue;
 
         public string LongName => v.dq(1148);
 

@@ -3,7 +3,9 @@ namespace Utility {
     /// PWM calibration group. Long and short names share one index.
     /// </summary>
     public class CodedLightPwmFeatures : IFeatures {
-        public string FeatureId => v.dq(1053);
+        public static string FeatureIdValue => v.dq(1053);
+
+        public string FeatureId => FeatureIdValue;
 
         public string LongName => v.dq(1071);
 

@@ -8,7 +8,8 @@ namespace Utility
     {
         public string Enabled { get { return "ENABLE"; } }
         public string Value { get { return "VAL"; } }
-        public string FeatureId { get { return "AOCC"; } }
+        public static string FeatureIdValue { get { return "AOCC"; } }
+        public string FeatureId { get { return FeatureIdValue; } }
         public string LongName { get { return "AOCCT"; } }
         public string ShortName { get { return FeatureId; } }
         public string PwmEnabled { get { return "AOCPWMENABLE"; } }

@@ -7,7 +7,8 @@ namespace Utility
     public class LanralinMultiChannelFeatures : IFeatures
     {
         public string Enabled { get { return "ENABLE"; } }
-        public string FeatureId { get { return "LANRALIN"; } }
+        public static string FeatureIdValue { get { return "LANRALIN"; } }
+        public string FeatureId { get { return FeatureIdValue; } }
         public string LongName { get { return "AOCM"; } }
         public string ShortName { get { return FeatureId; } }
         public string NumberOfActiveChannels { get { return "NACH"; } }

@@ -87,5 +87,45 @@ namespace Utility
         {
             get { return ResourceManager.GetString("Yes", resourceCulture); }
         }
+
+        internal static string ByteArrayMustBe4BytesLong
+        {
+            get { return ResourceManager.GetString("ByteArrayMustBe4BytesLong", resourceCulture); }
+        }
+
+        internal static string EmptyHexStringArgumentException
+        {
+            get { return ResourceManager.GetString("EmptyHexStringArgumentException", resourceCulture); }
+        }
+
+        internal static string EncodedNumberLengthExceededByteArrayLength
+        {
+            get { return ResourceManager.GetString("EncodedNumberLengthExceededByteArrayLength", resourceCulture); }
+        }
+
+        internal static string InvalidHexCharacterFormatException
+        {
+            get { return ResourceManager.GetString("InvalidHexCharacterFormatException", resourceCulture); }
+        }
+
+        internal static string InvalidPaddingCharacterConversion
+        {
+            get { return ResourceManager.GetString("InvalidPaddingCharacterConversion", resourceCulture); }
+        }
+
+        internal static string OddLengthHexStringArgumentException
+        {
+            get { return ResourceManager.GetString("OddLengthHexStringArgumentException", resourceCulture); }
+        }
+
+        internal static string ProblemResolvingAssembly
+        {
+            get { return ResourceManager.GetString("ProblemResolvingAssembly", resourceCulture); }
+        }
+
+        internal static string ProxyNullWhileUserDemandsProxy
+        {
+            get { return ResourceManager.GetString("ProxyNullWhileUserDemandsProxy", resourceCulture); }
+        }
     }
 }

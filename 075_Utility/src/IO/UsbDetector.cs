@@ -160,13 +160,13 @@ namespace Utility.IO
         private void OnUsbDeviceInserted()
         {
             var handler = UsbDeviceInserted;
-            handler?.Invoke(this, new EventArgs());
+            handler?.Invoke(this, new System.EventArgs());
         }
 
         private void OnUsbDeviceRemoved()
         {
             var handler = UsbDeviceRemoved;
-            handler?.Invoke(this, new EventArgs());
+            handler?.Invoke(this, new System.EventArgs());
         }
 
         private ManagementScope CreateManagementScope(string machineName, string path)

@@ -5,7 +5,7 @@ namespace Utility.IO
     /// <summary>
     /// Event data carrying the device that was inserted or removed.
     /// </summary>
-    public class UsbDeviceInsertedRemovedEventArgs : EventArgs
+    public class UsbDeviceInsertedRemovedEventArgs : System.EventArgs
     {
         private readonly UsbDevice _usbDevice;
 

@@ -32,7 +32,7 @@ namespace Utility.Types
 				// the null check and the call cannot cause a null reference.
 				var handler = ValueChanged;
 				if (handler == null) return;
-				handler(this, new EventArgs());
+				handler(this, new System.EventArgs());
 			}
 		}
 

@@ -90,7 +90,7 @@ namespace Utility.Types
       }
    }
 
-   public class SubQueueBecameEmptyEventArgs<TTag> : EventArgs
+   public class SubQueueBecameEmptyEventArgs<TTag> : System.EventArgs
    {
       public SubQueueBecameEmptyEventArgs(TTag subQueueTag)
       {

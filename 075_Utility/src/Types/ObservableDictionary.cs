@@ -146,7 +146,7 @@ namespace Utility.Types
             EventHandler handler = DictionaryChanged;
             if (handler == null)
                 return;
-            handler(this, new EventArgs());
+            handler(this, new System.EventArgs());
         }
     }
 }

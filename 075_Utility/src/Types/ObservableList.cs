@@ -122,7 +122,7 @@ namespace Utility.Types
         {
             EventHandler handler = ListChanged;
 
-            handler?.Invoke(this, new EventArgs());
+            handler?.Invoke(this, new System.EventArgs());
         }
     }
 }

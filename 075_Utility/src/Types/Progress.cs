@@ -42,7 +42,7 @@ namespace Utility.Types
       }
    }
 
-   public class ProgressEventArgs<T> : EventArgs
+   public class ProgressEventArgs<T> : System.EventArgs
    {
       public ProgressEventArgs(T progress)
       {
