@@ -2,10 +2,9 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.IO;
-using System.Runtime.InteropServices;
 using System.Threading;
 using System.Globalization;
-using Microsoft.Office.Interop.Excel;
+using ClosedXML.Excel;
 
 namespace FileHandler.Excel {
     public static class ExcelHandler {
@@ -31,18 +30,13 @@ namespace FileHandler.Excel {
                 // culture.
                 Thread.CurrentThread.CurrentCulture = new CultureInfo("en-US");
 
-                Application excel = (Application)Activator.CreateInstance(Marshal.GetTypeFromCLSID(new Guid("00024500-0000-0000-C000-000000000046")));
-                var workbook = excel.Workbooks.Add(Type.Missing);
-                // Sheets is 1-based in Excel interop, so index 1 is the first sheet of the new
-                // workbook.
-                Worksheet excelSheet = workbook.Sheets[1];
-                excelSheet.Cells.ClearContents();
-                excelSheet.Name = worksheetName;
+                var workbook = new XLWorkbook();
+                var excelSheet = workbook.Worksheets.Add(worksheetName);
 
 
                 // Add columns
                 for (var c = 1; c < data.Columns.Count + 1; c++) {
-                    excelSheet.Cells[1, c] = data.Columns[c - 1].ColumnName;
+                    excelSheet.Cell(1, c).Value = data.Columns[c - 1].ColumnName;
                 }
 
                 // Columns that should be string
@@ -50,8 +44,7 @@ namespace FileHandler.Excel {
                     foreach (int column in columnsAsString) {
                         // columnsAsString holds 0-based DataTable indexes, so add one for Excel's
                         // 1-based columns; the text format is set before any rows are written.
-                        Range range = excelSheet.Cells[1, column + 1];
-                        range.EntireColumn.NumberFormat = "@"; //as text
+                        excelSheet.Column(column + 1).Style.NumberFormat.Format = "@"; //as text
                     }
                 }
 
@@ -60,20 +53,17 @@ namespace FileHandler.Excel {
                 for (var r = 0; r < data.Rows.Count; r++) {
                     for (var c = 0; c < data.Columns.Count; c++) {
                         // Just explicitly cast everything to string
-                        excelSheet.Cells[r + 2, c + 1] = data.Rows[r].ItemArray[c].ToString();
+                        excelSheet.Cell(r + 2, c + 1).Value = data.Rows[r].ItemArray[c].ToString();
                     }
                 }
 
-                workbook.SaveAs(filePath, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing,
-                    XlSaveAsAccessMode.xlNoChange, Type.Missing, Type.Missing, Type.Missing, Type.Missing, Type.Missing);
-                workbook.Close(Type.Missing, Type.Missing, Type.Missing);
-                excel.Quit();
+                workbook.SaveAs(filePath);
+                workbook.Dispose();
 
                 return true;
 
             } catch {
-                // Any failure while driving Excel is reported only as false, and Excel is not quit
-                // on that path.
+                // Any failure while writing the workbook is reported only as false.
                 return false;
 
             } finally {

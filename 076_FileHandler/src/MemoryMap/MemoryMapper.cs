@@ -1,15 +1,16 @@
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using FileHandler.XML;
 
 namespace FileHandler.MemoryMap
 {
     public class MemoryMapper
     {
-        private readonly Dictionary<CompositeKey, DataContainerItem> _memoryItems; //All of the dali memory entries
-        private readonly Dictionary<string, DataContainerItem> _memoryItemsByFieldName; //All of the dali memory entries
-        private readonly Dictionary<string, DataContainer> _dataContainers; //All of the memory banks
-        private readonly Dictionary<string, DaliMemoryBank> _dataContainersDefined; //All data containers defined
+        private readonly Dictionary<CompositeKey, DataContainerItem> _memoryItems = new Dictionary<CompositeKey, DataContainerItem>(); //All of the dali memory entries
+        private readonly Dictionary<string, DataContainerItem> _memoryItemsByFieldName = new Dictionary<string, DataContainerItem>(); //All of the dali memory entries
+        private readonly Dictionary<string, DataContainer> _dataContainers = new Dictionary<string, DataContainer>(); //All of the memory banks
+        private readonly Dictionary<string, DaliMemoryBank> _dataContainersDefined = new Dictionary<string, DaliMemoryBank>(); //All data containers defined
         private MemoryBankDb _database; //object to hold the memory mappings
 
         public bool BigEndian => _database.XmlSettings.SEndianness == "Big Endian";
@@ -113,7 +114,7 @@ namespace FileHandler.MemoryMap
         public void Initialize(string fileContent)
         {
             string unicodeChar = "\uFEFF"; //utf-8 encoding
-            _database = (MemoryBankDb)FileAccessor.DeserializeXmlBlob(fileContent.TrimStart(unicodeChar.ToCharArray()), typeof(MemoryBankDb));
+            _database = (MemoryBankDb)XMLHandler.DeserializeObject(fileContent.TrimStart(unicodeChar.ToCharArray()), typeof(MemoryBankDb));
             ImportMapping();
         }
         /// <summary>
@@ -126,9 +127,10 @@ namespace FileHandler.MemoryMap
             if (!File.Exists(filePath))
                 return;
 
+            // The key of encrypted memory-bank files is not part of this program's sources.
             _database =  isEncrypted == true ? 
-                (MemoryBankDb)FileAccessor.DeserializeEncryptedXMLFile(filePath, typeof(MemoryBankDb)) : 
-                (MemoryBankDb)FileAccessor.DeserializeXMLFile(filePath, typeof(MemoryBankDb));
+                throw new System.NotSupportedException("Encrypted memory-bank files cannot be read: no key.") : 
+                (MemoryBankDb)XMLHandler.Load(filePath, typeof(MemoryBankDb));
 
             ImportMapping();
         }

@@ -396,7 +396,14 @@ namespace FileHandler.XML
         {
             System.Security.AccessControl.DirectorySecurity ds;
             DirectoryInfo d = new DirectoryInfo(fullPath);
-            ds = d.GetAccessControl();
+            try
+            {
+                ds = d.GetAccessControl();
+            }
+            catch (PlatformNotSupportedException)
+            {
+                return; // No Windows access rules here: the file stays as written.
+            }
             ds.AddAccessRule(new System.Security.AccessControl.FileSystemAccessRule(new System.Security.Principal.SecurityIdentifier(System.Security.Principal.WellKnownSidType.AuthenticatedUserSid, null), System.Security.AccessControl.FileSystemRights.FullControl, System.Security.AccessControl.InheritanceFlags.ObjectInherit | System.Security.AccessControl.InheritanceFlags.ContainerInherit, System.Security.AccessControl.PropagationFlags.NoPropagateInherit, System.Security.AccessControl.AccessControlType.Allow));
             d.SetAccessControl(ds);
         }

@@ -85,7 +85,7 @@ namespace FeaturesHandler.FileHandler
         {
             // No wrapping here, so exceptions from the blob deserializer reach the caller
             // unchanged.
-            return (ProjectFile)FileAccessor.DeserializeXmlBlob(xmlBlob, typeof(ProjectFile));
+            return (ProjectFile)XMLHandler.DeserializeObject(xmlBlob, typeof(ProjectFile));
         }
 
         /// <summary>
