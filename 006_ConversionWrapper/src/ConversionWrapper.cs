@@ -33,7 +33,7 @@ namespace ConversionWrapper
 
         public static string Convert(byte[] input)
         {
-            var byteArray = Cryptify(input, false, 0);
+            var byteArray = Cryptify(input, false, input.Length);
             var output = Utility.Conversion.ParseByteArrayToHexString(byteArray);
             return output;
         }
@@ -43,7 +43,7 @@ namespace ConversionWrapper
             byte[] byteArray = null;
 
             Utility.Conversion.TryParseHexStringToByteArray(input, out byteArray);
-            var output = Cryptify(byteArray, true, 3);
+            var output = Cryptify(byteArray, true, byteArray.Length);
             return output;
         }
         #endregion
