@@ -30,6 +30,17 @@ namespace ActivitiesInterface
             Unknown = 0,	// For logging not specified
             Info = 1,		// For logging information
             Error = 2,		// For logging errors
+            Information = Info,
+            Informational = Info,
+            Informative = Info,
+            Debug = 3,
+            Verbose = 4,
+            Critical = 5,
+            Main = 6,
+            Minor = 7,
+            Standard = 8,
+            Extended = 9,
+            Full = 10,
         }
 
         public Type LogType { get; }
@@ -42,6 +53,13 @@ namespace ActivitiesInterface
             Log = 0,
             LogAlways = 1,
             LogFile = 2,
+            File = LogFile,
+            Loggable = 3,
+            Technical = 4,
+            Protocol = 5,
+            RfidInterface = 6,
+            Operation = 7,
+            DataCreated = 8,
         }
     }
 }

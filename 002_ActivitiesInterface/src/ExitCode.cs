@@ -1,0 +1,58 @@
+namespace ActivitiesInterface
+{
+    /// <summary>
+    /// Why a step ended, kept in the content for the user interface. Names that mean the same
+    /// share one value.
+    /// </summary>
+    public enum ExitCode
+    {
+        Success = 0,
+        Ok = Success,
+        Unknown,
+        Failure,
+        Error = Failure,
+        PartialSuccess,
+        Timeout,
+        FailureByUser,
+        CommunicationError,
+        CommunicationFailure = CommunicationError,
+        InitializeCommunicationFailure,
+        InitializeNfcFailure,
+        NoDevicesFound,
+        NoDeviceFound = NoDevicesFound,
+        TooManyDevicesFound,
+        TargetNotSupported,
+        TargetIsWriteProtected,
+        TargetEraseVersionNotSupported,
+        DevicesAreNotTheSame,
+        DeviceDoesNotMatchFile,
+        ReadFailed,
+        ReadFailure = ReadFailed,
+        ReadingFromDeviceFailed,
+        ReadingFromFileFailed,
+        NoProjectFile,
+        ProjectFileReadError,
+        NoFeaturesFound,
+        NoFeatureSelected,
+        NoFeaturesWritten,
+        FeatureMismatch,
+        FeatureConversionFailed,
+        DataToWriteIsBad,
+        Code27_ResetShortAddressOperationFailed = 27,
+        VerifyFailed,
+        NoFatalIssueMessage,
+        LanralinFeatureNotIncluded,
+        OwpFeatureNotFound,
+        OwpInitializationFailed,
+        OwpPasswordNotRequired,
+        NullDataInCommunicationPackage,
+        RouterResetNotSupported,
+        InvalidSchedulerFile,
+        ScheduleExecutionFailed,
+        Custom_1,
+        Custom_2,
+        Custom_3,
+        Custom_4,
+        Custom_5,
+    }
+}
