@@ -319,5 +319,113 @@ namespace FeatureGenerics {
                 return ResourceManager.GetString("ViewModel_YYWW", resourceCulture);
             }
         }
+        
+        public static string DataHandler_Error {
+            get {
+                return ResourceManager.GetString("DataHandler_Error", resourceCulture);
+            }
+        }
+        
+        public static string DataHandler_Error_WhileSavingFeatureValues {
+            get {
+                return ResourceManager.GetString("DataHandler_Error_WhileSavingFeatureValues", resourceCulture);
+            }
+        }
+        
+        public static string DataHandler_Unspecified {
+            get {
+                return ResourceManager.GetString("DataHandler_Unspecified", resourceCulture);
+            }
+        }
+        
+        public static string DefaultMinMaxTemperatureMinMaxDimLevel_Error {
+            get {
+                return ResourceManager.GetString("DefaultMinMaxTemperatureMinMaxDimLevel_Error", resourceCulture);
+            }
+        }
+        
+        public static string DefaultStartDim_Error {
+            get {
+                return ResourceManager.GetString("DefaultStartDim_Error", resourceCulture);
+            }
+        }
+        
+        public static string DefaultStartStopDim_Error {
+            get {
+                return ResourceManager.GetString("DefaultStartStopDim_Error", resourceCulture);
+            }
+        }
+        
+        public static string MinimalValueDistance_Error {
+            get {
+                return ResourceManager.GetString("MinimalValueDistance_Error", resourceCulture);
+            }
+        }
+        
+        public static string OutOfTemperatureRange_Error {
+            get {
+                return ResourceManager.GetString("OutOfTemperatureRange_Error", resourceCulture);
+            }
+        }
+        
+        public static string Script_DimLevel {
+            get {
+                return ResourceManager.GetString("Script_DimLevel", resourceCulture);
+            }
+        }
+        
+        public static string Script_HourOfDay {
+            get {
+                return ResourceManager.GetString("Script_HourOfDay", resourceCulture);
+            }
+        }
+        
+        public static string Script_MinuteOfHour {
+            get {
+                return ResourceManager.GetString("Script_MinuteOfHour", resourceCulture);
+            }
+        }
+        
+        public static string Script_Range1to100Level {
+            get {
+                return ResourceManager.GetString("Script_Range1to100Level", resourceCulture);
+            }
+        }
+        
+        public static string Script_Range1to23Hrs {
+            get {
+                return ResourceManager.GetString("Script_Range1to23Hrs", resourceCulture);
+            }
+        }
+        
+        public static string Script_Range1to60Mins {
+            get {
+                return ResourceManager.GetString("Script_Range1to60Mins", resourceCulture);
+            }
+        }
+        
+        public static string Units_Temperature {
+            get {
+                return ResourceManager.GetString("Units_Temperature", resourceCulture);
+            }
+        }
+        
+        public static string Validator_NoValidList {
+            get {
+                return ResourceManager.GetString("Validator_NoValidList", resourceCulture);
+            }
+        }
+        
+        public static string Validator_noStringValueToCheck {
+            get {
+                return ResourceManager.GetString("Validator_noStringValueToCheck", resourceCulture);
+            }
+        }
+        
+        public static string Validator_valueNotInRange {
+            get {
+                return ResourceManager.GetString("Validator_valueNotInRange", resourceCulture);
+            }
+        }
     }
 }

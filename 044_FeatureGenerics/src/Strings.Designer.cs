@@ -161,5 +161,53 @@ namespace FeatureGenerics {
                 return ResourceManager.GetString("ViewModel_YYWW", resourceCulture);
             }
         }
+        
+        internal static string ErrorMsgTitle {
+            get {
+                return ResourceManager.GetString("ErrorMsgTitle", resourceCulture);
+            }
+        }
+        
+        internal static string FeatureDataIsEmty {
+            get {
+                return ResourceManager.GetString("FeatureDataIsEmty", resourceCulture);
+            }
+        }
+        
+        internal static string ReadableNameEnabled {
+            get {
+                return ResourceManager.GetString("ReadableNameEnabled", resourceCulture);
+            }
+        }
+        
+        internal static string gm {
+            get {
+                return ResourceManager.GetString("gm", resourceCulture);
+            }
+        }
+        
+        internal static string gn {
+            get {
+                return ResourceManager.GetString("gn", resourceCulture);
+            }
+        }
+        
+        internal static string go {
+            get {
+                return ResourceManager.GetString("go", resourceCulture);
+            }
+        }
+        
+        internal static string gp {
+            get {
+                return ResourceManager.GetString("gp", resourceCulture);
+            }
+        }
+        
+        internal static string gq {
+            get {
+                return ResourceManager.GetString("gq", resourceCulture);
+            }
+        }
     }
 }

@@ -1,5 +1,4 @@
 using FeatureGenerics.DataHandler;
-using NetworkLayout;
 using System.Collections.Generic;
 using System.Linq;
 using System.Xml.Serialization;

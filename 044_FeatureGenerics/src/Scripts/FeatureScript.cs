@@ -47,6 +47,22 @@ namespace FeatureGenerics.Scripts
         /// </summary>
         private bool _readWriteResult;
 
+        /// <summary>
+        /// Script ids that the device's feature description names.
+        /// </summary>
+        public static class ScriptIDs
+        {
+            public const string F202Values = nameof(F202Values);
+        }
+
+        protected FeatureScript(ICommunicationManager communicationManager, CancellationToken cancellationToken = null)
+        {
+            _communicationManager = communicationManager;
+            _cancellationToken = cancellationToken;
+            FeatureData = new Dictionary<string, DataTable>();
+            _actionQueue.SubQueueBecameEmpty += FeatureSubQueueBecameEmptyHandler;
+        }
+
         public abstract List<ushort> UsedMemoryBanks();
 
         #region Events

@@ -59,7 +59,7 @@ namespace FeatureGenerics.ViewModel
             get
             {
                 // A Nok status set by Validate wins even if every child now reports valid.
-                if (Status == ParameterStatus.Nok)
+                if (_status == ParameterStatus.Nok)
                 {
                     return false;
                 }

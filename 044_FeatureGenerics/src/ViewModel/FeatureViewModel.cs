@@ -19,6 +19,23 @@ namespace FeatureGenerics.ViewModel
 
         #region Constructor
 
+        protected FeatureViewModel(string featureId, string readableName, int featureVersion = 1, int? featureIdExtension = null)
+        {
+            FeatureId = featureId;
+            ReadableName = readableName;
+            FeatureVersion = featureVersion;
+            FeatureIdExtension = featureIdExtension;
+            _validator = new ViewModelValidator();
+        }
+
+        protected FeatureViewModel(string featureId, string readableName, ViewModelValidator.ValidateModel validateModel,
+            ViewModelValidator.CorrectModel correctModel, int featureVersion = 1, int? featureIdExtension = null)
+            : this(featureId, readableName, featureVersion, featureIdExtension)
+        {
+            ValidateModelDelegate = validateModel;
+            CorrectModelDelegate = correctModel;
+        }
+
         #endregion
 
         #region Events
@@ -243,6 +260,14 @@ namespace FeatureGenerics.ViewModel
         public void ResumeEvents()
         {
             FireEvents = true;
+        }
+
+        /// <summary>
+        /// The form FeaturesHandler calls; the number it passes is not carried by the event.
+        /// </summary>
+        public void InvokeViewModelChanged(bool forceFireEvent, int unused)
+        {
+            InvokeViewModelChanged(forceFireEvent);
         }
 
         public void InvokeViewModelChanged(bool forceFireEvent = false)

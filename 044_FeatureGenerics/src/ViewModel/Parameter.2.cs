@@ -1,7 +1,6 @@
 using System;
 
 using FeatureGenerics.DataHandler;
-using FeatureGenerics.DataHandler.FeatureGenericDataHandler;
 
 namespace FeatureGenerics.ViewModel
 {
@@ -198,6 +197,21 @@ namespace FeatureGenerics.ViewModel
 			this._status					= p.Status;
 			this._message					= p.StatusMessage;
 		}
+
+        /// <summary>
+        /// Two parameters are equal when they are of the same type and hold the same value.
+        /// </summary>
+        public override bool Equals(Parameter other)
+        {
+            var p = other as Parameter<T>;
+            return p != null && (IsNull(_value) ? IsNull(p._value) : _value.Equals(p._value));
+        }
+
+        protected override object UntypedMin { get => Min; set => Min = ConvertFromObject(value); }
+
+        protected override object UntypedMax { get => Max; set => Max = ConvertFromObject(value); }
+
+        protected override object UntypedValue { get => Value; set => Value = ConvertFromObject(value); }
 
         /// <summary>
         /// Clone current parameter
@@ -431,6 +445,11 @@ namespace FeatureGenerics.ViewModel
             // Uses Convert.ChangeType with the current culture, so T must be convertible from
             // string.
             return (T)Convert.ChangeType(value, typeof(T));
+        }
+
+        private static T ConvertFromObject(object value)
+        {
+            return value is T typed ? typed : (T)Convert.ChangeType(value, typeof(T));
         }
         #endregion
     }

@@ -91,6 +91,25 @@ namespace FeatureGenerics.ViewModel
         public string ReadableName { get; set; }
 
         /// <summary>
+        /// The limits and value without their type, for callers that hold the parameter as a
+        /// Parameter; a value of another type is converted to the parameter's type.
+        /// </summary>
+        public object Min { get => UntypedMin; set => UntypedMin = value; }
+
+        public object Max { get => UntypedMax; set => UntypedMax = value; }
+
+        public object Value { get => UntypedValue; set => UntypedValue = value; }
+
+        /// <summary>
+        /// Only single-value parameters (<see cref="Parameter{T}"/>) have a minimum, maximum and value.
+        /// </summary>
+        protected virtual object UntypedMin { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+
+        protected virtual object UntypedMax { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+
+        protected virtual object UntypedValue { get => throw new NotSupportedException(); set => throw new NotSupportedException(); }
+
+        /// <summary>
         /// Gets a value indicating whether the parameter is valid.
         /// </summary>
         public abstract bool IsValid { get; }

@@ -16,7 +16,16 @@ namespace FeatureGenerics.ViewModel
             Status,
             StatusMessage,
             Parameters,
-            Any
+            Any,
+            /// <summary>
+            /// The value was only shown in a UI control or read back from the device; no validation.
+            /// </summary>
+            ByDisplay,
+            ByDevice,
+
+            // Other names callers use for a broad change.
+            Values = Any, DataSource = Any, Generic = Any, Configuration = Any, None = Any, Children = Any,
+            ValueAsPercent = Any
         }
 
         public PropertyName PropertyThatChanged { get; }

@@ -16,6 +16,14 @@ namespace FeatureGenerics.ViewModel
         /// <summary>
         /// Parameter is invalid, informs you that a write was not successful.
         /// </summary>
-        Invalid
+        Invalid,
+
+        // Other names callers use for the same three meanings.
+        Undefined = Unknown, Modified = Unknown,
+        Ok = Valid, OK = Valid, Accepted = Valid, Good = Valid, Normal = Valid, Default = Valid,
+        InitializedAndValid = Valid, Retrieved = Valid,
+        Error = Invalid, Nok = Invalid, Rejected = Invalid, NotValid = Invalid, InvalidValue = Invalid,
+        InError = Invalid, OutOfRange = Invalid, Outofrange = Invalid, Oor = Invalid, FAIL = Invalid,
+        InvalidConfiguration = Invalid, Warning = Invalid, WARNING = Invalid, Message = Invalid
     }
 }

@@ -9,7 +9,7 @@ namespace FeatureGenerics.ViewModel
         /// <summary>
         /// Nok outranks Undefined, which outranks Ok; an empty list gives Ok with an empty message.
         /// </summary>
-        public static ParameterStatus GetCombinedStatus(List<Parameter> parameters, out string statusMessage)
+        public static ParameterStatus GetCombinedStatus(this List<Parameter> parameters, out string statusMessage)
         {
             var result = ParameterStatus.Ok;
             var messages = new List<string>();

@@ -6,11 +6,11 @@ namespace FeatureGenerics
 	/// Immutable key combining feature, read/write status and node, compared by value so equal
 	/// triples match as one key.
 	/// </summary>
-	internal class CustomKeyValue
+	internal class FeatureSubQueueTag
 	{
 		#region Internal Properties
 		internal string FeatureName => _featureName;
-		internal CommLayerInterface.ReadWriteStatus ReadWriteStatus => _readWriteStatus;
+		internal CommLayerInterface.ReadWriteStatus EProcessStatus => _readWriteStatus;
 		internal NetworkLayout.NetworkNode Node => _node;
 		#endregion // Internal Properties
 
@@ -21,7 +21,7 @@ namespace FeatureGenerics
 		#endregion // Local Data
 
 		#region Type Constructor
-		public CustomKeyValue(string featureName, CommLayerInterface.ReadWriteStatus readWriteStatus, NetworkLayout.NetworkNode node)
+		public FeatureSubQueueTag(string featureName, CommLayerInterface.ReadWriteStatus readWriteStatus, NetworkLayout.NetworkNode node)
 		{
 			_featureName = featureName;
 			_readWriteStatus = readWriteStatus;
@@ -32,18 +32,18 @@ namespace FeatureGenerics
 		#region Menthods
 		public override bool Equals(object obj)
 		{
-			var key = obj as CustomKeyValue;
+			var key = obj as FeatureSubQueueTag;
 
 			// Node is compared with Equals, so two keys with distinct but equal nodes count as the
 			// same.
-			return key != null && FeatureName == key.FeatureName && ReadWriteStatus == key.ReadWriteStatus && Node.Equals(key.Node);
+			return key != null && FeatureName == key.FeatureName && EProcessStatus == key.EProcessStatus && Node.Equals(key.Node);
 		}
 
 		public override int GetHashCode()
 		{
 			// The node is left out of the hash, so keys that differ only by node share a bucket
 			// but still compare unequal.
-			return (FeatureName?.GetHashCode() ?? 0) ^ ReadWriteStatus.GetHashCode();
+			return (FeatureName?.GetHashCode() ?? 0) ^ EProcessStatus.GetHashCode();
 		}
 		#endregion // Menthods
 	}
