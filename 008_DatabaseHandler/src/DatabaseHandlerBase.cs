@@ -31,7 +31,8 @@ namespace DatabaseHandler
 		#endregion
 
 		/// <summary>
-		/// Every handler opens its database with this same password in the connection string.
+		/// Not passed to SQLite: the bundled engine has no encryption, so every handler opens its
+		/// database without a password.
 		/// </summary>
 		protected static readonly string DBPASS = "<database-password>";
 		#endregion

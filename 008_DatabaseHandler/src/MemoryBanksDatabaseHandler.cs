@@ -67,7 +67,7 @@ namespace DatabaseHandler
 				throw new FileNotFoundException(Strings.ResourceText09, database);
 			}
 
-			string connString = string.Format(CultureInfo.InvariantCulture, "Data Source={0};Version=3;Password={1};", database, DBPASS);
+			string connString = string.Format(CultureInfo.InvariantCulture, "Data Source={0};Version=3;", database, DBPASS);
 			_connection = this.OpenDbConnection(connString);
 		}
 

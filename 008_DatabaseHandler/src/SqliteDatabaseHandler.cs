@@ -910,8 +910,10 @@ namespace DatabaseHandler
             bool result = false;
             StringBuilder sb = new StringBuilder();
 
-            sb.Append("SELECT DEVICE_ID, FEATURE_NAME FROM FEATURES_FOR_DEVICE_ENGINEERING(@DeviceId) ");
-            sb.Append("WHERE FEATURE_NAME = @FeatureName ");
+            // SQLite has no table-valued functions of its own, so the catalogue holds these as
+            // views filtered by their former arguments.
+            sb.Append("SELECT DEVICE_ID, FEATURE_NAME FROM FEATURES_FOR_DEVICE_ENGINEERING WHERE DEVICE_ID = @DeviceId ");
+            sb.Append("AND FEATURE_NAME = @FeatureName ");
 
             var cmd = new SQLiteCommand(sb.ToString(), _connection);
             cmd.Parameters.Add("@DeviceId", DbType.Int16);
@@ -952,7 +954,7 @@ namespace DatabaseHandler
             SQLiteCommand cmd;
             bool intended = false;
 
-            sb.Append("SELECT ACCESSLEVEL_ID, PASSWORD FROM FIRMWARE_UPDATE_ACCESS(@DeviceId, @FeatureName) ");
+            sb.Append("SELECT ACCESSLEVEL_ID, PASSWORD FROM FIRMWARE_UPDATE_ACCESS WHERE DEVICE_ID = @DeviceId AND FEATURE_NAME = @FeatureName ");
             cmd = new SQLiteCommand(sb.ToString(), _connection);
             cmd.Parameters.Add("@DeviceId", DbType.Int16);
             cmd.Parameters["@DeviceId"].Value = deviceId;

@@ -16,6 +16,10 @@ namespace Utility
 
             if (!File.Exists(fullPath)) return;
 
+            // Access control lists exist on Windows only; elsewhere the file keeps the rights it
+            // was created with.
+            if (System.Environment.OSVersion.Platform != System.PlatformID.Win32NT) return;
+
             // The file path is wrapped in DirectoryInfo, so the directory ACL calls are made on
             // it.
             var info = new DirectoryInfo(fullPath);

@@ -102,9 +102,7 @@ namespace DatabaseHandler.CalmeVio {
                               $"{ToSqlText(fixture.OemCustomData2)}," +
                               $"{ToSqlText(fixture.OemCustomData3)}," +
                               $"{ToSqlText(fixture.Uid12Nc)});";
-                // The table declares deviceTypes NOT NULL but this insert does not set it, so
-                // SQLite rejects every row unless it allows the omission; DeviceTypes on the
-                // object is not written.
+                // DeviceTypes on the object is not written; the column stays empty.
                 ExecuteCommandQuery(connection, command);
             }
             connection.Close();
@@ -132,11 +130,11 @@ namespace DatabaseHandler.CalmeVio {
             while (reader.Read()) {
                 var fixtureType = new FixtureType {
                     CommercialName = (string)reader[COMMERCIAL_NAME],
-                    MinLumenOutput = (int)reader[MIN_LUMEN_OUTPUT],
-                    MaxLumenOutput = (int)reader[MAX_LUMEN_OUTPUT],
-                    NominalPower = (int)reader[NOMINAL_POWER],
-                    NominalLanralin = (int)reader[NOMINAL_LANRALIN],
-                    Variant = (int)reader[VARIANT],
+                    MinLumenOutput = Convert.ToInt32(reader[MIN_LUMEN_OUTPUT]),
+                    MaxLumenOutput = Convert.ToInt32(reader[MAX_LUMEN_OUTPUT]),
+                    NominalPower = Convert.ToInt32(reader[NOMINAL_POWER]),
+                    NominalLanralin = Convert.ToInt32(reader[NOMINAL_LANRALIN]),
+                    Variant = Convert.ToInt32(reader[VARIANT]),
                     Version = (string)reader[VERSION],
                     OemCustomData1 = (string)reader[OEM_CUSTOM_DATA_1],
                     OemCustomData2 = (string)reader[OEM_CUSTOM_DATA_2],
@@ -165,7 +163,7 @@ namespace DatabaseHandler.CalmeVio {
                         $"'{OEM_CUSTOM_DATA_2}' TEXT NOT NULL," +
                         $"'{OEM_CUSTOM_DATA_3}' TEXT NOT NULL," +
                         $"'{UID_12_NC}' TEXT NOT NULL," +
-                        $"'deviceTypes' TEXT NOT NULL);";
+                        $"'deviceTypes' TEXT);";
             return ExecuteCommandQuery(connection, query) > -1;
         }
     }

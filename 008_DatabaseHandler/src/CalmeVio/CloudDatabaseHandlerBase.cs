@@ -15,6 +15,11 @@ namespace DatabaseHandler.CalmeVio {
         private const string OLD_DATABASE_DEV = "luminaires_dev.db3";
         private const string DATABASE = "cloud.db3";
         private const string DATABASE_DEV = "cloud_dev.db3";
+        // {0} is the table; the values come escaped, and the quotes are added here.
+        protected const string INSERT_INTO_DB = "INSERT INTO {0} VALUES ('{1}', '{2}', CURRENT_TIMESTAMP);";
+        protected const string SELECT_ALL_FROM_DB = "SELECT * FROM {0};";
+        // {0} is the table, {1} to {3} the name, version and timestamp columns.
+        protected const string CREATE_TABLE_SQL_LITE_QUERY = "CREATE TABLE IF NOT EXISTS {0} ('{1}' TEXT NOT NULL, '{2}' TEXT NOT NULL, '{3}' DATETIME NOT NULL);";
 
         protected CloudDatabaseHandlerBase(DatabaseEnvironment environment) {
             _environment = environment;
@@ -62,7 +67,7 @@ namespace DatabaseHandler.CalmeVio {
             if (!CreateDatabase()) {
                 throw new DatabaseException("Database handler was not able to connect to the database.", null);
             }
-            var cs = string.Format(CultureInfo.InvariantCulture, "Data Source={0};Version=3;Password={1};", GetDbPath(), DBPASS);
+            var cs = string.Format(CultureInfo.InvariantCulture, "Data Source={0};Version=3;", GetDbPath(), DBPASS);
             return OpenDbConnection(cs);
         }
 
@@ -78,11 +83,8 @@ namespace DatabaseHandler.CalmeVio {
             if (!File.Exists(dbPath)) {
                 RemoveOldDatabases();
                 connectionString = string.Format(CultureInfo.InvariantCulture, "Data Source={0};Version=3;", dbPath);
-                // The file is created and opened without a password, then ChangePassword encrypts
-                // it, so later connections must pass DBPASS.
                 SQLiteConnection.CreateFile(dbPath);
                 using (var connection = OpenDbConnection(connectionString)) {
-                    connection.ChangePassword(DBPASS);
                     // On failure the new file stays on disk, so the next call finds it and skips
                     // building the schema.
                     if (!CreateDatabaseScheme(connection)) {
