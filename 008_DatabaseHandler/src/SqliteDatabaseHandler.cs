@@ -910,8 +910,8 @@ namespace DatabaseHandler
             bool result = false;
             StringBuilder sb = new StringBuilder();
 
-            // SQLite has no table-valued functions of its own, so the catalogue holds these as
-            // views filtered by their former arguments.
+            // SQLite takes arguments in FROM only on virtual tables, so the catalogue holds this
+            // and FIRMWARE_UPDATE_ACCESS as views, filtered by the same parameters.
             sb.Append("SELECT DEVICE_ID, FEATURE_NAME FROM FEATURES_FOR_DEVICE_ENGINEERING WHERE DEVICE_ID = @DeviceId ");
             sb.Append("AND FEATURE_NAME = @FeatureName ");
 
