@@ -14,6 +14,16 @@ namespace NetworkLayout
         private const byte BROADCAST_ADDRESS = 0xFF;
 
         /// <summary>
+        /// Highest short address; every address above it is a group or the broadcast address
+        /// </summary>
+        private const byte BROADCAST_ADDRESS_RANGE_START = 63;
+
+        /// <summary>
+        /// Address of group 0; group n has the address GROUP_ADDRESS_OFFSET + n
+        /// </summary>
+        private const byte GROUP_ADDRESS_OFFSET = 64;
+
+        /// <summary>
         /// store-variable for the shortAddress value
         /// </summary>
         private byte _shortAddress = BROADCAST_ADDRESS;
@@ -24,8 +34,8 @@ namespace NetworkLayout
         /// <param name="shortAddress">Sets the shortAddress for the constructed object</param>
         public DaliAddress(byte shortAddress)
         {
-            // IsBroadcastAddress is not set here. Only the Address setter updates it.
             this._shortAddress = shortAddress;
+            this.IsBroadcastAddress = this._shortAddress == BROADCAST_ADDRESS;
         }
 
         /// <summary>

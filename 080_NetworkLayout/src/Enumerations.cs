@@ -9,7 +9,13 @@ namespace NetworkLayout
         SelectedDevice,
         BroadcastAddress,
         GroupAddress,
-        SpecificAddress
+        SpecificAddress,
+        IPAndPort,
+        OPCServerPath,
+        Default = SelectedDevice,
+        BroadCast = BroadcastAddress,
+        Group = GroupAddress,
+        Unicast = SpecificAddress
     }
 
     public enum DeviceInfo
@@ -19,7 +25,8 @@ namespace NetworkLayout
         ActiLume,
         CombiSensor,
         OccupancySensor,
-        Remote
+        Remote,
+        LedModule
     }
 
     /// <summary>
@@ -39,6 +46,10 @@ namespace NetworkLayout
         COORDINATOR,
         ROUTER,
         SwitchBox,
+        ControlContact,
+        Hid = HID,
+        Led = LED,
+        Control = CONTROL
     }
 
     public enum FirmwareReleaseLevel
@@ -59,7 +70,9 @@ namespace NetworkLayout
     {
         None,
         SubMemorybank,
-        Memorybank
+        Memorybank,
+        NTAG_I2C,
+        NTAG_I2C_PLUS
     }
 
     public enum NetworkState
@@ -67,7 +80,11 @@ namespace NetworkLayout
         None,
         Ok,
         Error,
-        Collision
+        Collision,
+        Configured,
+        Offline,
+        Unknown = None,
+        NOT_PRESENT = Offline
     }
 
     public enum ProtocolType
@@ -79,7 +96,24 @@ namespace NetworkLayout
         Zigbee,
         SolargG2,
         ArtNet,
-        Nfc
+        Nfc,
+        Ethernet,
+        UART,
+        Bluetooth,
+        SPI,
+        FIFO,
+        Log,
+        Control,
+        KnxTp,
+        FirmwareUpdate,
+        XComm,
+        Group,
+        Hid,
+        Rf,
+        Plc,
+        ERP,
+        DALI = Dali,
+        DMX512 = DMX
     }
 
     /// <summary>
@@ -90,6 +124,7 @@ namespace NetworkLayout
     {
         Supported,
         PotentiallyUnsupported,
-        Unsupported
+        Unsupported,
+        NotSupported = Unsupported
     }
 }

@@ -23,6 +23,24 @@ namespace NetworkLayout
         private bool _fireEvents;
 
         /// <summary>
+        /// A node of the given protocol with no name, no address and no children; until it is
+        /// identified its info is a DefaultNodeInfo with an empty property table.
+        /// </summary>
+        public NetworkNode(ProtocolType type)
+        {
+            _nodes = new List<NetworkNode>();
+            _groups = new List<NetworkNode>();
+
+            _name = string.Empty;
+            _state = NetworkState.Unknown;
+            _address = new NullAddress();
+            _fireEvents = true;
+
+            _type = type;
+            NodeInfo = new DefaultNodeInfo();
+        }
+
+        /// <summary>
         /// Copy constructor that copies the source's fields and takes shallow copies of its child
         /// lists, so the same child instances are shared. The copy subscribes to none of their
         /// events, so child changes reach it only after AddNode or AddGroup.

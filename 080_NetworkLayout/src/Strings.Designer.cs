@@ -24,7 +24,7 @@ namespace NetworkLayout {
         internal static global::System.Resources.ResourceManager ResourceManager {
             get {
                 if (object.ReferenceEquals(resourceMan, null)) {
-                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("ElectronicCommutation.Components.Dali.Properties.Strings", typeof(Strings).Assembly);
+                    global::System.Resources.ResourceManager temp = new global::System.Resources.ResourceManager("NetworkLayout.Strings", typeof(Strings).Assembly);
                     resourceMan = temp;
                 }
                 return resourceMan;
@@ -174,6 +174,150 @@ namespace NetworkLayout {
         internal static string TiltPositionZ {
             get {
                 return ResourceManager.GetString("TiltPositionZ", resourceCulture);
+            }
+        }
+
+        internal static string ARTNET_BULB_REVISION_NAME {
+            get {
+                return ResourceManager.GetString("ARTNET_BULB_REVISION_NAME", resourceCulture);
+            }
+        }
+
+        internal static string ARTNET_NODE_UNIVERSE_NAME {
+            get {
+                return ResourceManager.GetString("ARTNET_NODE_UNIVERSE_NAME", resourceCulture);
+            }
+        }
+
+        internal static string ARTNET_PATCH_NUMBER_NAME {
+            get {
+                return ResourceManager.GetString("ARTNET_PATCH_NUMBER_NAME", resourceCulture);
+            }
+        }
+
+        internal static string BROADCAST {
+            get {
+                return ResourceManager.GetString("BROADCAST", resourceCulture);
+            }
+        }
+
+        internal static string BROADCAST_DESCRIPTION {
+            get {
+                return ResourceManager.GetString("BROADCAST_DESCRIPTION", resourceCulture);
+            }
+        }
+
+        internal static string DEVICE_IDENTIFIER_NAME {
+            get {
+                return ResourceManager.GetString("DEVICE_IDENTIFIER_NAME", resourceCulture);
+            }
+        }
+
+        internal static string DEVICE_TYPE_DEVICETYPE_NAME {
+            get {
+                return ResourceManager.GetString("DEVICE_TYPE_DEVICETYPE_NAME", resourceCulture);
+            }
+        }
+
+        internal static string DMXADDRESS_NAME {
+            get {
+                return ResourceManager.GetString("DMXADDRESS_NAME", resourceCulture);
+            }
+        }
+
+        internal static string EMPTY_STRING {
+            get {
+                return ResourceManager.GetString("EMPTY_STRING", resourceCulture);
+            }
+        }
+
+        internal static string FIRMWARE_VERSION_NAME {
+            get {
+                return ResourceManager.GetString("FIRMWARE_VERSION_NAME", resourceCulture);
+            }
+        }
+
+        internal static string GROUP_ADDRESS_ABBREVIATION {
+            get {
+                return ResourceManager.GetString("GROUP_ADDRESS_ABBREVIATION", resourceCulture);
+            }
+        }
+
+        internal static string HARDWARE_VERSION_NAME {
+            get {
+                return ResourceManager.GetString("HARDWARE_VERSION_NAME", resourceCulture);
+            }
+        }
+
+        internal static string INVALID_DMX_ADDRESS_FORMAT {
+            get {
+                return ResourceManager.GetString("INVALID_DMX_ADDRESS_FORMAT", resourceCulture);
+            }
+        }
+
+        internal static string INVALID_DMX_ADDRESS_SEGMENT_COUNT {
+            get {
+                return ResourceManager.GetString("INVALID_DMX_ADDRESS_SEGMENT_COUNT", resourceCulture);
+            }
+        }
+
+        internal static string IP_ADDRESS_NAME {
+            get {
+                return ResourceManager.GetString("IP_ADDRESS_NAME", resourceCulture);
+            }
+        }
+
+        internal static string IP_PORT_NAME {
+            get {
+                return ResourceManager.GetString("IP_PORT_NAME", resourceCulture);
+            }
+        }
+
+        internal static string NAME_VERSION {
+            get {
+                return ResourceManager.GetString("NAME_VERSION", resourceCulture);
+            }
+        }
+
+        internal static string NETWORK {
+            get {
+                return ResourceManager.GetString("NETWORK", resourceCulture);
+            }
+        }
+
+        internal static string NODE_NAME {
+            get {
+                return ResourceManager.GetString("NODE_NAME", resourceCulture);
+            }
+        }
+
+        internal static string PROTOCOL_TYPE_DOES_NOT_EXIST {
+            get {
+                return ResourceManager.GetString("PROTOCOL_TYPE_DOES_NOT_EXIST", resourceCulture);
+            }
+        }
+
+        internal static string SUPPORTED_DALI_VERSION_NAME {
+            get {
+                return ResourceManager.GetString("SUPPORTED_DALI_VERSION_NAME", resourceCulture);
+            }
+        }
+
+        internal static string TWELVE_NUMBERED_CODE_NAME {
+            get {
+                return ResourceManager.GetString("TWELVE_NUMBERED_CODE_NAME", resourceCulture);
+            }
+        }
+
+        internal static string TYPE_OF_ADDRESS_DOES_NOT_EXIST {
+            get {
+                return ResourceManager.GetString("TYPE_OF_ADDRESS_DOES_NOT_EXIST", resourceCulture);
+            }
+        }
+
+        internal static string UNDEFINED {
+            get {
+                return ResourceManager.GetString("UNDEFINED", resourceCulture);
             }
         }
     }
