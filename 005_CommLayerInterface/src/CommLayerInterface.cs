@@ -1,6 +1,7 @@
 namespace CommLayerInterface
 {
     using System;
+    using String = System.String;
     using System.Collections.Generic;
     using Utility;
     using Utility.EventArgs;
