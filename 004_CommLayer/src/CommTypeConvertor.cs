@@ -4,8 +4,8 @@ using NetworkLayout;
 namespace CommLayer
 {
     /// <summary>
-    /// Maps between the protocol-side and network-side connection types; UART and SerialPort are
-    /// the only pair with different names.
+    /// Maps between the protocol-side and network-side connection types, e.g. Dali nodes are served
+    /// by the DaliUsb layer and UART nodes by the SerialPort layer.
     /// </summary>
     internal static class CommTypeConvertor
     {
@@ -15,6 +15,18 @@ namespace CommLayer
             // member without a case here silently becomes None.
             switch (type)
             {
+                case ProtocolType.Dali:
+                    return CommType.DaliUsb;
+                case ProtocolType.Nfc:
+                    return CommType.Nfc;
+                case ProtocolType.DMX:
+                    return CommType.DmxUsb;
+                case ProtocolType.KnxTp:
+                    return CommType.KnxUsb;
+                case ProtocolType.FirmwareUpdate:
+                    return CommType.FirmwareUpdate;
+                case ProtocolType.XComm:
+                    return CommType.XComm;
                 case ProtocolType.Ethernet:
                     return CommType.Ethernet;
                 case ProtocolType.UART:
@@ -34,10 +46,22 @@ namespace CommLayer
 
         internal static ProtocolType toProtocolType(CommType type)
         {
-            // The inverse of toCommType for the six listed types; anything else maps to
+            // The inverse of toCommType for the listed types; anything else maps to
             // ProtocolType.None.
             switch (type)
             {
+                case CommType.DaliUsb:
+                    return ProtocolType.Dali;
+                case CommType.Nfc:
+                    return ProtocolType.Nfc;
+                case CommType.DmxUsb:
+                    return ProtocolType.DMX;
+                case CommType.KnxUsb:
+                    return ProtocolType.KnxTp;
+                case CommType.FirmwareUpdate:
+                    return ProtocolType.FirmwareUpdate;
+                case CommType.XComm:
+                    return ProtocolType.XComm;
                 case CommType.Bluetooth:
                     return ProtocolType.Bluetooth;
                 case CommType.Ethernet:

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Reflection;
 using System.Xml.Serialization;
 using CommLayerInterface;
-using Utility;
 
 namespace CommLayer
 {

@@ -140,6 +140,22 @@ namespace CommLayer
         }
 
         /// <summary>
+        /// Gets the communication handler serving nodes of a protocol type.
+        /// </summary>
+        public ICommHandler GetCommunicationHandler(NetworkLayout.ProtocolType type)
+        {
+            return GetCommunicationHandler(type.ToCommType());
+        }
+
+        /// <summary>
+        /// Tells whether the selected protocol is ESP.
+        /// </summary>
+        public bool IsRunningESPProtocol()
+        {
+            return CurrentCommType == CommType.ESP;
+        }
+
+        /// <summary>
         /// Gets the settings of the current interface and the first connected one. Depends on the given settingsFileInfo.
         /// </summary>
         /// <param name="settingsFileInfo">If available, it enhances the settings by information of the settings file.</param>
@@ -241,9 +257,10 @@ namespace CommLayer
                     var protocol = entry.Value as CommunicationLayer;
                     if (protocol != null)
                     {
-                        // Each layer is stopped before it is disconnected.
-                        protocol.Stop();
+                        // Each layer is disconnected before it is stopped, because stopping
+                        // disposes its handler.
                         protocol.Disconnect();
+                        protocol.Stop();
                     }
                     entry.Value.MessageReceived -= OnMessageReceived;
                 }
@@ -301,11 +318,10 @@ namespace CommLayer
                 Type = MessageType.ReadParameter, Node = node, DC = dc, Addr = addr, NrOfBytes = numberOffBytes, ScheduleTime = sendTime, TransactionId = transactionId
             };
 
-            // The message is handed to the protocol layer before the handler is registered with
-            // the collector; a reply arriving very fast could reach the collector before
-            // NotifyMessage registers the handler for this transaction id.
-            SendReceivedOnMessage(node, message);
+            // The handler is registered with the collector before the message is handed to the
+            // protocol layer, so even a reply raised at once finds it.
             NotifyMessage(transactionId, dataChangedHandler, transactionIdHandler);
+            SendReceivedOnMessage(node, message);
         }
         
 
@@ -347,8 +363,8 @@ namespace CommLayer
                 TransactionId = transactionId
             };
 
-            SendReceivedOnMessage(node, message);
             NotifyMessage(transactionId, dataChangedHandler, transactionIdHandler);
+            SendReceivedOnMessage(node, message);
         }
 
         /// <summary>
@@ -377,8 +393,8 @@ namespace CommLayer
             var message = new CommunicationMessage()
 						{ Type = MessageType.Command, Cmd = cmdId, Node = node, ScheduleTime = sendTime, TransactionId = transactionId };
 
-            SendReceivedOnMessage(node, message);
             NotifyMessage(transactionId, dataChangedHandler, transactionIdHandler);
+            SendReceivedOnMessage(node, message);
         }
 
         /// <summary>
@@ -415,8 +431,8 @@ namespace CommLayer
                 ScheduleTime = sendTime,
                 TransactionId = transactionId
             };
-            SendReceivedOnMessage(node, message);
             NotifyMessage(transactionId, dataChangedHandler, transactionIdHandler);
+            SendReceivedOnMessage(node, message);
         }
 
         /// <summary>
@@ -461,7 +477,7 @@ namespace CommLayer
         {
             if (dataChangedHandler != null)
             {
-                Collector.LiveCommand(transactionId, dataChangedHandler);
+                Collector.AddEventHandler(transactionId, dataChangedHandler);
             }
             if (transactionIdHandler != null)
             {

@@ -118,5 +118,78 @@ namespace CommLayer {
                 return ResourceManager.GetString("NotImplementedAddressing", resourceCulture);
             }
         }
+    
+        
+        internal static string INTERFACE_NULL {
+            get {
+                return ResourceManager.GetString("INTERFACE_NULL", resourceCulture);
+            }
+        }
+        
+        internal static string ii {
+            get {
+                return ResourceManager.GetString("ii", resourceCulture);
+            }
+        }
+        
+        internal static string ie {
+            get {
+                return ResourceManager.GetString("ie", resourceCulture);
+            }
+        }
+        
+        internal static string ig {
+            get {
+                return ResourceManager.GetString("ig", resourceCulture);
+            }
+        }
+        
+        internal static string FeatureNotSupported {
+            get {
+                return ResourceManager.GetString("FeatureNotSupported", resourceCulture);
+            }
+        }
+        
+        internal static string NodePropertiesFeature {
+            get {
+                return ResourceManager.GetString("NodePropertiesFeature", resourceCulture);
+            }
+        }
+        
+        internal static string NODES_NULL {
+            get {
+                return ResourceManager.GetString("NODES_NULL", resourceCulture);
+            }
+        }
+        
+        internal static string PROTOCOL_UNSUPPORTED {
+            get {
+                return ResourceManager.GetString("PROTOCOL_UNSUPPORTED", resourceCulture);
+            }
+        }
+        
+        internal static string ProtocolDoesntSupportRevealing {
+            get {
+                return ResourceManager.GetString("ProtocolDoesntSupportRevealing", resourceCulture);
+            }
+        }
+        
+        internal static string TemplateDescription {
+            get {
+                return ResourceManager.GetString("TemplateDescription", resourceCulture);
+            }
+        }
+        
+        internal static string openingNetwork {
+            get {
+                return ResourceManager.GetString("openingNetwork", resourceCulture);
+            }
+        }
+        
+        internal static string removingDevice {
+            get {
+                return ResourceManager.GetString("removingDevice", resourceCulture);
+            }
+        }
     }
 }

@@ -295,7 +295,7 @@ class NfcMemoryBankManager : INfcMemoryManager
         // A MemorybankType cast to -1 means no conversion; any other type maps the caller's id to
         // the tag's numbering.
         if ((int)node.MemorybankType != -1)
-            return MemoryBankConverter.ConvertMemorybankNumber(memorybankId, addToMemorybankId: true, node.SupportsSubMemoryBanks);
+            return MemoryBankConverter.ConvertMemorybankNumber(memorybankId, subMbToMb: true, node.SupportsSubMemoryBanks);
         return memorybankId;
     }
 

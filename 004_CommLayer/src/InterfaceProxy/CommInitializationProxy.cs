@@ -43,17 +43,15 @@ namespace CommLayer.InterfaceProxy
 		{
 			if (_commManager.GetCommunicationHandler(node.Type.ToCommType()) is ICommInitialization commInitClass)
 			{
+				// Subscribe before starting, so a done event raised while
+				// InitializeCommunication is still running is still relayed.
+				commInitClass.CommInitializationDone += CommInitializationDoneWrapper;
 				if (_commManager.CurrentCommType == CommType.ESP)
 				{
-					// Subscribe before starting, so a done event raised while
-					// InitializeCommunication is still running is still relayed.
-					commInitClass.CommInitializationDone += CommInitializationDoneWrapper;
 					commInitClass.InitializeCommunication(node, status);
 				}
 				else
 				{
-					// In this path the proxy does not subscribe to the handler's done event, so
-					// this proxy raises no CommInitializationDone for it.
 					Utility.Threading.ThreadedExecution(delegate
 					{
 						commInitClass.InitializeCommunication(node, status);
@@ -64,7 +62,7 @@ namespace CommLayer.InterfaceProxy
 			{
 				// With no initialization handler for the node's protocol, listeners are still told
 				// setup finished, as unsuccessful and not aborted.
-				CommInitializationDoneWrapper(new StatusEventArgs(wasSuccessful: false, wasAborted: false));
+				CommInitializationDoneWrapper(new StatusEventArgs(result: false, cancelled: false));
 			}
 		}
 
@@ -92,11 +90,11 @@ namespace CommLayer.InterfaceProxy
 		{
 			if (_commManager.GetCommunicationHandler(node.Type.ToCommType()) is ICommInitialization commInitClass)
 			{
+				// Subscribe before starting, so a done event raised while
+				// FinalizeCommunication is still running is still relayed.
+				commInitClass.CommFinalizationDone += CommFinalizationDoneWrapper;
 				if (_commManager.IsRunningESPProtocol())
 				{
-					// Subscribe before starting, so a done event raised while
-					// FinalizeCommunication is still running is still relayed.
-					commInitClass.CommFinalizationDone += CommFinalizationDoneWrapper;
 					commInitClass.FinalizeCommunication(node);
 				}
 				else
@@ -110,7 +108,7 @@ namespace CommLayer.InterfaceProxy
 			else
 			{
 				// With no handler, teardown is still reported, as unsuccessful and not aborted.
-				CommFinalizationDoneWrapper(new StatusEventArgs(wasSuccessful: false, wasAborted: false));
+				CommFinalizationDoneWrapper(new StatusEventArgs(result: false, cancelled: false));
 			}
 		}
 

@@ -1,4 +1,3 @@
-using CommLayer.Interfaces;
 using CommLayerInterface;
 using NetworkLayout;
 using System;

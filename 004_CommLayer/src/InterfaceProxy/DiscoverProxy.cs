@@ -69,7 +69,7 @@ namespace CommLayer.InterfaceProxy
 
                 // Discover returns at once, and every event is then raised on the background
                 // thread rather than on the caller's thread.
-                Utility.Threading.ThreadedExecution(() => _discover.Discover(node));
+                Utility.Threading.ThreadedExecution(() => _discover.Discover(node), "DiscoverProxy - Discover");
             }
             else
             {
@@ -91,7 +91,7 @@ namespace CommLayer.InterfaceProxy
                 _discover.IdentifyStatusEvent += IdentifyStatus;
                 _discover.IdentifyDone += IdentifyStatus;
 
-                Utility.Threading.ThreadedExecution(() => _discover.Identify(node));
+                Utility.Threading.ThreadedExecution(() => _discover.Identify(node), "DiscoverProxy - Identify");
             }
             else
             {
