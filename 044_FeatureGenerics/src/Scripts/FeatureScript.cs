@@ -349,12 +349,14 @@ namespace FeatureGenerics.Scripts
             {
                 // Runs outside the lock; transactions it starts add their ids through
                 // TransactionIdHandler.
-                _currentAction();
+                var action = _currentAction;
+                action();
                 lock (_actionQueue)
                 {
                     // If the action started no transaction, it is complete at once, so it is
-                    // removed and the next one runs here, recursively.
-                    if (!_transactionIdQueue.Any())
+                    // removed and the next one runs here, recursively. An action whose replies
+                    // came while it ran has been removed already.
+                    if (!_transactionIdQueue.Any() && _currentAction == action)
                     {
                         _actionQueue.Dequeue();
                         InvokeNextActionInQueue();
