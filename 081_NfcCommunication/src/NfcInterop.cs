@@ -28,32 +28,32 @@ internal class AddressSource : NfcAdapter
     private bool _readerSelected;
 
     #region public methods
-    public string GetDeviceUid()
+    public string GetChipId()
     {
         return _deviceUid;
     }
 
-    public NfcResult GetLastResult()
+    public NfcResult Connect()
     {
         return _readerSelected ? NfcNative.UpdateAndGetBestMatchingReader() : NfcResult.CommunicationError;
     }
 
-    public bool HasPendingData()
+    public bool IsReaderPresent()
     {
         return _readerSelected ? NfcNative.StartInventory() > 0 : false;
     }
 
-    public bool HasMoreData()
+    public bool IsApplicationRunning()
     {
         return _readerSelected ? NfcNative.StartRead() > 0 : false;
     }
 
-    public bool HasFreeSpace()
+    public bool InitializeRf()
     {
         return _readerSelected ? NfcNative.StartWrite() > 0 : false;
     }
 
-    public bool IsReady()
+    public bool IsOpenApplication()
     {
         if (!_readerSelected)
             return false;
@@ -69,7 +69,7 @@ internal class AddressSource : NfcAdapter
         return sensorCount > 0;
     }
 
-    public string ReadAsciiText()
+    public string GetApplicationName()
     {
         if (!_readerSelected)
             return string.Empty;
@@ -79,7 +79,7 @@ internal class AddressSource : NfcAdapter
         return firmwareVersionBuilder.ToString();
     }
 
-    public string ReadHexText()
+    public string GetVersion()
     {
         if (!_readerSelected)
             return string.Empty;
@@ -91,7 +91,7 @@ internal class AddressSource : NfcAdapter
     }
 
 
-    public byte? ReadByteValue()
+    public byte? GetHardwareVersion()
     {
         if (!_readerSelected)
             return null;
@@ -102,7 +102,7 @@ internal class AddressSource : NfcAdapter
     }
 
 
-    public string ReadTextBlock()
+    public string StartNfcOperations()
     {
         if (!_readerSelected)
             return string.Empty;
@@ -113,7 +113,7 @@ internal class AddressSource : NfcAdapter
         return stringBuilder.ToString();
     }
 
-    public NfcResult GetResultCode()
+    public NfcResult EnableRf()
     {
         return _readerSelected ? NfcNative.ResetDevice() : NfcResult.CommunicationError;
     }
@@ -179,23 +179,25 @@ internal class AddressSource : NfcAdapter
         return result.ToResultValue();
     }
 
-    public void SelectReader(NfcReader reader)
+    public void ConnectToReader(NfcReader reader)
     {
         NfcNative.ChangeReader(reader.UniqueId, reader.ReaderName);
-        // Until this runs, every member except SetOdmId returns its fallback value without calling
+        // Until this runs, every member except ToggleMultioneFieldUsage returns its fallback value without calling
         // into the native layer.
         _readerSelected = true;
     }
 
-    public void SetOdmId(int odmId)
+    public void ToggleMultioneFieldUsage(int odmId)
     {
         NfcNative.SetOdmId(odmId);
     }
 
-    public void ResetReader()
+    public bool Disconnect()
     {
-        if (_readerSelected)
-            NfcNative.SetReaderToNull();
+        if (!_readerSelected)
+            return false;
+        NfcNative.SetReaderToNull();
+        return true;
     }
 
     #endregion
@@ -237,7 +239,7 @@ internal static class MemoryBankIo
     /// <summary>
     /// Convert a ResultValue to Result
     /// </summary>
-    internal static Result ToCommResult(this ResultValue value)
+    internal static Result ConvertResult(this ResultValue value)
     {
         switch (value)
         {
@@ -291,9 +293,9 @@ internal static class MemoryBankIo
 
         if ((byteIndexInBlock + numberOfBytes > BYTES_PER_RF_BLOCK))
         {
-            // Example: byte index 3 with 2 bytes spans 5 bytes, so 1 + 5 / 4 = 2 blocks. Index 3
-            // with 1 byte fits in the single starting block.
-            blocksToWrite += (numberOfBytes + byteIndexInBlock) / BYTES_PER_RF_BLOCK;
+            // Example: byte index 3 with 2 bytes spans 5 bytes, so 1 + 4 / 4 = 2 blocks; index 0
+            // with 8 bytes spans exactly 2 blocks. Index 3 with 1 byte fits in the starting block.
+            blocksToWrite += (numberOfBytes + byteIndexInBlock - 1) / BYTES_PER_RF_BLOCK;
         }
 
         return blocksToWrite;

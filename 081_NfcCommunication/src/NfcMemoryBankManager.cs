@@ -42,6 +42,13 @@ class NfcMemoryBankManager : INfcMemoryManager
     private ResponseProcessor _nfcMemoryBankHandler;
     public event EventHandler<StatusEventArgs> ReadOwpCapabilitiesDone;
 
+    internal NfcMemoryBankManager(NfcAdapter adapter)
+    {
+        _adapter = adapter;
+        _modifiedMemoryBanksInThisWriteSession = new HashSet<ushort>();
+        _multioneDirtyBytesModifiedMemoryBanksInThisWriteSession = new HashSet<ushort>();
+    }
+
     public void InitializeCommunication()
     {
         _multioneDirtyBytesModifiedMemoryBanksInThisWriteSession.Clear();
@@ -70,7 +77,7 @@ class NfcMemoryBankManager : INfcMemoryManager
             var data = new byte[32];
             // Sector 1 starts at block 32, so header byte n lies in block 32 + n / 4, e.g. byte
             // 122 is in block 62.
-            var result = _adapter.ReadData((byte)(i + RF_BLOCK_ADDRESS_SECTOR_1), out data);
+            var result = _adapter.ReadBlock(i + RF_BLOCK_ADDRESS_SECTOR_1, out data);
             if (result != ResultValue.Success)
                 return null;
 
@@ -250,13 +257,13 @@ class NfcMemoryBankManager : INfcMemoryManager
                 throw new NotSupportedException();
         }
 
-        _nfcMemoryBankHandler = parser.SetVariables(_adapter, receivedData, maxNumberOfMemorybanksSector1);
+        _nfcMemoryBankHandler = parser.Parse(_adapter, receivedData, maxNumberOfMemorybanksSector1);
     }
 
     private byte[] ReadRawData(int addressToRead, int numberOfBytesToRead)
     {
-        var actualStartAddress = MemoryBankIo.GetStartBlock(addressToRead, out var offsetInBlock);
-        var numberOfRfBlocks = MemoryBankIo.GetBlockCount(offsetInBlock, numberOfBytesToRead);
+        var actualStartAddress = MemoryBankIo.SplitBlockAddress(addressToRead, out var offsetInBlock);
+        var numberOfRfBlocks = MemoryBankIo.ComputeBlockIndex(offsetInBlock, numberOfBytesToRead);
         var result = MemoryBankIo.ReadBlocks(actualStartAddress, numberOfRfBlocks, out var dataFromRfTag, _adapter);
         if (result)
             return dataFromRfTag.Skip(offsetInBlock).Take(numberOfBytesToRead).ToArray();

@@ -235,11 +235,11 @@ internal abstract partial class ResponseProcessor
         // Device memory is block addressed: the device address is split into a block number and a
         // byte offset in that block, and the read length is widened so the requested bytes fit
         // after the offset.
-        var blockAddress = MemoryBankIo.GetCommandStructure(deviceAddress, out offset);
-        var length = MemoryBankIo.SendLength(offset, numberOfBytes);
+        var blockAddress = MemoryBankIo.SplitBlockAddress(deviceAddress, out offset);
+        var length = MemoryBankIo.ComputeBlockIndex(offset, numberOfBytes);
 
         byte[] data;
-        if (!MemoryBankIo.ReadHelper(blockAddress, length, out data, this._adapter))
+        if (!MemoryBankIo.ReadBlocks(blockAddress, length, out data, this._adapter))
         {
             return new CommunicationResult(ResultValue.Failure, new byte[numberOfBytes]);
         }
@@ -299,17 +299,17 @@ internal abstract partial class ResponseProcessor
         deviceAddress += actualAddress;
 
         int offset;
-        var blockAddress = MemoryBankIo.GetCommandStructure(deviceAddress, out offset);
-        var length = MemoryBankIo.SendLength(offset, data.Length);
+        var blockAddress = MemoryBankIo.SplitBlockAddress(deviceAddress, out offset);
+        var length = MemoryBankIo.ComputeBlockIndex(offset, data.Length);
 
         byte[] blockData;
         // Read modify write: whole blocks are read, the new bytes placed at the offset, and the
         // blocks written back so neighbouring bytes in the same block are kept.
-        var success = MemoryBankIo.ReadHelper(blockAddress, length, out blockData, this._adapter);
+        var success = MemoryBankIo.ReadBlocks(blockAddress, length, out blockData, this._adapter);
         if (success)
         {
             Array.Copy(data, 0, blockData, offset, data.Length);
-            success = MemoryBankIo.WriteHelper(blockAddress, length, blockData, this._adapter);
+            success = MemoryBankIo.WriteBlocks(blockAddress, length, blockData, this._adapter);
         }
 
         // The returned payload is the full block buffer, not only the written bytes; it is null if
@@ -500,14 +500,14 @@ internal abstract partial class ResponseProcessor
 
         // The cached block is written first and then read back, so the cache and the device agree
         // only after a matching read.
-        if (!MemoryBankIo.WriteHelper(MO_DIRTY_BYTES_BLOCK_ADDRESS, 1, dirtyBytes, this._adapter))
+        if (!MemoryBankIo.WriteBlocks(MO_DIRTY_BYTES_BLOCK_ADDRESS, 1, dirtyBytes, this._adapter))
         {
             return new CommunicationResult(ResultValue.Failure, null);
         }
 
         // Block length 1 here means one block at address 63, which holds the whole dirty byte
         // array.
-        if (!MemoryBankIo.ReadHelper(MO_DIRTY_BYTES_BLOCK_ADDRESS, 1, out result, this._adapter))
+        if (!MemoryBankIo.ReadBlocks(MO_DIRTY_BYTES_BLOCK_ADDRESS, 1, out result, this._adapter))
         {
             return new CommunicationResult(ResultValue.Failure, null);
         }

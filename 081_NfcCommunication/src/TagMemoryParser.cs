@@ -23,6 +23,15 @@ internal abstract class TagMemoryParser
 
     protected const int MO_DIRTY_BYTES_SECTOR_1_START = 124;
     protected const int MO_DIRTY_BYTES_LENGTH_SECTOR_1 = 4;
+
+    // Keys of the record field offsets in the hidden ResourceLoader table.
+    protected const int MEMORYBANKMAJORVERSION_OFFSET_V1 = 14;
+    protected const int MEMORYBANKMINORVERSION_OFFSET_V1 = 15;
+    protected const int MEMORYBANKID_OFFSET_V2 = 17;
+    protected const int MEMORYBANKADDR_OFFSET_V2 = 18;
+    protected const int MEMORYBANKMAJORVERSION_OFFSET_V2 = 19;
+    protected const int MEMORYBANKMINORVERSION_OFFSET_V2 = 22;
+    protected const int MEMORYBANK_PROPERTIES_OFFSET_V5 = 27;
     #endregion
 
 
@@ -35,13 +44,13 @@ internal abstract class TagMemoryParser
     #endregion
 
     #region Abstract Methods
-    protected abstract void ValidateHeaderVersion();
+    protected abstract void CreateState();
 
     protected abstract void ParseExtendedFlags(Byte[] receivedData);
 
-    protected abstract void BlockCopyOfHeaderV2(Byte[] receivedData);
+    protected abstract void ParseHeader(Byte[] receivedData);
 
-    protected abstract Byte[] MepThisDataBlock(Byte[] receivedData);
+    protected abstract Byte[] RemoveGraphicalEvaluationPadding(Byte[] receivedData);
 
     protected abstract void ParseRecords(Byte[] receivedData);
 
@@ -117,7 +126,7 @@ internal abstract class TagMemoryParser
         byte[] parsedData = null;
         int headerLength = 0;
 
-        ValidateHeaderVersion();
+        CreateState();
 
         ParseExtendedFlags(receivedData);
 
@@ -128,7 +137,7 @@ internal abstract class TagMemoryParser
             throw new NotSupportedException(String.Format(NfcCommunication.Strings.NetnetProtocolNotSupported));
         }
 
-        BlockCopyOfHeaderV2(receivedData);
+        ParseHeader(receivedData);
 
         // This rejects a header that claims more banks than the configured MaxSectors, before that
         // count is used to size any buffer.
@@ -152,7 +161,7 @@ internal abstract class TagMemoryParser
         {
             // Copying starts one byte in, at HEADER_START_LOC, so the checksum byte at offset 0 is
             // left out of the data it verifies.
-            Buffer.BlockCopy(MepThisDataBlock(parsedData), HEADER_START_LOC, parsedDataCopy, CRC_START_LOC, headerLength);
+            Buffer.BlockCopy(RemoveGraphicalEvaluationPadding(parsedData), HEADER_START_LOC, parsedDataCopy, CRC_START_LOC, headerLength);
         }
         catch (ArgumentOutOfRangeException)
         {

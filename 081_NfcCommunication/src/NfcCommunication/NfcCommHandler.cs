@@ -1,5 +1,6 @@
 using CommLayerInterface;
 using DatabaseHandler;
+using DeviceLayerInterface.Hardware;
 using NetworkLayout;
 using NfcCommunication.NfcInterop;
 using System;
@@ -474,8 +475,8 @@ namespace NfcCommunication
     {
       if (eventArgs.Result)
       {
-        // The handler is added again on every successful initialization and never removed here, so
-        // repeated sessions can raise CommInitializationDone more than once per read.
+        // Removed first, so each successful initialization raises CommInitializationDone once.
+        this._memoryManager.ReadOwpCapabilitiesDone -= new EventHandler<StatusEventArgs>(this.OnConnectionInit);
         this._memoryManager.ReadOwpCapabilitiesDone += new EventHandler<StatusEventArgs>(this.OnConnectionInit);
         this._memoryManager.ReadOwpCapabilities(node, status);
       }

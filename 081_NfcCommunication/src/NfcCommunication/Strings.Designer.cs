@@ -190,5 +190,77 @@ namespace NfcCommunication {
                 return ResourceManager.GetString(ResourceStrings.LookupString(33793), resourceCulture);
             }
         }
+        
+        internal static string NetnetProtocolNotSupported {
+            get {
+                return ResourceManager.GetString("NetnetProtocolNotSupported", resourceCulture);
+            }
+        }
+        
+        internal static string NfcHeaderMoLengthExceedsLocalMaximum {
+            get {
+                return ResourceManager.GetString("NfcHeaderMoLengthExceedsLocalMaximum", resourceCulture);
+            }
+        }
+        
+        internal static string NtnCannotProcessNfcData {
+            get {
+                return ResourceManager.GetString("NtnCannotProcessNfcData", resourceCulture);
+            }
+        }
+        
+        internal static string NfcCrcNotValid {
+            get {
+                return ResourceManager.GetString("NfcCrcNotValid", resourceCulture);
+            }
+        }
+        
+        internal static string addressNotSupportFormat {
+            get {
+                return ResourceManager.GetString("addressNotSupportFormat", resourceCulture);
+            }
+        }
+        
+        internal static string OemDebugApplicationAlias {
+            get {
+                return ResourceManager.GetString("OemDebugApplicationAlias", resourceCulture);
+            }
+        }
+        
+        internal static string OemDebugApplication {
+            get {
+                return ResourceManager.GetString("OemDebugApplication", resourceCulture);
+            }
+        }
+        
+        internal static string OemApplication {
+            get {
+                return ResourceManager.GetString("OemApplication", resourceCulture);
+            }
+        }
+        
+        internal static string SearchModeApplication {
+            get {
+                return ResourceManager.GetString("SearchModeApplication", resourceCulture);
+            }
+        }
+        
+        internal static string ApplicationSuffix {
+            get {
+                return ResourceManager.GetString("ApplicationSuffix", resourceCulture);
+            }
+        }
+        
+        internal static string ResetTagHeader {
+            get {
+                return ResourceManager.GetString("ResetTagHeader", resourceCulture);
+            }
+        }
+        
+        internal static string ResetTagText {
+            get {
+                return ResourceManager.GetString("ResetTagText", resourceCulture);
+            }
+        }
     }
 }
