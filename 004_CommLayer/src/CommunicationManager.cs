@@ -538,6 +538,9 @@ namespace CommLayer
                 case NetworkLayout.ProtocolType.DMX:
                     type = CommType.DmxUsb;
                     break;
+                case NetworkLayout.ProtocolType.Nfc:
+                    type = CommType.Nfc;
+                    break;
                 case NetworkLayout.ProtocolType.KnxTp:
                     type = CommType.KnxUsb;
                     break;

@@ -1,6 +1,7 @@
 using System;
 using System.Linq;
 using Utility;
+using String = System.String;
 
 /// <summary>
 /// Represent a faceplate tag record data from a connected tag.

@@ -32,7 +32,15 @@ namespace Utility.IO
 
         public Boolean IsConnected()
         {
-            return ThisUSBDeviceIsConnected();
+            // Where WMI is not implemented (Mono) the device cannot be found, so it counts as absent.
+            try
+            {
+                return ThisUSBDeviceIsConnected();
+            }
+            catch (NotImplementedException)
+            {
+                return false;
+            }
         }
 
         private void Device_NotifyEvent(object sender, DeviceNotifyEventArgs e)

@@ -186,7 +186,7 @@ namespace NfcCommunication
       // COMM_SIO_ERROR so the loop body runs at least once.
       while (message.Result == Result.COMM_SIO_ERROR && stopwatch.ElapsedMilliseconds < MAX_RETRY_TIMEOUT_IN_MS)
       {
-        if (message.Type == CommunicationMessage.MessageType.READ)
+        if (message.Type == MessageType.READ)
         {
           CommunicationResult result = this._memoryManager.ReadMemoryBank(message.Node, message.DC, message.Addr, message.NrOfBytes);
           message.Data = result.Data;
@@ -196,7 +196,7 @@ namespace NfcCommunication
         {
           // Message types other than READ and WRITE throw here, before anything is queued or
           // MessageReceivedEvent is raised.
-          if (message.Type != CommunicationMessage.MessageType.WRITE)
+          if (message.Type != MessageType.WRITE)
             throw new NotImplementedException("NotSupportedMessage");
           CommunicationResult communicationResult = this._memoryManager.WriteMemoryBank(message.Node, message.DC, message.Addr, message.Data);
           message.Result = MemoryBankIo.ConvertResult(communicationResult.Result);
