@@ -182,8 +182,8 @@ internal class AddressSource : NfcAdapter
     public void ConnectToReader(NfcReader reader)
     {
         NfcNative.ChangeReader(reader.UniqueId, reader.ReaderName);
-        // Until this runs, every member except ToggleMultioneFieldUsage returns its fallback value without calling
-        // into the native layer.
+        // Until this runs, every member except ToggleMultioneFieldUsage returns its fallback value
+        // without calling into the native layer.
         _readerSelected = true;
     }
 
