@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
+using System.Linq;
 using CommLayerInterface;
 using FeatureGenerics.Interfaces;
 using FeatureGenerics.Scripts;
@@ -142,6 +144,23 @@ namespace FeatureGenerics.DataHandler
             // Runs outside the lock and only after the name is recorded, so the item already shows
             // as pending when the work starts or its completion arrives.
             functionToExecute();
+        }
+
+        /// <summary>
+        /// One line per item of the data, with the item's values, for the details of an error.
+        /// </summary>
+        protected static string GetStringWithFeatureDataKeyValuePairs(FeatureData data)
+        {
+            return string.Join(Environment.NewLine, data.ItemData.Select(item => item.Key + ": " +
+                string.Join(", ", item.Value.FeatureData?.Rows.Cast<DataRow>().SelectMany(row => row.ItemArray) ?? Enumerable.Empty<object>())));
+        }
+
+        /// <summary>
+        /// One line per parameter of the model, with its value, for the details of an error.
+        /// </summary>
+        protected static string GetStringWithInstanceValuePairs(FeatureViewModel model)
+        {
+            return string.Join(Environment.NewLine, model.Parameters.Select(parameter => parameter.Key + ": " + parameter.Value));
         }
 
         protected virtual List<ushort> UsedMemoryBanks()
