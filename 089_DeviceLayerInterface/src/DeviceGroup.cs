@@ -1,0 +1,10 @@
+namespace DeviceLayerInterface
+{
+    /// <summary>
+    /// Device groups named in the settings database.
+    /// </summary>
+    public enum DeviceGroup
+    {
+        DLIncompatible
+    }
+}

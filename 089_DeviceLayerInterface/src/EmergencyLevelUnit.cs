@@ -1,0 +1,9 @@
+namespace DeviceLayerInterface
+{
+    /// <summary>
+    /// The unit of an emergency light level, given by number.
+    /// </summary>
+    public enum EmergencyLevelUnit
+    {
+    }
+}

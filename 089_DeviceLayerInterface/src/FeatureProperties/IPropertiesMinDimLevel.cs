@@ -1,0 +1,10 @@
+namespace DeviceLayerInterface.FeatureProperties
+{
+    /// <summary>
+    /// The device properties the MinDimLevel feature reads.
+    /// </summary>
+    public interface IPropertiesMinDimLevel
+    {
+        int? MinimumDimLevel { get; }
+    }
+}
