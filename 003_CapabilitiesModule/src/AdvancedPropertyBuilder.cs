@@ -8,12 +8,12 @@ internal class AdvancedPropertyBuilder : ExtendedPropertyBuilder
 	protected override void AddDictionaryProperties(List<BankEntry> propertyData)
 	{
 		BitFieldRegister register = new BitFieldRegister(ValueTable.qb(43));
-		register.vg.Add(ValueTable.qb(2), (ConfigParameter)ValueTable.qb(35));
-		register.vg.Add(ValueTable.qb(5), (ConfigParameter)ValueTable.qb(28));
-		register.vg.Add(ValueTable.qb(0), (ConfigParameter)ValueTable.qb(71));
-		register.vg.Add(ValueTable.qb(14), (ConfigParameter)ValueTable.qb(26));
-		register.vg.Add(ValueTable.qb(10), (ConfigParameter)ValueTable.qb(27));
-		register.vg.Add(ValueTable.qb(7), (ConfigParameter)ValueTable.qb(51));
+		register.IndexMap.Add(ValueTable.qb(2), (ConfigParameter)ValueTable.qb(35));
+		register.IndexMap.Add(ValueTable.qb(5), (ConfigParameter)ValueTable.qb(28));
+		register.IndexMap.Add(ValueTable.qb(0), (ConfigParameter)ValueTable.qb(71));
+		register.IndexMap.Add(ValueTable.qb(14), (ConfigParameter)ValueTable.qb(26));
+		register.IndexMap.Add(ValueTable.qb(10), (ConfigParameter)ValueTable.qb(27));
+		register.IndexMap.Add(ValueTable.qb(7), (ConfigParameter)ValueTable.qb(51));
 		propertyData.Add(register);
 	}
 
@@ -33,9 +33,9 @@ internal class AdvancedPropertyBuilder : ExtendedPropertyBuilder
 	protected override void AddLegacyProperties(List<BankEntry> propertyData)
 	{
 		BitFieldRegister register = new BitFieldRegister(ValueTable.qb(15));
-		register.vg.Add(ValueTable.qb(2), (ConfigParameter)ValueTable.qb(53));
-		register.vg.Add(ValueTable.qb(5), (ConfigParameter)ValueTable.qb(48));
-		register.vg.Add(ValueTable.qb(0), (ConfigParameter)ValueTable.qb(36));
+		register.IndexMap.Add(ValueTable.qb(2), (ConfigParameter)ValueTable.qb(53));
+		register.IndexMap.Add(ValueTable.qb(5), (ConfigParameter)ValueTable.qb(48));
+		register.IndexMap.Add(ValueTable.qb(0), (ConfigParameter)ValueTable.qb(36));
 		propertyData.Add(register);
 	}
 }

@@ -24,7 +24,7 @@ internal class BasicCapabilityBuilder : CapabilityProviderBase
         // Key ValueTable.Get(10) with the single value ValueTable.Get(74).
         capabilityBytes.Add(new CapabilityEntry(ValueTable.Get(10))
         {
-            CapabilityValueBytes = new List<Capability>
+            Capabilities = new List<Capability>
             {
                 (Capability)ValueTable.Get(74)
             }

@@ -12,7 +12,7 @@ internal static class MemoryBankFactories
     /// </summary>
     internal static List<CapabilityEntry> BuildNodeEntries(CapabilityKey memoryBank, int version)
     {
-        ushort dcId = memoryBank.DcId;
+        ushort dcId = memoryBank.Address;
 
         // The ids here and in BuildBankEntries are matched one by one, so at most one branch
         // applies.
@@ -96,7 +96,7 @@ internal static class MemoryBankFactories
     /// </summary>
     internal static List<BankEntry> BuildBankEntries(CapabilityKey memoryBank, int version)
     {
-        ushort dcId = memoryBank.DcId;
+        ushort dcId = memoryBank.Address;
 
         if (dcId == ValueTable.Get(108))
         {

@@ -58,7 +58,7 @@ internal class MemoryBankVersionReader
 
         #region Query Device Type
         List<FixtureFeatures> types = new List<FixtureFeatures>() { (FixtureFeatures)ValueTable.Get(44) };
-        ProtocolKinds targetNodeType = DeviceTypeRegistry.Lookup(_node.Type);
+        ProtocolKinds targetNodeType = DeviceTypeRegistry.ToProtocolMode(_node.Type);
         // A plain node keeps the single default feature above; a device node replaces it with one
         // feature per device type it is made of.
         NetworkLayout.DeviceNode deviceNode = _node as NetworkLayout.DeviceNode;     // If current node is a device node
@@ -71,7 +71,7 @@ internal class MemoryBankVersionReader
 
             foreach (NetworkLayout.DeviceType type in deviceNode.DeviceType)
             {
-                types.Add(DeviceTypeRegistry.Lookup(type));
+                types.Add(DeviceTypeRegistry.ToDeviceClass(type));
             }
         }
 
@@ -81,13 +81,13 @@ internal class MemoryBankVersionReader
         #region Find memory banks we are interested in based in target node type and device types
         _keysToRead.Clear();
         // A bank is queued only if it matches both the device types and the target node type.
-        foreach (CapabilityKey bank in AccessLevelKeys.ForMode(mode))
+        foreach (CapabilityKey bank in AccessLevelKeys.CommandsFor(mode))
         {
             if (bank.Supports(types))
             {
                 if (bank.Supports(targetNodeType))
                 {
-                    _keysToRead.Enqueue(new CommunicationMessage() { Node = _node, DC = bank.DcId });
+                    _keysToRead.Enqueue(new CommunicationMessage() { Node = _node, DC = bank.Address });
                 }
             }
         }
@@ -158,98 +158,98 @@ internal class MemoryBankVersionReader
                 CapabilityKey key;
 
                 // The data container id is mapped back to its memory bank key; any id not listed
-                // here is stored under KeyI.
+                // here is stored under CommandProfile09.
                 if (dc == ValueTable.Get(109))
                 {
-                    key = AccessLevelKeys.KeyK;
+                    key = AccessLevelKeys.CommandProfile11;
                 }
                 else if (dc == ValueTable.Get(110))
                 {
-                    key = AccessLevelKeys.KeyL;
+                    key = AccessLevelKeys.CommandProfile12;
                 }
                 else if (dc == ValueTable.Get(108))
                 {
-                    key = AccessLevelKeys.KeyA;
+                    key = AccessLevelKeys.CommandProfile01;
                 }
                 else if (dc == ValueTable.Get(135))
                 {
-                    key = AccessLevelKeys.KeyB;
+                    key = AccessLevelKeys.CommandProfile02;
                 }
                 else if (dc == ValueTable.Get(136))
                 {
-                    key = AccessLevelKeys.KeyC;
+                    key = AccessLevelKeys.CommandProfile03;
                 }
                 else if (dc == ValueTable.Get(111))
                 {
-                    key = AccessLevelKeys.KeyD;
+                    key = AccessLevelKeys.CommandProfile04;
                 }
                 else if (dc == ValueTable.Get(137))
                 {
-                    key = AccessLevelKeys.KeyJ;
+                    key = AccessLevelKeys.CommandProfile10;
                 }
                 else if (dc == ValueTable.Get(134))
                 {
-                    key = AccessLevelKeys.KeyM;
+                    key = AccessLevelKeys.CommandProfile13;
                 }
                 else if (dc == ValueTable.Get(132))
                 {
-                    key = AccessLevelKeys.KeyN;
+                    key = AccessLevelKeys.CommandProfile14;
                 }
                 else if (dc == ValueTable.Get(139))
                 {
-                    key = AccessLevelKeys.KeyO;
+                    key = AccessLevelKeys.CommandProfile15;
                 }
                 else if (dc == ValueTable.Get(112))
                 {
-                    key = AccessLevelKeys.KeyT;
+                    key = AccessLevelKeys.CommandProfile20;
                 }
                 else if (dc == ValueTable.Get(140))
                 {
-                    key = AccessLevelKeys.KeyU;
+                    key = AccessLevelKeys.CommandProfile21;
                 }
                 else if (dc == ValueTable.Get(107))
                 {
-                    key = AccessLevelKeys.KeyV;
+                    key = AccessLevelKeys.CommandProfile22;
                 }
                 else if (dc == ValueTable.Get(138))
                 {
-                    key = AccessLevelKeys.KeyW;
+                    key = AccessLevelKeys.CommandProfile23;
                 }
                 else if (dc == ValueTable.Get(113))
                 {
-                    key = AccessLevelKeys.KeyP;
+                    key = AccessLevelKeys.CommandProfile16;
                 }
                 else if (dc == ValueTable.Get(141))
                 {
-                    key = AccessLevelKeys.KeyQ;
+                    key = AccessLevelKeys.CommandProfile17;
                 }
                 else if (dc == ValueTable.Get(133))
                 {
-                    key = AccessLevelKeys.KeyR;
+                    key = AccessLevelKeys.CommandProfile18;
                 }
                 else if (dc == ValueTable.Get(114))
                 {
-                    key = AccessLevelKeys.KeyS;
+                    key = AccessLevelKeys.CommandProfile19;
                 }
                 else if (dc == ValueTable.Get(13))
                 {
-                    key = AccessLevelKeys.KeyF;
+                    key = AccessLevelKeys.CommandProfile06;
                 }
                 else if (dc == ValueTable.Get(115))
                 {
-                    key = AccessLevelKeys.KeyG;
+                    key = AccessLevelKeys.CommandProfile07;
                 }
                 else if (dc == ValueTable.Get(116))
                 {
-                    key = AccessLevelKeys.KeyH;
+                    key = AccessLevelKeys.CommandProfile08;
                 }
                 else
                 {
-                    key = AccessLevelKeys.KeyI;
+                    key = AccessLevelKeys.CommandProfile09;
                 }
 
                 // Add throws if the same key arrives twice, for example when two unlisted ids both
-                // fall through to KeyI.
+                // fall through to CommandProfile09.
                 MemoryBankVersions.Add(key, (int)message.Data[ValueTable.Get(2)]);
             }
 

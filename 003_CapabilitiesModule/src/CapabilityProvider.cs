@@ -22,7 +22,7 @@ internal class CapabilityProvider : CapabilityProviderBase
 	{
 		CapabilityEntry item = new CapabilityEntry(ValueTable.qb(29))
 		{
-			tk = new List<Capability>
+			Capabilities = new List<Capability>
 			{
 				(Capability)ValueTable.qb(55),
 				(Capability)ValueTable.qb(70),
@@ -40,7 +40,7 @@ internal class CapabilityProvider : CapabilityProviderBase
 		// repeats stay in the entry.
 		CapabilityEntry item = new CapabilityEntry(ValueTable.qb(4))
 		{
-			tk = new List<Capability>
+			Capabilities = new List<Capability>
 			{
 				(Capability)ValueTable.qb(5),
 				(Capability)ValueTable.qb(2),

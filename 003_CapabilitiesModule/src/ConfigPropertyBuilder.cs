@@ -12,13 +12,13 @@ internal class ConfigPropertyBuilder : TrailingPropertyBuilder
 	protected override void AddDictionaryProperties(List<BankEntry> propertyData)
 	{
 		BitFieldRegister register = new BitFieldRegister(ValueTable.qb(43));
-		register.vg.Add(ValueTable.qb(2), (ConfigParameter)ValueTable.qb(35));
-		register.vg.Add(ValueTable.qb(5), (ConfigParameter)ValueTable.qb(28));
-		register.vg.Add(ValueTable.qb(0), (ConfigParameter)ValueTable.qb(71));
-		register.vg.Add(ValueTable.qb(14), (ConfigParameter)ValueTable.qb(26));
-		register.vg.Add(ValueTable.qb(10), (ConfigParameter)ValueTable.qb(27));
-		register.vg.Add(ValueTable.qb(7), (ConfigParameter)ValueTable.qb(51));
-		register.vg.Add(ValueTable.qb(29), (ConfigParameter)ValueTable.qb(34));
+		register.IndexMap.Add(ValueTable.qb(2), (ConfigParameter)ValueTable.qb(35));
+		register.IndexMap.Add(ValueTable.qb(5), (ConfigParameter)ValueTable.qb(28));
+		register.IndexMap.Add(ValueTable.qb(0), (ConfigParameter)ValueTable.qb(71));
+		register.IndexMap.Add(ValueTable.qb(14), (ConfigParameter)ValueTable.qb(26));
+		register.IndexMap.Add(ValueTable.qb(10), (ConfigParameter)ValueTable.qb(27));
+		register.IndexMap.Add(ValueTable.qb(7), (ConfigParameter)ValueTable.qb(51));
+		register.IndexMap.Add(ValueTable.qb(29), (ConfigParameter)ValueTable.qb(34));
 		propertyData.Add(register);
 	}
 }

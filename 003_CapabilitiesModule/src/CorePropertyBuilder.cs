@@ -27,12 +27,12 @@ internal class CorePropertyBuilder : ConfigPropertyBuilder
 	protected override void AddLegacyProperties(List<BankEntry> propertyData)
 	{
 		BitFieldRegister register = new BitFieldRegister(ValueTable.qb(15));
-		register.vg.Add(ValueTable.qb(2), (ConfigParameter)ValueTable.qb(53));
-		register.vg.Add(ValueTable.qb(5), (ConfigParameter)ValueTable.qb(48));
-		register.vg.Add(ValueTable.qb(0), (ConfigParameter)ValueTable.qb(36));
-		register.vg.Add(ValueTable.qb(14), (ConfigParameter)ValueTable.qb(37));
-		register.vg.Add(ValueTable.qb(10), (ConfigParameter)ValueTable.qb(39));
-		register.vg.Add(ValueTable.qb(7), (ConfigParameter)ValueTable.qb(38));
+		register.IndexMap.Add(ValueTable.qb(2), (ConfigParameter)ValueTable.qb(53));
+		register.IndexMap.Add(ValueTable.qb(5), (ConfigParameter)ValueTable.qb(48));
+		register.IndexMap.Add(ValueTable.qb(0), (ConfigParameter)ValueTable.qb(36));
+		register.IndexMap.Add(ValueTable.qb(14), (ConfigParameter)ValueTable.qb(37));
+		register.IndexMap.Add(ValueTable.qb(10), (ConfigParameter)ValueTable.qb(39));
+		register.IndexMap.Add(ValueTable.qb(7), (ConfigParameter)ValueTable.qb(38));
 		propertyData.Add(register);
 	}
 
@@ -42,14 +42,14 @@ internal class CorePropertyBuilder : ConfigPropertyBuilder
 	protected void AddCoreProperties(List<BankEntry> propertyData)
 	{
 		BitFieldRegister register = new BitFieldRegister(ValueTable.qb(43));
-		register.vg.Add(ValueTable.qb(2), (ConfigParameter)ValueTable.qb(35));
-		register.vg.Add(ValueTable.qb(5), (ConfigParameter)ValueTable.qb(28));
-		register.vg.Add(ValueTable.qb(0), (ConfigParameter)ValueTable.qb(71));
-		register.vg.Add(ValueTable.qb(14), (ConfigParameter)ValueTable.qb(26));
-		register.vg.Add(ValueTable.qb(10), (ConfigParameter)ValueTable.qb(27));
-		register.vg.Add(ValueTable.qb(7), (ConfigParameter)ValueTable.qb(51));
-		register.vg.Add(ValueTable.qb(29), (ConfigParameter)ValueTable.qb(34));
-		register.vg.Add(ValueTable.qb(4), (ConfigParameter)ValueTable.qb(32));
+		register.IndexMap.Add(ValueTable.qb(2), (ConfigParameter)ValueTable.qb(35));
+		register.IndexMap.Add(ValueTable.qb(5), (ConfigParameter)ValueTable.qb(28));
+		register.IndexMap.Add(ValueTable.qb(0), (ConfigParameter)ValueTable.qb(71));
+		register.IndexMap.Add(ValueTable.qb(14), (ConfigParameter)ValueTable.qb(26));
+		register.IndexMap.Add(ValueTable.qb(10), (ConfigParameter)ValueTable.qb(27));
+		register.IndexMap.Add(ValueTable.qb(7), (ConfigParameter)ValueTable.qb(51));
+		register.IndexMap.Add(ValueTable.qb(29), (ConfigParameter)ValueTable.qb(34));
+		register.IndexMap.Add(ValueTable.qb(4), (ConfigParameter)ValueTable.qb(32));
 		propertyData.Add(register);
 	}
 
@@ -60,8 +60,8 @@ internal class CorePropertyBuilder : ConfigPropertyBuilder
 	private void AddCoreRegister(List<BankEntry> propertyData)
 	{
 		BitFieldRegister register = new BitFieldRegister(ValueTable.qb(85));
-		register.vg.Add(ValueTable.qb(2), (ConfigParameter)ValueTable.qb(49));
-		register.vg.Add(ValueTable.qb(5), (ConfigParameter)ValueTable.qb(54));
+		register.IndexMap.Add(ValueTable.qb(2), (ConfigParameter)ValueTable.qb(49));
+		register.IndexMap.Add(ValueTable.qb(5), (ConfigParameter)ValueTable.qb(54));
 		propertyData.Add(register);
 	}
 }

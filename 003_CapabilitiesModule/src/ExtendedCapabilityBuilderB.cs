@@ -12,7 +12,7 @@ internal class ExtendedCapabilityBuilderB : ExtendedCapabilityBuilderA
         // before the last one.
         capabilityBytes.Add(new CapabilityEntry(ValueTable.Get(10))
         {
-            CapabilityValueBytes = new List<Capability>
+            Capabilities = new List<Capability>
             {
                 (Capability)ValueTable.Get(2),
                 (Capability)ValueTable.Get(2),

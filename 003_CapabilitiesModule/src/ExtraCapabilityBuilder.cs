@@ -24,7 +24,7 @@ internal class ExtraCapabilityBuilder : CapabilityProviderBase
         // The value order here is the order in the returned list.
         capabilityBytes.Add(new CapabilityEntry(ValueTable.Get(10))
         {
-            CapabilityValueBytes = new List<Capability>
+            Capabilities = new List<Capability>
             {
                 (Capability)ValueTable.Get(95),
                 (Capability)ValueTable.Get(19),

@@ -120,21 +120,21 @@ internal class FeatureDeterminer
         // The exposed list holds clones, while the originals go on to feature mapping, so callers
         // who change VersionedSubCapabilities don't affect the results.
         VersionedSubCapabilities = versionedSubCapabilities.Select(cap => (VersionedSubCapability)cap.Clone()).ToList();
-        List<FeatureResult> features = BadgeHelpers.nc(versionedSubCapabilities);
+        List<FeatureResult> features = BadgeHelpers.BuildFeatures(versionedSubCapabilities);
         FeatureResults = features;
         // The wireless check comes first; the mode reader is started at most once even when both
         // mode features are present, and its single result expands both.
         if (FeatureResults.Any(f => f.FeatureSettings.FeatureId == Utility.FeatureSet.ActiLumeWirelessMode.FeatureId + ErrorMessages.py(24721)))
         {
             // If the device uses ActiLume, apply mode logic.
-            _actiLumeModeReader.sy += OnActiLumeModesRead;
-            _actiLumeModeReader.gd();
+            _actiLumeModeReader.ActiLumeModeChanged += OnActiLumeModesRead;
+            _actiLumeModeReader.StartModeRead();
         }
         else if (FeatureResults.Any(f => f.FeatureSettings.FeatureId == Utility.FeatureSet.ActiLumeWiredMode.FeatureId + ErrorMessages.py(24721)))
         {
             // Else if the device uses ActiLume Wired, apply mode logic.
-            _actiLumeModeReader.sy += OnActiLumeModesRead;
-            _actiLumeModeReader.gd();
+            _actiLumeModeReader.ActiLumeModeChanged += OnActiLumeModesRead;
+            _actiLumeModeReader.StartModeRead();
         }
         else
         {
@@ -143,7 +143,7 @@ internal class FeatureDeterminer
     }
     private void OnActiLumeModesRead(object sender, EventArgs eventArgs)
     {
-        _actiLumeModeReader.sy -= OnActiLumeModesRead;
+        _actiLumeModeReader.ActiLumeModeChanged -= OnActiLumeModesRead;
         if (_cancellationToken.IsCancellationRequested)
         {
             RaiseFeaturesChanged();
@@ -168,7 +168,7 @@ internal class FeatureDeterminer
         FeatureResults.Remove(f);
         // With no modes read, the placeholder is removed and nothing is added, so the feature
         // disappears.
-        foreach (var e in _actiLumeModeReader.sx)
+        foreach (var e in _actiLumeModeReader.EnabledModes)
         {
             int i = e;
             FeatureResults.Add(new FeatureResult(new FeatureSettings(featureId, f.FeatureSettings.FeatureVersion, i), f.FeatureScript));

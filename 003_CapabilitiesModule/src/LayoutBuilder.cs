@@ -65,8 +65,8 @@ internal class LayoutBuilder
         var memoryBankMaps = _memoryBanksWithProperties
                                 .Where(
                                     x =>
-                                        x.Key.IsFoundOn(filter.deviceTypes) &&
-                                            x.Key.IsFoundOn(protocol))
+                                        x.Key.Supports(filter.deviceTypes) &&
+                                            x.Key.Supports(protocol))
                                 .ToDictionary(x => x.Key, x => x.Value);
         // With no filter list, the builder's own lists are returned, not copies.
         if (propertiesToFilter == null)

@@ -26,7 +26,7 @@ internal class LegacyCapabilityBuilder : CapabilityProviderBase
         // kept in the list.
         capabilityBytes.Add(new CapabilityEntry(ValueTable.Get(10))
         {
-            CapabilityValueBytes = new List<Capability>
+            Capabilities = new List<Capability>
             {
                 (Capability)ValueTable.Get(101),
                 (Capability)ValueTable.Get(105),

@@ -26,7 +26,7 @@ internal class LegacyCapabilityBuilderBase : CapabilityProviderBase
         // replaces the entry instead of adding to it.
         capabilityBytes.Add(new CapabilityEntry(ValueTable.Get(10))
         {
-            CapabilityValueBytes = new List<Capability>
+            Capabilities = new List<Capability>
             {
                 (Capability)ValueTable.Get(96)
             }

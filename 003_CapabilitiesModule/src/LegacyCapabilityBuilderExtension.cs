@@ -10,7 +10,7 @@ internal class LegacyCapabilityBuilderExtension : LegacyCapabilityBuilderBase
     {
         capabilityBytes.Add(new CapabilityEntry(ValueTable.Get(10))
         {
-            CapabilityValueBytes = new List<Capability>
+            Capabilities = new List<Capability>
             {
                 (Capability)ValueTable.Get(96),
                 (Capability)ValueTable.Get(99)

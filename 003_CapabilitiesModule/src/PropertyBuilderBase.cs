@@ -47,10 +47,10 @@ internal class PropertyBuilderBase : IEntryProvider
 	protected virtual void AddDictionaryProperties(List<BankEntry> propertyData)
 	{
 		BitFieldRegister register = new BitFieldRegister(ValueTable.qb(43));
-		register.vg.Add(ValueTable.qb(2), (ConfigParameter)ValueTable.qb(35));
-		register.vg.Add(ValueTable.qb(5), (ConfigParameter)ValueTable.qb(28));
-		register.vg.Add(ValueTable.qb(0), (ConfigParameter)ValueTable.qb(71));
-		register.vg.Add(ValueTable.qb(14), (ConfigParameter)ValueTable.qb(26));
+		register.IndexMap.Add(ValueTable.qb(2), (ConfigParameter)ValueTable.qb(35));
+		register.IndexMap.Add(ValueTable.qb(5), (ConfigParameter)ValueTable.qb(28));
+		register.IndexMap.Add(ValueTable.qb(0), (ConfigParameter)ValueTable.qb(71));
+		register.IndexMap.Add(ValueTable.qb(14), (ConfigParameter)ValueTable.qb(26));
 		propertyData.Add(register);
 	}
 

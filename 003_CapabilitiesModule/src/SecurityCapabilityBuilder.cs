@@ -49,7 +49,7 @@ internal class SecurityCapabilityBuilder : CapabilityProviderBase, IEntryProvide
         // Register ValueTable.Get(29) has the same key as the secondary capability entry, so the
         // two stay paired.
         var register = new BitFieldRegister(ValueTable.Get(29));
-        register.Fields.Add(ValueTable.Get(14), (ConfigParameter)ValueTable.Get(63));
+        register.IndexMap.Add(ValueTable.Get(14), (ConfigParameter)ValueTable.Get(63));
         propertyData.Add(register);
     }
 
@@ -61,10 +61,10 @@ internal class SecurityCapabilityBuilder : CapabilityProviderBase, IEntryProvide
     {
         // Register ValueTable.Get(84) matches the key of the tertiary capability entry.
         var register = new BitFieldRegister(ValueTable.Get(84));
-        // Each field maps a bit position to a parameter; if Fields is a dictionary, adding the
+        // Each field maps a bit position to a parameter; if IndexMap is a dictionary, adding the
         // same position twice throws.
-        register.Fields.Add(ValueTable.Get(0), (ConfigParameter)ValueTable.Get(75));
-        register.Fields.Add(ValueTable.Get(14), (ConfigParameter)ValueTable.Get(73));
+        register.IndexMap.Add(ValueTable.Get(0), (ConfigParameter)ValueTable.Get(75));
+        register.IndexMap.Add(ValueTable.Get(14), (ConfigParameter)ValueTable.Get(73));
         propertyData.Add(register);
     }
 
@@ -73,7 +73,7 @@ internal class SecurityCapabilityBuilder : CapabilityProviderBase, IEntryProvide
         // Several of these values also appear as parameters in PropertyListBuilder.
         capabilityBytes.Add(new CapabilityEntry(ValueTable.Get(10))
         {
-            CapabilityValueBytes = new List<Capability>
+            Capabilities = new List<Capability>
             {
                 (Capability)ValueTable.Get(16),
                 (Capability)ValueTable.Get(17),
@@ -89,7 +89,7 @@ internal class SecurityCapabilityBuilder : CapabilityProviderBase, IEntryProvide
     {
         capabilityBytes.Add(new CapabilityEntry(ValueTable.Get(29))
         {
-            CapabilityValueBytes = new List<Capability>
+            Capabilities = new List<Capability>
             {
                 (Capability)ValueTable.Get(59)
             }
@@ -104,7 +104,7 @@ internal class SecurityCapabilityBuilder : CapabilityProviderBase, IEntryProvide
     {
         capabilityBytes.Add(new CapabilityEntry(ValueTable.Get(84))
         {
-            CapabilityValueBytes = new List<Capability>
+            Capabilities = new List<Capability>
             {
                 (Capability)ValueTable.Get(58),
                 (Capability)ValueTable.Get(61),

@@ -23,9 +23,9 @@ internal class SecurityCapabilityBuilderExtension : SecurityCapabilityBuilder
         // Keeps the base field at ValueTable.Get(14) and adds two more fields to register
         // ValueTable.Get(29).
         var register = new BitFieldRegister(ValueTable.Get(29));
-        register.Fields.Add(ValueTable.Get(5), (ConfigParameter)ValueTable.Get(20));
-        register.Fields.Add(ValueTable.Get(0), (ConfigParameter)ValueTable.Get(86));
-        register.Fields.Add(ValueTable.Get(14), (ConfigParameter)ValueTable.Get(63));
+        register.IndexMap.Add(ValueTable.Get(5), (ConfigParameter)ValueTable.Get(20));
+        register.IndexMap.Add(ValueTable.Get(0), (ConfigParameter)ValueTable.Get(86));
+        register.IndexMap.Add(ValueTable.Get(14), (ConfigParameter)ValueTable.Get(63));
         propertyData.Add(register);
     }
 
@@ -33,9 +33,9 @@ internal class SecurityCapabilityBuilderExtension : SecurityCapabilityBuilder
     {
         // Register ValueTable.Get(4) matches the key of FillSecurityCapability's entry.
         var register = new BitFieldRegister(ValueTable.Get(4));
-        register.Fields.Add(ValueTable.Get(0), (ConfigParameter)ValueTable.Get(64));
-        register.Fields.Add(ValueTable.Get(14), (ConfigParameter)ValueTable.Get(21));
-        register.Fields.Add(ValueTable.Get(10), (ConfigParameter)ValueTable.Get(24));
+        register.IndexMap.Add(ValueTable.Get(0), (ConfigParameter)ValueTable.Get(64));
+        register.IndexMap.Add(ValueTable.Get(14), (ConfigParameter)ValueTable.Get(21));
+        register.IndexMap.Add(ValueTable.Get(10), (ConfigParameter)ValueTable.Get(24));
         propertyData.Add(register);
     }
 
@@ -45,7 +45,7 @@ internal class SecurityCapabilityBuilderExtension : SecurityCapabilityBuilder
         // appears as a parameter in PropertyListBuilder.
         capabilityBytes.Add(new CapabilityEntry(ValueTable.Get(4))
         {
-            CapabilityValueBytes = new List<Capability>
+            Capabilities = new List<Capability>
             {
                 (Capability)ValueTable.Get(2),
                 (Capability)ValueTable.Get(2),

@@ -23,7 +23,7 @@ internal class SequenceCapabilityBuilder : CapabilityProviderBase
     {
         capabilityBytes.Add(new CapabilityEntry(ValueTable.Get(10))
         {
-            CapabilityValueBytes = new List<Capability>
+            Capabilities = new List<Capability>
             {
                 (Capability)ValueTable.Get(90),
                 (Capability)ValueTable.Get(91),
@@ -36,7 +36,7 @@ internal class SequenceCapabilityBuilder : CapabilityProviderBase
     {
         capabilityBytes.Add(new CapabilityEntry(ValueTable.Get(7))
         {
-            CapabilityValueBytes = new List<Capability>
+            Capabilities = new List<Capability>
             {
                 (Capability)ValueTable.Get(93)
             }

@@ -27,12 +27,12 @@ internal class SpecialPropertyBuilder : CorePropertyBuilder
 	private void AddSpecialRegister(List<BankEntry> propertyData)
 	{
 		BitFieldRegister register = new BitFieldRegister(ValueTable.qb(85));
-		register.vg.Add(ValueTable.qb(2), (ConfigParameter)ValueTable.qb(49));
-		register.vg.Add(ValueTable.qb(5), (ConfigParameter)ValueTable.qb(54));
-		register.vg.Add(ValueTable.qb(0), (ConfigParameter)ValueTable.qb(55));
-		register.vg.Add(ValueTable.qb(14), (ConfigParameter)ValueTable.qb(70));
-		register.vg.Add(ValueTable.qb(10), (ConfigParameter)ValueTable.qb(31));
-		register.vg.Add(ValueTable.qb(7), (ConfigParameter)ValueTable.qb(41));
+		register.IndexMap.Add(ValueTable.qb(2), (ConfigParameter)ValueTable.qb(49));
+		register.IndexMap.Add(ValueTable.qb(5), (ConfigParameter)ValueTable.qb(54));
+		register.IndexMap.Add(ValueTable.qb(0), (ConfigParameter)ValueTable.qb(55));
+		register.IndexMap.Add(ValueTable.qb(14), (ConfigParameter)ValueTable.qb(70));
+		register.IndexMap.Add(ValueTable.qb(10), (ConfigParameter)ValueTable.qb(31));
+		register.IndexMap.Add(ValueTable.qb(7), (ConfigParameter)ValueTable.qb(41));
 		propertyData.Add(register);
 	}
 }

@@ -8,10 +8,10 @@ internal class TrailingPropertyBuilder : AdvancedPropertyBuilder
 	protected override void AddLegacyProperties(List<BankEntry> propertyData)
 	{
 		BitFieldRegister register = new BitFieldRegister(ValueTable.qb(15));
-		register.vg.Add(ValueTable.qb(2), (ConfigParameter)ValueTable.qb(53));
-		register.vg.Add(ValueTable.qb(5), (ConfigParameter)ValueTable.qb(48));
-		register.vg.Add(ValueTable.qb(0), (ConfigParameter)ValueTable.qb(36));
-		register.vg.Add(ValueTable.qb(14), (ConfigParameter)ValueTable.qb(37));
+		register.IndexMap.Add(ValueTable.qb(2), (ConfigParameter)ValueTable.qb(53));
+		register.IndexMap.Add(ValueTable.qb(5), (ConfigParameter)ValueTable.qb(48));
+		register.IndexMap.Add(ValueTable.qb(0), (ConfigParameter)ValueTable.qb(36));
+		register.IndexMap.Add(ValueTable.qb(14), (ConfigParameter)ValueTable.qb(37));
 		propertyData.Add(register);
 	}
 

@@ -140,17 +140,143 @@ internal enum ConfigParameter
     LanralinPwmCurrentPoint3,
     LanralinPwmPulseWidthPoint3,
     LanralinPwmCurrentPoint4,
-    LanralinPwmPulseWidthPoint4
+    LanralinPwmPulseWidthPoint4,
+    /// <summary>
+    /// Parameters the device property reader names that have no name above.
+    /// </summary>
+    LINESWITCH_SHOW_FADE_OPTIONS_P_1B,
+    MAXIMUM_POWER_LEVEL_P_5A,
+    MIN_DIM_LVL_1_TO_10V_MIN_P_0F,
+    SIMPLE_ACCESS_LEVEL_SUPPORTED_P_0A,
+    /// <summary>
+    /// The names the device property reader uses for the parameters above.
+    /// </summary>
+    AMP_DIM_AVAILABLE_P_06 = CisAmpDim,
+    AUTO_RESET_ENERGY_CONSUMED_ENABLED_P_4C = AutoResetEnergyConsumed,
+    BI_MAX_DIM_LEVEL_P_2C = BiMaxDimLevel,
+    BI_MIN_DIM_LEVEL_P_2F = BiMinDimLevel,
+    CCT_MODE_P_2E = CctMode,
+    CCT_PHYSICAL_MAX_P_38 = CctPhysicalMax,
+    CCT_PHYSICAL_MIN_P_17 = CctPhysicalMin,
+    CCT_STEP_SIZE_P_64 = CctStepSize,
+    CCT_TOTAL_LIST_P_39 = CctTotalList,
+    CCT_VALUE_1_P_48 = CctListValue1,
+    CCT_VALUE_2_P_3B = CctListValue2,
+    CCT_VALUE_3_P_3A = CctListValue3,
+    CCT_VALUE_4_P_3C = CctListValue4,
+    CCT_VALUE_5_P_3D = CctListValue5,
+    CCT_VALUE_6_P_41 = CctListValue6,
+    CCT_VALUE_7_P_44 = CctListValue7,
+    CCT_VALUE_8_P_3E = CctListValue8,
+    CCT_VALUE_9_P_16 = CctListValue9,
+    CCT_VALUE_10_P_4A = CctListValue10,
+    CODED_MAINS_AVAILABLE_P_54 = CisCodedMains,
+    DIM_MODULE_PROPERTY_NUMBER_OF_DMX_PERSONALITIES_P_2A = NrOfDmxPersonalities,
+    DIM_START_STOP_DELTA_P_28 = DimStartDimStopMtpDelta,
+    DTL_HIDE_SHUTDOWN_P_58 = DriverTemperatureLimitHideLampOff,
+    DYNADIM_AVAILABLE_P_0E = CisDynadim,
+    DYNADIM_MAX_NUMBER_OF_SCENES_P_1E = DynadimMaxNumerOfScenes,
+    EMERGENCY_ALLOW_DIMMING_AVAILABLE_P_49 = EmergencyAllowDimmingAvailable,
+    EMERGENCY_HAS_ENABLED_P_4B = EmergencyHasEnabled,
+    FACTORY_LOGGING_ENABLED_P_56 = FactoryLogging,
+    FEATURE_SELLING_P_18 = FeatureSelling,
+    FIRMWARE_UPDATE_USING_UU_FILE_ENABLED_P_4E = FirmwareUpdateUsingUuFile,
+    HAS_DIM_TO_OFF_P_20 = OneTo10VoltDimToOff,
+    HAS_LED_LIGHT_ENGINES_P_42 = HasLedLightEngines,
+    HAS_SR_PSU_AUTO_DISABLE_P_46 = SrPsuAutoDisable,
+    HAS_SR_PSU_CURRENT_SELECT_P_37 = SrPsuCurrentSelect,
+    HAS_SR_PSU_HEART_BEAT_P_1F = SrPsuHeartBeat,
+    HAS_SR_PSU_LAST_GASP_P_29 = SrPsuLastGasp,
+    HIDE_ENABLE_P_7B = DriverTemperatureGuardHideEnable,
+    LANRALIN_ENABLING_MODE_P_09 = LanralinEnablingMode,
+    LANRALIN_MAX_CURRENT_P_12 = MaximumNominalCurrent,
+    LANRALIN_MIN_CURRENT_P_57 = MinimumNominalCurrent,
+    LANRALIN_PWM_NUMBER_OF_POINTS_P_97 = LanralinPwmNumberOfPoints,
+    LANRALIN_PWM_CURRENT_POINT_1_P_98 = LanralinPwmCurrentPoint1,
+    LANRALIN_PWM_PULSE_WIDTH_POINT_1_P_99 = LanralinPwmPulseWidthPoint1,
+    LANRALIN_PWM_CURRENT_POINT_2_P_9A = LanralinPwmCurrentPoint2,
+    LANRALIN_PWM_PULSE_WIDTH_POINT_2_P_9B = LanralinPwmPulseWidthPoint2,
+    LANRALIN_PWM_CURRENT_POINT_3_P_9C = LanralinPwmCurrentPoint3,
+    LANRALIN_PWM_PULSE_WIDTH_POINT_3_P_9D = LanralinPwmPulseWidthPoint3,
+    LANRALIN_PWM_CURRENT_POINT_4_P_9E = LanralinPwmCurrentPoint4,
+    LANRALIN_PWM_PULSE_WIDTH_POINT_4_P_9F = LanralinPwmPulseWidthPoint4,
+    LED_SET_MAX_RESISTOR_VALUE_P_90 = MaximumLedSetResistorValue,
+    LED_SET_MIN_RESISTOR_VALUE_P_59 = MinimumLedSetResistorValue,
+    LINE_SWITCH_AVAILABLE_P_04 = CisLineSwitch,
+    LPT_TEST_ID_MASK_P_5D = LptTestIdMask,
+    LUMI_STEP_AVAILABLE_P_2B = CisLumistep,
+    MAX_AST_VALUE_P_0C = MaximumAstValue,
+    MAX_LED_VOLTAGE_P_19 = MaximumLedVoltage,
+    MAX_LUMEN_P_11 = MaxLumen,
+    MAX_SHUT_DOWN_P_50 = TemperatureMaxShutDown,
+    MAX_START_DIM_P_5E = TemperatureMaxStart,
+    MAX_STOP_DIM_P_4F = TemperatureMaxEnd,
+    MIN_AST_VALUE_P_0B = MinimumAstValue,
+    MIN_DIM_LEVEL_1_TO_10V_AVAILABLE_P_07 = CisOneToTenVolt,
+    MIN_DIM_LVL_0_TO_5V_REVERSED_LINEAR_SELECTABLE_P_26 = ZeroToFiveVoltReversedLinearSelectable,
+    MIN_DIM_LVL_1_TO_10V_CURVED_SELECTABLE_P_35 = OneToTenVoltCurvedSelectable,
+    MIN_DIM_LVL_1_TO_10V_CURVE_SELECTION_P_05 = ZtvCurveSelection,
+    MIN_DIM_LVL_1_TO_10V_HAS_ENABLED_P_33 = OneToTenVoltHasEnabled,
+    MIN_DIM_LVL_1_TO_8V_LINEAR_SELECTABLE_P_30 = OneToEightVoltLinearSelectable,
+    MIN_DIM_LVL_1_TO_8V_LOG_SELECTABLE_P_25 = OneToEightVoltLogSelectable,
+    MIN_DIM_LVL_1_TO_9V_LINEAR_SELECTABLE_P_24 = OneToNineVoltLinearSelectable,
+    MIN_DIM_LVL_1_TO_9V_REVERSED_LINEAR_SELECTABLE_P_27 = OneToNineVoltReversedLinearSelectable,
+    MIN_LUMEN_P_10 = MinLumen,
+    MULTI_CHANNEL_MAX_NUMBER_OF_CHANNELS_P_5F = MultiChannelMaxNumberOfChannels,
+    MULTI_CHANNEL_LANRALIN_MIN_CURRENT_SUM_P_13 = MultiChannelLanralinMinCurrentSum,
+    MULTI_CHANNEL_LANRALIN_MAX_CURRENT_SUM_P_61 = MultiChannelLanralinMaxCurrentSum,
+    MULTI_CHANNEL_LANRALIN_MIN_CURRENT_CHANNEL_1_P_60 = MultiChannelLanralinMinCurrentChannel1,
+    MULTI_CHANNEL_LANRALIN_MAX_CURRENT_CHANNEL_1_P_63 = MultiChannelLanralinMaxCurrentChannel1,
+    MULTI_CHANNEL_LANRALIN_MIN_CURRENT_CHANNEL_2_P_65 = MultiChannelLanralinMinCurrentChannel2,
+    MULTI_CHANNEL_LANRALIN_MAX_CURRENT_CHANNEL_2_P_69 = MultiChannelLanralinMaxCurrentChannel2,
+    MULTI_CHANNEL_LANRALIN_MIN_CURRENT_CHANNEL_3_P_66 = MultiChannelLanralinMinCurrentChannel3,
+    MULTI_CHANNEL_LANRALIN_MAX_CURRENT_CHANNEL_3_P_67 = MultiChannelLanralinMaxCurrentChannel3,
+    MULTI_CHANNEL_LANRALIN_MIN_CURRENT_CHANNEL_4_P_92 = MultiChannelLanralinMinCurrentChannel4,
+    MULTI_CHANNEL_LANRALIN_MAX_CURRENT_CHANNEL_4_P_91 = MultiChannelLanralinMaxCurrentChannel4,
+    MULTI_CHANNEL_LANRALIN_MIN_CURRENT_CHANNEL_5_P_94 = MultiChannelLanralinMinCurrentChannel5,
+    MULTI_CHANNEL_LANRALIN_MAX_CURRENT_CHANNEL_5_P_93 = MultiChannelLanralinMaxCurrentChannel5,
+    MULTI_CHANNEL_LANRALIN_MIN_CURRENT_CHANNEL_6_P_96 = MultiChannelLanralinMinCurrentChannel6,
+    MULTI_CHANNEL_LANRALIN_MAX_CURRENT_CHANNEL_6_P_95 = MultiChannelLanralinMaxCurrentChannel6,
+    NTC1_SELECTABLE_P_52 = Ntc1Selectable,
+    NTC2_SELECTABLE_P_53 = Ntc2Selectable,
+    NTC3_SELECTABLE_P_6A = Ntc3Selectable,
+    NTC4_SELECTABLE_P_01 = Ntc4Selectable,
+    NTC5_SELECTABLE_P_68 = Ntc5Selectable,
+    OWP_PER_FEATURE_SUPPORTED_45 = OwpPerFeatureSupported,
+    RESET_TO_FACTORY_DEFAULTS_ENABLED_P_14 = ResetToFactoryDefaults,
+    RESET_TO_FACTORY_DEFAULTS_VIA_COMMAND_P_2D = ResetToFactoryDefaultsViaCommand,
+    SELF_CONTAINED_EMERGENCY_BATTERY_TYPE_P_5B = SelfContainedEmergencyBatteryType,
+    SELF_CONTAINED_EMERGENCY_BATTERY_TYPE_CONFIGURABLE_P_5C = SelfContainedEmergencyBatteryTypeConfigurable,
+    SHOW_FADE_TIME_P_23 = DynadimFadeTime,
+    SHOW_LANRALIN_WARNING_ON_NTC_ON_LED_SET_TAB_P_8F = ShowLanralinWarningOnNtcOnLedSetTab,
+    SHOW_NTC_ON_LED_SET_WARNING_ON_LANRALIN_TAB_P_8E = ShowNtcOnLedSetWarningOnLanralinTab,
+    SHOW_OVERRIDE_P_1C = DynadimOverride,
+    SHOW_TIME_BASED_BIT_1_P_47 = DynadimTimeBasedBit1,
+    SHOW_TIME_BASED_BIT_2_P_1A = DynadimTimeBasedBit2,
+    SHUTDOWN_TEMP_MTP_CONFIGURABLE_P_62 = ShutdownTemperatureMtpConfigurable,
+    STEP_DIMMING_HAS_ENABLED_P_22 = StepDimmingHasEnabled,
+    STEP_SIZE_P_43 = StepSize,
+    SUBMODULE_PROPERTY_STORE_SUB_MODULE_TO_NVRAM_VIA_COMMAND_P_3F = StoreSubmbToNvramViaCommandEntry,
+    SUBMODULE_PROPERTY_STORE_SUB_MODULE_TO_NVRAM_SPECIFIC_COMMAND_P_4D = StoreSubmbToNvramViaSpecificCommandMemorybank,
+    SUPPORTS_OEM_READOUT_PROTECTION_P_40 = SystemOemReadoutProtection,
+    SUPPORTS_OEM_WRITE_PROTECTION_P_15 = SystemOemWriteProtection,
+    SUPPORTS_ZENTEVIK_TRACEABILITY_P_00 = ZentevikTraceability,
+    TOUCH_AND_DIM_AVAILABLE_P_1D = CisTouchAndDim,
+    TRI_LINE_1_MIN_DIM_LEVEL_P_32 = TriLine1MinDimLevel,
+    TRI_LINE_1_MAX_DIM_LEVEL_P_34 = TriLine1MaxDimLevel,
+    TRI_LINE_2_MIN_DIM_LEVEL_P_55 = TriLine2MinDimLevel,
+    TRI_LINE_2_MAX_DIM_LEVEL_P_21 = TriLine2MaxDimLevel
 }
 
 /// <summary>
 /// These are bit flags, so fixture kinds combine. All equals 15, the OR of Led, Hid, Fluo and
-/// Control. A new kind would need a new power of two and an updated All.
+/// Control. A new kind would need a new power of two and an updated All. Generic, the kind of a
+/// node that is not a device, is every kind.
 /// </summary>
 [Flags]
 internal enum FixtureFeatures
 {
-    None = 0, Led = 1, Hid = 2, Fluo = 4, Control = 8, All = 15
+    None = 0, Led = 1, Hid = 2, Fluo = 4, Control = 8, All = 15, Generic = All
 }
 
 /// <summary>
@@ -165,11 +291,12 @@ internal enum ProtocolKinds
 namespace CapabilitiesModule
 {
     /// <summary>
-    /// OwpOnly sits beside the full Default capabilities.
+    /// OwpOnly sits beside the full Default capabilities. The first read of a device is a Default
+    /// read, and the OEM write protection read is an OwpOnly read.
     /// </summary>
     public enum CapabilitiesMode
     {
-        Default = 0, OwpOnly
+        Default = 0, OwpOnly, FirstInit = Default, OemWriteProtection = OwpOnly
     }
 
     /// <summary>

@@ -30,7 +30,7 @@ namespace CapabilitiesModule
             _keysToRead = new Queue<PendingRead>();
             _nonRespondingMemoryBanks = new List<ushort>();
             var layoutBuilder = new LayoutBuilder(memoryBankVersions);
-            this._layout = layoutBuilder.CreateFromNode(node, propertiesToFilter);
+            this._layout = layoutBuilder.GetFilteredBanks(node, propertiesToFilter);
             this._cancellationToken = cancellationToken;
         }
         #endregion
@@ -59,12 +59,12 @@ namespace CapabilitiesModule
                 return;
             }
 
-            foreach (CapabilityKey mb in _layout.Data.Keys)
+            foreach (CapabilityKey mb in _layout.MemoryBanks.Keys)
             {
                 ushort dataContainer = mb.Address;
                 // Entries within a bank are queued in ascending address order; banks follow the
                 // dictionary's enumeration order.
-                var basicDataProperties = _layout.Data[mb].OrderBy(x => x.Address).ToList();
+                var basicDataProperties = _layout.MemoryBanks[mb].OrderBy(x => x.Address).ToList();
 
                 foreach (BankEntry propertyData in basicDataProperties)
                 {
@@ -119,7 +119,7 @@ namespace CapabilitiesModule
                 // Matches the reply back to its layout entry by bank and address. Single() throws
                 // if two layout banks share an address, and Add() below throws on a repeated
                 // parameter.
-                BankEntry propertyData = _layout.Data.Where(x => x.Key.Address == message.DC).
+                BankEntry propertyData = _layout.MemoryBanks.Where(x => x.Key.Address == message.DC).
                   Select(x => x.Value).Single().
                   Find(x => x.Address == message.Addr);
 
@@ -136,7 +136,7 @@ namespace CapabilitiesModule
                     // BitArray numbers bits least significant first within each byte, so key 9 is
                     // bit 1 of the second byte. A key past the returned data length throws.
                     var bits = new BitArray(message.Data);
-                    foreach (KeyValuePair<int, ConfigParameter> bitEncodedProperty in bitEncodedPropertyData.Properties)
+                    foreach (KeyValuePair<int, ConfigParameter> bitEncodedProperty in bitEncodedPropertyData.IndexMap)
                     {
                         // Each flag is stored as a one-byte list holding 0 or 1.
                         list = new List<byte>() { (byte)(bits[bitEncodedProperty.Key] ? 1 : 0) };
