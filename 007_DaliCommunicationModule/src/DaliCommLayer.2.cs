@@ -4,6 +4,8 @@ using System.Linq;
 using CommLayerInterface;
 using DaliCommunicationModule;
 
+namespace DaliCommunicationModule;
+
 internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInterface, ICommHandler, IDisposable, ISniffer, ICommInitialization, IAddressing, IDaliDiscover, IDaliSettings, IGrouping, INodeProperties, IRevealing
 {
   /// <summary>
@@ -48,13 +50,12 @@ internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInte
         myData = _comm.Write(address, message.DC, message.Addr, message.Data);
         message.TimeStamp = DateTime.Now;
         break;
-      // HandleSpecialCommand may set message.Result to Failure, but the Success set here is copied
-      // over it in the result switch below.
+      // Without a connection HandleSpecialCommand sends nothing, and the message fails.
       case MessageType.CommandSend:
         HandleSpecialCommand(message);
         myData = new CommunicationData
         {
-          Result = CommunicationResult.Success
+          Result = _comm.IsConnected ? CommunicationResult.Success : CommunicationResult.Fail
         };
         break;
       default:
@@ -356,7 +357,7 @@ internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInte
 
   private bool HasSpecificMemorybank(NetworkLayout.DeviceNode node)
   {
-    return node.MemorybankType == CommLayerInterface.MemoryBankType.Indirect;
+    return node.MemorybankType == NetworkLayout.MemorybankType.SubMemorybank;
   }
 
   private void EnqueueMessage(CommunicationMessage message)
@@ -366,9 +367,9 @@ internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInte
 
   private void RaiseCommissioningResult(List<byte> commissionedDevices, CommissioningStatus success)
   {
-    if (commissioningDoneHandler != null)
+    if (CommissioningDone != null)
     {
-      commissioningDoneHandler(this, new CommissioningResultEventArgs(commissionedDevices, success));
+      CommissioningDone(this, new CommissioningResultEventArgs(commissionedDevices, success));
     }
     RaiseCompleted();
     // The cancel flag is reset here so the next commissioning run starts without a pending abort.
@@ -377,9 +378,9 @@ internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInte
 
   private void RaiseCompleted()
   {
-    if (completedHandler != null)
+    if (MessageReceivedEvent != null)
     {
-      completedHandler(this, new EventArgs());
+      MessageReceivedEvent(this, new EventArgs());
     }
   }
 

@@ -10,6 +10,8 @@ using System.Text;
 using System.Threading;
 using Utility.EventArgs;
 
+namespace DaliCommunicationModule;
+
 /// <summary>
 /// Class that handles all communication with the driver and devices.
 /// </summary>
@@ -40,7 +42,7 @@ internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInte
 	{
 		// The field is copied to a local so the null check and the invoke use the same delegate,
 		// even if the last subscriber leaves in between.
-		EventHandler<DiscoverStatusEventArgs> handler = commissioningStatusHandler;
+		EventHandler<DiscoverStatusEventArgs> handler = CommissioningStatusEvent;
 		handler?.Invoke(this,
 			new DiscoverStatusEventArgs(e.StatusMessage, e.NumberOfDevicesFound));
 	}
@@ -240,13 +242,13 @@ internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInte
 
 	private void RaiseInitStatus(bool result)
 	{
-		EventHandler<StatusEventArgs> handler = commInitializationHandler;
+		EventHandler<StatusEventArgs> handler = CommInitializationDone;
 		handler?.Invoke(this, new StatusEventArgs(result, false));
 	}
 
 	private void RaiseResetStatus(bool result)
 	{
-		EventHandler<StatusEventArgs> handler = commFinalizationHandler;
+		EventHandler<StatusEventArgs> handler = CommFinalizationDone;
 		handler?.Invoke(this, new StatusEventArgs(result, false));
 	}
 

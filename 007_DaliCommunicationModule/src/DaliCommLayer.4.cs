@@ -5,6 +5,8 @@ using NetworkLayout;
 using Utility.EventArgs;
 using DraviRix.DaliwayCore.Utilities;
 
+namespace DaliCommunicationModule;
+
 internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInterface, ICommHandler, IDisposable, ISniffer,
     ICommInitialization, IAddressing, IDaliDiscover, IDaliSettings, IGrouping, INodeProperties, IRevealing
 {
@@ -69,12 +71,12 @@ internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInte
         CommunicationData com = _comm.CommandSend(addressToSendTo, Constants.SET_SHORT_ADDRESS, shortAddress);
         // A missing reply does not end the attempt: a second command is sent, and its result alone
         // decides the return value.
-        if (com.Result != CommunicationData.DataResult.Received)
+        if (com.Result != CommunicationResult.Success)
         {
             //Communicate again and ignore the reply
             com = _comm.CommandSend(addressToSendTo, Constants.APPLICATION_CONTROLLER_ENABLE, Constants.DALI_DEVICE_TYPE);
         }
-        return com.Result == CommunicationData.DataResult.Received;
+        return com.Result == CommunicationResult.Success;
     }
 
     #endregion

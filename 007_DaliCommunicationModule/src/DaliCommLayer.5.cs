@@ -2,18 +2,15 @@ using System;
 using System.Collections.Generic;
 using CommLayerInterface;
 using DaliCommunicationModule;
-using DaliCommunicationModule.Commands;
-using DaliCommunicationModule.Commands.Settings;
 using NetworkLayout;
 using DaliCommunicationModule.Properties;
 using Utility;
 using Utility.TypeExtensions;
 using Utility.Types;
 using Utility.EventArgs;
-using DaliCommunicationModule.Helpers;
-using DaliCommunicationModule.Constants;
 using System.Linq;
-using DaliCommunicationModule.Models;
+
+namespace DaliCommunicationModule;
 
 // Primary mediator class for DALI communication.
 internal sealed partial class DaliCommLayer : ICommunicationInterface, ICommissioning, ICommHandler, IDisposable, ICommInitialization, IDaliSettings, IAddressing, IRevealing, INodeProperties, ISniffer, IDaliDiscover, IGrouping

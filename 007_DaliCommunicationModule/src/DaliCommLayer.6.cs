@@ -7,6 +7,8 @@ using CommLayerInterface;
 using Utility.Types;
 using System.Threading;
 
+namespace DaliCommunicationModule;
+
 internal sealed partial class DaliCommLayer:IGrouping
 {
     #region Event
@@ -236,9 +238,9 @@ internal sealed partial class DaliCommLayer:IGrouping
     /// <returns>A byte representing the Dali control gear short address.</returns>
     internal static byte GroupNumberToShortAddress(int groupNumber)
     {
-        // Group index and short address differ by QUERY_CONTROL_GEAR; ShortAddressToGroupNumber
+        // Group index and short address differ by GROUP_0_ADDRESS; ShortAddressToGroupNumber
         // reverses this, so the two must stay in step.
-        return (byte)(QUERY_CONTROL_GEAR + groupNumber);
+        return (byte)(GROUP_0_ADDRESS + groupNumber);
     }
 
     /// <summary>
@@ -248,7 +250,7 @@ internal sealed partial class DaliCommLayer:IGrouping
     /// <returns>The index of the Dali control gear.</returns>
     internal static int ShortAddressToGroupNumber(byte shortAddress)
     {
-        return shortAddress - QUERY_CONTROL_GEAR;
+        return shortAddress - GROUP_0_ADDRESS;
     }
 
     private void SyncGroupMembership(NetworkNode group, IEnumerable<DeviceNode> devices)

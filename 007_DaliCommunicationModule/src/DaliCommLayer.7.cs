@@ -4,11 +4,12 @@ using System.Linq;
 using System.Threading;
 using CommLayerInterface;
 using DaliCommunicationModule;
-using IOLab.Dali;
 using IOLab.Generic;
 using NetworkLayout;
 using Utility;
 using Utility.EventArgs;
+
+namespace DaliCommunicationModule;
 
 internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInterface, ICommHandler, IDisposable, ISniffer,
     ICommInitialization, IAddressing, IDaliDiscover, IDaliSettings, IGrouping, INodeProperties, IRevealing
@@ -107,18 +108,18 @@ internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInte
     }
 
     /// <summary>
-    /// Accepts only addresses from 14 to 21 inclusive; any other value or address type yields
-    /// false.
+    /// Accepts only group addresses, GROUP_0_ADDRESS to GROUP_15_ADDRESS; any other value or
+    /// address type yields false.
     /// </summary>
     private bool HasValidDaliAddress(NetworkNode node)
     {
         if (!(node.Address is DaliAddress group))
             return false;
 
-        if (group.Address < 14)
+        if (group.Address < GROUP_0_ADDRESS)
             return false;
 
-        if (group.Address <= 21)
+        if (group.Address <= GROUP_15_ADDRESS)
             return true;
 
         return false;

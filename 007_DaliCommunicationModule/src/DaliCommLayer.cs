@@ -10,6 +10,8 @@ using Utility.Types;
 
 #endregion
 
+namespace DaliCommunicationModule;
+
 internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInterface, ICommHandler, IDisposable,
     ISniffer, ICommInitialization, IAddressing, IDaliDiscover, IDaliSettings, IGrouping, INodeProperties, IRevealing
 {
@@ -50,6 +52,43 @@ internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInte
     private readonly IDaliCommunicationModule _comm;
     private readonly Queue<CommunicationMessage> _messageQueue;
     private readonly CancellationToken _cancellationToken;
+
+    private EventHandler<StringEventArgs> progressHandler;
+    private EventHandler<ConnectionEventArgs> connectionChangedHandler;
+    private EventHandler<LogEventArgs> logEventHandler;
+    private EventHandler<SniffingDataEventArgs> sniffingDataHandler;
+    private EventHandler deviceInitDoneHandler;
+    private EventHandler<Utility.EventArgs.ResultEventArgs> allAddressesResetHandler;
+    private EventHandler<Utility.EventArgs.ResultEventArgs> addressResetHandler;
+    private EventHandler<Utility.EventArgs.ResultEventArgs> addressSet;
+    private EventHandler<DiscoverStatusEventArgs> discoverStatus;
+    private EventHandler<ScanByShortAddressEventArgs> scanByShortAddressHandler;
+    private EventHandler<ScanByRandomAddressAndCommissionEventArgs> scanByRandomAddressHandler;
+    private EventHandler<ScanSingleDeviceAndCommissionEventArgs> scanSingleDeviceHandler;
+    private EventHandler<BooleanResultEventArgs> booleanResultHandler;
+    private EventHandler<NetworkStatusEventArgs> networkStatusHandler;
+    private EventHandler<Utility.EventArgs.ResultEventArgs> firstResult;
+    private EventHandler<Utility.EventArgs.ResultEventArgs> deviceAddedToGroupHandler;
+    private EventHandler<Utility.EventArgs.ResultEventArgs> deviceRemovedFromGroupHandler;
+    private EventHandler<Utility.EventArgs.ResultEventArgs> fourthResult;
+    private EventHandler<EventArgs> cancelledEventHandler;
+
+    /// <summary>
+    /// The handler shares the cancellation token with the module's discovery, so AbortScan and
+    /// AbortCommissioning reach a running scan.
+    /// </summary>
+    internal DaliCommLayer(IMemoryBanksDatabaseHandler memoryBanksDatabaseHandler, IDaliCommunicationModule comm, CancellationToken cancellationToken)
+    {
+        _memoryBanksDatabaseHandler = memoryBanksDatabaseHandler;
+        _comm = comm;
+        _cancellationToken = cancellationToken;
+        _messageQueue = new Queue<CommunicationMessage>();
+        _lcpDevices = new List<string>();
+        _comm.OnLoggingEvent += ForwardLog;
+        _comm.OnSniffingDataEvent += ForwardSniffingData;
+        _comm.OnDiscoverEvent += ForwardDiscoverStatus;
+        _comm.OnCommissioningEvent += OnDiscoverProgress;
+    }
 
 
     #endregion
@@ -164,6 +203,27 @@ internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInte
     public void SwitchPowerSupply(bool powerSupplyOn)
     {
         _comm.SwitchPowerSupply(powerSupplyOn);
+    }
+
+    #endregion
+
+    #region IAddressing Interface
+
+    /// <summary>
+    ///     Deletes the short address of one device.
+    /// </summary>
+    public void ResetAddress(NetworkNode nodeToReset)
+    {
+        var address = nodeToReset.Address as DaliAddress;
+        OnAddressReset(address != null && DeleteShortAddress(address.Address));
+    }
+
+    /// <summary>
+    ///     Deletes the short addresses of all devices on the bus.
+    /// </summary>
+    public void ResetAllAddresses(NetworkNode rootNode)
+    {
+        OnAllAddressesReset(DeleteShortAddress(BROADCAST_ADDRESS));
     }
 
     #endregion

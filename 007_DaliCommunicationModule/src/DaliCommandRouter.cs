@@ -39,7 +39,7 @@ class DaliCommandRouter : IDaliTransmitter
             // First throws InvalidOperationException when no communicator is enabled; only the
             // first enabled one is used, so list order sets priority.
             if (cmd.Query)
-                cmdResult = _comm.First(x => x.IsEnabled).SendQuery(shortAddress, cmd, ref data);
+                cmdResult = _comm.First(x => x.IsEnabled).QueryCommand(shortAddress, cmd, ref data);
             else
                 cmdResult = _comm.First(x => x.IsEnabled).SendCommand(shortAddress, cmd, data);
         }

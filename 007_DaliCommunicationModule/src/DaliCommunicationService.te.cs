@@ -79,6 +79,26 @@ internal class DaliCommunicationService : IDaliCommunicationModule
     /// </summary>
     private Thread _blinkThread;
 
+    /// <summary>
+    ///     The router, memory access and discovery work on the same list of communicators; their
+    ///     events are handed on as this service's.
+    /// </summary>
+    internal DaliCommunicationService(List<IDaliCommunicator> handlers, IDaliTransmitter command, IDaliMemory mbModule,
+        DaliDiscoveryController discovery)
+    {
+        _daliIoHandlers = handlers;
+        _command = command;
+        _mbModule = mbModule;
+        _discovery = discovery;
+        _discovery.DevicesFound += OnDiscover;
+        _discovery.CommissioningFinished += OnCommissioning;
+        foreach (var handler in handlers)
+        {
+            handler.Logged += OnLoggingValueReceived;
+            handler.Sniffed += OnSniffingReceived;
+        }
+    }
+
     #region Events
 
     /// <summary>
@@ -314,7 +334,7 @@ internal class DaliCommunicationService : IDaliCommunicationModule
     {
         // ReSharper disable once PossibleNullReferenceException
         if (SelectedInterface != null && IsConnected)
-            _daliIoHandlers.First(x => x.IsEnabled).SwitchPowerSupply(on);
+            _daliIoHandlers.First(x => x.IsEnabled).SetAnalogOutput(on);
     }
 
     /// <inheritdoc />

@@ -1,12 +1,8 @@
 using System.Collections.Generic;
 using System.Linq;
-using CommunicationLayer;
 using IOLab.Dali;
 using IOLab.Dali.BaseTypes;
-using IOLab.Dali.IEC62386_104;
-using IOLab.Dali.IEC62386_207;
 using DaliCommunicationModule;
-using Utils;
 
 internal partial class DaliCommunicator : IDaliMemory
 {
@@ -99,11 +95,11 @@ internal partial class DaliCommunicator : IDaliMemory
         var result = DaliResults.OK;
         var data = new byte[nrOfBytes];
         var toReturn = new CommunicationData();
-        byte runningIndex;
+        byte runningIndex = 0;
         for (var i = 0; DaliResults.OK == result && nrOfBytes > i; i++)
         {
             var cmd = new Dali_READ_MEMORY_LOCATION();
-            result = comm.SendDaliCommand(shortAddress, cmd, out runningIndex);
+            result = comm.QueryCommand(shortAddress, cmd, ref runningIndex);
             data[i] = runningIndex;
         }
 
@@ -120,14 +116,14 @@ internal partial class DaliCommunicator : IDaliMemory
     private CommunicationData WriteData(byte shortAddress, byte[] data)
     {
         var comm = _comm.First(x => x.IsEnabled);
-        var enb = comm.SendDaliCommand(shortAddress, new Dali_ENABLE_WRITE_MEMORY(), 0);
+        var enb = comm.SendCommand(shortAddress, new Dali_ENABLE_WRITE_MEMORY(), 0);
         var result = enb;
 
         if (DaliResults.OK == enb)
         {
             foreach (var t in data)
             {
-                result = comm.SendDaliCommand(shortAddress, new Dali_WRITE_MEMORY_LOCATION(), t);
+                result = comm.SendCommand(shortAddress, new Dali_WRITE_MEMORY_LOCATION(), t);
             }
         }
 

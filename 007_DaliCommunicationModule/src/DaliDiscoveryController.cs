@@ -270,7 +270,7 @@ internal class DaliDiscoveryController
             byte shortAddress = 0;
 
             var result =
-                daliIoHandler.Send(address, new Dali_QUERY_CONTROL_GEAR(), ref shortAddress);
+                daliIoHandler.QueryCommand(address, new Dali_QUERY_CONTROL_GEAR(), ref shortAddress);
 
             if (result == DaliResults.Success ||
                 result == DaliResults.Collision)
@@ -329,7 +329,7 @@ internal class DaliDiscoveryController
 
         byte missingShortAddress = 0;
 
-        var result3 = daliIoHandler.Send(
+        var result3 = daliIoHandler.QueryCommand(
             DaliDiscoveryController.BROADCAST_ADDRESS,
             new Dali_QUERY_MISSING_SHORT_ADDRESS(),
             ref missingShortAddress);
@@ -412,7 +412,7 @@ internal class DaliDiscoveryController
     private DaliResults RandomizeShortAddress(byte customAddress)
     {
         var result = _daliIoHandlers.First(x => x.IsEnabled)
-            .Send(customAddress, new Dali_RANDOMISE(), 0);
+            .SendCommand(customAddress, new Dali_RANDOMISE(), 0);
 
         // The delay runs even when the randomise command failed, so every call costs at least
         // ResetDelayTime.
@@ -442,7 +442,7 @@ internal class DaliDiscoveryController
 
         byte randomAddressH = 0;
 
-        var resultAddressH = daliIoHandler.Send(
+        var resultAddressH = daliIoHandler.QueryCommand(
             daliAddress,
             new Dali_QUERY_RANDOM_ADDRESS_H(),
             ref randomAddressH);
@@ -468,7 +468,7 @@ internal class DaliDiscoveryController
 
         byte randomAddressM = 0;
 
-        var resultAddressM = daliIoHandler.Send(
+        var resultAddressM = daliIoHandler.QueryCommand(
             daliAddress,
             new Dali_QUERY_RANDOM_ADDRESS_M(),
             ref randomAddressM);
@@ -487,7 +487,7 @@ internal class DaliDiscoveryController
 
         byte randomAddressL = 0;
 
-        var resultAddressL = daliIoHandler.Send(
+        var resultAddressL = daliIoHandler.QueryCommand(
             daliAddress,
             new Dali_QUERY_RANDOM_ADDRESS_L(),
             ref randomAddressL);
@@ -517,13 +517,13 @@ internal class DaliDiscoveryController
 
         // DTR0 must be loaded first, because SET_SHORT_ADDRESS takes its new value from DTR0. Here
         // that value is 255, meaning no short address.
-        var result = daliIoHandler.Send(
+        var result = daliIoHandler.SendCommand(
             shortAddressToReset,
             new Dali_DTR0(),
             DaliDiscoveryController.NO_SHORT_ADDRESS);
 
         var addressResult =
-            daliIoHandler.Send(
+            daliIoHandler.SendCommand(
                 shortAddressToReset,
                 new Dali_SET_SHORT_ADDRESS(),
                 0);
@@ -549,7 +549,7 @@ internal class DaliDiscoveryController
     /// <returns>Returns the result of the reset.</returns>
     private DaliResults ResetDevices(byte shortAddress)
     {
-        var result = _daliIoHandlers.First(x => x.IsEnabled).Send(
+        var result = _daliIoHandlers.First(x => x.IsEnabled).SendCommand(
             shortAddress,
             new Dali_RESET(),
             0);
@@ -577,7 +577,7 @@ internal class DaliDiscoveryController
             1);
 
         //Wait for device to answer.
-        if (resultOne.Result == DaliResults.NoDataAvail)
+        if (resultOne.Result == CommunicationResult.NoDataAvail)
         {
             // One retry only. A second NoDataAvail counts as no device.
             resultOne = _memoryBankModule.ReadMemoryBank(
@@ -587,7 +587,7 @@ internal class DaliDiscoveryController
                 1);
         }
 
-        return resultOne.Result == DaliResults.Success;
+        return resultOne.Result == CommunicationResult.Success;
     }
     #endregion
 

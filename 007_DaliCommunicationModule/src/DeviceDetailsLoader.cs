@@ -21,13 +21,13 @@ internal static class DeviceDetailsLoader
         // Registers 107 and 108 give family and subtype; the later 4-byte read from 106 takes
         // major from Data[1] and minor from Data[3].
         data = comm.Read(address, DALIMB0, 107, 1);
-        response = response & (data.Result == ReadCommandResult.READ_OK);
+        response = response & (data.Result == CommunicationResult.Success);
         version = data.Data[0];
         data = comm.Read(address, DALIMB0, 108, 1);
-        response = response & (data.Result == ReadCommandResult.READ_OK);
+        response = response & (data.Result == CommunicationResult.Success);
         subFamilyType = data.Data[0];
         data = comm.Read(address, DALIMB0, 106, 4);
-        response = response && (data.Result == ReadCommandResult.READ_OK);
+        response = response && (data.Result == CommunicationResult.Success);
         // For example, Data[1] = 2 and Data[3] = 5 give "v2.5".
         nodeVersion = $"v{data.Data[1]}.{data.Data[3]}"; 
 

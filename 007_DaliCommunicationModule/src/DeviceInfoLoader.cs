@@ -21,20 +21,20 @@ internal static class DeviceInfoLoader
         // Reads registers 107 to 110 one byte each, in order: family, subtype, firmware major,
         // firmware minor.
         data = comm.Read(address, DALIMB0, 107, 1);
-        response = response & (data.Result == ReadCommandResult.READ_OK);
+        response = response & (data.Result == CommunicationResult.Success);
         // Data[0] is read even when the read failed, so name and version are still built from
         // whatever came back; only the flag marks the node absent.
         version = data.Data[0];
         data = comm.Read(address, DALIMB0, 108, 1);
-        response = response & (data.Result == ReadCommandResult.READ_OK);
+        response = response & (data.Result == CommunicationResult.Success);
         subFamilyType = data.Data[0];
         data = comm.Read(address, DALIMB0, 109, 1);
         // Uses && where the other reads use &; with bool operands both give the same result, since
         // the comparison has no side effects.
-        response = response && (data.Result == ReadCommandResult.READ_OK);
+        response = response && (data.Result == CommunicationResult.Success);
 		versionMaj = data.Data[0];
         data = comm.Read(address, DALIMB0, 110, 1);
-        response = response & (data.Result == ReadCommandResult.READ_OK);
+        response = response & (data.Result == CommunicationResult.Success);
         versionMin = data.Data[0];
         nodeName = GetDeviceName(version, subFamilyType);
 		nodeVersion = $"{versionMaj}.{versionMin}";

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using CommLayerInterface;
 using IOLab.Dali;
 using DaliCommunicationModule;
 
@@ -67,4 +68,6 @@ internal interface IDaliCommunicator
     List<byte> GetGroups();
 
     bool TestConnection();
+
+    Commands GetCommands();
 }

@@ -14,6 +14,11 @@ namespace DaliCommunicationModule
         Success,
 
         /// <summary>
+        /// The name DaliDeviceReader gives a received answer.
+        /// </summary>
+        IlDataReceived = Success,
+
+        /// <summary>
         /// Something does not work with the command.
         /// </summary>
         Fail,

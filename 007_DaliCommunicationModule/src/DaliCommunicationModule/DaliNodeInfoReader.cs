@@ -46,28 +46,28 @@ namespace DaliCommunicationModule
 
             // Results are ANDed instead of returning early, so all four registers are always
             // queried and one failure cannot be cleared by a later success.
-            communicationWellDone &= data.Result == CommunicationReturn.Ok;
+            communicationWellDone &= data.Result == CommunicationResult.Success;
 
             //Read Device Family subtype
             data = comm.Read(address, 0, DEVICE_FAMILY_SUBTYPE_ADDRESS, 1);
 
             deviceFamilySubType = data.Data[0];
 
-            communicationWellDone &= data.Result == CommunicationReturn.Ok;
+            communicationWellDone &= data.Result == CommunicationResult.Success;
 
             //Read major version
             data = comm.Read(address, 0, VERSION_MAJOR_ADDRESS, 1);
 
             majorVersion = data.Data[0];
 
-            communicationWellDone &= data.Result == CommunicationReturn.Ok;
+            communicationWellDone &= data.Result == CommunicationResult.Success;
 
             //Read minor version
             data = comm.Read(address, 0, VERSION_MINOR_ADDRESS, 1);
 
             minorVersion = data.Data[0];
 
-            communicationWellDone &= data.Result == CommunicationReturn.Ok;
+            communicationWellDone &= data.Result == CommunicationResult.Success;
 
             ((NodeInfo)((DaliNodeInfo)node.NodeInfo)).FamilyType = deviceFamilyType;
             ((DaliNodeInfo)node.NodeInfo).SubFamilyType = deviceFamilySubType;
