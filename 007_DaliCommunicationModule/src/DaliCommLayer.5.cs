@@ -5,7 +5,6 @@ using DaliCommunicationModule;
 using NetworkLayout;
 using DaliCommunicationModule.Properties;
 using Utility;
-using Utility.TypeExtensions;
 using Utility.Types;
 using Utility.EventArgs;
 using System.Linq;

@@ -228,6 +228,22 @@ internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInte
 
     #endregion
 
+    #region INodeProperties Interface
+
+    /// <summary>
+    ///     Reads the identification of a device into its node.
+    /// </summary>
+    public void ReadNodeProperties(NetworkNode node)
+    {
+        if (SupportsPropertyReading(node))
+        {
+            new DaliDeviceReader(_memoryBanksDatabaseHandler).GetAdditionalInformation((DeviceNode)node, _comm);
+        }
+        RaiseNodePropertiesChanged();
+    }
+
+    #endregion
+
 
     #region ICommInterface Interface
 
@@ -248,12 +264,12 @@ internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInte
         // Every capability is fixed here except copying the virtual input device, which is the
         // only one reported as false.
         return new VirtualDeviceProperties(
-            capAddressing: true,
-            capRemoteAddressing: true,
-            capReveal: true,
-            capForcedFunctions: true,
-            capNeedToCopyVirtualInputDevice: false,
-            capDownloadKeyToDevice: true
+            true, // capAddressing
+            true, // capRemoteAddressing
+            true, // capReveal
+            true, // capForcedFunctions
+            false, // capNeedToCopyVirtualInputDevice
+            true // capDownloadKeyToDevice
         );
     }
 

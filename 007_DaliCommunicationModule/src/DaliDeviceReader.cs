@@ -49,6 +49,21 @@ internal class DaliDeviceReader
 	}
 
 	/// <summary>
+	/// Reads version, device type and identification of a device into its node. The
+	/// identification comes from the sub memory bank where the device's memory banks are
+	/// addressed that way, otherwise from the identification memory bank.
+	/// </summary>
+	internal void GetAdditionalInformation(DeviceNode node, IDaliCommunicationModule comm)
+	{
+		ReadDaliNodeVersion(node, comm);
+		GetNodeInformationToUseBeforeVersion0FFh(node, comm);
+		ushort identificationMemorybank = node.MemorybankType == MemorybankType.SubMemorybank ? SUBMB_IDENTIFICATION : MB_IDENTIFICATION;
+		bool identified = GetInformationToUse15_ff_MB207(node, comm, identificationMemorybank);
+		node.NameRead = identified;
+		node.VersionRead = identified;
+	}
+
+	/// <summary>
 	/// Queries the node's supported protocol version and stores it, along with the memory-bank type
 	/// that follows from it.
 	/// </summary>

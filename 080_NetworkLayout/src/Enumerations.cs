@@ -107,12 +107,12 @@ namespace NetworkLayout
         KnxTp,
         FirmwareUpdate,
         XComm,
-        Group,
         Hid,
         Rf,
         Plc,
         ERP,
         DALI = Dali,
+        Group = Dali,
         DMX512 = DMX
     }
 

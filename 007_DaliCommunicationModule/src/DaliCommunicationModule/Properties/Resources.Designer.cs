@@ -47,6 +47,24 @@ namespace DaliCommunicationModule.Properties {
             }
         }
 
+        /// <summary>
+        ///   Text that the selection of a DALI USB interface contains.
+        /// </summary>
+        internal static string DaliCommPort {
+            get {
+                return ResourceManager.GetString("DaliCommPort", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Text that the selection of a serial port contains.
+        /// </summary>
+        internal static string ComPortName {
+            get {
+                return ResourceManager.GetString("ComPortName", resourceCulture);
+            }
+        }
+
         internal static byte[] BinaryResource1 {
             get {
                 object obj = ResourceManager.GetObject(ResourceLoader.GetString(10613), resourceCulture);

@@ -1,0 +1,67 @@
+using System.Collections.Generic;
+using System.Linq;
+using CommLayerInterface;
+using IOLab.DaliBuster2;
+using IOLab.DaliBuster2Driver;
+using Xunit;
+
+namespace Tests.DaliCommunicationModule
+{
+    [Collection("CommunicationManager")]
+    public class ConnectionAndMemoryTests : DaliBusTest
+    {
+        [Fact]
+        public void ConnectsToTheChosenInterfaceAndPort()
+        {
+            var changes = new List<InterfaceConnectionStatus>();
+            Layer.ConnectionStatusChanged += (s, e) => changes.Add(e.ConnectionStatus);
+
+            var interfaces = Layer.Settings.Groups[0].Values[0].Items;
+            var status = Connect();
+
+            Assert.Equal(new[] { "DALI USB", "RS232" }, interfaces.Select(i => i.Value));
+            Assert.Equal(Port, interfaces[0].Items[0].Items.Single().Value);
+            Assert.Equal(InterfaceConnectionStatus.Connected, status);
+            Assert.Equal(InterfaceConnectionStatus.Connected, Assert.Single(changes));
+            Assert.Equal(Port, Layer.GetConnectionStatus().ConnectedPort);
+            Assert.Equal(CommType.DaliUsb, Assert.Single(Manager.GetConnectedInterfaces()));
+        }
+
+        [Fact]
+        public void ReadsAMemoryBankAndReadsBackWhatWasWritten()
+        {
+            Connect();
+
+            var read = Read(3, 1, 2, 3);
+            var write = Reply(h => Manager.DataContainerWrite(Device(3), 1, 2, new byte[] { 0xA0, 0xA1 }, h, null));
+            var readBack = Read(3, 1, 1, 4);
+
+            Assert.Equal(Result.Success, read.Result);
+            Assert.Equal(new byte[] { 0x12, 0x13, 0x14 }, read.Data);
+            Assert.Equal(Result.Success, write.Result);
+            Assert.Equal(new byte[] { 0x11, 0xA0, 0xA1, 0x14 }, readBack.Data);
+            Assert.Equal(new byte[] { 0x10, 0x11, 0xA0, 0xA1, 0x14, 0x15 }, Gear.MemoryBanks[1]);
+        }
+
+        [Fact]
+        public void AReadNobodyAnswersIsNoDataAndOneSeveralAnswerIsACollision()
+        {
+            Connect();
+            var twin = Bus.Add(new ControlGear { ShortAddress = 3 });
+            twin.MemoryBanks[1] = new byte[] { 0x20, 0x21, 0x22 };
+
+            Assert.Equal(Result.NoDataAvail, Read(9, 1, 0, 1).Result);
+            Assert.Equal(Result.Collision, Read(3, 1, 0, 1).Result);
+        }
+
+        [Fact]
+        public void WithoutAnInterfaceNothingConnectsAndReadsFail()
+        {
+            DaliBuster.UnplugAll();
+
+            Assert.Equal(InterfaceConnectionStatus.Disconnected, Connect());
+            Assert.Empty(Manager.GetConnectedInterfaces());
+            Assert.Equal(Result.Failure, Read(3, 1, 0, 1).Result);
+        }
+    }
+}
