@@ -1,0 +1,68 @@
+using System.Collections.Concurrent;
+using System.Linq;
+using CommLayer.InterfaceProxy;
+using CommLayerInterface;
+using IOLab.DaliBuster2Driver;
+using Xunit;
+
+namespace Tests.DaliCommunicationModule
+{
+    [Collection("CommunicationManager")]
+    public class DiscoveryTests : DaliBusTest
+    {
+        [Fact]
+        public void ScanByShortAddressTellsSingleFromSeveralDevices()
+        {
+            Bus.Add(new ControlGear { ShortAddress = 5, RandomAddress = 0x010101 });
+            Bus.Add(new ControlGear { ShortAddress = 5, RandomAddress = 0x020202 });
+            Connect();
+            var proxy = new DaliDiscoverProxy(Manager);
+            var done = new BlockingCollection<ScanByShortAddressEventArgs>();
+            proxy.ScanByShortAddressDone += (s, e) => done.Add(e);
+
+            proxy.ScanByShortAddress();
+            var scan = Next(done);
+
+            Assert.True(scan.Success);
+            Assert.Equal(new byte[] { 3, 5 }, scan.DiscoveredDevices.DevicesByShortAddress.Keys.OrderBy(k => k));
+            Assert.Equal(NumberOfDevices.One, scan.DiscoveredDevices.DevicesByShortAddress[3]);
+            Assert.Equal(NumberOfDevices.Multiple, scan.DiscoveredDevices.DevicesByShortAddress[5]);
+            Assert.Equal(NumberOfDevices.None, scan.DiscoveredDevices.UncommissionedDevices);
+        }
+
+        [Fact]
+        public void ScanByRandomAddressCommissionsTheDevicesWithoutShortAddress()
+        {
+            var first = Bus.Add(new ControlGear { RandomAddress = 0x400000 });
+            var second = Bus.Add(new ControlGear { RandomAddress = 0x800000 });
+            Connect();
+            var proxy = new DaliDiscoverProxy(Manager);
+            var done = new BlockingCollection<ScanByRandomAddressAndCommissionEventArgs>();
+            proxy.ScanByRandomAddressAndCommissionDone += (s, e) => done.Add(e);
+
+            proxy.ScanByRandomAddressAndCommission();
+            var scan = Next(done);
+
+            Assert.True(scan.Success);
+            Assert.Equal(new byte[] { 0, 1, 3 }, scan.ShortAddresses.Keys.OrderBy(k => k));
+            Assert.False(scan.ShortAddresses[3]);
+            Assert.True(scan.ShortAddresses[0] && scan.ShortAddresses[1]);
+            Assert.Equal(new byte[] { 0, 1 }, new[] { first.ShortAddress, second.ShortAddress }.OrderBy(a => a));
+        }
+
+        [Fact]
+        public void ResettingAllAddressesLeavesNoDeviceWithAShortAddress()
+        {
+            Bus.Add(new ControlGear { ShortAddress = 7 });
+            Connect();
+            var proxy = new AddressingProxy(Manager);
+            var done = new BlockingCollection<bool>();
+            proxy.AllAddressesReset += (s, e) => done.Add(e.Result);
+
+            proxy.ResetAllAddresses(Manager.GetNetworkLayout(CommType.DaliUsb).Root);
+
+            Assert.True(Next(done));
+            Assert.All(Bus.Gear, g => Assert.Equal(255, g.ShortAddress));
+        }
+    }
+}
