@@ -56,7 +56,7 @@ internal abstract class DaliInterfaceHandler : IDaliCommunicator
     private string SelectedPort => SelectedInterface?.Split(',').Skip(1).FirstOrDefault();
 
     /// <summary>
-    /// The SDK stand-in offers no settings window.
+    /// The interface has no settings window to show.
     /// </summary>
     public void Refresh()
     {

@@ -1,7 +1,6 @@
 // Stand-in for the vendor DALI SDK (IOLab.Dali): command objects, results and addresses as the
 // DALI communication module calls them. Command ids follow the module's numbering: 0x00-0xFF are
 // the standard commands (the opcode), 0x100 and up the special commands, -1 direct arc power.
-using System;
 
 namespace IOLab.Dali
 {

@@ -3,7 +3,6 @@
 // that builds the bus; the gear answers forward frames the way IEC 62386-102 describes.
 using System;
 using System.Collections.Generic;
-using System.Linq;
 
 namespace IOLab.DaliBuster2Driver
 {
