@@ -34,7 +34,7 @@ class BankSixSevenDevice : EolScriptBase
             node);
     }
 
-    protected override void AddHighVoltageActivation(bool enabled, NetworkNode node)
+    protected override void ApplyEnabled(bool enabled, NetworkNode node)
     {
         byte[] data;
         byte word = (byte)(enabled ? 1 : 0);
@@ -62,7 +62,7 @@ class BankSixSevenDevice : EolScriptBase
         LockMemoryBank((ushort)IndexCodes.cb(7), node);
     }
 
-    protected override void ParseFlagMessage(CommunicationMessage message)
+    protected override void OnMessageReceived(CommunicationMessage message)
     {
         // Any byte other than exactly 1 reads as disabled.
         bool word = message.Data[0] == 1;

@@ -9,8 +9,8 @@ class BankTenDevice : EolScriptBase
 
     public override List<ushort> UsedMemoryBanks()
     {
-        // Reports only bank cb(10), though the flag read-back uses bank cb(11).
-        return new List<ushort>() { (ushort)IndexCodes.cb(10) };
+        // The value is read from bank cb(10), the flag from bank cb(11).
+        return new List<ushort>() { (ushort)IndexCodes.cb(10), (ushort)IndexCodes.cb(11) };
     }
 
     protected override void OnNodeReset(NetworkNode node)
@@ -31,7 +31,7 @@ class BankTenDevice : EolScriptBase
             node);
     }
 
-    protected override void AddHighVoltageActivation(bool enabled, NetworkNode node)
+    protected override void ApplyEnabled(bool enabled, NetworkNode node)
     {
         byte[] data;
         byte word = (byte)(enabled ? 1 : 0);
@@ -64,7 +64,7 @@ class BankTenDevice : EolScriptBase
             true);
     }
 
-    protected override void ParseFlagMessage(CommunicationMessage message)
+    protected override void OnMessageReceived(CommunicationMessage message)
     {
         // Only the lowest bit counts here, so 3 reads as enabled, unlike the exact match in
         // BankSixSevenDevice.

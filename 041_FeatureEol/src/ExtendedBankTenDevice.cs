@@ -17,7 +17,7 @@ class ExtendedBankTenDevice : BankTenDevice
             OnMessageReceived,
             node);
     }
-    protected override void AddHighVoltageActivation(bool enabled, NetworkNode node)
+    protected override void ApplyEnabled(bool enabled, NetworkNode node)
     {
         byte[] data;
         byte word = (byte)(enabled ? 1 : 0);
