@@ -10,7 +10,6 @@ using FeatureGenerics.ViewModel;
 using FeatureGenerics.Scripts;
 using NetworkLayout;
 using Utility;
-using Utility.Attributes;
 #endregion using_clause
 
 /// <summary>
@@ -243,6 +242,18 @@ internal abstract class FccFeatureScript : FeatureScript
     {
         base.FeatureData[FeatureSet.Fcc.TestId].Clear();
         base.QueueAction(() => ReadTestId(node), FeatureSet.Fcc.TestId, ReadWriteStatus.Poll, node);
+    }
+
+    /// <summary>
+    /// Constructs the set test identifier script.
+    /// </summary>
+    /// <param name="fccTestId">The fcc test identifier.</param>
+    /// <param name="node">The node.</param>
+    internal void QueueTestIdWrite(int fccTestId, NetworkNode node)
+    {
+        var fccTestIdByte = this.ConvertIntegerToByte(fccTestId, "TestId");
+        base.FeatureData[FeatureSet.Fcc.TestId].Clear();
+        base.QueueAction(() => WriteTestId(fccTestIdByte, node), FeatureSet.Fcc.TestId, ReadWriteStatus.Write, node);
     }
 
     /// <summary>

@@ -15,6 +15,8 @@ using System.Linq;
 /// </summary>
 internal class FccMemoryBankProtocol : FccFeatureScript
 {
+    private readonly Dictionary<byte, byte> _writeValuesForCrcCalculation;
+
     public FccMemoryBankProtocol(ICommunicationManager commManager) : base(commManager)
     {
         // Keys are byte offsets within the memory bank, one per CRC-covered field; all values
@@ -36,13 +38,13 @@ internal class FccMemoryBankProtocol : FccFeatureScript
 
     #region Readings
 
-    protected override void ReadFlashLightSensorTypeImpl(NetworkNode node)
+    protected override void ReadEnabled(NetworkNode node)
     {
         ReadMemoryBank(FccViewModelData.FMB_FCC_TEST_MODE, FccDisplayContext.ADDR_WRITE_LIGHT_SENSOR_TYPE, 1,
             HandleEnabledResponse, node);
     }
 
-    protected override void HandleEnabledStatusResponse(CommunicationMessage message)
+    protected override void HandleEnabledResponse(CommunicationMessage message)
     {
         // Reads refresh the cached byte too, so a checksum written after only reading matches what
         // the device holds.
@@ -50,7 +52,7 @@ internal class FccMemoryBankProtocol : FccFeatureScript
         AddEnabledRow(message.Data[0] == 1);
     }
 
-    protected override void EnableDisableFccImpl(bool enabledFcc, NetworkNode node)
+    protected override void WriteEnabled(bool enabledFcc, NetworkNode node)
     {
         var lightLevelBasedCalibration = Convert.ToByte(enabledFcc ? 1 : 0);
         // Update the cache before writing so a following checksum write includes the new value.
@@ -58,19 +60,19 @@ internal class FccMemoryBankProtocol : FccFeatureScript
         WriteToFlash(node, FccDisplayContext.ADDR_WRITE_LIGHT_SENSOR_TYPE, lightLevelBasedCalibration);
     }
 
-    protected override void ReadFlashFccTestIdImpl(NetworkNode node)
+    protected override void ReadTestId(NetworkNode node)
     {
         ReadMemoryBank(FccViewModelData.FMB_FCC_TEST_MODE, FccDisplayContext.ADDR_WRITE_FCC_ID, 1,
             HandleTestIdResponse, node);
     }
 
-    protected override void HandleFccTestIdResponse(CommunicationMessage message)
+    protected override void HandleTestIdResponse(CommunicationMessage message)
     {
         _writeValuesForCrcCalculation[0x02] = message.Data[0];
         AddTestIdRow(message.Data[0]);
     }
 
-    protected override void SetFccTestId(byte fccTestId, NetworkNode node)
+    protected override void WriteTestId(byte fccTestId, NetworkNode node)
     {
         _writeValuesForCrcCalculation[0x02] = fccTestId;
         WriteToFlash(node, FccDisplayContext.ADDR_WRITE_FCC_ID, fccTestId);
@@ -81,13 +83,13 @@ internal class FccMemoryBankProtocol : FccFeatureScript
             HandleZigbeeChannelResponse, node);
     }
 
-    protected override void HandleZigbeeChannelResponse2(CommunicationMessage message)
+    protected override void HandleZigbeeChannelResponse(CommunicationMessage message)
     {
         _writeValuesForCrcCalculation[0x09] = message.Data[0];
         AddZigbeeChannelRow(message.Data[0]);
     }
 
-    protected override void SetZigbeeChannel(byte zigbeeChannel, NetworkNode node)
+    protected override void WriteZigbeeChannel(byte zigbeeChannel, NetworkNode node)
     {
         _writeValuesForCrcCalculation[0x09] = zigbeeChannel;
         WriteToFlash(node, FccDisplayContext.ADDR_WRITE_ZIGBEE_CHANNEL, zigbeeChannel);
@@ -98,13 +100,13 @@ internal class FccMemoryBankProtocol : FccFeatureScript
         ReadMemoryBank(FccViewModelData.FMB_FCC_TEST_MODE, FccDisplayContext.ADDR_WRITE_ZIGBEE_TX_POWER, 1, HandleTxPowerResponse, node);
     }
 
-    protected override void HandleTxPowerResponse2(CommunicationMessage message)
+    protected override void HandleTxPowerResponse(CommunicationMessage message)
     {
         _writeValuesForCrcCalculation[0x0A] = message.Data[0];
         AddTxPowerRow(message.Data[0]);
     }
 
-    protected override void WriteFlashZigbeeTxPowerImpl(byte txPower, NetworkNode node)
+    protected override void WriteTxPower(byte txPower, NetworkNode node)
     {
         _writeValuesForCrcCalculation[0x0A] = txPower;
         WriteToFlash(node, FccDisplayContext.ADDR_WRITE_ZIGBEE_TX_POWER, txPower);

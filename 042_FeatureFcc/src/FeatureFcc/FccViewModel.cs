@@ -6,7 +6,6 @@ using FeatureGenerics.ViewModel;
 using FeatureGenerics.Scripts;
 using NetworkLayout;
 using Utility;
-using Utility.Attributes;
 using Utility.Types;
 #endregion using_clause
 
@@ -49,7 +48,7 @@ namespace FeatureFcc
             this.SubscribeEvents();
             // One notification after the copy, flagged as an options change, so listeners refresh
             // their option lists as well as their values.
-            base.InvokeViewModelChanged(enumOptionsChanged: true);
+            base.InvokeViewModelChanged(true);
         }
     }
 }

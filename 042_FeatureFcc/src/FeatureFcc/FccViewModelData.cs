@@ -55,6 +55,11 @@ namespace FeatureFcc
         /// Must match the channel default set in InitializeDefaultValues, or resetting would give a
         /// different value from a new model.
         /// </summary>
+        /// <summary>
+        /// Memory bank of the FCC test-mode values (its number is not given in the sources).
+        /// </summary>
+        public const ushort FMB_FCC_TEST_MODE = 0xC8;
+
         public int ZigBeeChannelDefaultValue => 6;
         /// <summary>
         /// Must match the TxPower default of 14 set in InitializeDefaultValues.
