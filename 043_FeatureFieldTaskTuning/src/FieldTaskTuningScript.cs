@@ -4,7 +4,6 @@ using CommLayer;
 using CommLayerInterface;
 using FeatureGenerics;
 using FeatureGenerics.Scripts;
-using FeatureGenerics.TransactionSequences;
 using NetworkLayout;
 using Utility;
 
