@@ -4,6 +4,7 @@ using FeatureGenerics.ViewModel;
 using FeatureInterfaceSelection;
 using System.Data;
 using Utility;
+using InterfacesRosemont = FeatureInterfaceSelection.InterfacesBrividex;
 
 /// <summary>
 /// Moves the selected interface and DALI dimming curve between the view model, the device script

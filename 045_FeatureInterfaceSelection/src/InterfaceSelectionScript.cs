@@ -7,7 +7,7 @@ using DeviceLayerInterface;
 using FeatureGenerics.Scripts;
 using NetworkLayout;
 using Utility;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 using Utility.Types;
 
 /// <summary>

@@ -134,8 +134,8 @@ namespace FeatureInterfaceSelection {
         /// </summary>
         public sealed override void InitializeParameterDictionary() {
             base.Parameters = new Dictionary<string, Parameter> () {
-            	{ InterfaceSelectionViewModelData.InterfaceSelectionParameters.SelectedDimmingCurve, new Parameter<int>(InterfaceSelectionViewModelData.InterfaceSelectionParameters.SelectedDimmingCurve, FeatureInterfaceSelection.Strings.LocalizedStringFour) }, 
-            	{ InterfaceSelectionViewModelData.InterfaceSelectionParameters.SelectedInterface, new Parameter<int>(InterfaceSelectionViewModelData.InterfaceSelectionParameters.SelectedInterface, FeatureInterfaceSelection.Strings.LocalizedStringFive) }
+            	{ InterfaceSelectionViewModelData.InterfaceSelectionParameters.SelectedDimmingCurve, new Parameter<int>(InterfaceSelectionViewModelData.InterfaceSelectionParameters.SelectedDimmingCurve, Strings.LocalizedStringFour) }, 
+            	{ InterfaceSelectionViewModelData.InterfaceSelectionParameters.SelectedInterface, new Parameter<int>(InterfaceSelectionViewModelData.InterfaceSelectionParameters.SelectedInterface, Strings.LocalizedStringFive) }
             };
         }
 
