@@ -7,7 +7,7 @@ using CommLayerInterface;
 using FeatureGenerics;
 using FeatureLampSelection;
 using NetworkLayout;
-using Utility.FeatureSet;
+using Utility;
 
 /// <summary>
 /// Reads the lamp types offered by a device and its current selection into two data tables, and
@@ -89,7 +89,7 @@ internal class LampSelectionFeature : LampSelectionScriptBase
         return new List<ushort>{0xC80D};
     }
 
-    internal override void ReadAvailableLamps(NetworkNode node)
+    internal override void _retreiveAvailableLamps(NetworkNode node)
     {
         // The table is emptied before the fetch is queued, so it stays empty until the device
         // replies.
@@ -117,7 +117,7 @@ internal class LampSelectionFeature : LampSelectionScriptBase
         // The selected lamp table is emptied so it no longer shows the old selection while the
         // write is pending.
         FeatureData[FeatureSet.GenericLampSelection.SelectedLamp].Clear();
-        Action writeSelectedLampAction = () => WriteSelectedLampAction(selectedLampId, selectedLampVersion, node);
+        Action writeSelectedLampAction = () => SendSetLampCommand(selectedLampId, selectedLampVersion, node);
 
         QueueAction(writeSelectedLampAction, FeatureSet.GenericLampSelection.SelectedLamp, ReadWriteStatus.Write, node);
     }
@@ -190,7 +190,7 @@ internal class LampSelectionFeature : LampSelectionScriptBase
         AddSelectedLamp(selectedLampId, selectedLampVersion);
     }
 
-    protected override void WriteSelectedLampAction(int lampId, int lampVersion, NetworkNode nd)
+    protected override void SendSetLampCommand(int lampId, int lampVersion, NetworkNode nd)
     {
         // Convert.ToByte throws OverflowException for values outside 0 to 255, so the id and
         // version must each fit in one byte.

@@ -305,6 +305,11 @@ namespace Utility
             get { return new GenericLampSelectionFeatures(); }
         }
 
+        public static GlobalFeatures Global
+        {
+            get { return new GlobalFeatures(); }
+        }
+
         public static InterfaceSelectionFeatures InterfaceSelection
         {
             get { return new InterfaceSelectionFeatures(); }

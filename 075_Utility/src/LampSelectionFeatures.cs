@@ -11,5 +11,15 @@ namespace Utility
         public string FeatureId { get { return v.dq(2765); } }
         public string LongName { get { return v.dq(2607); } }
         public string ShortName { get { return v.dq(2607); } }
+        /// <summary>
+        /// Columns of the lamp tables, named as the generic lamp selection script names them; the
+        /// column names of the other script are the same columns.
+        /// </summary>
+        public string LampId { get { return "LampId"; } }
+        public string LampType { get { return "LampName"; } }
+        public string LampVersion { get { return "LampVersion"; } }
+        public string LampNumberColumn { get { return LampId; } }
+        public string LampTypeColumn { get { return LampType; } }
+        public string LampVersionColumn { get { return LampVersion; } }
     }
 }

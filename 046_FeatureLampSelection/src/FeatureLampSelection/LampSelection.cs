@@ -173,7 +173,7 @@ namespace FeatureLampSelection
 
             // Status and message are recomputed after clipping because clipped values may change
             // validity.
-            _status = ViewModelUtility.GetCombinedStatus(_parameters.Values.ToList(), ref _message);
+            _status = ViewModelUtility.GetCombinedStatus(_parameters.Values.ToList(), out _message);
         }
 
         public override void Validate()
@@ -181,7 +181,7 @@ namespace FeatureLampSelection
             foreach (var p in _parameters.Values)
                 p.Validate();
 
-            _status = ViewModelUtility.GetCombinedStatus(_parameters.Values.ToList(), ref _message);
+            _status = ViewModelUtility.GetCombinedStatus(_parameters.Values.ToList(), out _message);
         }
 
         public override SerializedFeatureItemData Serialize()

@@ -132,14 +132,14 @@ namespace FeatureLampSelection
             LampSelectionScriptBase lampScript = (LampSelectionScriptBase)Script;
             // The available lamps are requested before the selected-lamp item, so the selection
             // lookup indexes a filled list.
-            ExecuteReadWriteFunction(() => lampScript.ReadLampEnd(ReadNode), FeatureSet.LampSelection.AvailableLamps);
+            ExecuteReadWriteFunction(() => lampScript._retreiveAvailableLamps(ReadNode), FeatureSet.LampSelection.AvailableLamps);
             ExecuteReadWriteFunction(() => lampScript.ClearSelectedLamps(ReadNode), FeatureSet.LampSelection.SelectedLamp);
         }
 
         public override void WriteConfiguration()
         {
             LampSelectionScriptBase lampScript = (LampSelectionScriptBase)Script;
-            ExecuteReadWriteFunction(() => lampScript.ReadLampEnd(ReadNode), FeatureSet.LampSelection.AvailableLamps);
+            ExecuteReadWriteFunction(() => lampScript._retreiveAvailableLamps(ReadNode), FeatureSet.LampSelection.AvailableLamps);
         }
 
         public override void HandleFeatureDataReceived(string featureName)
@@ -148,7 +148,7 @@ namespace FeatureLampSelection
 
             switch (featureName)
             {
-                case FeatureSet.LampSelection.AvailableLamps:
+                case var _ when featureName == FeatureSet.LampSelection.AvailableLamps:
                     SetLampSelection(data);
                     // Reconciling and writing the selection back only happens while the script is
                     // idle. Otherwise the list is only refreshed.
@@ -164,7 +164,7 @@ namespace FeatureLampSelection
                         }
                     }
                     break;
-                case FeatureSet.LampSelection.SelectedLamp:
+                case var _ when featureName == FeatureSet.LampSelection.SelectedLamp:
                     SetCurrentLampSelection(data);
                     break;
 

@@ -20,7 +20,7 @@ namespace FeatureLampSelection
             InitializeComponent();
             // Set after InitializeComponent so the bindings see the view model once the elements
             // exist.
-            this.DataContext = new LampSelectionViewModel(dt);
+            this.DataContext = new LampDataViewModel(dt);
         }
 
         #region Mouse Events

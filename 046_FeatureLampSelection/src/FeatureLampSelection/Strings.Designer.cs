@@ -94,5 +94,42 @@ namespace FeatureLampSelection {
                 return ResourceManagerInstance.GetString("ZindexToolTip", resourceCulture);
             }
         }
+
+        // The lamp-type names of both scripts and the validator's message.
+        internal static string Generic_EEPROM_Lamp => ResourceManagerInstance.GetString("Generic_EEPROM_Lamp", resourceCulture);
+        internal static string LampType_Goods_Out_A_STAR => ResourceManagerInstance.GetString("LampType_Goods_Out_A_STAR", resourceCulture);
+        internal static string LampType_Goods_Out_A_STAR_Plus => ResourceManagerInstance.GetString("LampType_Goods_Out_A_STAR_Plus", resourceCulture);
+        internal static string LampType_Goods_Out_Calibration_Alignment => ResourceManagerInstance.GetString("LampType_Goods_Out_Calibration_Alignment", resourceCulture);
+        internal static string LampType_Goods_Out_H_Compact => ResourceManagerInstance.GetString("LampType_Goods_Out_H_Compact", resourceCulture);
+        internal static string LampType_Goods_Out_H_Type => ResourceManagerInstance.GetString("LampType_Goods_Out_H_Type", resourceCulture);
+        internal static string LampType_Goods_Out_Long => ResourceManagerInstance.GetString("LampType_Goods_Out_Long", resourceCulture);
+        internal static string LampType_Goods_Out_Long_Double_Line => ResourceManagerInstance.GetString("LampType_Goods_Out_Long_Double_Line", resourceCulture);
+        internal static string LampType_Goods_Out_S => ResourceManagerInstance.GetString("LampType_Goods_Out_S", resourceCulture);
+        internal static string LampType_Goods_Out_S_Compact => ResourceManagerInstance.GetString("LampType_Goods_Out_S_Compact", resourceCulture);
+        internal static string LampType_Goods_Out_Short => ResourceManagerInstance.GetString("LampType_Goods_Out_Short", resourceCulture);
+        internal static string LampType_Goods_Out_Short_Single_Line => ResourceManagerInstance.GetString("LampType_Goods_Out_Short_Single_Line", resourceCulture);
+        internal static string LampType_Goods_Out_Single_Line_H_Compact_Type => ResourceManagerInstance.GetString("LampType_Goods_Out_Single_Line_H_Compact_Type", resourceCulture);
+        internal static string LampType_Goods_Out_Single_Line_S_Compact => ResourceManagerInstance.GetString("LampType_Goods_Out_Single_Line_S_Compact", resourceCulture);
+        internal static string LampType_Goods_Out_Spotlight => ResourceManagerInstance.GetString("LampType_Goods_Out_Spotlight", resourceCulture);
+        internal static string NoValidLampType => ResourceManagerInstance.GetString("NoValidLampType", resourceCulture);
+        internal static string TypeAColabiBackwards => ResourceManagerInstance.GetString("TypeAColabiBackwards", resourceCulture);
+        internal static string TypeAColabiBackwardsFast => ResourceManagerInstance.GetString("TypeAColabiBackwardsFast", resourceCulture);
+        internal static string TypeAColabiForward => ResourceManagerInstance.GetString("TypeAColabiForward", resourceCulture);
+        internal static string TypeAColabiForwardFast => ResourceManagerInstance.GetString("TypeAColabiForwardFast", resourceCulture);
+        internal static string TypeAqueduct => ResourceManagerInstance.GetString("TypeAqueduct", resourceCulture);
+        internal static string TypeKG08 => ResourceManagerInstance.GetString("TypeKG08", resourceCulture);
+        internal static string TypeKG12 => ResourceManagerInstance.GetString("TypeKG12", resourceCulture);
+        internal static string TypeKG12SP => ResourceManagerInstance.GetString("TypeKG12SP", resourceCulture);
+        internal static string TypeKG12SX => ResourceManagerInstance.GetString("TypeKG12SX", resourceCulture);
+        internal static string TypeKG16or21 => ResourceManagerInstance.GetString("TypeKG16or21", resourceCulture);
+        internal static string TypeKG16or21Extended => ResourceManagerInstance.GetString("TypeKG16or21Extended", resourceCulture);
+        internal static string TypeKG16or21New => ResourceManagerInstance.GetString("TypeKG16or21New", resourceCulture);
+        internal static string TypeKG20BMultiPlexer => ResourceManagerInstance.GetString("TypeKG20BMultiPlexer", resourceCulture);
+        internal static string TypeKG20XMultiPlexer => ResourceManagerInstance.GetString("TypeKG20XMultiPlexer", resourceCulture);
+        internal static string TypeLJ200 => ResourceManagerInstance.GetString("TypeLJ200", resourceCulture);
+        internal static string TypeMKG16or21 => ResourceManagerInstance.GetString("TypeMKG16or21", resourceCulture);
+        internal static string TypeMKG16or21Extended => ResourceManagerInstance.GetString("TypeMKG16or21Extended", resourceCulture);
+        internal static string TypeTrainMaster => ResourceManagerInstance.GetString("TypeTrainMaster", resourceCulture);
+        internal static string Validator_Value_Should_Be_GreaterOrEqual_2 => ResourceManagerInstance.GetString("Validator_Value_Should_Be_GreaterOrEqual_2", resourceCulture);
     }
 }

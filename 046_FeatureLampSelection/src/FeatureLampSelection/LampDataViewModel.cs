@@ -6,7 +6,7 @@ namespace FeatureLampSelection
     /// <summary>
     /// Provides a method for reporting changed properties back to the Main view model for event propagation.
     /// </summary>
-    public class LampSelectionViewModel : FeatureGenerics.ViewModelBase
+    public class LampDataViewModel : FeatureGenerics.ViewModelBase
     {
         #region Fields
 
@@ -41,7 +41,7 @@ namespace FeatureLampSelection
         /// <summary>
         /// Default Ctor.  This is used when the compiler is in design mode.  Don't delete it!
         /// </summary>
-        public LampSelectionViewModel()
+        public LampDataViewModel()
         { 
         
         }
@@ -50,7 +50,7 @@ namespace FeatureLampSelection
         /// Ctor
         /// </summary>
         /// <param name="data"></param>
-        public LampSelectionViewModel(DataTable data)
+        public LampDataViewModel(DataTable data)
         {
             // Goes through the setter, so a null table leaves LampData null and raises nothing.
             LampData = data;
