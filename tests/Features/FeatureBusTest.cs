@@ -54,15 +54,19 @@ namespace Tests.Features
 
         private readonly ManualResetEventSlim _idle = new ManualResetEventSlim();
         private bool _result = true;
+        private volatile bool _queuing;
 
         protected void Run(FeatureDataHandlerBase handler, params Action[] jobs)
         {
             _idle.Reset();
-            // Items that finish while later ones are still being queued wait for the lock.
+            // Items that finish while later ones are still being queued do not end the run. The
+            // jobs run outside the lock: a script reports a finished item while it holds its queue.
+            _queuing = true;
+            foreach (var job in jobs)
+                job();
             lock (handler.FeaturesPending)
             {
-                foreach (var job in jobs)
-                    job();
+                _queuing = false;
                 if (handler.FeaturesPending.Count == 0)
                     _idle.Set();
             }
@@ -78,7 +82,7 @@ namespace Tests.Features
             {
                 handler.FeaturesPending.Remove(e.FeatureName);
                 _result &= e.Result;
-                if (handler.FeaturesPending.Count == 0)
+                if (handler.FeaturesPending.Count == 0 && !_queuing)
                     _idle.Set();
             }
         }
