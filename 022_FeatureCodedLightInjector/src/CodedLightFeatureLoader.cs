@@ -9,6 +9,11 @@ using Utility;
 
 internal class CodedLightFeatureLoader : CodedLightInjectorFeature
 {
+    /// <summary>
+    /// The bytes written in the current pass, keyed by their offset in the bank.
+    /// </summary>
+    private Dictionary<byte, List<byte>> _calculateCrc;
+
     public CodedLightFeatureLoader(ICommunicationManager commManager) : base(commManager)
     {
         // This map holds the bytes written in the current pass, keyed by offset in the bank.
@@ -26,13 +31,13 @@ internal class CodedLightFeatureLoader : CodedLightInjectorFeature
 
     #region ### @SIGNAL 'UseRandomData' ###
 
-    protected override void ApplyUseRandomData(bool enabled, NetworkNode node)
+    protected override void SetUseRandomData(bool enabled, NetworkNode node)
     {
         // Booleans are stored on the device as a single byte, 1 for true and 0 for false.
         var use = enabled ? (byte)0x1 : (byte)0x0;
 
         // The value is recorded for the CRC before the device write. Dictionary.Add throws on a
-        // duplicate key, so each field can be applied only once between ClearCrcBlocks calls. The
+        // duplicate key, so each field can be applied only once between OnReset calls. The
         // exception happens before any bank access, so the bank stays as it was.
         _calculateCrc.Add((byte)IndexLookup.fr(9), new List<byte>() { use });
 
@@ -112,12 +117,12 @@ internal class CodedLightFeatureLoader : CodedLightInjectorFeature
         FeatureData[FeatureSet.CodedLightInjector.Enabled].Rows.Add(message.Data[0] > 0);
     }
 
-    protected override void ApplyEnabled(bool enabled, NetworkNode node)
+    protected override void SetEnabled(bool enabled, NetworkNode node)
     {
         var use = enabled ? (byte)0x1 : (byte)0x0;
 
-        // Like every setter, this adds its byte to the CRC map before the write. A second Apply on
-        // the same key before ClearCrcBlocks throws here.
+        // Like every setter, this adds its byte to the CRC map before the write. A second setter on
+        // the same key before OnReset throws here.
         _calculateCrc.Add((byte)IndexLookup.fr(10), new List<byte>() { use });
 
         //// NC SET FIELD ACTIONS
@@ -182,7 +187,7 @@ internal class CodedLightFeatureLoader : CodedLightInjectorFeature
         FeatureData[FeatureSet.CodedLightInjector.AbsRel].Rows.Add(message.Data[0]);
     }
 
-    protected override void StoreCodedLightData(byte data, NetworkNode node)
+    protected override void SetAbsRel(byte data, NetworkNode node)
     {
         // The key recorded for the CRC is the same offset that the write below targets, so the CRC
         // order follows the memory layout.
@@ -250,7 +255,7 @@ internal class CodedLightFeatureLoader : CodedLightInjectorFeature
         FeatureData[FeatureSet.CodedLightInjector.DataLength].Rows.Add(message.Data[0]);
     }
 
-    protected override void StoreCrcData(byte data, NetworkNode node)
+    protected override void SetDataLength(byte data, NetworkNode node)
     {
         // The key recorded for the CRC matches the offset written below.
         _calculateCrc.Add((byte)IndexLookup.fr(17), new List<byte>() { data });
@@ -319,7 +324,7 @@ internal class CodedLightFeatureLoader : CodedLightInjectorFeature
         FeatureData[FeatureSet.CodedLightInjector.CodedLightData].Rows.Add(Conversion.ParseByteArrayToHexString(message.Data));
     }
 
-    protected override void StoreCrcPreloadValue(byte[] data, NetworkNode node)
+    protected override void SetCodedLightData(byte[] data, NetworkNode node)
     {
         // A copy of the caller's array is taken for the CRC. The array itself is then written to
         // the device unchanged, so its length decides how many bytes are written.
@@ -389,7 +394,7 @@ internal class CodedLightFeatureLoader : CodedLightInjectorFeature
         FeatureData[FeatureSet.CodedLightInjector.UseCrc].Rows.Add(message.Data[0] > 0);
     }
 
-    protected override void ApplyIpi(bool enabled, NetworkNode node)
+    protected override void SetUseCrc(bool enabled, NetworkNode node)
     {
         var use = enabled ? (byte)0x1 : (byte)0x0;
 
@@ -458,7 +463,7 @@ internal class CodedLightFeatureLoader : CodedLightInjectorFeature
         FeatureData[FeatureSet.CodedLightInjector.CrcPreloadValue].Rows.Add(message.Data[0]);
     }
 
-    protected override void StoreSymbolRate(byte data, NetworkNode node)
+    protected override void SetCrcPreloadValue(byte data, NetworkNode node)
     {
         // The key recorded for the CRC matches the offset written below.
         _calculateCrc.Add((byte)IndexLookup.fr(3), new List<byte>() { data });
@@ -525,7 +530,7 @@ internal class CodedLightFeatureLoader : CodedLightInjectorFeature
         FeatureData[FeatureSet.CodedLightInjector.Imi].Rows.Add(message.Data[0]);
     }
 
-    protected override void StoreModulationDepth(byte data, NetworkNode node)
+    protected override void SetImi(byte data, NetworkNode node)
     {
         // The key recorded for the CRC matches the offset written below.
         _calculateCrc.Add((byte)IndexLookup.fr(7), new List<byte>() { data });
@@ -592,7 +597,7 @@ internal class CodedLightFeatureLoader : CodedLightInjectorFeature
         FeatureData[FeatureSet.CodedLightInjector.Ipi].Rows.Add(message.Data[0]);
     }
 
-    protected override void StoreAbsRel(byte data, NetworkNode node)
+    protected override void SetIpi(byte data, NetworkNode node)
     {
         // The key recorded for the CRC matches the offset written below.
         _calculateCrc.Add((byte)IndexLookup.fr(8), new List<byte>() { data });
@@ -665,7 +670,7 @@ internal class CodedLightFeatureLoader : CodedLightInjectorFeature
         FeatureData[FeatureSet.CodedLightInjector.SymbolRate].Rows.Add(symbolRate);
     }
 
-    protected override void StoreUseCrc(byte[] data, NetworkNode node)
+    protected override void SetSymbolRate(byte[] data, NetworkNode node)
     {
         // This reverses the caller's array in place, so the caller sees the reversed order
         // afterwards. The same reversed bytes go both into the CRC block and to the device, so the
@@ -739,7 +744,7 @@ internal class CodedLightFeatureLoader : CodedLightInjectorFeature
         FeatureData[FeatureSet.CodedLightInjector.ModulationDepth].Rows.Add(message.Data[0]);
     }
 
-    protected override void StoreDataLength(byte data, NetworkNode node)
+    protected override void SetModulationDepth(byte data, NetworkNode node)
     {
         // The key recorded for the CRC matches the offset written below.
         _calculateCrc.Add((byte)IndexLookup.fr(19), new List<byte>() { data });
@@ -810,10 +815,10 @@ internal class CodedLightFeatureLoader : CodedLightInjectorFeature
 
     /// <summary>
     /// This replaces the collection so that a new write pass starts with no blocks. If it is
-    /// skipped between passes, the next Store/Apply on an already-used key throws in
+    /// skipped between passes, the next setter on an already-used key throws in
     /// Dictionary.Add.
     /// </summary>
-    protected override void ClearCrcBlocks()
+    protected override void OnReset()
     {
         _calculateCrc = new Dictionary<byte, List<byte>>();
     }
@@ -828,7 +833,7 @@ internal class CodedLightFeatureLoader : CodedLightInjectorFeature
             wholeData.AddRange(keyValue.Value.ToArray());
         }
 
-        // The CRC covers only the blocks collected since the last ClearCrcBlocks. A field that was
+        // The CRC covers only the blocks collected since the last OnReset. A field that was
         // not written in this pass adds nothing to the CRC, even though the device still holds a
         // value for it. With no blocks collected, the CRC is computed over an empty array.
         byte calculatedCrc = Calculation.Calculate8BitPolynomialCrcWithInversedOutput(wholeData.ToArray());
@@ -836,7 +841,7 @@ internal class CodedLightFeatureLoader : CodedLightInjectorFeature
         #region -fields-
 
         // The loop runs the same unlock, write, lock sequence as every setter, but with the
-        // computed CRC as the data. It has to run after all Store/Apply calls of a pass so that
+        // computed CRC as the data. It has to run after all setter calls of a pass so that
         // the CRC matches what was written.
         foreach (byte field in new byte[] { 0, 1, 2 })
         {

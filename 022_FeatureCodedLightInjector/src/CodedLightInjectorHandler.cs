@@ -3,7 +3,7 @@ using FeatureGenerics.DataHandler;
 using FeatureGenerics.Interfaces;
 using FeatureGenerics.ViewModel;
 using Utility;
-using Utility.Commands;
+using FeatureGenerics;
 using Utility.Resource;
 using System;
 using System.Collections.Generic;

@@ -4,7 +4,6 @@ using System.Text;
 using FeatureGenerics.DataHandler;
 using FeatureGenerics.Interfaces;
 using Utility;
-using Utility.FeatureSet.CodedLightInjector;
 
 namespace FeatureCodedLightInjector
 {
@@ -12,14 +11,14 @@ namespace FeatureCodedLightInjector
     {
         public bool ConversionPossible(FeatureData data, int targetVersion)
         {
-            // Returns at the first version at or above the stored data version, so data at or
-            // below VERSION_1 only allows a target of VERSION_0; true results only when the stored
-            // version exceeds every listed version.
+            // Returns at the first version at or above the stored data version: data of a listed
+            // version converts to its own or a later version, never back; true results also when
+            // the stored version exceeds every listed version.
             for(int dataVersionCounter = (int)FeatureCodedLightInjector.VersionNumbers.VERSION_1; dataVersionCounter <= (int)FeatureCodedLightInjector.VersionNumbers.CURRENT_VERSION_NUMBER; dataVersionCounter++)
             {
                 if (data.FeatureVersion <= dataVersionCounter)
                 {
-                    return (targetVersion == (int)FeatureCodedLightInjector.VersionNumbers.VERSION_0);
+                    return (targetVersion >= data.FeatureVersion);
                 }
             }
             return true;
@@ -43,8 +42,8 @@ namespace FeatureCodedLightInjector
         {
             data.FeatureVersion = (int)FeatureCodedLightInjector.VersionNumbers.VERSION_1;
 
-            FeatureItemData item = data.ItemData[FunctionID.CodedLightInjector.CodedLightData];
-            string codedLightIdStr = (string)item.FeatureData.Rows[0][FunctionID.CodedLightInjector.CodedLightData];
+            FeatureItemData item = data.ItemData[FeatureSet.CodedLightInjector.CodedLightData];
+            string codedLightIdStr = (string)item.FeatureData.Rows[0][FeatureSet.CodedLightInjector.CodedLightData];
 
             // Characters outside ASCII become '?' bytes.
             byte[] codedLightIdByteArray = Encoding.ASCII.GetBytes(codedLightIdStr);
@@ -52,7 +51,7 @@ namespace FeatureCodedLightInjector
             // with zero bytes.
             Array.Resize(ref codedLightIdByteArray, 10);
 
-            item.FeatureData.Rows[0][FunctionID.CodedLightInjector.CodedLightData] = Conversion.ParseByteArrayToHexString(codedLightIdByteArray);
+            item.FeatureData.Rows[0][FeatureSet.CodedLightInjector.CodedLightData] = Conversion.ParseByteArrayToHexString(codedLightIdByteArray);
 
         }
     }

@@ -15,6 +15,16 @@ namespace FeatureCodedLightInjector
    /// </summary>
    public class FeatureCodedLightInjector : IFeaturePlugin
    {
+      /// <summary>
+      /// Versions of the feature data; the view model is made at the current one.
+      /// </summary>
+      public enum VersionNumbers
+      {
+         VERSION_0 = 0,
+         VERSION_1 = 1,
+         CURRENT_VERSION_NUMBER = 2
+      }
+
       public string FeatureId
       {
          get { return FeatureSet.CodedLightInjector.FeatureId; }
