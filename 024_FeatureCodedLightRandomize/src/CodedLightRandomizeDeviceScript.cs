@@ -1,5 +1,4 @@
 using CommLayer;
-using FeatureGenerics.Parser;
 using FeatureGenerics.Scripts;
 using NetworkLayout;
 using System;
@@ -34,10 +33,9 @@ class CodedLightRandomizeDeviceScript : CodedLightRandomizeScriptBase
         // setting is still written explicitly.
         byte enableValue = (byte)(enabled ? 3 : 2);
 
-        // Lock and unlock bracket the write in this order so the bank is held for exactly the one
-        // two-byte write at address 8.
-        LockMemoryBank(MB_CODEDLIGHTRANDOMIZE, node);
-        WriteMemoryBank(MB_CODEDLIGHTRANDOMIZE, RANDOM_DATA_ADDRESS, new byte[] { 0x00, enableValue }, node);
+        // The bank is unlocked for exactly the one two-byte write at address 8 and locked again.
         UnlockMemoryBank(MB_CODEDLIGHTRANDOMIZE, node);
+        WriteMemoryBank(MB_CODEDLIGHTRANDOMIZE, RANDOM_DATA_ADDRESS, new byte[] { 0x00, enableValue }, node);
+        LockMemoryBank(MB_CODEDLIGHTRANDOMIZE, node);
     }
 }
