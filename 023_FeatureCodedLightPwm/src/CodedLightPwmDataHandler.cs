@@ -636,7 +636,7 @@ internal class CodedLightPwmDataHandler : FeatureGenerics.DataHandler.FeatureDat
         ExecuteReadWriteFunction(() => script.QueueDutyCycleWrite(GetBitmapDataToWrite(), WriteNode), Utility.FeatureSet.CodedLightPwm.PwmDutyCycleValues);
         ExecuteReadWriteFunction(() => script.QueueReferenceVoltageWrite(ViewModel.ReferenceVoltage.Value, WriteNode), Utility.FeatureSet.CodedLightPwm.ReferenceVoltage);
         ExecuteReadWriteFunction(() => script.QueueCalibratedLedCurrentWrite(ViewModel.CalibratedLedCurrent.Value, WriteNode), Utility.FeatureSet.CodedLightPwm.CalibratedLedCurrent);
-        ExecuteReadWriteFunction(() => script.QueueDutyCycleWrite(GetOffsetsDataToWrite(), WriteNode), Utility.FeatureSet.CodedLightPwm.PwmOffsetsValues);
+        ExecuteReadWriteFunction(() => script.QueueOffsetWrite(GetOffsetsDataToWrite(), WriteNode), Utility.FeatureSet.CodedLightPwm.PwmOffsetsValues);
         ExecuteReadWriteFunction(() => script.QueueOffsetWriteDirect(GetSecondOffsetsDataToWrite(), WriteNode), Utility.FeatureSet.CodedLightPwm.PwmOffsetsValues);
         // The configuration checksum follows the duty cycle, reference voltage and LED current
         // writes.

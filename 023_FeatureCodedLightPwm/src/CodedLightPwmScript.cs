@@ -531,12 +531,13 @@ internal abstract class CodedLightPwmScript : FeatureGenerics.Scripts.FeatureScr
     private static void ConfigureOffsetTable(DataTable offsetDataTable)
     {
         // Rows are added by position in ChangeOffset, so reordering these columns moves values
-        // into the wrong fields.
-        offsetDataTable.Columns.Add(FeatureSet.CodedLightPwm.Offset, typeof(short));
-        offsetDataTable.Columns.Add(Strings.mirror, typeof(short));
-        offsetDataTable.Columns.Add(FeatureSet.CodedLightPwm.OffsetStep, typeof(short));
-        offsetDataTable.Columns.Add(Strings.pwmLevel, typeof(short));
-        offsetDataTable.Columns.Add(FeatureSet.CodedLightPwm.PwmPeak, typeof(short));
+        // into the wrong fields. The names are the ones the data handler reads the rows by, in
+        // the order the buffers are written: minus one, minus H, zero, plus H, plus one.
+        offsetDataTable.Columns.Add(FeatureSet.CodedLightPwm.PwmOffsetsSmallHMinusOneValues, typeof(short));
+        offsetDataTable.Columns.Add(FeatureSet.CodedLightPwm.PwmOffsetsSmallHMinusHValues, typeof(short));
+        offsetDataTable.Columns.Add(FeatureSet.CodedLightPwm.PwmOffsetsSmallHZeroValues, typeof(short));
+        offsetDataTable.Columns.Add(FeatureSet.CodedLightPwm.PwmOffsetsSmallHPlusHValues, typeof(short));
+        offsetDataTable.Columns.Add(FeatureSet.CodedLightPwm.PwmOffsetsSmallHPlusOneValues, typeof(short));
     }
 
     /// <summary>
@@ -547,8 +548,7 @@ internal abstract class CodedLightPwmScript : FeatureGenerics.Scripts.FeatureScr
     private void ChangeOffset(string tableName, CodedLightBuffers offset)
     {
         // Each buffer needs at least five entries or indexing throws. The five values go into the
-        // five columns in the order ConfigureOffsetTable created them: offset, mirror, step,
-        // level, peak.
+        // five columns in the order ConfigureOffsetTable created them.
         FeatureData[tableName].Rows.Add(offset.FirstBuffer[0], offset.FirstBuffer[1], offset.FirstBuffer[2], offset.FirstBuffer[3], offset.FirstBuffer[4]);
         // Every call appends five rows, one per buffer, so one offset set always takes five rows
         // in the table.

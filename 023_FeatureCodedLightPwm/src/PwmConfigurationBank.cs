@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using CommLayer;
 using CommLayerInterface;
+using FeatureCodedLightPwm;
 using FeatureGenerics;
 using NetworkLayout;
 using Utility;
@@ -19,6 +21,18 @@ internal class PwmConfigurationBank : CodedLightPwmScript
     private static readonly int MaxOffsetValue = ResourceAccessor.GetIntElement(32);
     private static readonly int MinOffsetValue = ResourceAccessor.GetIntElement(33);
 
+    /// <summary>
+    /// The bytes written to each bank since its CRC was last reset, in write order.
+    /// </summary>
+    private List<byte> _calculateConfigurationCrc;
+    private List<byte> _calculateOffset10To50Crc;
+    private List<byte> _calculateOffset60To100Crc;
+
+    public PwmConfigurationBank(ICommunicationManager commManager)
+        : base(commManager)
+    {
+    }
+
     public override List<ushort> UsedMemoryBanks()
     {
         return new List<ushort> { ConfigurationBank, Offset10To50Bank, Offset60To100Bank };
@@ -35,7 +49,7 @@ internal class PwmConfigurationBank : CodedLightPwmScript
             // the address lands outside that table.
             var address = (byte) (4 + (dutyCycle.Percent / 10 - 1) * 2);
             // The CRC buffer takes bytes in write order, so the stored CRC only matches when
-            // ResetConfigurationCrc runs before the writes and WriteConfigurationCrc after them.
+            // PrepareTables runs before the writes and WriteConfigurationCrc after them.
             _calculateConfigurationCrc.AddRange(pwmData);
             WriteMemoryBank(ConfigurationBank, address, pwmData, node);
         }
@@ -49,7 +63,7 @@ internal class PwmConfigurationBank : CodedLightPwmScript
         ReadMemoryBank(ConfigurationBank, 4, 20, OnDutyCyclesRead, node);
     }
 
-    protected override void WritePwmOffsets(List<CodedLightBuffers> offsets, NetworkNode node)
+    protected override void WriteOffsets(List<CodedLightBuffers> offsets, NetworkNode node)
     {
         // The bank is chosen from the last entry only, so one call must hold offsets for only one
         // half, 10-50% or 60-100%; a mixed list writes every entry into the bank picked here.
@@ -86,7 +100,7 @@ internal class PwmConfigurationBank : CodedLightPwmScript
         LockMemoryBank(Offset10To50Bank, node);
     }
 
-    protected override void ReadOffsetsForPercent(NetworkNode node, int percent)
+    protected override void ApplyOffsetPercent(NetworkNode node, int percent)
     {
         const byte blockSize = 50;
         // Matches the write layout, so 30% reads the 50 bytes at 104. Percents outside 10-50
@@ -112,7 +126,7 @@ internal class PwmConfigurationBank : CodedLightPwmScript
         }
     }
 
-    protected override void ReadSecondaryPercentOffsets(NetworkNode node, int percent)
+    protected override void ApplyOffsetRamp(NetworkNode node, int percent)
     {
         const byte blockSize = 50;
         // Offsets by 6 so 60% maps to the first block at 4; only 60-100 in steps of 10 start a
@@ -142,7 +156,7 @@ internal class PwmConfigurationBank : CodedLightPwmScript
     /// The value read is stored big-endian at the calibrated current address and also fed into the
     /// configuration CRC, so it is covered by the next WriteConfigurationCrc.
     /// </summary>
-    protected override void ProcessConfigurationRead(ushort data, NetworkNode node)
+    protected override void WriteCalibratedLedCurrent(ushort data, NetworkNode node)
     {
         var pwms = PackData(data);
         _calculateConfigurationCrc.AddRange(pwms);
@@ -161,7 +175,7 @@ internal class PwmConfigurationBank : CodedLightPwmScript
     /// Writes into the configuration bank at the reference voltage address, not into an offset
     /// bank, and adds to the configuration CRC rather than an offset CRC.
     /// </summary>
-    protected override void ProcessOffsetBankRead(ushort data, NetworkNode node)
+    protected override void WriteReferenceVoltage(ushort data, NetworkNode node)
     {
         var pwms = PackData(data);
         _calculateConfigurationCrc.AddRange(pwms);
@@ -185,14 +199,14 @@ internal class PwmConfigurationBank : CodedLightPwmScript
     /// Must run before a new write sequence, or bytes from earlier writes still count toward the
     /// next CRC.
     /// </summary>
-    protected override void ResetConfigurationCrc()
+    protected override void PrepareTables()
     {
         _calculateConfigurationCrc = new List<byte>();
     }
 
     protected override void WriteConfigurationCrc(NetworkNode node)
     {
-        // Covers only the bytes gathered since the last ResetConfigurationCrc, in the order they
+        // Covers only the bytes gathered since the last PrepareTables, in the order they
         // were added, not what the bank holds.
         var calculatedCrc = Calculation.Calculate8BitPolynomialCrcWithInversedOutput(_calculateConfigurationCrc.ToArray());
         UnlockMemoryBank(ConfigurationBank, node);
@@ -205,7 +219,7 @@ internal class PwmConfigurationBank : CodedLightPwmScript
         ReadMemoryBank(Offset10To50Bank, OffsetCrcAddress, 1, OnOffset10To50CrcRead, node);
     }
 
-    protected override void ResetOffset10To50Crc()
+    protected override void LoadDefaultOffsets()
     {
         _calculateOffset10To50Crc = new List<byte>();
     }
@@ -223,7 +237,7 @@ internal class PwmConfigurationBank : CodedLightPwmScript
         ReadMemoryBank(Offset60To100Bank, OffsetCrcAddress, 1, OnOffset60To100CrcRead, node);
     }
 
-    protected override void ResetOffset60To100Crc()
+    protected override void ApplyCalibration()
     {
         _calculateOffset60To100Crc = new List<byte>();
     }

@@ -85,5 +85,18 @@ namespace Utility {
         public string PwmOffsetPlusH => v.dq(651);
 
         public string PwmOffsetPlusOne => v.dq(671);
+
+        /// <summary>
+        /// The same five offset names under the names the saved offset tables use.
+        /// </summary>
+        public string PwmOffsetsSmallHMinusOneValues => PwmOffsetMinusOne;
+
+        public string PwmOffsetsSmallHMinusHValues => PwmOffsetMinusH;
+
+        public string PwmOffsetsSmallHZeroValues => PwmOffsetZero;
+
+        public string PwmOffsetsSmallHPlusHValues => PwmOffsetPlusH;
+
+        public string PwmOffsetsSmallHPlusOneValues => PwmOffsetPlusOne;
     }
 }

@@ -3,7 +3,6 @@ namespace FeatureCodedLightPwm
     using System.Linq;
     using System.Xml.Serialization;
     using FeatureGenerics.ViewModel;
-    using Serialize.Linq.UtilityNS;
 
 
     // ==========================================================================

@@ -4,7 +4,7 @@ using FeatureGenerics.Interfaces;
 using FeatureGenerics.Scripts;
 using FeatureGenerics.ViewModel;
 using Utility;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 namespace FeatureCodedLightPwm
 {
@@ -26,7 +26,7 @@ namespace FeatureCodedLightPwm
             // Any other script id yields null, so callers must handle a null script.
             if (scriptId == FeatureGenerics.Strings.CodedLightPwmScript.FeatureId_CodedLightPwm)
             {
-                return new CodedLightPwmScript(commManager);
+                return new PwmConfigurationBank(commManager);
             }
             return null;
         }

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using FeatureGenerics.ViewModel;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 namespace FeatureCodedLightPwm
 {

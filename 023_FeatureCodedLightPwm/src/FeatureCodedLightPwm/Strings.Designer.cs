@@ -261,5 +261,212 @@ namespace FeatureCodedLightPwm {
                 return ResourceManager.GetString("RLSID Off", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Duty cycle 10 %.
+        /// </summary>
+        internal static string DutyCycle10Percent {
+            get {
+                return ResourceManager.GetString("DutyCycle10Percent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Duty cycle 20 %.
+        /// </summary>
+        internal static string DutyCycle20Percent {
+            get {
+                return ResourceManager.GetString("DutyCycle20Percent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Duty cycle 30 %.
+        /// </summary>
+        internal static string DutyCycle30Percent {
+            get {
+                return ResourceManager.GetString("DutyCycle30Percent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Duty cycle 40 %.
+        /// </summary>
+        internal static string DutyCycle40Percent {
+            get {
+                return ResourceManager.GetString("DutyCycle40Percent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Duty cycle 50 %.
+        /// </summary>
+        internal static string DutyCycle50Percent {
+            get {
+                return ResourceManager.GetString("DutyCycle50Percent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Duty cycle 60 %.
+        /// </summary>
+        internal static string DutyCycle60Percent {
+            get {
+                return ResourceManager.GetString("DutyCycle60Percent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Duty cycle 70 %.
+        /// </summary>
+        internal static string DutyCycle70Percent {
+            get {
+                return ResourceManager.GetString("DutyCycle70Percent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Duty cycle 80 %.
+        /// </summary>
+        internal static string DutyCycle80Percent {
+            get {
+                return ResourceManager.GetString("DutyCycle80Percent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Duty cycle 90 %.
+        /// </summary>
+        internal static string DutyCycle90Percent {
+            get {
+                return ResourceManager.GetString("DutyCycle90Percent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Duty cycle 100 %.
+        /// </summary>
+        internal static string DutyCycle100Percent {
+            get {
+                return ResourceManager.GetString("DutyCycle100Percent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Calibrated LED current.
+        /// </summary>
+        internal static string CalibratedLedCurrent {
+            get {
+                return ResourceManager.GetString("CalibratedLedCurrent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Reference voltage.
+        /// </summary>
+        internal static string ReferenceVoltage {
+            get {
+                return ResourceManager.GetString("ReferenceVoltage", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PWM offsets 10 %.
+        /// </summary>
+        internal static string PwmOffsets10Percent {
+            get {
+                return ResourceManager.GetString("PwmOffsets10Percent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PWM offsets 20 %.
+        /// </summary>
+        internal static string PwmOffsets20Percent {
+            get {
+                return ResourceManager.GetString("PwmOffsets20Percent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PWM offsets 30 %.
+        /// </summary>
+        internal static string PwmOffsets30Percent {
+            get {
+                return ResourceManager.GetString("PwmOffsets30Percent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PWM offsets 40 %.
+        /// </summary>
+        internal static string PwmOffsets40Percent {
+            get {
+                return ResourceManager.GetString("PwmOffsets40Percent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PWM offsets 50 %.
+        /// </summary>
+        internal static string PwmOffsets50Percent {
+            get {
+                return ResourceManager.GetString("PwmOffsets50Percent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PWM offsets 60 %.
+        /// </summary>
+        internal static string PwmOffsets60Percent {
+            get {
+                return ResourceManager.GetString("PwmOffsets60Percent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PWM offsets 70 %.
+        /// </summary>
+        internal static string PwmOffsets70Percent {
+            get {
+                return ResourceManager.GetString("PwmOffsets70Percent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PWM offsets 80 %.
+        /// </summary>
+        internal static string PwmOffsets80Percent {
+            get {
+                return ResourceManager.GetString("PwmOffsets80Percent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PWM offsets 90 %.
+        /// </summary>
+        internal static string PwmOffsets90Percent {
+            get {
+                return ResourceManager.GetString("PwmOffsets90Percent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to PWM offsets 100 %.
+        /// </summary>
+        internal static string PwmOffsets100Percent {
+            get {
+                return ResourceManager.GetString("PwmOffsets100Percent", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The offsets must be given for 10 to 100 percent in steps of 10.
+        /// </summary>
+        internal static string OffsetOutOfRange {
+            get {
+                return ResourceManager.GetString("OffsetOutOfRange", resourceCulture);
+            }
+        }
     }
 }
