@@ -25,6 +25,8 @@ namespace FeatureGenerics.ViewModel
             ReadableName = readableName;
             FeatureVersion = featureVersion;
             FeatureIdExtension = featureIdExtension;
+            // A feature can be switched on and off unless its view model says otherwise.
+            HasEnabled = true;
             _validator = new ViewModelValidator();
         }
 
@@ -83,7 +85,7 @@ namespace FeatureGenerics.ViewModel
         #endregion
         #region Sub Classes
 
-        public Dictionary<string, Parameter> Parameters { get; set; }
+        public Dictionary<string, Parameter> Parameters { get; set; } = new Dictionary<string, Parameter>();
 
         #endregion
         #region Abstransct methods
