@@ -12,7 +12,7 @@ namespace FeatureCodedMainsReceiver
     /// Only this memory bank is used; it is also reported by UsedMemoryBanks.
     /// </summary>
     private const ushort FEATURE_MB = 0x9F00;
-    private const byte CONTROL_OUTPUT = 0x04;
+    private const byte CONTROL_OUTPUT = 0x03;
 
 
     public CodedMainsReceiverScript(ICommunicationManager commManager) : base(commManager)
@@ -29,7 +29,7 @@ namespace FeatureCodedMainsReceiver
     {
       // Reads one byte at offset 0x03 of the bank; the callback stores the first byte of the reply
       // as one table row.
-      base.ReadMemoryBank(FEATURE_MB, 0x03, 0x01, x =>
+      base.ReadMemoryBank(FEATURE_MB, CONTROL_OUTPUT, 0x01, x =>
       {
         this.FeatureData[FeatureSet.CodedMainsReceiver.ControlOutput].Rows.Add(x.Data[0x00]);
       }, node);
@@ -40,7 +40,7 @@ namespace FeatureCodedMainsReceiver
       // The bank is unlocked before the write at offset 0x03 and locked again afterwards; the
       // write uses the same offset as the read.
       base.UnlockMemoryBank(FEATURE_MB, node);
-      base.WriteMemoryBank(FEATURE_MB, 0x03, new byte[] { data }, node);
+      base.WriteMemoryBank(FEATURE_MB, CONTROL_OUTPUT, new byte[] { data }, node);
       base.LockMemoryBank(FEATURE_MB, node);
     }
   }

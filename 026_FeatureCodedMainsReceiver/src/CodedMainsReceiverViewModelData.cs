@@ -3,7 +3,6 @@ namespace FeatureCodedMainsReceiver
   using System;
   using System.Collections.Generic;
   using Utility;
-  using CommLayer;
   using FeatureGenerics.ViewModel;
   using FeatureGenerics;
   /// <summary>
