@@ -32,6 +32,11 @@ internal class ControlsInterfaceSelectionLogic : InterfaceSelectionFeature
 
     private List<Interfaces> _enabledInterfaces;
 
+    internal ControlsInterfaceSelectionLogic(CommLayer.ICommunicationManager commManager)
+        : base(commManager)
+    {
+    }
+
     /// <summary>
     /// Returns the banks to read, in a fixed order, for those interfaces in the set. An empty set
     /// gives an empty list, and interfaces not listed here add no bank.

@@ -38,7 +38,7 @@ internal class InterfaceSelectionFeature : InterfaceSelectionFeatureBase
     /// <summary>
     /// Gets or sets the array of visible interfaces
     /// </summary>
-    protected Interfaces[] Interfaces
+    protected Interfaces[] VisibleInterfaces
     {
         get { return _visibleInterfaces; }
         set { _visibleInterfaces = value; }
@@ -47,6 +47,11 @@ internal class InterfaceSelectionFeature : InterfaceSelectionFeatureBase
     private Interfaces[] _visibleInterfaces;
 
     #endregion
+
+    internal InterfaceSelectionFeature(CommLayer.ICommunicationManager commManager)
+        : base(commManager)
+    {
+    }
 
     #region FeatureControllerGen methods implementation
 
@@ -160,9 +165,9 @@ internal class InterfaceSelectionFeature : InterfaceSelectionFeatureBase
 
         // The loop index is the interface id sent to the device, so the order of Interfaces must
         // match the device's bit order.
-        for (byte i = 0; i < Interfaces.Length; i++)
+        for (byte i = 0; i < VisibleInterfaces.Length; i++)
         {
-            if (!availableInterfaces.Contains(Interfaces[i])) continue;
+            if (!availableInterfaces.Contains(VisibleInterfaces[i])) continue;
 
             // The index is copied into a per-iteration object because the lambda runs later, after
             // the loop has finished and i holds its final value.
@@ -174,7 +179,7 @@ internal class InterfaceSelectionFeature : InterfaceSelectionFeatureBase
             // Each available interface is enabled when it is the selection, or always when
             // DefaultDynaReadyDimming is chosen; otherwise it is disabled.
             actions.Add(() => WriteInterfaceControl(availableInterfaceCommand.interfaceId, 
-                                                            selectedInterface == Interfaces[availableInterfaceCommand.interfaceId] || 
+                                                            selectedInterface == VisibleInterfaces[availableInterfaceCommand.interfaceId] || 
                                                             selectedInterface == FeatureControlsInterfaceSelection.Interfaces.DefaultDynaReadyDimming, 
                                                             node));
         }
@@ -208,11 +213,11 @@ internal class InterfaceSelectionFeature : InterfaceSelectionFeatureBase
                 // byte and bits 8-15 from the second, so bit j maps to Interfaces[j].
                 var setOfInterfaces = new BitArray(new[] { _firstInterfacesSetData, message.Data[0] });
 
-                for (int j = 0; j < Interfaces.Length; j++)
+                for (int j = 0; j < VisibleInterfaces.Length; j++)
                 {
                     if (!setOfInterfaces[j]) continue;
 
-                    _selectedInterfaces.Add(Interfaces[j]);
+                    _selectedInterfaces.Add(VisibleInterfaces[j]);
                 }
 
                 break;
