@@ -2,7 +2,7 @@ using System;
 
 using NetworkLayout;
 using CommLayerInterface;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 using FeatureGenerics;
 
@@ -20,6 +20,11 @@ class CorridorFadeDelayFeature : CorridorLightingFeature
 	private const byte FADE_DELAY_TIME_CMD = 5;
 	private const UInt16 CONTROLS_CMD_MB = 25602; // = 0x6402
 	private const byte VALUES_CMD = 0x6b; //107
+
+	// The fade delay is written as one byte
+	private const int MaxFadeDelay = 255;
+	private const string FadeDelay = "0-255";
+	private enum Units { Second }
 	#endregion
 
 	public CorridorFadeDelayFeature(CommLayer.ICommunicationManager commManager)

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 
 using NetworkLayout;
 using CommLayerInterface;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 /// <summary>
 /// Corridor settings for devices that take writes as two-byte command entries in the controls bank
@@ -60,7 +60,7 @@ class CorridorLightingFeature : CorridorModeScript
 	}
 
 	//ReadProlongTime
-	protected override void ReadProlongTime(NetworkNode node)
+	protected override void ResetProlongTime(NetworkNode node)
 	{
 		ReadMemoryBank(FEATURE_MB, PROLONG_TIME_ADDR, 1, ProlongTimeCallback, node);
 	}
@@ -78,7 +78,7 @@ class CorridorLightingFeature : CorridorModeScript
 	}
 
 	//ReadFadeTime
-	protected override void ReadFadeTime(NetworkNode node)
+	protected override void ResetFadeTime(NetworkNode node)
 	{
 		ReadMemoryBank(FEATURE_MB, FADE_TIME_ADDR, 1, FadeTimeCallback, node);
 	}
@@ -97,7 +97,7 @@ class CorridorLightingFeature : CorridorModeScript
 	}
 
 	//WriteBackgroundLevel
-	protected override void WriteBackgroundLevel(int backgroundLevel, NetworkNode node)
+	protected override void ApplyBackgroundLevel(int backgroundLevel, NetworkNode node)
 	{
 		var data = new Byte[2];
 		data[1] = BACKGROUND_LVL_CMD;

@@ -3,7 +3,7 @@ using System.Data;
 
 using NetworkLayout;
 using CommLayerInterface;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 using FeatureGenerics;
 
@@ -87,7 +87,7 @@ class CorridorEnabledFeature : CorridorFadeDelayFeature
 		LockMemoryBank(FEATURE_MB, node);
 	}
 
-	protected override void WriteBackgroundLevel(int backgroundLevel, NetworkNode node)
+	protected override void ApplyBackgroundLevel(int backgroundLevel, NetworkNode node)
 	{
 		UnlockMemoryBank(FEATURE_MB, node);
 		WriteMemoryBank(FEATURE_MB, BACKGROUND_LEVEL_ADDR, new byte[] { (byte)backgroundLevel }, node);

@@ -2,7 +2,7 @@ using FeatureGenerics.DataHandler;
 using FeatureGenerics.Interfaces;
 using System.Collections.Generic;
 using System.Data;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 internal class CorridorFeatureConverter : IFeatureConversion
 {

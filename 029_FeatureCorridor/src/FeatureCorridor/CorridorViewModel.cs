@@ -1,4 +1,3 @@
-using Feature;
 using NetworkLayout;
 using FeatureGenerics;
 using FeatureGenerics.ViewModel;
