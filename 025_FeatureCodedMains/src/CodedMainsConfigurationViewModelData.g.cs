@@ -1,5 +1,6 @@
 using CommLayer;
 using CommLayerInterface;
+using FeatureCodedMains;
 using NetworkLayout;
 using Utility;
 using System.Collections.Generic;
@@ -8,7 +9,7 @@ class CodedMainsHandler : CodedMainsScript {
 	public CodedMainsHandler(ICommunicationManager commManager) : base(commManager) { }
 	public override List<ushort> UsedMemoryBanks() => new List<ushort> {(ushort)CodeConvert.cv(21)};
 	protected override void ApplyNodeState(NetworkNode node) => ReadMemoryBank((ushort)CodeConvert.cv(21), (byte)CodeConvert.cv(5), (byte)CodeConvert.cv(1), OnEnabledRead, node);
-	protected override void SetEnabled(bool enabled, NetworkNode node) {
+	protected override void SetNodeEnabled(bool enabled, NetworkNode node) {
 		byte val = (byte)(enabled ? CodeConvert.cv(1) : CodeConvert.cv(0));
 		UnlockMemoryBank((ushort)CodeConvert.cv(21), node);
 		WriteMemoryBank((ushort)CodeConvert.cv(21), (byte)CodeConvert.cv(5), ToPayload(val), node);

@@ -55,5 +55,10 @@ namespace Utility {
         public string Scene11 => v.dq(13164);
 
         public string Scene12 => v.dq(13179);
+
+        /// <summary>
+        /// The part every scene name holds.
+        /// </summary>
+        public string Scene => v.dq(13437);
     }
 }

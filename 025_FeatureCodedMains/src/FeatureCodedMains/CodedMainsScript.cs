@@ -10,7 +10,7 @@ namespace FeatureCodedMains
 {
     /// <summary>
     /// Keeps one single-column DataTable per coded-mains setting, keyed by its FeatureSet name, and
-    /// queues node reads and writes at high priority.
+    /// queues node reads (at high priority) and writes.
     /// </summary>
     internal abstract class CodedMainsScript : FeatureScript
     {
@@ -118,7 +118,7 @@ namespace FeatureCodedMains
         /// </summary>
         internal void QueueEnabledUpdate(bool enabled, NetworkNode node)
         {
-            QueueAction(() => SetNodeEnabled(enabled, node), FeatureSet.CodedMains.Enabled, ReadWriteStatus.High, node);
+            QueueAction(() => SetNodeEnabled(enabled, node), FeatureSet.CodedMains.Enabled, ReadWriteStatus.Write, node);
         }
 
         /// <summary>
@@ -160,7 +160,7 @@ namespace FeatureCodedMains
         /// </summary>
         internal void QueueValuesUpdate(Dictionary<string, byte> values, NetworkNode node)
         {
-            QueueAction(() => SetNodeValues(values, node), FeatureSet.CodedMains.Values, ReadWriteStatus.High, node);
+            QueueAction(() => SetNodeValues(values, node), FeatureSet.CodedMains.Values, ReadWriteStatus.Write, node);
         }
 
         /// <summary>

@@ -39,7 +39,7 @@ namespace FeatureCodedMains
 			switch (scriptId)
 			{
 				case ScriptId.DefaultCredentials:
-					return new CodedMainsScript(commManager);
+					return new CodedMainsHandler(commManager);
 				default:
 					return null;
 			};
