@@ -81,7 +81,15 @@ internal class CorridorDataHandler : FeatureDataHandlerBase, IFileDataHandler
             return null;
         }
 
-        converter.ConvertData(data, Model.FeatureVersion, new List<string>());
+        try
+        {
+            converter.ConvertData(data, Model.FeatureVersion, new List<string>());
+        }
+        catch (Exception)
+        {
+            InvokeErrorMessage(string.Format(FeatureGenericStrings.DataHandler_Error_LoadedDataIsNotValid, data.FeatureId));
+            return null;
+        }
 
         var model = (CorridorViewModelData)CorridorModel.Clone();
         var items = Items(model, model.HasFadeDelayTime);
