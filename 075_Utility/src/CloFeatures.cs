@@ -11,5 +11,7 @@ namespace Utility
         public string FeatureId { get { return FeatureIdValue; } }
         public string LongName { get { return "CLOT"; } }
         public string ShortName { get { return FeatureId; } }
+        public string BurningTime { get { return "BURNTIME"; } }
+        public string DimLevel { get { return "DIMLEVEL"; } }
     }
 }

@@ -261,7 +261,7 @@ namespace FeatureClo {
 				// what changes it.
 				if ((this.WorkingHours.Value % this._stepSize) != 0) {
 					this._workingHours.Status = ParameterStatus.Message;
-					this._workingHours.StatusMessage = Common.Strings.CloMinutesNotMultipleOfStepSizeMsg + this._stepSize;
+					this._workingHours.StatusMessage = Strings.CloWorkingHoursNotMultipleOfStepSize + this._stepSize;
 				}
 			}
 

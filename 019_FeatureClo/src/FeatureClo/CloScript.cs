@@ -65,8 +65,8 @@ namespace FeatureClo {
 
 			DataTable values = new DataTable(FeatureSet.Clo.Values);
 			// Column order is time, then dim level, matching the rows added in StoreValuesData.
-			values.Columns.Add(Strings.TimeColumnHeader, typeof(int));
-			DataColumn valueColumn = values.Columns.Add(Strings.DimLevelColumnHeader, typeof(int));
+			values.Columns.Add(FeatureSet.Clo.BurningTime, typeof(int));
+			DataColumn valueColumn = values.Columns.Add(FeatureSet.Clo.DimLevel, typeof(int));
 
 			this.FeatureData.Add(FeatureSet.Clo.Enabled, enabled);
 			this.FeatureData.Add(FeatureSet.Clo.Values, values);
@@ -115,7 +115,7 @@ namespace FeatureClo {
 				throw new ArgumentException(Strings.CloNotEnoughScenes);
 			}
 			else if (scenes.Count > MAX_NUMBER_OF_SCENES) {
-				throw new ArgumentException(String.Format(Strings.CloTooManyScenes, MAX_NUMBER_OF_SCENES));
+				throw new ArgumentException(string.Format(Strings.CloTooManyScenes, MAX_NUMBER_OF_SCENES));
 			}
 
 			// Duplicates are removed before padding, so the list never exceeds the limit. For

@@ -34,7 +34,7 @@ namespace FeatureClo
 
         protected override void ReadValuesData(NetworkNode node)
         {
-            ReadMemoryBank(FEATURE_MB, VALUES_ADDR, NUMBER_OF_SCENES, HandleValuesData, node);
+            ReadMemoryBank(FEATURE_MB, VALUES_ADDR, NUMBER_OF_SCENES * 2, HandleValuesData, node);
         }
 
         protected override void WriteEnabledData(bool enabled, NetworkNode node)
@@ -51,9 +51,9 @@ namespace FeatureClo
 
         protected override void WriteValuesData(List<CloScene> scenes, NetworkNode node)
         {
-            // Each scene takes two bytes, time then dim level, so 16 bytes hold 8 scenes and slots
-            // without a scene stay zero.
-            byte[] values = new byte[NUMBER_OF_SCENES];
+            // Each scene takes two bytes, time then dim level, so 32 bytes hold the 16 scenes the
+            // list is padded to.
+            byte[] values = new byte[NUMBER_OF_SCENES * 2];
             int i = 0;
             foreach (var scene in scenes)
             {
@@ -89,9 +89,9 @@ namespace FeatureClo
         {
             int length = message.Data.Length;
             // A reply of any other length throws rather than producing a partial schedule.
-            if (length != NUMBER_OF_SCENES)
+            if (length != NUMBER_OF_SCENES * 2)
             {
-                throw new InvalidOperationException(FeatureClo.Strings.CloScheduleIncomplete);
+                throw new InvalidOperationException(Strings.CloScheduleIncomplete);
             }
             var scenes = new List<CloScene>();
             int i;

@@ -34,7 +34,7 @@ namespace FeatureClo
 
         protected override void ReadValuesData(NetworkNode node)
         {
-            ReadMemoryBank(FEATURE_MB, VALUES_ADDR, NUMBER_OF_SCENES, HandleValuesData, node);
+            ReadMemoryBank(FEATURE_MB, VALUES_ADDR, NUMBER_OF_SCENES * 2, HandleValuesData, node);
         }
 
         protected override void WriteEnabledData(bool enabled, NetworkNode node)
@@ -51,9 +51,9 @@ namespace FeatureClo
 
         protected override void WriteValuesData(List<CloScene> scenes, NetworkNode node)
         {
-            // Two bytes per scene, time then dim level, give room for 8 scenes in 16 bytes, and
-            // unused pairs stay zero.
-            byte[] values = new byte[NUMBER_OF_SCENES];
+            // Two bytes per scene, time then dim level, give room for the 16 scenes the list is
+            // padded to in 32 bytes.
+            byte[] values = new byte[NUMBER_OF_SCENES * 2];
             int i = 0;
             foreach (var scene in scenes)
             {
@@ -90,10 +90,10 @@ namespace FeatureClo
         protected override void HandleValuesData(CommunicationMessage message)
         {
             int length = message.Data.Length;
-            // Only a complete 16-byte table is accepted, and any other length throws.
-            if (length != NUMBER_OF_SCENES)
+            // Only a complete 32-byte table is accepted, and any other length throws.
+            if (length != NUMBER_OF_SCENES * 2)
             {
-                throw new InvalidOperationException(FeatureClo.Strings.CloScheduleIncomplete);
+                throw new InvalidOperationException(Strings.CloScheduleIncomplete);
             }
             var scenes = new List<CloScene>();
             int i;
