@@ -27,7 +27,7 @@ internal class AmpDimFeature : AmpDimScriptBase
 		return new List<ushort> { (ushort)Action.Enum.AmpDimming };
 	}
 
-	internal override void GetAmpDimValues(NetworkNode node)
+	internal override void ReadValues(NetworkNode node)
 	{
 		// Old rows are cleared before queuing so the table holds only the result of this request.
 		FeatureData[FeatureSet.AmpDim.Values].Clear();
@@ -41,7 +41,7 @@ internal class AmpDimFeature : AmpDimScriptBase
 	}
 
 
-	internal override void WriteVoltageLevels(int startVoltage, int stopVoltage, int startlevel, int stopLevel, NetworkNode node)
+	internal override void WriteValues(int startVoltage, int stopVoltage, int startlevel, int stopLevel, NetworkNode node)
 	{
 		// Checks run in order and the first failing value throws, so nothing is queued unless all
 		// four pass.

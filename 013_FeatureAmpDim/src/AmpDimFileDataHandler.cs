@@ -161,7 +161,7 @@ class AmpDimFileDataHandler : FeatureDataHandlerBase, IFileDataHandler
     public override void ReadConfiguration()
     {
         AmpDimFeature ampdimScript = (AmpDimFeature)Script;
-        ExecuteReadWriteFunction(() => { ampdimScript.ReadVoltageLevels(ReadNode); }, FeatureSet.AmpDim.Values);
+        ExecuteReadWriteFunction(() => { ampdimScript.ReadValues(ReadNode); }, FeatureSet.AmpDim.Values);
     }
 
     public override void WriteEnabled()
@@ -184,7 +184,7 @@ class AmpDimFileDataHandler : FeatureDataHandlerBase, IFileDataHandler
         int stopvoltage = AmpDimViewModelData.Values.StopVoltage.Value;
         int startLevel = AmpDimViewModelData.Values.StartLevel.Value;
         int stopLevel = AmpDimViewModelData.Values.StopLevel.Value;
-        ExecuteReadWriteFunction(() => { ampdimScript.WriteVoltageLevels(startVoltage, stopvoltage, startLevel, stopLevel, WriteNode); }, FeatureSet.AmpDim.Values);
+        ExecuteReadWriteFunction(() => { ampdimScript.WriteValues(startVoltage, stopvoltage, startLevel, stopLevel, WriteNode); }, FeatureSet.AmpDim.Values);
     }
 
     /// <summary>

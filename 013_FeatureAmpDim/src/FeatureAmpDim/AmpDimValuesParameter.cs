@@ -16,11 +16,11 @@ namespace FeatureAmpDim
 		/// Keyed by the ParameterKeys names; Equals, IsValid, Clip, Validate, Serialize and the
 		/// event wiring all walk this map rather than the four fields.
 		/// </summary>
-		private readonly Dictionary<string, Parameter> _parameters;
-		private readonly Parameter<int> _stopVoltage;
-		private readonly Parameter<int> _stopLevel;
-		private readonly Parameter<int> _startVoltage;
-		private readonly Parameter<int> _startLevel;
+		private readonly Dictionary<string, Parameter> _parameters = new Dictionary<string, Parameter>();
+		private readonly Parameter<int> _stopVoltage = new Parameter<int>(ParameterKeys.StopVoltageKey, Strings.LocalizedTextFirst);
+		private readonly Parameter<int> _stopLevel = new Parameter<int>(ParameterKeys.StopLevelKey, Strings.LocalizedTextSecond);
+		private readonly Parameter<int> _startVoltage = new Parameter<int>(ParameterKeys.StartVoltageKey, Strings.LocalizedTextThird);
+		private readonly Parameter<int> _startLevel = new Parameter<int>(ParameterKeys.StartLevelKey, Strings.LocalizedTextFourth);
 		public AmpDimValuesParameter() : base(ParameterKeys.ParameterName, "")
 		{
 			// The four settings are registered before their limits are set, and the change
