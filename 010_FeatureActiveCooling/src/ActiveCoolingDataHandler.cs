@@ -3,7 +3,6 @@ using System.Data;
 
 using FeatureGenerics;
 using FeatureGenerics.DataHandler;
-using FeatureGenerics.ScriptProxy;
 using FeatureGenerics.ViewModel;
 
 using FeatureActiveCooling;
@@ -126,7 +125,7 @@ internal class ActiveCoolingDataHandler : FeatureDataHandlerBase, IFileDataHandl
         else
         {
             // Show a popup that we are unable to save now
-            string message = String.Format(FeatureGenericStrings.DataHandler_Error_FeatureDataIsInvalid, FeatureId);
+            string message = string.Format(FeatureGenericStrings.DataHandler_Error_FeatureDataIsInvalid, FeatureId);
             InvokeErrorMessage(message);
             return featuredata;
         }

@@ -93,8 +93,8 @@ internal abstract class ActiveCoolingFeatureScript : FeatureScript
     {
         // Both limits are inclusive: 0 and the table maximum are accepted, while anything outside
         // throws before the table is cleared or any write is queued.
-        if (fanTemp < 0 || fanTemp > NumericTables.GetInt(6)) throw new ArgumentException(string.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange, nameof(fanTemp), nameof(fanTemp)));
-        if (fanLevel < 0 || fanLevel > NumericTables.GetInt(7)) throw new ArgumentException(string.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange, nameof(fanLevel), nameof(fanLevel)));
+        if (fanTemp < 0 || fanTemp > NumericTables.GetInt(6)) throw new ArgumentException(string.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange, nameof(fanTemp), "0-" + NumericTables.GetInt(6)));
+        if (fanLevel < 0 || fanLevel > NumericTables.GetInt(7)) throw new ArgumentException(string.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange, nameof(fanLevel), "0-" + NumericTables.GetInt(7)));
         // Clearing on write too means the table stays empty until a later read fills it with what
         // the device reports, so the written value is never shown unconfirmed.
         FeatureData[FeatureSet.ActiveCooling.StartPoint].Clear();
@@ -108,8 +108,8 @@ internal abstract class ActiveCoolingFeatureScript : FeatureScript
     /// </summary>
     internal void ScheduleMaxPoint(int fanTemp, int fanLevel, NetworkNode node)
     {
-        if (fanTemp < 0 || fanTemp > NumericTables.GetInt(6)) throw new ArgumentException(string.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange, nameof(fanTemp), nameof(fanTemp)));
-        if (fanLevel < 0 || fanLevel > NumericTables.GetInt(7)) throw new ArgumentException(string.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange, nameof(fanLevel), nameof(fanLevel)));
+        if (fanTemp < 0 || fanTemp > NumericTables.GetInt(6)) throw new ArgumentException(string.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange, nameof(fanTemp), "0-" + NumericTables.GetInt(6)));
+        if (fanLevel < 0 || fanLevel > NumericTables.GetInt(7)) throw new ArgumentException(string.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange, nameof(fanLevel), "0-" + NumericTables.GetInt(7)));
         FeatureData[FeatureSet.ActiveCooling.MaxPoint].Clear();
         this.QueueAction(() => this.SetMaxPoint(fanTemp, fanLevel, node),
             FeatureSet.ActiveCooling.MaxPoint,
@@ -119,7 +119,7 @@ internal abstract class ActiveCoolingFeatureScript : FeatureScript
     internal void ScheduleMinLevel(int fanLevel, NetworkNode node)
     {
         // Uses the same level limit as the two point setters.
-        if (fanLevel < 0 || fanLevel > NumericTables.GetInt(7)) throw new ArgumentException(string.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange, nameof(fanLevel), nameof(fanLevel)));
+        if (fanLevel < 0 || fanLevel > NumericTables.GetInt(7)) throw new ArgumentException(string.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange, nameof(fanLevel), "0-" + NumericTables.GetInt(7)));
         FeatureData[FeatureSet.ActiveCooling.MinLevel].Clear();
         this.QueueAction(() => this.SetMinLevel(fanLevel, node),
             FeatureSet.ActiveCooling.MinLevel,
@@ -146,7 +146,7 @@ internal abstract class ActiveCoolingFeatureScript : FeatureScript
 
     protected abstract void HandleStatusMessage(CommunicationMessage message);
 
-    protected abstract void HandleResponseMessage(CommunicationMessage message);
+    protected abstract void HandleMinLevelMessage(CommunicationMessage message);
 
     #region Helper methods
 

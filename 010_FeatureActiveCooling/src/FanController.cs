@@ -7,6 +7,10 @@ using CommLayer;
 
 internal class FanController : ActiveCoolingFeatureScript
 {
+    // The start and max points arrive as a temperature reply and then a level reply.
+    private int _fanTemp;
+    private int _fanLevel;
+
     internal FanController(ICommunicationManager commManager) : base(commManager) { }
 
     public override List<ushort> UsedMemoryBanks()
@@ -41,7 +45,7 @@ internal class FanController : ActiveCoolingFeatureScript
         ReadMemoryBank((ushort)NumericTables.GetInt(8), (byte)NumericTables.GetInt(14), (byte)NumericTables.GetInt(2), HandleMinLevelMessage, node);
     }
 
-    protected override void WriteStartPoint(int fanTemp, int fanLevel, NetworkNode node)
+    protected override void SetStartPoint(int fanTemp, int fanLevel, NetworkNode node)
     {
         // Convert.ToUInt16 and Convert.ToByte throw OverflowException outside 0..65535 and 0..255,
         // so bad input fails here, before the bank is unlocked.
@@ -61,7 +65,7 @@ internal class FanController : ActiveCoolingFeatureScript
         LockMemoryBank((ushort)NumericTables.GetInt(8), node);
     }
 
-    protected override void WriteMaxPoint(int fanTemp, int fanLevel, NetworkNode node)
+    protected override void SetMaxPoint(int fanTemp, int fanLevel, NetworkNode node)
     {
         byte[] lTempBytes = BitConverter.GetBytes(Convert.ToUInt16(fanTemp));
         byte lFanLevel = Convert.ToByte(fanLevel);
@@ -74,7 +78,7 @@ internal class FanController : ActiveCoolingFeatureScript
         LockMemoryBank((ushort)NumericTables.GetInt(8), node);
     }
 
-    protected override void WriteMinLevel(int fanLevel, NetworkNode node)
+    protected override void SetMinLevel(int fanLevel, NetworkNode node)
     {
         // The conversion runs before the unlock, so an out-of-range level leaves the bank
         // untouched.
@@ -90,7 +94,7 @@ internal class FanController : ActiveCoolingFeatureScript
     /// The temperature and level arrive as separate replies; the temperature is kept in _fanTemp
     /// until the level reply adds the row.
     /// </summary>
-    protected override void HandleStartPointMessage(CommunicationMessage message)
+    protected override void HandleMessage(CommunicationMessage message)
     {
         if (message.Addr == NumericTables.GetInt(12))
         {

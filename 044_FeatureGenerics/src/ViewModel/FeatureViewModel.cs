@@ -6,7 +6,7 @@ using FeatureGenerics.Validator;
 
 namespace FeatureGenerics.ViewModel
 {
-    public abstract class FeatureViewModel : INotifyPropertyChanged, IEquatable<FeatureViewModel>, ICloneable
+    public abstract partial class FeatureViewModel : INotifyPropertyChanged, IEquatable<FeatureViewModel>, ICloneable
     {
         #region Fields
 
