@@ -1,8 +1,6 @@
 using System;
 using FeatureGenerics.Scripts;
 using Utility;
-using Utility.GenericClasses;
-using Utility.Interfaces;
 using CommLayer;
 using CommLayerInterface;
 using NetworkLayout;

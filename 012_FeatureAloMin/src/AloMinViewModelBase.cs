@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using FeatureGenerics;
 using FeatureGenerics.DataHandler;
 using FeatureGenerics.Scripts;
-using FeatureGenerics.Utils;
 using FeatureGenerics.ViewModel;
 using NetworkLayout;
 using Utility;

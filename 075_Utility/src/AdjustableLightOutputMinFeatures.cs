@@ -11,5 +11,7 @@ namespace Utility
         public string LongName { get { return "ALOMT_EN"; } }
         public string ShortName { get { return "ALOMT"; } }
         public string AloMinValue { get { return "VAL"; } }
+        // The minimum may not exceed the highest ALO level.
+        public int AloMinValueMax { get { return 3; } }
     }
 }
