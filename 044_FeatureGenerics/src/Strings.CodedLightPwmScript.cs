@@ -1,13 +1,18 @@
+using System.Runtime.CompilerServices;
+
+// The coded light PWM plug-in selects its script by the id kept here.
+[assembly: InternalsVisibleTo("FeatureCodedLightPwm")]
+
 namespace FeatureGenerics
 {
-    public partial class Strings
+    internal partial class Strings
     {
         /// <summary>
         /// Script ids that the device's feature description names for the coded light PWM feature.
         /// </summary>
-        public static class CodedLightPwmScript
+        internal static class CodedLightPwmScript
         {
-            public const string FeatureId_CodedLightPwm = nameof(FeatureId_CodedLightPwm);
+            internal const string FeatureId_CodedLightPwm = nameof(FeatureId_CodedLightPwm);
         }
     }
 }
