@@ -5,8 +5,6 @@ using FeatureCloMultiChannel;
 using System;
 using System.Collections.Generic;
 using Utility;
-using Utility.DataType.CommunicationManagerInterface;
-using Utility.DataType.TextResources;
 
 /// <summary>
 /// Reads and writes the multi channel CLO settings in the memory bank of a node.
@@ -63,9 +61,9 @@ internal class CloMultiChannelMemoryScript : CloMultiChannelScript
         byte[] data = new byte[ReadEnabledMessageLength];
         data[0x00] = (byte)(enabled ? 0x01 : 0x00);
 
-        LockMemoryBank(FeatureMB, node);
-        WriteMemoryBank(FeatureMB, EnabledAddr, data, node);
         UnlockMemoryBank(FeatureMB, node);
+        WriteMemoryBank(FeatureMB, EnabledAddr, data, node);
+        LockMemoryBank(FeatureMB, node);
     }
 
     /// <summary>
@@ -115,11 +113,10 @@ internal class CloMultiChannelMemoryScript : CloMultiChannelScript
             }
         }
 
-        // The write sits between lock and unlock so the bank is not changed partway by another
-        // writer.
-        LockMemoryBank(FeatureMB, node);
-        WriteMemoryBank(FeatureMB, StartAddress, bytes, node);
+        // The bank is unlocked for the write and locked again after it.
         UnlockMemoryBank(FeatureMB, node);
+        WriteMemoryBank(FeatureMB, StartAddress, bytes, node);
+        LockMemoryBank(FeatureMB, node);
     }
     #endregion Base class overrides - data reads
 

@@ -1,10 +1,10 @@
 using DeviceLayerInterface.FeatureProperties;
 using FeatureClo;
-using FeatureGenerics.FeatureGenericStrings;
+using FeatureGenerics;
 using FeatureGenerics.ViewModel;
 using System;
 using System.Collections.Generic;
-using Utility.FeatureSet;
+using Utility;
 using FeatureGenerics.Validator;
 
 namespace FeatureCloMultiChannel

@@ -1,11 +1,11 @@
 using DeviceLayerInterface;
 using DeviceLayerInterface.FeatureProperties;
 using FeatureClo;
-using FeatureGenerics.FeatureGenericStrings;
+using FeatureGenerics;
 using FeatureGenerics.ViewModel;
 using NetworkLayout;
 using System;
-using Utility.FeatureSet;
+using Utility;
 using IPropertiesCloMultiChannel = DeviceLayerInterface.FeatureProperties.IPropertiesCloMultiChannel;
 
 namespace FeatureCloMultiChannel
@@ -91,7 +91,7 @@ namespace FeatureCloMultiChannel
             {
 
                 // A new scene is built each pass so every time point is its own object.
-                var newTime = new CLOScene(model.StepValue, FeatureScoopConfigurationOffchannelScheduler.MINPOWERLEVEL, currentMaxDimLevel);
+                var newTime = new CLOScene(model.StepValue, model.MaxBurningHours, currentMaxDimLevel);
 
                 newTime.WorkingHours.Value = (model.StepValue) * currentScoopTime;
                 newTime.DimLevel.Value = FeatureScoopConfigurationOffchannelScheduler.MAXPOWERLEVEL;

@@ -5,7 +5,7 @@ using FeatureGenerics.Scripts;
 using FeatureGenerics.ViewModel;
 using NetworkLayout;
 using Utility;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 namespace FeatureCloMultiChannel
 {
