@@ -68,7 +68,7 @@ internal class CloMultiChannelDataHandler : FeatureDataHandlerBase, IFileDataHan
         var model = (CloMultiChannelViewModelData)ModelData.Clone();
         if (allowLoadingConfiguration)
         {
-            SetModelFromTables(model, name => data.ItemData[name].FeatureData);
+            SetModelFromTables(model, name => data.ItemData[name].FeatureData, CloMultiChannelScript.ChannelNames.Length);
         }
 
         model.Validate();
@@ -113,7 +113,7 @@ internal class CloMultiChannelDataHandler : FeatureDataHandlerBase, IFileDataHan
         }
         else if (featureName == FeatureSet.CloMultiChannel.Values)
         {
-            SetModelFromTables(TempModelData, Script.GetData);
+            SetModelFromTables(TempModelData, Script.GetData, TempModelData.NumberOfChannels);
         }
     }
 
@@ -134,12 +134,13 @@ internal class CloMultiChannelDataHandler : FeatureDataHandlerBase, IFileDataHan
     }
 
     /// <summary>
-    /// Takes the number of active channels and rebuilds every channel's schedule from its table.
+    /// Takes the number of active channels and rebuilds the schedules of the first channels from
+    /// their tables; a node only answers for the channels it has.
     /// </summary>
-    private static void SetModelFromTables(CloMultiChannelViewModelData model, System.Func<string, DataTable> tables)
+    private static void SetModelFromTables(CloMultiChannelViewModelData model, System.Func<string, DataTable> tables, int numberOfChannels)
     {
         model.NumberOfActiveChannels.Value = (byte)tables(FeatureSet.CloMultiChannel.NumberOfActiveChannels).Rows[0][FeatureSet.CloMultiChannel.NumberOfActiveChannels];
-        foreach (var channel in CloMultiChannelScript.ChannelNames)
+        foreach (var channel in CloMultiChannelScript.ChannelNames.Take(numberOfChannels))
         {
             var schedule = (ContainerParameter<CLOScene>)model.Parameters[channel];
             schedule.Parameters.Clear();
