@@ -52,21 +52,15 @@ namespace Tests.Features
             Run(handler, handler.WriteEnabled, handler.WriteConfiguration);
         }
 
-        private readonly ManualResetEventSlim _idle = new ManualResetEventSlim();
         private bool _result = true;
 
         protected void Run(FeatureDataHandlerBase handler, params Action[] jobs)
         {
-            _idle.Reset();
-            // Items that finish while later ones are still being queued wait for the lock.
-            lock (handler.FeaturesPending)
-            {
-                foreach (var job in jobs)
-                    job();
-                if (handler.FeaturesPending.Count == 0)
-                    _idle.Set();
-            }
-            Assert.True(_idle.Wait(10000), "items still pending: " + string.Join(",", handler.FeaturesPending));
+            // No lock is held while queuing: replies come on the layer's thread, which holds the script's lock.
+            foreach (var job in jobs)
+                job();
+            Assert.True(SpinWait.SpinUntil(() => { lock (handler.FeaturesPending) return handler.FeaturesPending.Count == 0; }, 10000),
+                "items still pending: " + string.Join(",", handler.FeaturesPending));
             Assert.True(_result, "an item failed");
         }
 
@@ -78,8 +72,6 @@ namespace Tests.Features
             {
                 handler.FeaturesPending.Remove(e.FeatureName);
                 _result &= e.Result;
-                if (handler.FeaturesPending.Count == 0)
-                    _idle.Set();
             }
         }
     }
