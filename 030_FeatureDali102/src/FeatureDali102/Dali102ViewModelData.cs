@@ -3,8 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using FeatureGenerics.Validator;
 using FeatureGenerics.ViewModel;
-using Utility.CustomDataTypes;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 namespace FeatureDali102
 {
