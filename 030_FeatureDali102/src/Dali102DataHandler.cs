@@ -391,12 +391,10 @@ internal class Dali102DataHandler : FeatureDataHandlerBase, IFileDataHandler
         data[26] = ViewModelData.Scene14.Value;
         data[27] = ViewModelData.Scene15.Value;
 
-        // The write is tagged with the ActiLumeGeneral values name, while the read uses the
-        // Dali102 values name.
         ExecuteReadWriteFunction(() =>
         {
             daliScript.SetValues(data, WriteNode);
-        }, Utility.FeatureSet.ActiLumeGeneral.Values);
+        }, Utility.FeatureSet.Dali102.Values);
     }
 
     /// <summary>
