@@ -9,6 +9,7 @@ using DeviceLayerInterface;
 using FeatureDali202;
 using FeatureGenerics;
 using Utility;
+using String = System.String;
 
 /// <summary>
 /// Maps the emergency-lighting settings between the view model, saved feature files and the device

@@ -3,7 +3,6 @@ using CommLayer;
 using CommLayerInterface;
 using DeviceLayerInterface;
 using FeatureGenerics.DataHandler;
-using FeatureGenerics.Exceptions;
 using FeatureGenerics.Interfaces;
 using FeatureGenerics.Scripts;
 using FeatureGenerics.ViewModel;
