@@ -83,7 +83,10 @@ namespace FeatureGenerics.ViewModel
         #endregion
         #region Sub Classes
 
-        public Dictionary<string, Parameter> Parameters { get; set; }
+        /// <summary>
+        /// Empty until the view model fills it; a feature with only its enabled flag keeps it so.
+        /// </summary>
+        public Dictionary<string, Parameter> Parameters { get; set; } = new Dictionary<string, Parameter>();
 
         #endregion
         #region Abstransct methods
