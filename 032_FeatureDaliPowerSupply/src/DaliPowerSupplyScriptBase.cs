@@ -1,6 +1,5 @@
 using CommLayer;
 using CommLayerInterface;
-using FeatureGenerics.Plugin;
 using FeatureGenerics.Scripts;
 using NetworkLayout;
 using System.Data;

@@ -7,6 +7,8 @@ using System.Collections.Generic;
 
 internal class PowerMemoryBankDevice : DaliPowerSupplyScriptBase
 {
+    private readonly CommunicationInterfaceProxy _commInterfaceProxy;
+
     public PowerMemoryBankDevice(ICommunicationManager commManager)
         : base(commManager)
     {
@@ -18,12 +20,12 @@ internal class PowerMemoryBankDevice : DaliPowerSupplyScriptBase
         return new List<ushort>() { (ushort)ValueTable.at(4) };
     }
 
-    protected override void CheckBackupPage(NetworkNode node)
+    protected override void DoReadEnabled(NetworkNode node)
     {
         base.ReadMemoryBank((ushort)ValueTable.at(4), (byte)ValueTable.at(3), (byte)ValueTable.at(0), answer => HandleMessage(answer), node);
     }
 
-    protected override void PopulateData(CommunicationMessage message)
+    protected override void HandleMessage(CommunicationMessage message)
     {
         byte value = message.Data[ValueTable.at(1)];
         // The row reads as enabled only when the byte equals the table entry that OnWriteEnabled

@@ -1,6 +1,5 @@
 using CommLayerInterface;
 using DeviceLayerInterface;
-using FeatureGenerics.Plugin;
 using FeatureGenerics.ViewModel;
 using NetworkLayout;
 using Utility;

@@ -2,7 +2,6 @@ using CommLayer;
 using CommLayerInterface;
 using DeviceLayerInterface;
 using FeatureGenerics.DataHandler;
-using FeatureGenerics.Plugin;
 using FeatureGenerics.Scripts;
 using FeatureGenerics.ViewModel;
 using NetworkLayout;
