@@ -6,10 +6,9 @@ using CommLayer;
 using CommLayerInterface;
 using FeatureDeviceInfo;
 using FeatureGenerics.Scripts;
-using NetworkLayout;
+using NetworkNode = NetworkLayout.NetworkNode;
 using Utility;
-using Utility.FeatureSet;
-using Utility.Logging;
+using static Utility.FeatureSet;
 using Utility.Types;
 
 /// <summary>

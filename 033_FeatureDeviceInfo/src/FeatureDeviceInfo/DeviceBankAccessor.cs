@@ -32,7 +32,7 @@ namespace FeatureDeviceInfo
                 HandleDeviceModelMessage, node);
         }
 
-        protected override void GetLabelData(NetworkNode node)
+        protected override void HandleReadDeviceLabelComplete(NetworkNode node)
         {
             ReadMemoryBank(
                 (ushort) DeviceMemoryBanks.Model,
@@ -41,7 +41,7 @@ namespace FeatureDeviceInfo
                 HandleDeviceLabelMessage, node);
         }
 
-        protected override void GetOrderCodeData(NetworkNode node)
+        protected override void HandleReadOrderCodeComplete(NetworkNode node)
         {
             ReadMemoryBank(
                 (ushort) DeviceMemoryBanks.Model,
@@ -68,7 +68,7 @@ namespace FeatureDeviceInfo
                 HandleLedColorMessage, node);
         }
 
-        protected override void GetLedBinningData(NetworkNode node)
+        protected override void HandleReadLedBinCodeComplete(NetworkNode node)
         {
             ReadMemoryBank(
                 (ushort) DeviceMemoryBanks.Model,
@@ -150,7 +150,7 @@ namespace FeatureDeviceInfo
             LockMemoryBank((ushort) DeviceMemoryBanks.Model, node);
         }
 
-        protected override void ReceiveAsciiText(CommunicationMessage message)
+        protected override void HandleDeviceModelMessage(CommunicationMessage message)
         {
             var str = System.Text.Encoding.ASCII.GetString(message.Data);
             // Strips the default pad char from both ends, so a value that itself begins or ends
@@ -159,14 +159,14 @@ namespace FeatureDeviceInfo
             AddDeviceModelRow(strTrimed);
         }
 
-        protected override void ReceiveLabelText(CommunicationMessage message)
+        protected override void HandleDeviceLabelMessage(CommunicationMessage message)
         {
             var str = System.Text.Encoding.ASCII.GetString(message.Data);
             var strTrimed = str.Trim(Constants.DEFAULT_PAD_CHAR);
             AddDeviceLabelRow(strTrimed);
         }
 
-        protected override void ReceiveRawText(CommunicationMessage message)
+        protected override void HandleOrderCodeMessage(CommunicationMessage message)
         {
             // Untrimmed on purpose to match the NUL padding written for order codes; trimming with
             // the default pad char would not remove NULs anyway.
@@ -174,21 +174,21 @@ namespace FeatureDeviceInfo
             AddOrderCodeRow(str);
         }
 
-        protected override void ReceiveTrimmedTextBx(CommunicationMessage message)
+        protected override void HandleLedReferenceBinMessage(CommunicationMessage message)
         {
             var str = System.Text.Encoding.ASCII.GetString(message.Data);
             var strTrimed = str.Trim(Constants.DEFAULT_PAD_CHAR);
             AddLedReferenceBinRow(strTrimed);
         }
 
-        protected override void ReceiveTrimmedTextBz(CommunicationMessage message)
+        protected override void HandleLedColorMessage(CommunicationMessage message)
         {
             var str = System.Text.Encoding.ASCII.GetString(message.Data);
             var strTrimed = str.Trim(Constants.DEFAULT_PAD_CHAR);
             AddLedColorRow(strTrimed);
         }
 
-        protected override void ReceiveTrimmedTextCa(CommunicationMessage message)
+        protected override void HandleLedBinMessage(CommunicationMessage message)
         {
             var str = System.Text.Encoding.ASCII.GetString(message.Data);
             var strTrimed = str.Trim(Constants.DEFAULT_PAD_CHAR);

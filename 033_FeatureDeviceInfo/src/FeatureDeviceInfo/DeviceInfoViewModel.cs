@@ -1,9 +1,7 @@
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 using FeatureGenerics.Scripts;
-using FeatureGenerics.Scripts.TestMode;
 using FeatureGenerics.ViewModel;
 using Utility.Types;
-using Utility.Logging;
 
 namespace FeatureDeviceInfo
 {
