@@ -3,7 +3,6 @@ using CommLayerInterface;
 using NetworkLayout;
 using System.Collections.Generic;
 using Utility;
-using Utility.Mem;
 using Utility.Types;
 
 namespace FeatureDloDls

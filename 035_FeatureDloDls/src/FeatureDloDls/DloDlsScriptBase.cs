@@ -4,7 +4,6 @@ using FeatureGenerics.Scripts;
 using NetworkLayout;
 using System.Data;
 using Utility;
-using Utility.Mem;
 using Utility.Types;
 
 namespace FeatureDloDls

@@ -8,8 +8,6 @@ using CommLayer;
 using DeviceLayerInterface;
 using CommLayerInterface;
 using Utility;
-using Utility.DependencyResolution;
-using Utility.Interfaces;
 
 namespace FeatureDloDls
 {
