@@ -20,7 +20,7 @@ abstract internal class LanralinValueScriptBase : FeatureScript
 
     protected abstract void WriteValueCleared(NetworkNode node);
 
-    protected abstract void WriteEnabledFlag(bool enabled, NetworkNode node);
+    protected abstract void WriteImplementation(bool enabled, NetworkNode node);
 
     protected abstract void WriteValueAmount(int value, NetworkNode node);
 
@@ -80,7 +80,7 @@ abstract internal class LanralinValueScriptBase : FeatureScript
         this.FeatureData[FeatureSet.Lanralin.Enabled].Clear();
 
         QueueAction(delegate
-        { this.WriteEnabledFlag(enabled, node); }, FeatureSet.Lanralin.Enabled, ReadWriteStatus.Write, node);
+        { this.WriteImplementation(enabled, node); }, FeatureSet.Lanralin.Enabled, ReadWriteStatus.Write, node);
     }
 
     /// <summary>

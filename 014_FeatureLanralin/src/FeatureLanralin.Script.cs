@@ -31,9 +31,9 @@ abstract internal class LanralinScriptBase : FeatureScript
 
     protected abstract void HandleMessage(CommunicationMessage message);
 
-    protected abstract void LanralinValueCallback(CommunicationMessage message);
+    protected abstract void ProcessValueResponse(CommunicationMessage message);
 
-    protected abstract void LanralinPwmCallback(CommunicationMessage message);
+    protected abstract void ProcessPwmCtrlResponse(CommunicationMessage message);
 
     #endregion
 

@@ -9,6 +9,11 @@ using Utility;
 
 class PwmController : LanralinScriptBase
 {
+    /// <summary>
+    /// Flag byte kept from the first enabled read until the current word arrives.
+    /// </summary>
+    private bool _enabledValue;
+
     public PwmController(ICommunicationManager commManager) : base(commManager, null) { }
 
     public override List<ushort> UsedMemoryBanks()
@@ -18,7 +23,7 @@ class PwmController : LanralinScriptBase
 
     protected override void WriteEnabledState(NetworkNode node)
     {
-        // The flag block is read before the version block because HandleEnabledMessage stores
+        // The flag block is read before the version block because HandleMessage stores
         // _enabledValue from the first reply and uses it when the second arrives.
         ReadMemoryBank(Constants.SourceIdentConfigBlock0, Constants.ReadIdentConfigBlock0BlockNbr, Constants.ReadIdentConfigBlock0Addr, HandleMessage, node);
         ReadMemoryBank(Constants.SourceIdentConfigBlock0, Constants.ReadVersionIdentificationBlockNbr, Constants.ReadVersionIdentificationAddr, HandleMessage, node);
@@ -34,10 +39,10 @@ class PwmController : LanralinScriptBase
         ReadMemoryBank(Constants.SourceIdentConfigBlock1, Constants.ReadIdentConfigBlock1BlockNbr, Constants.ReadIdentConfigBlock1Addr, ProcessPwmCtrlResponse, node);
     }
 
-    protected override void WriteEnabledToBank(bool enabled, NetworkNode node)
+    protected override void SendEnabled(bool enabled, NetworkNode node)
     {
         // The device reads 2 as enabled and 0 as disabled, matching the check in
-        // HandleEnabledMessage.
+        // HandleMessage.
         byte enabledByte = (byte)(enabled ? 2 : 0);
         byte[] writeBytes = new byte[1];
         writeBytes[0] = enabledByte;
@@ -49,7 +54,7 @@ class PwmController : LanralinScriptBase
         LockMemoryBank(Constants.SourceIdentConfigBlock0, node);
     }
 
-    protected override void WriteValueToBank(int value, NetworkNode node)
+    protected override void SendValue(int value, NetworkNode node)
     {
         // The value is sent big-endian, so 0x1234 is written as {0x12, 0x34}. Convert.ToUInt16
         // throws OverflowException outside 0..65535.
@@ -93,7 +98,7 @@ class PwmController : LanralinScriptBase
         LockMemoryBank(Constants.SourceIdentConfigBlock1, node);
     }
 
-    protected override void HandleEnabledMessage(CommunicationMessage message)
+    protected override void HandleMessage(CommunicationMessage message)
     {
         if (message.DC == Constants.SourceIdentConfigBlock0 && message.Addr == Constants.ReadIdentConfigBlock0BlockNbr)
         {
@@ -142,10 +147,10 @@ class PwmController : LanralinScriptBase
         }
         BitArray b = new BitArray(durationBytes);
 
-        // BitArray numbers bits from the lowest bit of byte 0, so the last index is the top bit of
-        // the second byte.
-        bool pwmEnabled = b[b.Length - 1];
-        durationBytes[0] = (byte)(durationBytes[0] & 0xEF);
+        // BitArray numbers bits from the lowest bit of byte 0, so index 12 is bit 0x10 of the
+        // second byte, the enable flag SendPwmState puts beside the width's high byte.
+        bool pwmEnabled = b[12];
+        durationBytes[1] = (byte)(durationBytes[1] & 0xEF);
 
         FeatureData[FeatureSet.Lanralin.PwmPeriod].Rows.Add(BitConverter.ToInt16(periodBytes, 0));
         FeatureData[FeatureSet.Lanralin.PwmPulseWidth].Rows.Add(BitConverter.ToInt16(durationBytes, 0));

@@ -8,8 +8,7 @@ using CommLayerInterface;
 
 using NetworkLayout;
 
-using Utility.Strings.Formatters;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 /// <summary>
 /// Keeps one single-column DataTable per burn-in value, keyed by the same name, and queues the

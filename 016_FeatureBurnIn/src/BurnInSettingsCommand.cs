@@ -35,13 +35,13 @@ internal class BurnInSettingsCommand : BurnInFeatureScript
         ReadMemoryBank((ushort)ConstantSource.cu(9), (byte)ConstantSource.cu(2), (byte)ConstantSource.cu(1), ReadBurnInTimeResponseHandler, node);
     }
 
-    protected override void __n8b9794607bbcacfe485db95b(NetworkNode node)
+    protected override void ClearBurnInTime(NetworkNode node)
     {
         // Reads the two bytes that make up the burn-in time.
         ReadMemoryBank((ushort)ConstantSource.cu(9), (byte)ConstantSource.cu(10), (byte)ConstantSource.cu(3), _ReadBurnInLevelResponseHandler, node);
     }
 
-    protected override void __n54f6c2c8befae0d0c8ac7725(NetworkNode node)
+    protected override void ClearDefaultBurnInTime(NetworkNode node)
     {
         ResetDefaultBurnInTime();
     }
@@ -51,7 +51,7 @@ internal class BurnInSettingsCommand : BurnInFeatureScript
         ResetDefaultBurnInLevel();
     }
 
-    protected override void WriteBurnInLevel(int burnInLevel, NetworkNode node)
+    protected override void SetBurnInLevel(int burnInLevel, NetworkNode node)
     { 
         var data = new byte[ConstantSource.cu(3)];
 
@@ -63,7 +63,7 @@ internal class BurnInSettingsCommand : BurnInFeatureScript
         WriteCommandEntry((ushort)ConstantSource.cu(11), (byte)ConstantSource.cu(12), data, node, ConstantSource.cu(1) != 0);
     }
 
-    protected override void WriteBurnInTime(int burnInTime, NetworkNode node)
+    protected override void SetBurnInTime(int burnInTime, NetworkNode node)
     {
         var data = new byte[ConstantSource.cu(4)];
 
@@ -77,7 +77,7 @@ internal class BurnInSettingsCommand : BurnInFeatureScript
         WriteCommandEntry((ushort)ConstantSource.cu(11), (byte)ConstantSource.cu(12), data, node, ConstantSource.cu(1) != 0);
     }
 
-    protected override void WriteFeatureEnabled(bool featureEnabled, NetworkNode node)
+    protected override void SetBurnInEnabled(bool featureEnabled, NetworkNode node)
     { 
         var data = new byte[ConstantSource.cu(1)];
         
@@ -93,7 +93,7 @@ internal class BurnInSettingsCommand : BurnInFeatureScript
         WriteCommandEntry((ushort)ConstantSource.cu(11), (byte)ConstantSource.cu(12), data, node, ConstantSource.cu(1) != 0);
     }
 
-    protected override void __nbc07fdc0d074166add6118ab(bool value, NetworkNode node)
+    protected override void SetDefaultBurnInTime(bool value, NetworkNode node)
     {
         var data = new byte[ConstantSource.cu(1)];
         data[0] = (byte)ConstantSource.cu(1);

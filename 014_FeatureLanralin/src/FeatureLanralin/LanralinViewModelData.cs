@@ -15,6 +15,17 @@ namespace FeatureLanralin
     {
         private const int FIXED_PWM_PERIOD = 4000;
 
+        /// <summary>
+        /// The current is written to the driver as one 16-bit word.
+        /// </summary>
+        internal const int MIN_LANRALIN_VALUE = 0;
+        internal const int MAX_LANRALIN_VALUE = ushort.MaxValue;
+
+        /// <summary>
+        /// The feature version whose driver sets the current through a PWM curve of up to four points.
+        /// </summary>
+        internal const int FIVE_POINT_FEATURE_VERSION_5 = 5;
+
         #region Public Properties
 
 
@@ -44,12 +55,15 @@ namespace FeatureLanralin
         public enum LanralinEnablingMode
         {
             Enable = 0x00,
-            ExternalRSet = 0x01
+            ExternalRSet = 0x01,
+            LanralinEnabled = Enable,
+            LanralinDisabled = ExternalRSet
         };
 
         public enum LanralinDefaultMode
         {
-            MinimumValue = 0x00, FixedValue = 0x01
+            MinimumValue = 0x00, FixedValue = 0x01,
+            NtcPos3 = MinimumValue, Fixed = FixedValue
         };
 
         public LanralinViewModelData(string featureId, string readableName, int featureVersion = 1, int? featureIdExtension = null)

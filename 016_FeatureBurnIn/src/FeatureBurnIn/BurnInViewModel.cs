@@ -1,4 +1,4 @@
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 using FeatureGenerics.ViewModel;
 

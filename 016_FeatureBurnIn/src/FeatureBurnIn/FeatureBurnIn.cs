@@ -18,7 +18,7 @@ namespace FeatureBurnIn
         /// <summary>
         /// Gets the feature ID this plugin represents.
         /// </summary>
-        public String FeatureId
+        public string FeatureId
         {
             get
             {

@@ -56,6 +56,20 @@ namespace FeatureCctMultiChannel
         #region Constructor
 
         /// <summary>
+        /// Initializes a new instance of the <see cref="CctCurves"/> class with its three sub
+        /// parameters, whose bounds and values the creator sets.
+        /// </summary>
+        public CctCurves()
+            : base(CctMultiChannelParameters.CctCurves, Strings.CctCurvesLabel)
+        {
+            _parameters.Add(CctMultiChannelParameters.CctCurveValue, _cctCurveValue);
+            _parameters.Add(CctMultiChannelParameters.WarmPercentage, _warmPercentage);
+            _parameters.Add(CctMultiChannelParameters.ColdPercentage, _coldPercentage);
+
+            this.AddParameterChangedHandler();
+        }
+
+        /// <summary>
         /// Initializes a new instance of the <see cref="CctCurves"/> class.
         /// Copy Constructor for Cct Curve parameter object.
         /// </summary>

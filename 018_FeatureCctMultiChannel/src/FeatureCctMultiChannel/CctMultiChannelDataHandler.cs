@@ -266,12 +266,12 @@ namespace FeatureCctMultiChannel
 		}
 		private void ReadConfigurationValues()
 		{
-			((CctMultiChannelScript)base.Script).ReadValues(new Func<byte[]>(base.ReadNode));
+			((CctMultiChannelScript)base.Script).ReadValues(base.ReadNode);
 		}
 
 		private void WriteConfigurationValues()
 		{
-			((CctMultiChannelScript)base.Script).WriteValues(this.GetConfigurationData(this.ViewModelData), new Func<byte[], byte[]>(base.WriteNode));
+			((CctMultiChannelScript)base.Script).WriteValues(this.GetConfigurationData(this.ViewModelData), base.WriteNode);
 		}
 	}
 }

@@ -2,7 +2,7 @@ using System.Data;
 using CommLayer;
 using CommLayerInterface;
 using DeviceLayerInterface;
-using FeatureGenerics.ScriptAttributes;
+using JetBrains.Annotations;
 using FeatureGenerics.Scripts;
 using NetworkLayout;
 using Utility;

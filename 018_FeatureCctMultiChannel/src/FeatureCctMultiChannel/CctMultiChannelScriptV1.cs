@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using CommLayer;
 using CommLayerInterface;
 using DeviceLayerInterface;
-using FeatureGenerics.ScriptAttributes;
+using JetBrains.Annotations;
 using NetworkLayout;
 using Utility;
 

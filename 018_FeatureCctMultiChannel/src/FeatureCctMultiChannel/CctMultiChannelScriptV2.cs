@@ -1,7 +1,7 @@
 using CommLayer;
 using CommLayerInterface;
 using DeviceLayerInterface;
-using FeatureGenerics.ScriptAttributes;
+using JetBrains.Annotations;
 using NetworkLayout;
 using Utility;
 
