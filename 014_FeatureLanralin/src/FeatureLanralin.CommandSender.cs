@@ -5,7 +5,6 @@ using CommLayerInterface;
 using FeatureLanralin;
 using FeatureGenerics.Scripts;
 using Utility.Types;
-using FeatureGenerics.FeatureLogging;
 using NetworkLayout;
 using Utility;
 

@@ -1,6 +1,5 @@
 using System;
 using FeatureLanralin;
-using FeatureGenerics.FeatureLogging;
 using FeatureGenerics.ViewModel;
 
 /// <summary>

@@ -3,7 +3,6 @@ using CommLayer;
 using CommLayerInterface;
 using FeatureGenerics.Scripts;
 using Utility.Types;
-using FeatureGenerics.FeatureLogging;
 using Utility;
 
 /// <summary>
