@@ -5,6 +5,7 @@ namespace FeatureLanralinMultiChannel
     using FeatureGenerics.DataHandler;
     using FeatureGenerics.Interfaces;
     using FeatureGenerics.Scripts;
+    using static FeatureGenerics.Scripts.FeatureScript;
     using FeatureGenerics.ViewModel;
     using global::Utility;
     using NetworkLayout;

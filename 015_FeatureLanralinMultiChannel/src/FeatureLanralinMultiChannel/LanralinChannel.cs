@@ -88,7 +88,7 @@ namespace FeatureLanralinMultiChannel
             }
 
             // Clip can change child values, so the combined status is recomputed afterwards.
-            _status = ViewModelUtility.GetCombinedStatus(_parameters.Values.ToList(), ref _message);
+            _status = ViewModelUtility.GetCombinedStatus(_parameters.Values.ToList(), out _message);
         }
 
         public override SerializedFeatureItemData Serialize()
@@ -103,7 +103,7 @@ namespace FeatureLanralinMultiChannel
                 parameter.Validate();
             }
 
-            _status = ViewModelUtility.GetCombinedStatus(_parameters.Values.ToList(), ref _message);
+            _status = ViewModelUtility.GetCombinedStatus(_parameters.Values.ToList(), out _message);
         }
 
         /// <summary>
