@@ -1,4 +1,3 @@
-using FeatureGenerics.ObservableMVVMObjects;
 using FeatureGenerics.ViewModel;
 using System.Collections.Generic;
 
