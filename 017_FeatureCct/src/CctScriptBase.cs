@@ -42,7 +42,7 @@ abstract class CctScriptBase : FeatureScript
         // Values from 0 to 15 pass, the same bounds SetDefaultRange sets on the parameter,
         // although the message text states "1-15".
         if (cctValue > 15 || cctValue < 0)
-            throw new ArgumentException(String.Format(FeatureGenerics.FeatureGenericStrings.Script_FeatureValueNotWithinRange, "cctValue", "1-15" ));
+            throw new ArgumentException(string.Format(FeatureGenerics.FeatureGenericStrings.Script_FeatureValueNotWithinRange, "cctValue", "1-15" ));
 
         FeatureData[FeatureSet.Cct.Values].Clear();
 
