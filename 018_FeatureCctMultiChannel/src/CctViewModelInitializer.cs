@@ -1,10 +1,8 @@
 using System;
 using System.Linq;
-using CommLayer.EV;
 using DeviceLayerInterface;
 using FeatureCctMultiChannel;
 using FeatureGenerics;
-using FeatureGenerics.FeatureGenericExtensions;
 using FeatureGenerics.ViewModel;
 using Utility;
 

@@ -7,7 +7,6 @@ namespace FeatureCctMultiChannel
 {
     using global::FeatureGenerics;
     using global::FeatureGenerics.DataHandler;
-    using global::FeatureGenerics.FeatureGenericExtensions;
     using global::FeatureGenerics.ViewModel;
 
     /// <summary>

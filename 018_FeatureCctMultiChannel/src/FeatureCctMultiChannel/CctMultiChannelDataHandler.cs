@@ -1,6 +1,5 @@
 using FeatureGenerics;
 using FeatureGenerics.DataHandler;
-using FeatureGenerics.FeatureValidator;
 using FeatureGenerics.Interfaces;
 using FeatureGenerics.ViewModel;
 using System;

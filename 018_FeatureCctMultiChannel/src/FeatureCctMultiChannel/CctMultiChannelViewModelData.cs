@@ -1,5 +1,4 @@
 using FeatureGenerics;
-using FeatureGenerics.FeatureGenericDataHandlerV2;
 using FeatureGenerics.Validator;
 using FeatureGenerics.ViewModel;
 using NetworkLayout;
@@ -188,9 +187,9 @@ namespace FeatureCctMultiChannel
         {
             CctMultiChannelViewModelData content = (CctMultiChannelViewModelData)model;
             base.Copy(content);
-            // Raised with noErrors set to false after the values are replaced. The cast above
+            // Raised after the values are replaced, without forcing the event. The cast above
             // throws if model is not a CctMultiChannelViewModelData.
-            InvokeViewModelChanged(noErrors: false);
+            InvokeViewModelChanged(false);
         }
 
         public sealed override void InitializeParameterDictionary()
