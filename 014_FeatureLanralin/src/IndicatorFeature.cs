@@ -35,12 +35,12 @@ internal class IndicatorFeature : LanralinValueScriptBase
     {
         // Only 0x01 reads back as enabled; any other byte reads as disabled.
         var value = (byte)(enabled ? 0x01 : 0x00);
-        LockMemoryBank(FEATURE_MB, node);
+        UnlockMemoryBank(FEATURE_MB, node);
         
         var value2 = new byte[1];
         value2[0] = value;
         WriteMemoryBank(FEATURE_MB, ENABLED_ADDR, value2, node);
-        UnlockMemoryBank(FEATURE_MB, node);
+        LockMemoryBank(FEATURE_MB, node);
     }
 
     protected override void WriteValueAmount(int value, NetworkLayout.NetworkNode node)
@@ -52,9 +52,9 @@ internal class IndicatorFeature : LanralinValueScriptBase
         if (BitConverter.IsLittleEndian)
             Array.Reverse(newValue);
 
-        LockMemoryBank(FEATURE_MB, node);
-        WriteMemoryBank(FEATURE_MB, VALUE_ADDR, newValue, node);
         UnlockMemoryBank(FEATURE_MB, node);
+        WriteMemoryBank(FEATURE_MB, VALUE_ADDR, newValue, node);
+        LockMemoryBank(FEATURE_MB, node);
     }
 
     protected override void HandleEnabledResponse(CommunicationMessage message)

@@ -186,9 +186,7 @@ internal class LanralinDataHandler : FeatureDataHandlerBase, IFileDataHandler
         else if (featureName == FeatureSet.Lanralin.PwmCtrl)
         {
             var pwmPeriodData = Script.GetData(FeatureSet.Lanralin.PwmPeriod);
-            // The period is written to ModelData, not TempModelData, unlike the width and enable
-            // flag read with it.
-            ModelData.PwmPeriod = pwmPeriodData.Rows[0].Field<int>(FeatureSet.Lanralin.PwmPeriod);
+            TempModelData.PwmPeriod = pwmPeriodData.Rows[0].Field<int>(FeatureSet.Lanralin.PwmPeriod);
 
             var pwmPulseWidthData = Script.GetData(FeatureSet.Lanralin.PwmPulseWidth);
             TempModelData.PwmWidth = pwmPulseWidthData.Rows[0].Field<int>(FeatureSet.Lanralin.PwmPulseWidth);

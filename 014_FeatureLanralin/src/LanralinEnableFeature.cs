@@ -46,13 +46,13 @@ internal class LanralinEnableFeature : LanralinValueScriptBase
     {
         var value = (byte)(enabled ? LANRALIN_ENABLED : LANRALIN_DISABLED);
 
-        LockMemoryBank(FEATURE_MB, node);
+        UnlockMemoryBank(FEATURE_MB, node);
 
         var buffer = new byte[1];
         buffer[0] = value;
         
         WriteMemoryBank(FEATURE_MB, ENABLED_ADDR, buffer, node);
-        UnlockMemoryBank(FEATURE_MB, node);
+        LockMemoryBank(FEATURE_MB, node);
     }
 
     protected override void WriteValueAmount(int value, NetworkNode node)
@@ -61,9 +61,9 @@ internal class LanralinEnableFeature : LanralinValueScriptBase
         if (BitConverter.IsLittleEndian)
             Array.Reverse(newValue);
 
-        LockMemoryBank(FEATURE_MB, node);
-        WriteMemoryBank(FEATURE_MB, VALUE_ADDR, newValue, node);
         UnlockMemoryBank(FEATURE_MB, node);
+        WriteMemoryBank(FEATURE_MB, VALUE_ADDR, newValue, node);
+        LockMemoryBank(FEATURE_MB, node);
     }
 
     protected override void HandleEnabledResponse(CommunicationMessage message)

@@ -32,13 +32,13 @@ internal class ValueFeature : LanralinValueScriptBase
 
     protected override void WriteImplementation(bool enabled, NetworkLayout.NetworkNode node)
     {
-        LockMemoryBank(FEATURE_MB, node);
+        UnlockMemoryBank(FEATURE_MB, node);
         // Enabling writes two zero bytes; disabling writes a fixed two-byte marker that the
         // enabled handler treats as "not enabled".
         var buffer = enabled ? new byte[2] : new[] { (byte)ConstantDecoder.du(14), (byte)ConstantDecoder.du(14) };
 
         WriteMemoryBank(FEATURE_MB, VALUE_ADDR, buffer, node);
-        UnlockMemoryBank(FEATURE_MB, node);
+        LockMemoryBank(FEATURE_MB, node);
     }
 
     protected override void WriteValueAmount(int value, NetworkLayout.NetworkNode node)
@@ -47,9 +47,9 @@ internal class ValueFeature : LanralinValueScriptBase
         // big-endian.
         var newValue = Utility.Conversion.ToLittleEndianByteArray((ushort)value);
 
-        LockMemoryBank(FEATURE_MB, node);
-        WriteMemoryBank(FEATURE_MB, VALUE_ADDR, newValue, node);
         UnlockMemoryBank(FEATURE_MB, node);
+        WriteMemoryBank(FEATURE_MB, VALUE_ADDR, newValue, node);
+        LockMemoryBank(FEATURE_MB, node);
     }
 
     protected override void HandleEnabledResponse(CommLayerInterface.CommunicationMessage message)
