@@ -55,7 +55,7 @@ namespace Tests.Features
         private readonly ManualResetEventSlim _idle = new ManualResetEventSlim();
         private bool _result = true;
 
-        private void Run(FeatureDataHandlerBase handler, params Action[] jobs)
+        protected void Run(FeatureDataHandlerBase handler, params Action[] jobs)
         {
             _idle.Reset();
             // Items that finish while later ones are still being queued wait for the lock.
