@@ -326,6 +326,12 @@ namespace FeatureGenerics {
             }
         }
         
+        public static string DataHandler_Error_NotValidForSaving {
+            get {
+                return ResourceManager.GetString("DataHandler_Error_NotValidForSaving", resourceCulture);
+            }
+        }
+        
         public static string DataHandler_Error_WhileSavingFeatureValues {
             get {
                 return ResourceManager.GetString("DataHandler_Error_WhileSavingFeatureValues", resourceCulture);

@@ -53,6 +53,7 @@ namespace FeatureGenerics.Scripts
         public static class ScriptIDs
         {
             public const string F202Values = nameof(F202Values);
+            public const string LanralinMultiChannelScript = nameof(LanralinMultiChannelScript);
         }
 
         protected FeatureScript(ICommunicationManager communicationManager, CancellationToken cancellationToken = null)
