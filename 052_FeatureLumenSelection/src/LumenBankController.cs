@@ -35,7 +35,7 @@ class LumenBankController : LumenSelectionFeatureBase {
     /// Maps the flag to a byte and writes it with the same unlock, write and lock sequence used for
     /// the other settings.
     /// </summary>
-    protected override void WriteCorrectionEnabled(bool lumenCorrectionEnabled, NetworkNode node) {
+    protected override void OnCorrectionEnabledChanged(bool lumenCorrectionEnabled, NetworkNode node) {
         byte correctionEnabled = (byte)(lumenCorrectionEnabled ? ConstantProvider.GetInt(0) : ConstantProvider.GetInt(1));
         UnlockMemoryBank((ushort)ConstantProvider.GetInt(6), node);
         byte[] data = new byte[ConstantProvider.GetInt(0)];
@@ -44,7 +44,7 @@ class LumenBankController : LumenSelectionFeatureBase {
         LockMemoryBank((ushort)ConstantProvider.GetInt(6), node);
     }
 
-    protected override void WriteWordToBank(int value, NetworkNode node) {
+    protected override void OnLumenLevelChanged(int value, NetworkNode node) {
         // Convert.ToUInt16 throws an OverflowException for values outside 0 to 65535, so
         // out-of-range levels fail before the bank is unlocked.
         byte[] bytes = BitConverter.GetBytes(Convert.ToUInt16(value));
@@ -68,7 +68,7 @@ class LumenBankController : LumenSelectionFeatureBase {
         LockMemoryBank((ushort)ConstantProvider.GetInt(6), node);
     }
 
-    protected override void HandleBoolMessage(CommunicationMessage message) {
+    protected override void HandleCorrectionMessage(CommunicationMessage message) {
         byte[] temp = new byte[ConstantProvider.GetInt(0)];
         temp[ConstantProvider.GetInt(1)] = message.Data[ConstantProvider.GetInt(1)];
         // ToBoolean reports true for any nonzero byte, not only for one value.

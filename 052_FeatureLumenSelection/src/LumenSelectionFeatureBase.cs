@@ -189,9 +189,9 @@ internal abstract class LumenSelectionFeatureBase : FeatureGenerics.Scripts.Feat
     /// </summary>
     protected abstract void HandleCorrectionMessage(CommLayerInterface.CommunicationMessage message);
 
-    protected abstract void HandleLumenLevelMessage(CommLayerInterface.CommunicationMessage message);
+    protected abstract void HandleWordMessage(CommLayerInterface.CommunicationMessage message);
 
-    protected abstract void HandleOutputRatioMessage(CommLayerInterface.CommunicationMessage message);
+    protected abstract void HandleByteMessage(CommLayerInterface.CommunicationMessage message);
 
     #endregion CommRead/Write
 }

@@ -2,8 +2,6 @@ namespace FeatureLumenSelection
 {
     using System;
     using FeatureGenerics;
-    using FeatureGenerics.Attributes;
-    using FeatureGenerics.Conditions;
     using FeatureGenerics.Scripts;
     using FeatureGenerics.ViewModel;
     using NetworkLayout;

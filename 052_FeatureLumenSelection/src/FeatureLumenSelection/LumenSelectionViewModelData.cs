@@ -248,9 +248,9 @@ namespace FeatureLumenSelection
             // use the same ParameterKeys members to find these entries.
             var parameters = new System.Collections.Generic.Dictionary<string, Parameter>
             {
-                { ParameterKeys.LumenLevelKey, new Parameter<int>(ParameterKeys.LumenLevelKey, FeatureLumenSelection.Strings.WarningText) { Unit = FeatureGenerics.FeatureGenericStrings.ViewModel_Lumens } },
-                { ParameterKeys.LuminaireOutputRatioKey, new Parameter<int>(ParameterKeys.LuminaireOutputRatioKey, FeatureLumenSelection.Strings.HelpText) { Unit = FeatureGenerics.FeatureGenericStrings.ViewModel_Percentage } },
-                { ParameterKeys.LumenCorrectionEnabledKey, new Parameter<bool>(ParameterKeys.LumenCorrectionEnabledKey, FeatureLumenSelection.Strings.SecondaryText) },
+                { ParameterKeys.LumenLevelKey, new Parameter<int>(ParameterKeys.LumenLevelKey, Strings.WarningText) { Unit = FeatureGenerics.FeatureGenericStrings.ViewModel_Lumens } },
+                { ParameterKeys.LuminaireOutputRatioKey, new Parameter<int>(ParameterKeys.LuminaireOutputRatioKey, Strings.HelpText) { Unit = FeatureGenerics.FeatureGenericStrings.ViewModel_Percentage } },
+                { ParameterKeys.LumenCorrectionEnabledKey, new Parameter<bool>(ParameterKeys.LumenCorrectionEnabledKey, Strings.SecondaryText) },
             };
 
             // The whole dictionary is replaced, discarding any earlier parameters and their
