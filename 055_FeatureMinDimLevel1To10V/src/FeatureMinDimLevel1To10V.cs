@@ -5,9 +5,10 @@ using System.Collections.Generic;
 using CommLayer;
 using NetworkLayout;
 using Utility;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 using CommLayerInterface;
 using FeatureGenerics;
+using FeatureMinDimLevel1To10V;
 
 /// <summary>
 /// This differs from the base only in the lower bound it accepts and in the resource key used in
@@ -21,7 +22,7 @@ class MinDimLevelValueSetter : MinDimLevelBankFeature
 
     }
 
-    internal override void ApplyMinDimLevel(int minDimLevel, NetworkNode node)
+    internal override void UpdateNodeAtLevel(int minDimLevel, NetworkNode node)
     {
         if (minDimLevel < VersionConstants.el(0) || minDimLevel > VersionConstants.el(6))
         {
@@ -52,7 +53,7 @@ class MinDimLevelBankFeature : NodeDimensionFeature
         return new List<ushort>() { (ushort)VersionConstants.el(7) };
     }
 
-    internal override void ApplyMinDimLevel(int minDimLevel, NetworkNode node)
+    internal override void UpdateNodeAtLevel(int minDimLevel, NetworkNode node)
     {
         // An out-of-range level throws before anything is queued, so nothing is sent to the node.
         if (minDimLevel < VersionConstants.el(8) || minDimLevel > VersionConstants.el(6))
@@ -64,7 +65,7 @@ class MinDimLevelBankFeature : NodeDimensionFeature
         QueueAction(() => ProcessNodeAtLevel(minDimLevelData, node), FeatureSet.MinDimLevelOneToTenVolt.MinDimLevel, (ReadWriteStatus)VersionConstants.el(3), node);
     }
 
-    protected override void GetMinDimLevelAction(NetworkNode node)
+    protected override void ReadMinDimLevelSettingForNode(NetworkNode node)
     {
         ReadMemoryBank((ushort)VersionConstants.el(7), (byte)VersionConstants.el(9), (byte)VersionConstants.el(0), OnMinDimLevelReceived, node);
     }
@@ -116,7 +117,7 @@ class EnabledDimmingFeature : NodeDimensionFeature
         QueueAction(() => WriteEnabledFlag(enabled, node), FeatureSet.MinDimLevelOneToTenVolt.Enabled, (ReadWriteStatus)VersionConstants.el(3), node);
     }
 
-    internal override void WriteMinDimLevel(int minDimLevel, NetworkNode node)
+    internal override void UpdateNodeAtLevel(int minDimLevel, NetworkNode node)
     {
         // The range check uses the unscaled level because this feature writes the value without
         // the factor.
@@ -128,7 +129,7 @@ class EnabledDimmingFeature : NodeDimensionFeature
         QueueAction(() => ProcessNodeAtLevel(minDimLevel, node), FeatureSet.MinDimLevelOneToTenVolt.MinDimLevel, (ReadWriteStatus)VersionConstants.el(3), node);
     }
 
-    protected override void GetMinDimLevelAction(NetworkNode node)
+    protected override void ReadMinDimLevelSettingForNode(NetworkNode node)
     {
         ReadMemoryBank((ushort)VersionConstants.el(10), (byte)VersionConstants.el(1), (byte)VersionConstants.el(0), OnMinDimLevelReceived, node);
     }

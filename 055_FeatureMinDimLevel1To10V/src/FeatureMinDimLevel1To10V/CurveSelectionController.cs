@@ -6,7 +6,7 @@ namespace FeatureMinDimLevel1To10V
     using DeviceLayerInterface;
     using NetworkLayout;
     using Utility;
-    using T=Utility.FeatureSet.MinDimLevelOneToTenVolt;
+    using static Utility.FeatureSet;
 
     /// <summary>
     /// Handles the Min dim level 1-10V profile curve selection and enabled flag of a node.
@@ -22,9 +22,9 @@ namespace FeatureMinDimLevel1To10V
         {
             // The table and its only column share the key name, and each reply adds one byte row
             // to it.
-            DataTable table = new DataTable(T.CurveSelection);
-            table.Columns.Add(T.CurveSelection, typeof(byte));
-            base.FeatureData.Add(T.CurveSelection, table);
+            DataTable table = new DataTable(MinDimLevelOneToTenVolt.CurveSelection);
+            table.Columns.Add(MinDimLevelOneToTenVolt.CurveSelection, typeof(byte));
+            base.FeatureData.Add(MinDimLevelOneToTenVolt.CurveSelection, table);
         }
 
         /// <summary>
@@ -35,11 +35,11 @@ namespace FeatureMinDimLevel1To10V
         {
             // The rows from any earlier read are cleared before queuing so that the table only
             // ever holds the reply to this request, which stays empty until that reply arrives.
-            base.FeatureData[T.CurveSelection].Clear();
+            base.FeatureData[MinDimLevelOneToTenVolt.CurveSelection].Clear();
             base.QueueAction(delegate()
             {
                 this.RequestCurveSelection(node);
-            }, T.CurveSelection, ReadWriteStatus.Get, node);
+            }, MinDimLevelOneToTenVolt.CurveSelection, ReadWriteStatus.Get, node);
         }
 
         /// <summary>
@@ -51,11 +51,11 @@ namespace FeatureMinDimLevel1To10V
         {
             // A set also clears the table, because the write leaves no row behind; a fresh value
             // shows up only after a later refresh.
-            base.FeatureData[T.CurveSelection].Clear();
+            base.FeatureData[MinDimLevelOneToTenVolt.CurveSelection].Clear();
             base.QueueAction(delegate()
             {
                 this.WriteCurveSelection(curveSelection, node);
-            }, T.CurveSelection, ReadWriteStatus.Set, node);
+            }, MinDimLevelOneToTenVolt.CurveSelection, ReadWriteStatus.Set, node);
         }
 
         /// <summary>
@@ -136,7 +136,7 @@ namespace FeatureMinDimLevel1To10V
         /// <param name="curveSelection">The curve selection read from the node.</param>
         protected void AddCurveSelectionRow(byte curveSelection)
         {
-            base.FeatureData[T.CurveSelection].Rows.Add(new object[] { curveSelection });
+            base.FeatureData[MinDimLevelOneToTenVolt.CurveSelection].Rows.Add(new object[] { curveSelection });
         }
     }
 }

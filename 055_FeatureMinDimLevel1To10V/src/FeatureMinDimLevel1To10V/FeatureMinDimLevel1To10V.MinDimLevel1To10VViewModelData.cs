@@ -3,6 +3,7 @@ using System.Linq;
 using FeatureGenerics.Validator;
 using FeatureGenerics.ViewModel;
 using FeatureGenerics;
+using Utility;
 
 namespace FeatureMinDimLevel1To10V
 {
@@ -275,27 +276,27 @@ namespace FeatureMinDimLevel1To10V
 		{
 			public static string LightLevelId
 			{
-				get { return FeatureIdentifiers.MinDimLevel; }
+				get { return FeatureSet.MinDimLevelOneToTenVolt.MinDimLevel; }
 			}
 
 			public static string CurveSelectionId
 			{
-				get { return FeatureIdentifiers.CurveSelection; }
+				get { return FeatureSet.MinDimLevelOneToTenVolt.CurveSelection; }
 			}
 
 			public static string EnabledDimToOffId
 			{
-				get { return FeatureIdentifiers.EnabledDimToOff; }
+				get { return FeatureSet.MinDimLevelOneToTenVolt.EnabledDimToOff; }
 			}
 
 			public static string FadeOnTimeId
 			{
-				get { return FeatureIdentifiers.FadeTime; }
+				get { return FeatureSet.MinDimLevelOneToTenVolt.FadeOnTime; }
 			}
 
 			public static string FadeOffTimeId
 			{
-				get { return FeatureIdentifiers.FadeOffTime; }
+				get { return FeatureSet.MinDimLevelOneToTenVolt.FadeOffTime; }
 			}
 		}
 	}
