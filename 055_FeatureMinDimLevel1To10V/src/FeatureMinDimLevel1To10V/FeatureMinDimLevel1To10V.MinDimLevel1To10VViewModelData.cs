@@ -38,8 +38,8 @@ namespace FeatureMinDimLevel1To10V
 			((Parameter<int>)Parameters[ParameterIds.LightLevelId]).Max = 6;
 			((Parameter<int>)Parameters[ParameterIds.LightLevelId]).Value = 2;
 
-			((Parameter<byte>)Parameters[ParameterIds.CurveSelectionId]).Min = 2;
-			((Parameter<byte>)Parameters[ParameterIds.CurveSelectionId]).Max = 1;
+			((Parameter<byte>)Parameters[ParameterIds.CurveSelectionId]).Min = 0;
+			((Parameter<byte>)Parameters[ParameterIds.CurveSelectionId]).Max = 5;
 			((Parameter<byte>)Parameters[ParameterIds.CurveSelectionId]).Value = 2;
 
 			((Parameter<bool>)Parameters[ParameterIds.EnabledDimToOffId]).Min = true;
