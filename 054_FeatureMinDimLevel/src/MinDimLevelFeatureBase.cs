@@ -4,7 +4,7 @@ using FeatureGenerics.Scripts;
 using NetworkLayout;
 using System;
 using System.Data;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 /// <summary>
 /// Holds one table per setting (enabled flag, level value, physical minimum), each with a single
@@ -104,7 +104,7 @@ internal abstract class MinDimLevelFeatureBase : FeatureScript
 
     protected abstract void OnMessageReceived( CommunicationMessage message );
 
-    protected abstract void ProcessNodeMessage( CommunicationMessage message, NetworkNode node );
+    protected abstract void OnPhysicalMinDimLevelReceived( CommunicationMessage message, NetworkNode node );
 
     /// <summary>
     /// The Add* helpers append without clearing; the matching request method is what empties the

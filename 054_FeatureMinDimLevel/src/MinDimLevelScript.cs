@@ -48,7 +48,7 @@ using System.Collections.Generic;
         /// against the same constant, so the write and the read agree on which byte value means
         /// enabled.
         /// </summary>
-        protected override void WriteEnabled(bool enabled, NetworkLayout.NetworkNode node)
+        protected override void SetNodeEnabled(bool enabled, NetworkLayout.NetworkNode node)
         {
             var enabledValue = (byte)(enabled ? Constants.GetIntValue(0) : Constants.GetIntValue(1));
             var writeData = new byte[Constants.GetIntValue(2)];
@@ -63,7 +63,7 @@ using System.Collections.Generic;
         }
 
 
-        protected override void WriteMinDimLevel(int value, NetworkLayout.NetworkNode node)
+        protected override void SetNodeMinDimLevel(int value, NetworkLayout.NetworkNode node)
         {
             var writeData = new byte[Constants.GetIntValue(2)];
             // The level is scaled up before the byte cast, and OnMessageReceived divides by the
@@ -79,7 +79,7 @@ using System.Collections.Generic;
         }
 
 
-        protected override void OnEnabledReceived(CommLayerInterface.CommunicationMessage message)
+        protected override void HandleMessage(CommLayerInterface.CommunicationMessage message)
         {
             // Masks and shifts out the field first, then compares it. The other bits in the byte
             // do not affect the result.

@@ -23,7 +23,7 @@ using System;
         }
 
 #region ECG Communication
-        protected override void WriteEnabled(bool enabled, NetworkLayout.NetworkNode node)
+        protected override void SetNodeEnabled(bool enabled, NetworkLayout.NetworkNode node)
         {
             // The bank is unlocked before the write and relocked after it. The write relies on the
             // unlock coming first, and the lock must follow so the bank is not left open.
@@ -41,7 +41,7 @@ using System;
         }
 
 
-        protected override void OnEnabledReceived(CommLayerInterface.CommunicationMessage message)
+        protected override void HandleMessage(CommLayerInterface.CommunicationMessage message)
         {
             // Compares the whole byte rather than a masked field, because this bank holds the flag
             // in its own byte.
@@ -49,7 +49,7 @@ using System;
         }
 
 
-        protected override void WriteMinDimLevel(int value, NetworkLayout.NetworkNode node)
+        protected override void SetNodeMinDimLevel(int value, NetworkLayout.NetworkNode node)
         {
             base.UnlockMemoryBank((ushort)Constants.GetIntValue(5), node);
 
