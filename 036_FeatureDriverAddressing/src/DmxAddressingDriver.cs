@@ -53,10 +53,10 @@ internal class DmxAddressingDriver : GroupAddressingDriver
 	}
 
 	/// <summary>
-	/// Despite its name, this writes the start address, split into high and low bytes the same way
-	/// OnDmxAddressMessage joins them.
+	/// Writes the start address, split into high and low bytes the same way OnDmxAddressMessage
+	/// joins them.
 	/// </summary>
-	protected override void WriteGroupSize(int dmxAddress, NetworkNode node)
+	protected override void SetDmxAddress(int dmxAddress, NetworkNode node)
 	{
 		byte[] data = new byte[ConstantProvider.ck(0)];
 
@@ -69,7 +69,7 @@ internal class DmxAddressingDriver : GroupAddressingDriver
 		WriteMemoryBank((ushort)ConstantProvider.ck(6), (byte)ConstantProvider.ck(4), data, node);
 		LockMemoryBank((ushort)ConstantProvider.ck(6), node);
 	}
-	protected override void DoSetDriverPersonalityAsync(byte personality, NetworkNode node)
+	protected override void OnPersonalityApplied(byte personality, NetworkNode node)
 	{
 		byte[] data = new byte[ConstantProvider.ck(1)];
 		data[ConstantProvider.ck(2)] = personality;

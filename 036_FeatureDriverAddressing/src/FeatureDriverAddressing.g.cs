@@ -15,7 +15,6 @@ using FeatureGenerics.DataHandler;
 using FeatureGenerics.Interfaces;
 using FeatureGenerics.Scripts;
 using FeatureGenerics.ViewModel;
-using FeatureGenerics.ViewModel.Parameters;
 using Utility;
 using Utility.Types;
 

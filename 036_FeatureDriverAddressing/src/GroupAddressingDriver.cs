@@ -77,7 +77,7 @@ internal partial class GroupAddressingDriver : DriverAddressingScript
 		ReadMemoryBank((ushort)ConstantProvider.ck(11), (byte)ConstantProvider.ck(7), (byte)ConstantProvider.ck(1), OnGroupAddressMessage, node);
 	}
 
-	protected override void WriteGroupSize(int dmxAddress, NetworkNode node)
+	protected override void SetDmxAddress(int dmxAddress, NetworkNode node)
 	{
 		byte[] data = new byte[ConstantProvider.ck(0)];
 

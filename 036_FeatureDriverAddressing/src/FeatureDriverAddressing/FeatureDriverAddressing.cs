@@ -6,12 +6,7 @@ using Utility;
 using NetworkLayout;
 using CommLayer;
 using FeatureDriverAddressing;
-using FeatureGenerics.GlobalData;
 using FeatureGenerics.DataHandler;
-using FeatureGenerics.Constants;
-using FeatureGenerics.Scripts.ScriptRoutine;
-using FeatureGenerics.Constants.ScriptConstants;
-using FeatureGenerics.Util;
 
 
 namespace FeatureDriverAddressing

@@ -1,7 +1,6 @@
 using CommLayerInterface;
 using DeviceLayerInterface;
 using FeatureGenerics.ViewModel;
-using FeatureGenerics.ViewModel.Parameters;
 using System.Collections.Generic;
 using Utility;
 

@@ -5,7 +5,7 @@ namespace FeatureGenerics.ViewModel
     /// <summary>
     /// Base class for the parameters of a network element.
     /// </summary>
-    public abstract class Parameter : ICloneable, IEquatable<Parameter>
+    public abstract partial class Parameter : ICloneable, IEquatable<Parameter>
     {
         /// <summary>
         /// The status of the parameter.
