@@ -3,7 +3,6 @@ using System.Data;
 using FeatureDriverTemperatureProtection;
 using FeatureGenerics;
 using FeatureGenerics.DataHandler;
-using FeatureGenerics.NetworkLayout;
 using FeatureGenerics.ViewModel;
 using Utility;
 

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using Utility;
 using CommLayerInterface;
-using Generics;
 
 /// <summary>
 /// Reads and writes the over-temperature protection settings through one feature memory bank: an
@@ -57,7 +56,7 @@ internal class PrimaryTemperatureProtectionLayer : DriverTemperatureProtectionSc
         ReadMemoryBank(kMemoryBankFeature, kMemoryAddressEnabled, kMemorySizeEnabled, _structAction_HandleMessageBankEnabled, node);
     }
 
-    protected override void ApplyEnabledUpdate(bool enabled, NetworkLayout.NetworkNode node)
+    protected override void ApplyEnabled(bool enabled, NetworkLayout.NetworkNode node)
     {
         // The device stores the flag as one byte, 1 for on and 0 for off.
         byte byteEnabled = (byte)(enabled == true ? 1 : 0);

@@ -4,7 +4,6 @@ using System.Collections.Generic;
 
 using Utility;
 using CommLayerInterface;
-using Generics;
 
 /// <summary>
 /// The other hardware variant. It redeclares the private constants with its own bank, addresses and
@@ -50,7 +49,7 @@ internal class SecondaryTemperatureProtectionLayer : PrimaryTemperatureProtectio
         ReadMemoryBank(kMemoryBankFeature, kMemoryAddressEnabled, kMemorySizeEnabled, _structAction_HandleMessageBankEnabled, node);
     }
 
-    protected override void ApplyEnabledUpdate(bool enabled, NetworkLayout.NetworkNode node)
+    protected override void ApplyEnabled(bool enabled, NetworkLayout.NetworkNode node)
     {
         byte byteEnabled = (byte)(enabled == true ? 1 : 0);
         UnlockMemoryBank(kMemoryBankFeature, node);

@@ -2,7 +2,6 @@ using System;
 using FeatureDriverTemperatureProtection;
 using FeatureGenerics;
 using FeatureGenerics.ViewModel;
-using Utility.Modules;
 
 /// <summary>
 /// Checks temperature protection settings in two passes: ValidateViewModel marks the user's values,

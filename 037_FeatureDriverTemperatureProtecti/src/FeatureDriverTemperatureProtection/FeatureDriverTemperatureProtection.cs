@@ -244,7 +244,7 @@ namespace FeatureDriverTemperatureProtection
         {
             // Keys come from FeatureSet; the typed accessors above cast each entry, so every key
             // and its type must stay in step with them.
-            Parameters = new System.Collections.Generic.Dictionary<string, Parameter>
+            Parameters = new System.Collections.Generic.Dictionary<string, FeatureGenerics.ViewModel.Parameter>
                 {
                     { FeatureSet.DriverTemperatureProtection.StartDim, new Parameter<byte>(
                         FeatureSet.DriverTemperatureProtection.StartDim, Strings.StartDimName) },
