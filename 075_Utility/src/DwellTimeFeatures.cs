@@ -17,5 +17,12 @@ namespace Utility {
         public string Values => v.dq(9407);
 
         public string Enabled => v.dq(9432);
+
+        /// <summary>
+        /// Script ids the device's feature description names.
+        /// </summary>
+        public static class Script {
+            public const string MainScript = nameof(MainScript);
+        }
     }
 }

@@ -19,7 +19,7 @@ namespace FeatureDwellTime
 			{
 				// Only the main script id is served; any other id yields null, so callers must
 				// check for it.
-				case FeatureSet.DwellTime.Script.MainScript: return new DwellTimeMemoryScript(commManager);
+				case DwellTimeFeatures.Script.MainScript: return new DwellTimeMemoryScript(commManager);
 				default: return null;
 			}
 		}
