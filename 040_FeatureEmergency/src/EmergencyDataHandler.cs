@@ -57,8 +57,8 @@ internal abstract class EmergencyScript : FeatureScript
 
     internal void RequestWriteLevel(int emergencyLevel, NetworkNode node)
     {
-        // Values outside 0 to 2 are rejected before anything is queued or cleared.
-        if (emergencyLevel < 0 || emergencyLevel > 2)
+        // Values outside 0 to 50 are rejected before anything is queued or cleared.
+        if (emergencyLevel < 0 || emergencyLevel > 50)
             throw new ArgumentException(string.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange, "Emergency Level", "0-50"));
 
         // Clearing happens only after validation, so a rejected value leaves the previous table
@@ -120,6 +120,37 @@ internal class EmergencyDataHandler : FeatureDataHandlerBase, IFileDataHandler
     public bool IsDataValidForSaving()
     {
         return base.Model.IsValid;
+    }
+
+    /// <summary>
+    /// Gives the four items SetFeatureData reads back, each a one-row table named like the item;
+    /// the last one tells the unit the level is saved in.
+    /// </summary>
+    public FeatureData GetFeatureData(bool allowSaving)
+    {
+        var data = new FeatureData(FeatureId, Model.FeatureIdExtension, Model.FeatureVersion);
+        if (!Model.IsValid)
+        {
+            this.InvokeErrorMessage(string.Format(FeatureGenericStrings.DataHandler_Error_FeatureDataIsInvalid, FeatureId), null);
+            return data;
+        }
+
+        if (!allowSaving)
+            return data;
+
+        AddItem(data, FeatureSet.Emergency.EmergencyLevel, typeof(int), Model.EmergencyLevel.Value);
+        AddItem(data, FeatureSet.Emergency.EmergencyEnabled, typeof(bool), Model.FeatureEnabled);
+        AddItem(data, FeatureSet.Emergency.EmergencyDimmingEnabled, typeof(bool), Model.DimmingEnabled.Value);
+        AddItem(data, FeatureSet.Emergency.EmergencyLevelInArcPower, typeof(bool), Model.LevelInArcPower);
+        return data;
+    }
+
+    private static void AddItem(FeatureData data, string itemName, Type type, object value)
+    {
+        var table = new System.Data.DataTable(itemName);
+        table.Columns.Add(itemName, type);
+        table.Rows.Add(value);
+        data.ItemData.Add(itemName, new FeatureItemData { ItemName = itemName, FeatureData = table });
     }
 
     /// <summary>

@@ -32,7 +32,7 @@ internal class MemoryBankStatusDevice : EmergencyScript
            (byte)DataLength.Emergency, GetEmergencyLevelResponse, node);                      
     }
 
-    protected override void SetLevel(int emergencyLevel, NetworkNode node)
+    protected override void OnWriteLevel(int emergencyLevel, NetworkNode node)
     {
         // One byte longer than the read length, because the command entry also carries the start
         // flag.
@@ -51,7 +51,7 @@ internal class MemoryBankStatusDevice : EmergencyScript
             (byte)DataLength.Emergency, GetDimmingEnabledResponse, node);
     }
 
-    protected override void SetDimming(bool dimmingEnabled, NetworkNode node)
+    protected override void OnWriteDimming(bool dimmingEnabled, NetworkNode node)
     {
         // Dimming is switched by choosing one of two command codes, not by writing a 0/1 flag.
         var dataBytes = new byte[1] { dimmingEnabled ?
@@ -111,7 +111,7 @@ internal class SimpleControlDevice : MemoryBankStatusDevice
     internal SimpleControlDevice(ICommunicationManager commManager) : base(commManager) { }
     #endregion
     #region Get and Set methods
-    protected override void SetLevel(int emergencyLevel, NetworkNode node)
+    protected override void OnWriteLevel(int emergencyLevel, NetworkNode node)
     {
         // If the write throws, LockMemoryBank is not reached and the bank stays unlocked.
         UnlockMemoryBank((ushort)DeviceMemoryBank.Action, node);
@@ -121,7 +121,7 @@ internal class SimpleControlDevice : MemoryBankStatusDevice
             (byte)Address.Emergency, new[] { (byte)emergencyLevel }, node);
         LockMemoryBank((ushort)DeviceMemoryBank.Action, node);
     }
-    protected override void SetDimming(bool dimmingEnabled, NetworkNode node)
+    protected override void OnWriteDimming(bool dimmingEnabled, NetworkNode node)
     {
         UnlockMemoryBank((ushort)DeviceMemoryBank.Action, node);
         WriteMemoryBank((ushort)DeviceMemoryBank.Action,

@@ -19,7 +19,7 @@ internal class ExtendedControlDevice : MemoryBankStatusDevice
     /// Convert.ToByte throws OverflowException when emergencyLevel is outside 0..255, so nothing is
     /// unlocked or written in that case.
     /// </summary>
-    protected override void SetLevel(int emergencyLevel, NetworkNode node)
+    protected override void OnWriteLevel(int emergencyLevel, NetworkNode node)
     {
         var dataBytes = new byte[(int) DataLength.Emergency];
         dataBytes[(int) BufferType.Data] = Convert.ToByte(emergencyLevel);
@@ -30,7 +30,7 @@ internal class ExtendedControlDevice : MemoryBankStatusDevice
         LockMemoryBank((ushort) DeviceMemoryBank.Action, node);
     }
 
-    protected override void SetDimming(bool dimmingEnabled, NetworkNode node)
+    protected override void OnWriteDimming(bool dimmingEnabled, NetworkNode node)
     {
         var dataBytes = new[] { dimmingEnabled ? (byte)1 : (byte)0 };
         UnlockMemoryBank((ushort) DeviceMemoryBank.Action, node);
