@@ -25,6 +25,14 @@ internal abstract class DynadimFeatureScript : FeatureScript
 	private const int DIRECT_ARC_POWER_CONTROL = -1;
 
 	/// <summary>
+	/// Scenes gathered while a scene read runs, and how many were counted, asked for and answered.
+	/// </summary>
+	protected List<DynadimScriptScene> _scenes = new List<DynadimScriptScene>();
+	protected int _numberOfScenes;
+	protected int _numberOfScenesRead;
+	protected int _numberOfScenesRetreived;
+
+	/// <summary>
 	/// Constructor, initializes local elements
 	/// </summary>
 	/// <param name="commManager">The communication manager</param>

@@ -10,6 +10,22 @@ using Utility;
 
 internal class DynadimSceneFeature : DynadimFeatureScript
 {
+    /// <summary>
+    /// Places of the scene lines (hour, minute, level) in the scenes bank, by scene number.
+    /// </summary>
+    private readonly byte[] _sceneAddr = { 3, 6, 9, 12, 15 };
+
+    internal DynadimSceneFeature(ICommunicationManager commManager) : base(commManager)
+    {
+        var midnightLine = new System.Data.DataTable(FeatureSet.DynadimLed.MidnightLine);
+        midnightLine.Columns.Add(FeatureSet.DynadimLed.MidnightLine, typeof(int));
+        FeatureData.Add(FeatureSet.DynadimLed.MidnightLine, midnightLine);
+
+        var overrideEnabled = new System.Data.DataTable(FeatureSet.DynadimLed.Override);
+        overrideEnabled.Columns.Add(FeatureSet.DynadimLed.Override, typeof(bool));
+        FeatureData.Add(FeatureSet.DynadimLed.Override, overrideEnabled);
+    }
+
     public override List<ushort> UsedMemoryBanks() => new List<ushort> { FLPB8Memory.LpcScenes4BankNum, FLPB8Memory.LpcScenes4to5BankNum, FLPB8Memory.LpcSettingsBankNum };
 
     internal void QueueSceneRead(NetworkNode node)
@@ -31,7 +47,7 @@ internal class DynadimSceneFeature : DynadimFeatureScript
         }, FeatureSet.DynadimLed.Override, ReadWriteStatus.Write, node);
     }
 
-    public override void WriteAll(List<DynadimScriptScene> scenes, NetworkNode node, int maxNumberOfScenes)
+    public override void ConfigureScenes(List<DynadimScriptScene> scenes, NetworkNode node, int maxNumberOfScenes)
     {
         var actions = new List<Action>();
         // Sorting by time keeps slot order chronological, so the last entry is the latest scene.
@@ -42,7 +58,7 @@ internal class DynadimSceneFeature : DynadimFeatureScript
         {
             if (scene.Hour < 0)
             {
-                throw new ArgumentException(String.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange,
+                throw new ArgumentException(string.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange,
                     FeatureGenericStrings.Script_HourOfDay, FeatureGenericStrings.Script_Range1to23Hrs));
             }
             // Scenes with an hour above 24 are skipped without an error and take no slot.
@@ -50,12 +66,12 @@ internal class DynadimSceneFeature : DynadimFeatureScript
             {
                 if (scene.Minute < 0 || scene.Minute > 60)
                 {
-                    throw new ArgumentException(String.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange,
+                    throw new ArgumentException(string.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange,
                     FeatureGenericStrings.Script_MinuteOfHour, FeatureGenericStrings.Script_Range1to60Mins));
                 }
                 if (scene.DimLevel < 0 || scene.DimLevel > 100)
                 {
-                    throw new ArgumentException(String.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange,
+                    throw new ArgumentException(string.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange,
                     FeatureGenericStrings.Script_DimLevel, FeatureGenericStrings.Script_Range1to100Level));
                 }
                 // The scaled level is written to this copy, and the closure below captures it
@@ -112,7 +128,7 @@ internal class DynadimSceneFeature : DynadimFeatureScript
 
     protected override void ResetTimeBased(NetworkNode node)
     {
-        ReadMemoryBank(FLPB8Memory.LpcSettingsBankNum, (byte)ValueProvider.jz(47), 1, processTimeBased, node);
+        ReadMemoryBank(FLPB8Memory.LpcSettingsBankNum, (byte)ValueProvider.jz(47), 1, ParseStartSceneEditMode, node);
     }
 
     protected override void ResetScenes(NetworkNode node, int maxNumberOfScenes)
@@ -133,7 +149,7 @@ internal class DynadimSceneFeature : DynadimFeatureScript
         }
     }
 
-    protected override void writeMidnightLine(int midnightLine, NetworkNode node)
+    protected override void InternalSetMidnightLine(int midnightLine, NetworkNode node)
     {
         // Stored big-endian: the high byte goes first at the lower address.
         var highByte = (byte)(midnightLine >> 8 & 0xFF);
@@ -145,7 +161,7 @@ internal class DynadimSceneFeature : DynadimFeatureScript
         LockMemoryBank(FLPB8Memory.LpcScenes4to5BankNum, node);
     }
 
-    protected override void writeTimeBased(bool timeBased, NetworkNode node)
+    protected override void InternalSetTimeBased(bool timeBased, NetworkNode node)
     {
         // Unlike the override flag, 0x01 here means enabled.
         var data = new[] { Convert.ToByte(timeBased ? 0x01 : 0x00) };
@@ -155,7 +171,7 @@ internal class DynadimSceneFeature : DynadimFeatureScript
         LockMemoryBank(FLPB8Memory.LpcSettingsBankNum, node);
     }
 
-    public override void WriteScene(DynadimScriptScene scene, int sceneNumber, NetworkNode node, int maxNumberOfScenes)
+    public override void ConfigureScene(DynadimScriptScene scene, int sceneNumber, NetworkNode node, int maxNumberOfScenes)
     {
         var sceneData = new byte[3]
         {
@@ -187,14 +203,14 @@ internal class DynadimSceneFeature : DynadimFeatureScript
     protected override void HandleMessage(CommunicationMessage message)
     {
         // The bytes are swapped into little-endian order for BitConverter, matching the big-endian
-        // layout used by writeMidnightLine.
+        // layout used by InternalSetMidnightLine.
         var modeStatusByte = new byte[2];
         modeStatusByte[1] = message.Data[0];
         modeStatusByte[0] = message.Data[1];
         AddMidnightLineRow(BitConverter.ToInt16(modeStatusByte, 0));
     }
 
-    protected override void processTimeBased(CommunicationMessage message)
+    protected override void ParseStartSceneEditMode(CommunicationMessage message)
     {
         AddTimeBasedRow(message.Data[0] == 0x01);
     }

@@ -15,6 +15,12 @@ internal class DynadimmerFeature : OverrideFeature
 
     private const int MemoryBankSceneCount = 11;
 
+    /// <summary>
+    /// The time-based and override bits as last read, written back with the other one changed.
+    /// </summary>
+    private bool _timeBasedBuffer;
+    private bool _overrideModeBuffer;
+
     #endregion
 
     #region Constructor
@@ -33,13 +39,13 @@ internal class DynadimmerFeature : OverrideFeature
 
     #region Methods
 
-    public override void RefreshScenes(List<DynadimScriptScene> scenes, NetworkNode node, int maxNumberOfScenes)
+    public override void ConfigureScenes(List<DynadimScriptScene> scenes, NetworkNode node, int maxNumberOfScenes)
     {
         QueueAction(new Action(()=>WriteScenes(scenes, node, maxNumberOfScenes)), FeatureSet.Dynadim.Scenes,
             ReadWriteStatus.File, node);
     }
 
-    public override void QueueTimeBasedActions(bool timeBased, NetworkNode node)
+    public override void QueueTimeBased(bool timeBased, NetworkNode node)
     {
         // Clearing first means only this run's status rows are reported.
         FeatureData[FeatureSet.Dynadim.TimeBased].Clear();
@@ -69,7 +75,7 @@ internal class DynadimmerFeature : OverrideFeature
     }
 
             #region  Read Write MemoryBank
-    public override void WriteSceneCommand(DynadimScriptScene scene, int sceneNumber, NetworkNode node, int maxNumberOfScenes)
+    public override void ConfigureScene(DynadimScriptScene scene, int sceneNumber, NetworkNode node, int maxNumberOfScenes)
     {
         // Each scene's start offset is Scene1 plus the scene number times the length of one scene
         // line.
@@ -115,7 +121,7 @@ internal class DynadimmerFeature : OverrideFeature
         ReadSceneDataBank(node, maxNumberOfScenes);
     }
 
-    protected override void WriteMidnightLine(int midnightLine, NetworkNode node)
+    protected override void InternalSetMidnightLine(int midnightLine, NetworkNode node)
     {
         UnlockMemoryBank(DynadimmerMemoryBankAddress.Scenes, node);
         // The midnight line is stored as two bytes, low byte first, at TimerReference + 8.
@@ -136,10 +142,10 @@ internal class DynadimmerFeature : OverrideFeature
     
     protected override void ResetTimeBased(NetworkNode node)
     {
-        ReadMemoryBank(DynadimmerMemoryBankAddress.Scenes, DynadimmerMemoryBankAddress.TimerReference + 2, 1, HandleTimeBasedMessage, node);
+        ReadMemoryBank(DynadimmerMemoryBankAddress.Scenes, DynadimmerMemoryBankAddress.TimerReference + 2, 1, ParseStartSceneEditMode, node);
     }
 
-    protected override void HandleTimeBasedMessage(CommunicationMessage message)
+    protected override void ParseStartSceneEditMode(CommunicationMessage message)
     {
         // Only bit 0 of the status byte is read here. Bit 1 carries the override flag.
         AddTimeBasedRow(Convert.ToBoolean(message.Data[0] & 1));
@@ -163,7 +169,9 @@ internal class DynadimmerFeature : OverrideFeature
 
     protected override void ResetMidnightLine(NetworkNode node)
     {
-        ReadMemoryBank(DynadimmerMemoryBankAddress.Scenes, DynadimmerMemoryBankAddress.TimerReference + 8, 2, HandleMessage, node);
+        // Read back low byte first, as InternalSetMidnightLine stores it.
+        ReadMemoryBank(DynadimmerMemoryBankAddress.Scenes, DynadimmerMemoryBankAddress.TimerReference + 8, 2,
+            message => AddMidnightLineRow(BitConverter.ToInt16(message.Data, 0)), node);
     }
     
     protected override void ReadSceneDataBank(NetworkNode node, int maxNumberOfScenes)

@@ -8,6 +8,7 @@ using CommLayerInterface;
 using NetworkLayout;
 using FeatureGenerics;
 using FeatureDynadimmer;
+using static Utility.FeatureSet;
 
 /// <summary>
 /// Reads and writes the time-based dimming schedule of one node. Reads and writes are queued as
@@ -48,7 +49,7 @@ internal class DynadimmerScheduleFeature : DynadimFeatureScript
 		QueueAction(() => { WriteEnabledCommand(enabled, node); }, Utility.FeatureSet.Dynadim.Enabled, ReadWriteStatus.AwaitingConfirmation, node);
 	}
 
-	public override void SetDynadimScenes(List<DynadimScriptScene> scenes, NetworkNode node, int maxNumberOfScenes)
+	public override void ConfigureScenes(List<DynadimScriptScene> scenes, NetworkNode node, int maxNumberOfScenes)
 	{
 		//NB: imported scenes are written to given node only, not all nodes
 		FeatureData[Utility.FeatureSet.Dynadim.Scenes].Rows.Clear();
@@ -80,7 +81,7 @@ internal class DynadimmerScheduleFeature : DynadimFeatureScript
 		QueueActions(listOfActions, Utility.FeatureSet.Dynadim.Scenes, ReadWriteStatus.AwaitingConfirmation, node);
 	}
 
-	public override void WriteSceneCommand(DynadimScriptScene scene, int sceneNumber, NetworkNode node, int maxNumberOfScenes)
+	public override void ConfigureScene(DynadimScriptScene scene, int sceneNumber, NetworkNode node, int maxNumberOfScenes)
 	{
 		byte[] writeMessage = new byte[14];
 
@@ -147,7 +148,7 @@ internal class DynadimmerScheduleFeature : DynadimFeatureScript
 		WriteCommandEntry(0x0160, 0x01, writeMessage, node, true);
 	}
 
-	protected override void SendMidnightLine(int midnightLine, NetworkNode node)
+	protected override void InternalSetMidnightLine(int midnightLine, NetworkNode node)
 	{
 		// The midnight line is sent high byte first. Only its low 16 bits are transmitted.
 		byte high = (byte)((midnightLine >> 8) & 0xFF);
@@ -157,7 +158,7 @@ internal class DynadimmerScheduleFeature : DynadimFeatureScript
 		WriteCommandEntry(0x0160, 0x63, message, node, true);
 	}
 
-	protected override void SendDefaultTrigger(bool timeBased, NetworkNode node)
+	protected override void InternalSetTimeBased(bool timeBased, NetworkNode node)
 	{
 		byte[] message;
 
@@ -200,7 +201,7 @@ internal class DynadimmerScheduleFeature : DynadimFeatureScript
 
 	protected override void ResetTimeBased(NetworkNode node)
 	{
-		ReadMemoryBank(0x0131, 0x19, 0x01, SendReadDefaultTriggerMessage, node);
+		ReadMemoryBank(0x0131, 0x19, 0x01, ParseStartSceneEditMode, node);
 	}
 
 	protected override void ResetScenes(NetworkNode node, int maxNumberOfScenes)
@@ -227,7 +228,7 @@ internal class DynadimmerScheduleFeature : DynadimFeatureScript
 		AddMidnightLineRow(BitConverter.ToInt16(tempArray, 0));
 	}
 
-	protected override void SendReadDefaultTriggerMessage(CommunicationMessage message)
+	protected override void ParseStartSceneEditMode(CommunicationMessage message)
 	{
 		AddTimeBasedRow(Convert.ToBoolean(message.Data[0]));
 	}
@@ -258,7 +259,7 @@ internal class DynadimmerScheduleFeature : DynadimFeatureScript
 			_scenes = _scenes.OrderBy(x => x.Hour).ThenBy(x => x.Minute).ToList();
 
 			// sceneDefaultTrigger stays true only if the time-sorted scenes carry indices 0, 1, 2,
-			// … with no gap. This matches the layout SetDynadimScenes writes.
+			// … with no gap. This matches the layout ConfigureScenes writes.
 			int expectedIndex = 0;
 			bool sceneDefaultTrigger = true;
 
@@ -293,7 +294,7 @@ internal class DynadimmerScheduleFeature : DynadimFeatureScript
 	{
 		// If the command read fails, the min dim level is read from memory bank 0x0133 instead.
 		// The same handler then receives that reply.
-		if (message.Result != CommunicationResult.Success && message.Type == MessageType.Command)
+		if (message.Result != Result.Success && message.Type == MessageType.Command)
 		{
 			SetReadWriteStatus(true);
 			QueueActionsToExistingSubQueue(

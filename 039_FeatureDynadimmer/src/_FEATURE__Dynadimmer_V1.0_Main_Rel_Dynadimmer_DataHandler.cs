@@ -223,7 +223,7 @@ internal class DynadimmerFileDataHandler : FeatureDataHandlerBase, IFileDataHand
         ReadWriteStatus x = default(ReadWriteStatus);
         State = x;
 
-        if (WriteNode != null && WriteNode.Type == FeatureLevel.Device)
+        if (WriteNode != null && WriteNode.Type == NetworkNode.NodeType.DevicePage)
         {
             var dynadimScript = (DynadimSceneFeature)Script;
             // The UI light level is converted to a DALI arc power and then truncated to a byte

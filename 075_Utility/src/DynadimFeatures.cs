@@ -27,5 +27,26 @@ namespace Utility {
         public string ShortName => v.dq(2925);
 
         public string LightLevel => v.dq(11673);
+
+        /// <summary>
+        /// Columns of a saved scene, and the names the scripts' range errors give.
+        /// </summary>
+        public string Scenes_Hrs => nameof(Scenes_Hrs);
+
+        public string Scenes_Min => nameof(Scenes_Min);
+
+        public string Scenes_FadeTime => nameof(Scenes_FadeTime);
+
+        public string Scenes_DimLevel => nameof(Scenes_DimLevel);
+
+        public string Scenes_IsValid => nameof(Scenes_IsValid);
+
+        public string DimLevel => nameof(DimLevel);
+
+        public string Fade => nameof(Fade);
+
+        public string Hour => nameof(Hour);
+
+        public string Minute => nameof(Minute);
     }
 }

@@ -9,7 +9,7 @@ namespace NetworkLayout
     /// A device or group in the network tree that raises NodeChanged for its own edits and for
     /// edits bubbled up from any child node or group it has subscribed to.
     /// </summary>
-    public class NetworkNode
+    public partial class NetworkNode
     {
         private readonly ProtocolType _type;
 

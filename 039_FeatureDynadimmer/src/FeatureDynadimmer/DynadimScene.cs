@@ -188,7 +188,7 @@ namespace FeatureDynadimmer
             else
                parameter.Value.Validate();
          }
-         _status = ViewModelUtility.GetCombinedStatus(dimLevelStatusList, ref _message);
+         _status = ViewModelUtility.GetCombinedStatus(dimLevelStatusList, out _message);
       }
 
       /// <summary>
@@ -201,7 +201,7 @@ namespace FeatureDynadimmer
             parameter.Validate();
          }
          // Unlike Clip, Validate includes time in the combined status.
-         _status = ViewModelUtility.GetCombinedStatus(_parameters.Values.ToList(), ref _message);
+         _status = ViewModelUtility.GetCombinedStatus(_parameters.Values.ToList(), out _message);
       }
 
       /// <summary>

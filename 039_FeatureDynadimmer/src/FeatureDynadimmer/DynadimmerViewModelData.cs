@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using DeviceLayerInterface;
 using FeatureGenerics;
 using FeatureGenerics.ViewModel;
-using FeatureGenerics.Validator.ViewModelValidator;
 using System.Linq;
 using System.Diagnostics.CodeAnalysis;
 

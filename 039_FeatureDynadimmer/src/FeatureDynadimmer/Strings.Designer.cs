@@ -101,6 +101,12 @@ namespace FeatureDynadimmer {
             }
         }
         
+        internal static string Colon {
+            get {
+                return ResourceManagerInstance.GetString("Colon", resourceCulture);
+            }
+        }
+        
         internal static string ResourceText10 {
             get {
                 return ResourceManagerInstance.GetString("SceneEndTimeBeforeSceneStartTimeErrorMessage", resourceCulture);
