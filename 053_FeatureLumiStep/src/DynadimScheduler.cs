@@ -108,7 +108,7 @@ class DynadimScheduler : LumiStepScriptBase
     /// <param name="dimPeriod"></param>
     /// <param name="dimLevel"></param>
     /// <param name="node"></param>
-    protected override void UpdateScript(int dimPeriod, int dimLevel, NetworkNode node)
+    protected override void ApplyDimSchedule(int dimPeriod, int dimLevel, NetworkNode node)
     {
         var scenes = CreateScenes(dimPeriod, dimLevel);
         var operations = new List<Action>();
@@ -373,7 +373,7 @@ class DynadimScheduler : LumiStepScriptBase
         // A record is kept only when neither the fade nor the scene number equals the same marker
         // value, so marked entries never reach the scene rows.
         if (fadeIn != DataTables.GetIntEntry(25) && sceneNumber != DataTables.GetIntEntry(25))
-            Scenes.Add(new DynadimScriptScene(hours, minutes, fadeIn, sceneNumber, dimLevel));
+            Scenes.Add(new DynadimScriptScene(fadeIn, dimLevel, hours, minutes, sceneNumber));
 
         // Once all records are read the scene rows can be built
         if (ReadIndex == ExpectedCount)

@@ -53,7 +53,7 @@ internal class DynadimScriptUploader : DynadimScheduler
     /// <param name="dimPeriod"></param>
     /// <param name="dimLevel"></param>
     /// <param name="node"></param>
-    protected override void WriteFeature(int dimPeriod, int dimLevel, NetworkNode node)
+    protected override void ApplyDimSchedule(int dimPeriod, int dimLevel, NetworkNode node)
     {
         var scenes = CreateScenes(dimPeriod, dimLevel);
 
@@ -231,7 +231,7 @@ internal class DynadimScriptUploader : DynadimScheduler
     protected virtual void ReadGlobalSettings(NetworkNode node)
     {
         ReadMemoryBank((ushort)DataTables.GetIntEntry(26), (byte)DataTables.GetIntEntry(14), (byte)DataTables.GetIntEntry(0), (msgData) => ApplyConvertedStatus(msgData), node);
-        ReadMemoryBank((ushort)DataTables.GetIntEntry(26), (byte)DataTables.GetIntEntry(4), (byte)DataTables.GetIntEntry(0), (msgData) => ApplyTimeReference(msgData), node);
+        ReadMemoryBank((ushort)DataTables.GetIntEntry(26), (byte)DataTables.GetIntEntry(4), (byte)DataTables.GetIntEntry(0), (msgData) => TimeBasedWriteFinished(msgData), node);
         ReadMemoryBank((ushort)DataTables.GetIntEntry(26), (byte)DataTables.GetIntEntry(3), (byte)DataTables.GetIntEntry(2), (msgData) => CheckStatusFlag(msgData), node);
     }
 

@@ -308,9 +308,8 @@ class LumiStepDataHandler : FeatureDataHandlerBase, IFileDataHandler
         {
             model.DimPeriod.Value = (int)data.Rows[(int)FeatureItem.First][FeatureSet.LumiStep.DimPeriod];
             model.DimLevel.Value = (int)data.Rows[(int)FeatureItem.First][FeatureSet.LumiStep.DimLevel];
-            // The success flag is read from a column with an empty name, so the table coming from
-            // the device has to contain that column or this line throws.
-            readSucceeded = (bool)data.Rows[(int)FeatureItem.First][""];
+            // The success flag is the script's third column, named "1".
+            readSucceeded = (bool)data.Rows[(int)FeatureItem.First]["1"];
         }
         else
         {

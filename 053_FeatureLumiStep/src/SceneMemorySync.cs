@@ -45,7 +45,7 @@ class SceneMemorySync: DynadimScriptUploader
       node);
   }
 
-  protected override void WriteTimeSetting(
+  protected override void WriteTimeSettings(
     int midnightLine, 
     bool timeReference, 
     bool overrideEnabled, 
@@ -105,7 +105,7 @@ class SceneMemorySync: DynadimScriptUploader
       Conversion.ToBigEndianByteArray((uint)scene.Fade), node);
   }
 
-  protected override void DoReadLumiStepSettings(NetworkNode node)
+  protected override void ReadTimingReferenceAndScenes(NetworkNode node)
   {
     ReadMemoryBank(
       (ushort)DataTables.GetIntEntry(26),
@@ -115,7 +115,7 @@ class SceneMemorySync: DynadimScriptUploader
       node);
   }
 
-  protected override void DoReadLumiStepSetting(NetworkNode node)
+  protected override void ReadGlobalSettings(NetworkNode node)
   {
     ReadMemoryBank(
       (ushort)DataTables.GetIntEntry(26),
@@ -189,7 +189,7 @@ class SceneMemorySync: DynadimScriptUploader
     int scenesIndex;
 
     Action readSettings = ()=>{
-      DoReadLumiStepSetting(node);
+      ReadGlobalSettings(node);
     };
 
     this.ExpectedCount = (int)message.Data[DataTables.GetIntEntry(1)];

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using FeatureGenerics;
 using FeatureGenerics.ViewModel;
 using FeatureLumiStep.LumiStepDefaults;
-using FeatureGenerics.ViewModel.WidgetContract;
 using Utility;
 
 namespace FeatureLumiStep
