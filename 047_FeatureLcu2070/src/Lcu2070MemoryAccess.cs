@@ -4,11 +4,12 @@ using CommLayerInterface;
 using CommLayer;
 using NetworkLayout;
 using Utility;
+using FeatureLcu2070;
 
 /// <summary>
 /// Functionality for the 2070 Controller (LCU 2070) in an intersection.
 /// </summary>
-internal class Lcu2070MemoryAccess : MemoryBankFeature
+internal class Lcu2070MemoryAccess : Lcu2070ScriptBase
 {
     // Constants
     private const ushort FEATURE_MB = 0x6445;
@@ -43,7 +44,7 @@ internal class Lcu2070MemoryAccess : MemoryBankFeature
     /// <summary>
     /// Reads 4 bytes from offset 4 of the feature bank. ParseSettings receives the reply.
     /// </summary>
-    protected override void ReadFromDevice(NetworkNode node)
+    protected override void ReadSettings(NetworkNode node)
     {
         // The read length matches the four Data indexes that ParseSettings reads. If the length
         // changes, the parse must change too.
