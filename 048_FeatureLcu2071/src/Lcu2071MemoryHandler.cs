@@ -28,7 +28,7 @@ internal class Lcu2071MemoryHandler : Lcu2071Script
         return new List<ushort> { FEATURE_MB };
     }
 
-    protected override void FeatureReadHook(NetworkNode node)
+    protected override void ReadNodeValues(NetworkNode node)
     {
         // Reads two bytes from offset 0x04, which PbuSettingsDone splits into four nibbles.
         ReadMemoryBank(FEATURE_MB, PBU_SETTINGS_START, 2, PbuSettingsDone, node);

@@ -11,6 +11,7 @@ using CommLayer;
 using CommLayerInterface;
 using FeatureGenerics;
 using FeatureLcu2071;
+using String = System.String;
 
 namespace FeatureLcu2071
 {
