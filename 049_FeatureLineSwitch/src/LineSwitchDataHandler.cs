@@ -7,6 +7,7 @@ using FeatureGenerics.Interfaces;
 using FeatureGenerics.ViewModel;
 using FeatureLineSwitch;
 using Utility;
+using String = System.String;
 
 /// <summary>
 /// Holds all needed methods to add, read or modify the data of the line circuit series.

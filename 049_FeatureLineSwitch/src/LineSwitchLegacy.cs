@@ -6,6 +6,7 @@ using CommLayer;
 using NetworkLayout;
 using CommLayerInterface;
 using FeatureGenerics;
+using String = System.String;
 
 
 /// <summary>

@@ -41,8 +41,8 @@ internal abstract class LineSwitchScript : FeatureScript
     {
         DataTable minDimLevelDataTable = new DataTable(Utility.FeatureSet.LineSwitch.MinDimLevel);
         DataTable lineSwitchValuesTable = new DataTable(Utility.FeatureSet.LineSwitch.Values);
-        lineSwitchValuesTable.Columns.Add(FeatureStrings.Columns.HighVoltageLevel, typeof(int));
-        lineSwitchValuesTable.Columns.Add(FeatureStrings.Columns.LowVoltageLevel, typeof(int));
+        lineSwitchValuesTable.Columns.Add(Utility.FeatureSet.LineSwitch.HighVreg, typeof(int));
+        lineSwitchValuesTable.Columns.Add(Utility.FeatureSet.LineSwitch.LowVreg, typeof(int));
 
         FeatureData.Add(Utility.FeatureSet.LineSwitch.Values, lineSwitchValuesTable);
         FeatureData.Add(Utility.FeatureSet.LineSwitch.MinDimLevel, minDimLevelDataTable);
@@ -70,13 +70,13 @@ internal abstract class LineSwitchScript : FeatureScript
         if (highVoltLevel > 255 || highVoltLevel < 0)
         {
             throw new ArgumentException(string.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange,
-                FeatureStrings.Columns.HighVoltageLevel, Utility.FeatureSet.LineSwitch.Values));
+                Utility.FeatureSet.LineSwitch.HighVreg, Utility.FeatureSet.LineSwitch.Values));
         }
 
         if (lowVoltLevel > 255 || lowVoltLevel < 0)
         {
             throw new ArgumentException(string.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange,
-                FeatureStrings.Columns.LowVoltageLevel, Utility.FeatureSet.LineSwitch.Values));
+                Utility.FeatureSet.LineSwitch.LowVreg, Utility.FeatureSet.LineSwitch.Values));
         }
 
         // Levels of 0..255 are scaled by 255 into the device's 16-bit range, e.g. 200 becomes

@@ -12,6 +12,11 @@ namespace Utility
         public string LevelTwoEnabled { get { return v.dq(12552); } }
         public string MinDimLevel { get { return v.dq(9345); } }
         public string Values { get { return v.dq(9407); } }
+        /// <summary>
+        /// The two voltage levels within Values.
+        /// </summary>
+        public string HighVreg { get { return v.dq(12612); } }
+        public string LowVreg { get { return v.dq(12634); } }
         public string FeatureId { get { return v.dq(2354); } }
         public string LongName { get { return v.dq(2511); } }
         public string ShortName { get { return v.dq(2511); } }

@@ -1,5 +1,3 @@
-using FeatureGenerics.ComponentModel;
-using FeatureGenerics.ViewModel.Subset;
 using System.Linq;
 using Utility.Types;
 
