@@ -68,7 +68,13 @@ class LineSwitchConversion : IFeatureConversion
 
     private void DowngradeData(FeatureData data, int targetVersion)
     {
-        // Version 3 is checked before version 2 so that 3 -> 2 -> 1 completes in a single call.
+        // Each version is checked before the one below it so that 4 -> 3 -> 2 -> 1 completes in a
+        // single call.
+        if (data.FeatureVersion == 4 && targetVersion < 4)
+        {
+            Version4To3(data);
+        }
+
         if (data.FeatureVersion == 3 && targetVersion < 3)
         {
             Version3To2(data);
@@ -109,6 +115,17 @@ class LineSwitchConversion : IFeatureConversion
         levelTwoValues.FeatureData.Columns.Add(FeatureSet.LineSwitch.LevelTwoValue, typeof(int));
         levelTwoValues.FeatureData.Rows.Add(0);
         data.ItemData.Add(levelTwoValues.ItemName, levelTwoValues);
+    }
+
+    /// <summary>
+    /// Drops the three level-two items that Version3To4 adds.
+    /// </summary>
+    private static void Version4To3(FeatureData data)
+    {
+        data.FeatureVersion = 3;
+        data.ItemData.Remove(FeatureSet.LineSwitch.LevelTwoEnabled);
+        data.ItemData.Remove(FeatureSet.LineSwitch.LevelTwoDelayTime);
+        data.ItemData.Remove(FeatureSet.LineSwitch.LevelTwoValue);
     }
 
     private static void EnsureLevelTwoItems(FeatureData data)
