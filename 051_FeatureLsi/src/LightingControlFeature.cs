@@ -11,6 +11,18 @@ using System.Collections.Generic;
 /// </summary>
 class LightingControlFeature : LightingSettingsScript
 {
+    // The last value each reply gave.
+    private bool _enabled;
+    private int _mode;
+    private int _activeDimLevel;
+    private int _inactiveDimLevel;
+    private int _polarity;
+    private int _fadeOnTime;
+    private int _holdOffDelay;
+    private int _fadeOffTime;
+    private int _switchOffDelay;
+    private bool _enableOutputOff;
+
     public LightingControlFeature(CommLayer.ICommunicationManager commManager) : base(commManager) { }
 
     /// <summary>
@@ -24,7 +36,7 @@ class LightingControlFeature : LightingSettingsScript
 
     protected override void OnEnabledReset(NetworkNode node)
     {
-        // Reads one byte, matching the single byte WriteEnabled stores at the same address.
+        // Reads one byte, matching the single byte OnEnabledSet stores at the same address.
         ReadMemoryBank((ushort)ConstantTable.fh(11), (byte)ConstantTable.fh(5), 1, HandleEnabledMessage, node);
     }
 
@@ -34,7 +46,7 @@ class LightingControlFeature : LightingSettingsScript
     /// </summary>
     /// <param name="enabled">True for LSI module enabled and false for LSI module disabled.</param>
     /// <param name="node">Node in the network layout corresponding to the device.</param>
-    protected override void WriteEnabled(bool enabled, NetworkNode node)
+    protected override void OnEnabledSet(bool enabled, NetworkNode node)
     {
         // Only 0x01 or 0x00 is written, but the reader accepts any nonzero byte as enabled.
         byte enabledValue = (enabled ? (byte)0x01 : (byte)0x00);
@@ -55,7 +67,7 @@ class LightingControlFeature : LightingSettingsScript
     /// Received data from the memory bank.
     /// </summary>
     /// <param name="message">Received message.</param>
-    protected override void OnEnabledReceived(CommunicationMessage message)
+    protected override void HandleEnabledMessage(CommunicationMessage message)
     {
         // Any nonzero byte counts as enabled, not just 0x01.
         _enabled = (message.Data[0] > 0 ? true : false);
@@ -94,7 +106,7 @@ class LightingControlFeature : LightingSettingsScript
     /// Received data from the memory bank.
     /// </summary>
     /// <param name="message">Received message.</param>
-    protected override void OnModeReceived(CommunicationMessage message)
+    protected override void HandleModeMessage(CommunicationMessage message)
     {
         _mode = message.Data[0];
         AddModeRow(_mode);
@@ -112,7 +124,7 @@ class LightingControlFeature : LightingSettingsScript
     /// </summary>
     /// <param name="activeDimLevel">Decimal dimming value.</param>
     /// <param name="node">Node in the network layout corresponding to the device.</param>
-    protected override void WriteActiveDimLevel(int activeDimLevel, NetworkNode node)
+    protected override void OnActiveDimLevelSet(int activeDimLevel, NetworkNode node)
     {
         ushort bank = (ushort)ConstantTable.fh(11);
         byte address = (byte)ConstantTable.fh(7);
@@ -138,10 +150,10 @@ class LightingControlFeature : LightingSettingsScript
     /// Received data from the memory bank.
     /// </summary>
     /// <param name="message">Received message.</param>
-    protected override void OnActiveDimLevelReceived(CommunicationMessage message)
+    protected override void HandleActiveDimLevelMessage(CommunicationMessage message)
     {
         // Rebuilds the value as (high byte shifted up) plus the low byte. This mirrors the split
-        // in WriteActiveDimLevel and assumes the reply holds at least two bytes.
+        // in OnActiveDimLevelSet and assumes the reply holds at least two bytes.
         _activeDimLevel = (message.Data[0] << ConstantTable.fh(9)) + message.Data[1];
         AddActiveDimLevelRow(_activeDimLevel);
     }
@@ -183,7 +195,7 @@ class LightingControlFeature : LightingSettingsScript
     /// Received data from the memory bank.
     /// </summary>
     /// <param name="message">Received message.</param>
-    protected override void OnInactiveDimLevelReceived(CommunicationMessage message)
+    protected override void HandleInactiveDimLevelMessage(CommunicationMessage message)
     {
         // Rebuilds the value high byte first, matching OnInactiveDimLevelSet.
         _inactiveDimLevel = (message.Data[0] << ConstantTable.fh(9)) + message.Data[1];
@@ -221,7 +233,7 @@ class LightingControlFeature : LightingSettingsScript
     /// Received data from the memory bank.
     /// </summary>
     /// <param name="message">Received message.</param>
-    protected override void OnPolarityReceived(CommunicationMessage message)
+    protected override void HandlePolarityMessage(CommunicationMessage message)
     {
         _polarity = message.Data[0];
         AddPolarityRow(_polarity);
@@ -259,7 +271,7 @@ class LightingControlFeature : LightingSettingsScript
     /// Received data from the memory bank.
     /// </summary>
     /// <param name="message">Received message.</param>
-    protected override void OnFadeOnTimeReceived(CommunicationMessage message)
+    protected override void HandleFadeOnTimeMessage(CommunicationMessage message)
     {
         _fadeOnTime = message.Data[0];
         AddFadeOnTimeRow(_fadeOnTime);
@@ -301,7 +313,7 @@ class LightingControlFeature : LightingSettingsScript
     /// Received data from the memory bank.
     /// </summary>
     /// <param name="message">Received message.</param>
-    protected override void OnHoldOffDelayReceived(CommunicationMessage message)
+    protected override void HandleHoldOffDelayMessage(CommunicationMessage message)
     {
         // Rebuilds the delay high byte first from the two bytes that were read.
         _holdOffDelay = (message.Data[0] << ConstantTable.fh(9)) + message.Data[1];

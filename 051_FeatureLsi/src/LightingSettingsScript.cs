@@ -2,7 +2,7 @@ using CommLayerInterface;
 using FeatureGenerics.Scripts;
 using NetworkLayout;
 using Utility.Types;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 using CommLayer;
 
 /// <summary>

@@ -28,5 +28,10 @@ namespace Utility
         public string FadeOffTime { get { return v.dq(11284); } }
         public string SwitchOffDelay { get { return v.dq(10425); } }
         public string EnableOutputOff { get { return v.dq(14169); } }
+
+        /// <summary>
+        /// Script ids the device's feature description names.
+        /// </summary>
+        public const string GetLightSensorInfo = nameof(GetLightSensorInfo);
     }
 }

@@ -4,9 +4,7 @@ using NetworkLayout;
 using FeatureGenerics;
 using FeatureGenerics.DataHandler;
 using FeatureGenerics.Scripts;
-using FeatureGenerics.Tools;
 using FeatureGenerics.ViewModel;
-using Microsoft.Win32;
 using Utility;
 using FeatureGenerics.Interfaces;
 
@@ -30,7 +28,7 @@ namespace FeatureLsi
             // must handle a missing script.
             switch (scriptId)
             {
-                case Utility.FeatureSet.Lsi.GetLightSensorInfo:
+                case LsiFeatures.GetLightSensorInfo:
                     return new LightingControlFeature(commManager);
 
                 default:
