@@ -40,7 +40,10 @@ namespace Tests.FeatureLineSwitch
             new byte[] { 0xC7, 0x38, 0x31, 0xCE, polarity }.CopyTo(Gear.MemoryBanks[Bank], 4);
             Gear.MemoryBanks[PropertiesBank][0x41] = 3;
 
-            var read = (LineSwitchViewModelData)Read(Handler(1));
+            var handler = Handler(1);
+            _plugin.InitializeViewModel(new DeviceProperties { LineSwitchHasEnabled = false }, handler.Model);
+
+            var read = (LineSwitchViewModelData)Read(handler);
 
             Assert.Equal((high, low, 3), (read.HighVoltageLevel.Value, read.LowVoltageLevel.Value, read.MinDimLevel.Value));
         }
