@@ -85,6 +85,9 @@ namespace FeatureGenerics.ViewModel
         #endregion
         #region Sub Classes
 
+        /// <summary>
+        /// Empty until the view model fills it; a feature with only its enabled flag keeps it so.
+        /// </summary>
         public Dictionary<string, Parameter> Parameters { get; set; } = new Dictionary<string, Parameter>();
 
         #endregion
