@@ -29,15 +29,16 @@ namespace Utility {
         public string LightLevel => v.dq(11673);
 
         /// <summary>
-        /// Columns of a saved scene, and the names the scripts' range errors give.
+        /// Columns of a scene, named as the LED dimmer names them, and the names the scripts'
+        /// range errors give.
         /// </summary>
-        public string Scenes_Hrs => nameof(Scenes_Hrs);
+        public string Scenes_Hrs => "Hours";
 
-        public string Scenes_Min => nameof(Scenes_Min);
+        public string Scenes_Min => "Minutes";
+
+        public string Scenes_DimLevel => "DimPercent";
 
         public string Scenes_FadeTime => nameof(Scenes_FadeTime);
-
-        public string Scenes_DimLevel => nameof(Scenes_DimLevel);
 
         public string Scenes_IsValid => nameof(Scenes_IsValid);
 
