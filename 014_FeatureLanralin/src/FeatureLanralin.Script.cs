@@ -3,7 +3,6 @@ using CommLayer;
 using CommLayerInterface;
 using FeatureGenerics.Scripts;
 using Utility.Types;
-using FeatureGenerics.FeatureLogging;
 using Utility;
 
 /// <summary>
@@ -31,9 +30,9 @@ abstract internal class LanralinScriptBase : FeatureScript
 
     protected abstract void HandleMessage(CommunicationMessage message);
 
-    protected abstract void LanralinValueCallback(CommunicationMessage message);
+    protected abstract void ProcessValueResponse(CommunicationMessage message);
 
-    protected abstract void LanralinPwmCallback(CommunicationMessage message);
+    protected abstract void ProcessPwmCtrlResponse(CommunicationMessage message);
 
     #endregion
 

@@ -3,6 +3,7 @@ using System.Linq;
 using FeatureGenerics.Validator;
 using FeatureGenerics.ViewModel;
 using FeatureGenerics;
+using Utility;
 
 namespace FeatureMinDimLevel1To10V
 {
@@ -37,8 +38,8 @@ namespace FeatureMinDimLevel1To10V
 			((Parameter<int>)Parameters[ParameterIds.LightLevelId]).Max = 6;
 			((Parameter<int>)Parameters[ParameterIds.LightLevelId]).Value = 2;
 
-			((Parameter<byte>)Parameters[ParameterIds.CurveSelectionId]).Min = 2;
-			((Parameter<byte>)Parameters[ParameterIds.CurveSelectionId]).Max = 1;
+			((Parameter<byte>)Parameters[ParameterIds.CurveSelectionId]).Min = 0;
+			((Parameter<byte>)Parameters[ParameterIds.CurveSelectionId]).Max = 5;
 			((Parameter<byte>)Parameters[ParameterIds.CurveSelectionId]).Value = 2;
 
 			((Parameter<bool>)Parameters[ParameterIds.EnabledDimToOffId]).Min = true;
@@ -275,27 +276,27 @@ namespace FeatureMinDimLevel1To10V
 		{
 			public static string LightLevelId
 			{
-				get { return FeatureIdentifiers.MinDimLevel; }
+				get { return FeatureSet.MinDimLevelOneToTenVolt.MinDimLevel; }
 			}
 
 			public static string CurveSelectionId
 			{
-				get { return FeatureIdentifiers.CurveSelection; }
+				get { return FeatureSet.MinDimLevelOneToTenVolt.CurveSelection; }
 			}
 
 			public static string EnabledDimToOffId
 			{
-				get { return FeatureIdentifiers.EnabledDimToOff; }
+				get { return FeatureSet.MinDimLevelOneToTenVolt.EnabledDimToOff; }
 			}
 
 			public static string FadeOnTimeId
 			{
-				get { return FeatureIdentifiers.FadeTime; }
+				get { return FeatureSet.MinDimLevelOneToTenVolt.FadeOnTime; }
 			}
 
 			public static string FadeOffTimeId
 			{
-				get { return FeatureIdentifiers.FadeOffTime; }
+				get { return FeatureSet.MinDimLevelOneToTenVolt.FadeOffTime; }
 			}
 		}
 	}
