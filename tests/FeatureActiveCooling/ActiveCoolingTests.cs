@@ -3,7 +3,7 @@ using FeatureActiveCooling;
 using FeatureGenerics.DataHandler;
 using FeatureGenerics.Interfaces;
 using FeatureGenerics.ViewModel;
-using Tests.FeatureGenerics;
+using Tests.Features;
 using Xunit;
 using ActiveCoolingPlugin = FeatureActiveCooling.FeatureActiveCooling;
 
@@ -29,11 +29,8 @@ namespace Tests.FeatureActiveCooling
         {
             Gear.MemoryBanks[8] = new byte[] { 0, 90, 0, 0, 0, 30, 0, 0, 0, 0, 0, 0, 0, 0, 20, 25 };
             Gear.MemoryBanks[9] = new byte[] { 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 0, 45, 33 };
-            var handler = Join(_plugin, "ActiveCooling", Model());
+            var read = (ActiveCoolingViewModelData)Read(Handler(_plugin, "ActiveCooling"));
 
-            Assert.True(Run(handler.ReadConfiguration, 5));
-
-            var read = (ActiveCoolingViewModelData)handler.TempModel;
             Assert.Equal((20, 30, 90), (read.Schedule.FanMinLevel.Value, read.Schedule.FanStartLevel.Value, read.Schedule.FanMaxLevel.Value));
             Assert.Equal((20, 25), (read.Schedule.RFanStartTemperature.Value, read.Schedule.RFanMaxTemperature.Value));
             Assert.Equal((45, 33), (read.BetaValue.Value, read.ResistanceValue.Value));
@@ -44,25 +41,24 @@ namespace Tests.FeatureActiveCooling
         {
             Gear.MemoryBanks[8] = new byte[16];
             Gear.MemoryBanks[9] = new byte[14];
-            var model = Model();
+            var handler = Handler(_plugin, "ActiveCooling");
+            var model = (ActiveCoolingViewModelData)handler.Model;
             model.UnsubscribeEvents();
             (model.Schedule.FanMinLevel.Value, model.Schedule.FanStartLevel.Value, model.Schedule.FanMaxLevel.Value) = (2, 4, 6);
             (model.Schedule.RFanStartTemperature.Value, model.Schedule.RFanMaxTemperature.Value) = (3, 5);
-            var handler = Join(_plugin, "ActiveCooling", model);
 
-            Assert.True(Run(handler.WriteConfiguration, 3));
-            Assert.True(Run(handler.ReadConfiguration, 5));
+            Write(handler);
 
             // The hidden addresses of the two temperatures overlap in the stand-in's numbering, so
             // only the levels come back as written.
-            var read = (ActiveCoolingViewModelData)handler.TempModel;
+            var read = (ActiveCoolingViewModelData)Read(handler);
             Assert.Equal((2, 4, 6), (read.Schedule.FanMinLevel.Value, read.Schedule.FanStartLevel.Value, read.Schedule.FanMaxLevel.Value));
         }
 
         [Fact]
         public void RefusesATemperatureOutOfRangeNamingTheRange()
         {
-            var handler = Join(_plugin, "ActiveCooling", Model());
+            var handler = Handler(_plugin, "ActiveCooling");
 
             var error = Assert.Throws<ArgumentException>(() => handler.WriteConfiguration());
 

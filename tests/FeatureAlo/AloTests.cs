@@ -3,7 +3,7 @@ using DeviceLayerInterface;
 using FeatureAlo;
 using FeatureGenerics.DataHandler;
 using FeatureGenerics.Interfaces;
-using Tests.FeatureGenerics;
+using Tests.Features;
 using Xunit;
 using AloPlugin = FeatureAlo.FeatureAlo;
 
@@ -21,7 +21,11 @@ namespace Tests.FeatureAlo
 
         private AloViewModelData Model(bool enabled = false, int level = 3)
         {
-            var model = (AloViewModelData)_plugin.GetViewModel(1);
+            return With((AloViewModelData)_plugin.GetViewModel(1), enabled, level);
+        }
+
+        private static AloViewModelData With(AloViewModelData model, bool enabled, int level)
+        {
             model.HasEnabled = true;
             model.FeatureEnabled = enabled;
             model.AloValue.Value = level;
@@ -32,12 +36,10 @@ namespace Tests.FeatureAlo
         public void ReadsTheEnableFlagAndTheLevel()
         {
             Gear.MemoryBanks[5] = new byte[] { 0, 0, 0, 0, 2, 1 };
-            var handler = Join(_plugin, "FeatureAloFY20Vidrio", Model());
+            var handler = Handler(_plugin, "FeatureAloFY20Vidrio");
+            handler.Model.HasEnabled = true;
 
-            Assert.True(Run(handler.ReadEnabled));
-            Assert.True(Run(handler.ReadConfiguration));
-
-            var read = (AloViewModelData)handler.TempModel;
+            var read = (AloViewModelData)Read(handler);
             Assert.True(read.FeatureEnabled);
             Assert.Equal(2, read.AloValue.Value);
         }
@@ -48,22 +50,21 @@ namespace Tests.FeatureAlo
         public void WritesBothInOneBlockAndReadsThemBackEqual(string scriptId, byte lockByte)
         {
             Gear.MemoryBanks[5] = new byte[6];
-            var model = Model(true, 1);
-            var handler = Join(_plugin, scriptId, model);
+            var handler = Handler(_plugin, scriptId);
+            var model = With((AloViewModelData)handler.Model, true, 1);
 
-            Assert.True(Run(handler.WriteConfiguration));
+            Run(handler, handler.WriteConfiguration);
             Assert.Equal(new byte[] { 0, 0, lockByte, 0, 1, 1 }, Gear.MemoryBanks[5]);
 
-            Run(handler.ReadEnabled);
-            Run(handler.ReadConfiguration);
-            Assert.True(model.EqualsViewModelFromDevice(handler.TempModel, true, true));
+            Assert.True(model.EqualsViewModelFromDevice(Read(handler), true, true));
         }
 
         [Fact]
         public void RefusesALevelAboveThree()
         {
             Gear.MemoryBanks[5] = new byte[6];
-            var handler = Join(_plugin, "FeatureAloFY20Vidrio", Model(true, 4));
+            var handler = Handler(_plugin, "FeatureAloFY20Vidrio");
+            With((AloViewModelData)handler.Model, true, 4);
 
             Assert.Throws<ArgumentException>(() => handler.WriteConfiguration());
             Assert.Equal(new byte[6], Gear.MemoryBanks[5]);

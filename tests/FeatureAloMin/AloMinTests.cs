@@ -2,7 +2,7 @@ using System;
 using FeatureAloMin;
 using FeatureGenerics.DataHandler;
 using FeatureGenerics.Interfaces;
-using Tests.FeatureGenerics;
+using Tests.Features;
 using Xunit;
 using AloMinPlugin = FeatureAloMin.FeatureAloMin;
 
@@ -23,7 +23,8 @@ namespace Tests.FeatureAloMin
         [Fact]
         public void RefusesAMinimumAboveTheHighestAloLevel()
         {
-            var handler = Join(_plugin, "ALOM", Model(4));
+            var handler = Handler(_plugin, "ALOM");
+            ((AloMinViewModelData)handler.Model).AloMinValue.Value = 4;
 
             Assert.Throws<ArgumentException>(() => handler.WriteConfiguration());
         }

@@ -2,7 +2,7 @@ using System;
 using FeatureAmpDim;
 using FeatureGenerics.DataHandler;
 using FeatureGenerics.Interfaces;
-using Tests.FeatureGenerics;
+using Tests.Features;
 using Xunit;
 
 namespace Tests.FeatureAmpDim
@@ -20,20 +20,19 @@ namespace Tests.FeatureAmpDim
         public void WritesTheValuesScaledAndReadsThemBackEqual()
         {
             Gear.MemoryBanks[0xCB72] = new byte[9];
-            var model = AmpDimTests.Model(_plugin, 3000, 1500, 80, 20);
-            var handler = Join(_plugin, "cw31120", model);
+            var handler = Handler(_plugin, "cw31120");
+            var model = AmpDimTests.With(handler.Model, 3000, 1500, 80, 20);
 
-            Assert.True(Run(handler.WriteConfiguration));
+            Run(handler, handler.WriteConfiguration);
             Assert.Equal(new byte[] { 0x0B, 0xB8, 204, 0x05, 0xDC, 51 }, new ArraySegment<byte>(Gear.MemoryBanks[0xCB72], 3, 6));
-            Assert.True(Run(handler.ReadConfiguration));
 
-            Assert.Equal(AmpDimTests.Values(model), AmpDimTests.Values(handler.TempModel));
+            Assert.Equal(AmpDimTests.Values(model), AmpDimTests.Values(Read(handler)));
         }
 
         [Fact]
         public void SavesAndLoadsTheValues()
         {
-            var model = AmpDimTests.Model(_plugin, 3000, 1500, 80, 20, openLimits: true);
+            var model = AmpDimTests.With(_plugin.GetViewModel(1), 3000, 1500, 80, 20, openLimits: true);
             var file = (IFileDataHandler)_plugin.GetDataHandler(model);
 
             Assert.Equal(AmpDimTests.Values(model), AmpDimTests.Values(file.SetFeatureData(file.GetFeatureData(true), true, true)));

@@ -4,7 +4,7 @@ using FeatureAmpDim;
 using FeatureGenerics.DataHandler;
 using FeatureGenerics.Interfaces;
 using FeatureGenerics.ViewModel;
-using Tests.FeatureGenerics;
+using Tests.Features;
 using Utility;
 using Xunit;
 using AmpDimPlugin = FeatureAmpDim.FeatureAmpDim;
@@ -27,9 +27,9 @@ namespace Tests.FeatureAmpDim
         /// The model with the given values; with open limits too when it has to be valid, since the
         /// hidden limits cross.
         /// </summary>
-        internal static AmpDimViewModelData Model(IFeaturePlugin plugin, int startVoltage, int stopVoltage, int startLevel, int stopLevel, bool openLimits = false)
+        internal static AmpDimViewModelData With(FeatureViewModel viewModel, int startVoltage, int stopVoltage, int startLevel, int stopLevel, bool openLimits = false)
         {
-            var model = (AmpDimViewModelData)plugin.GetViewModel(1);
+            var model = (AmpDimViewModelData)viewModel;
             model.UnsubscribeEvents();
             model.HasEnabled = true;
             model.FeatureEnabled = true;
@@ -53,49 +53,49 @@ namespace Tests.FeatureAmpDim
             Gear.MemoryBanks[1] = new byte[0x1B];
             new byte[] { 0x0B, 0xB8, 0x05, 0xDC, 0x1F, 0x40, 0x07, 0xD0 }.CopyTo(Gear.MemoryBanks[1], 4);
             Gear.MemoryBanks[1][0x1A] = 1;
-            var handler = Join(_plugin, Extended, Model(_plugin, 0, 0, 0, 0));
+            var handler = Handler(_plugin, Extended);
+            With(handler.Model, 0, 0, 0, 0).FeatureEnabled = false;
 
-            Assert.True(Run(handler.ReadEnabled));
-            Assert.True(Run(handler.ReadConfiguration));
+            var read = Read(handler);
 
-            Assert.True(handler.TempModel.FeatureEnabled);
-            Assert.Equal((3000, 1500, 80, 20), Values(handler.TempModel));
+            Assert.True(read.FeatureEnabled);
+            Assert.Equal((3000, 1500, 80, 20), Values(read));
         }
 
         [Fact]
         public void WritesTheSettingsDirectlyAndReadsThemBackEqual()
         {
             Gear.MemoryBanks[1] = new byte[0x1B];
-            var model = Model(_plugin, 3000, 1500, 80, 20);
-            var handler = Join(_plugin, Extended, model);
+            var handler = Handler(_plugin, Extended);
+            var model = With(handler.Model, 3000, 1500, 80, 20);
 
-            Assert.True(Run(handler.WriteEnabled));
-            Assert.True(Run(handler.WriteConfiguration));
-            Run(handler.ReadEnabled);
-            Run(handler.ReadConfiguration);
+            Write(handler);
+            var read = Read(handler);
 
-            Assert.True(handler.TempModel.FeatureEnabled);
-            Assert.Equal(Values(model), Values(handler.TempModel));
+            Assert.True(read.FeatureEnabled);
+            Assert.Equal(Values(model), Values(read));
         }
 
         [Fact]
         public void WritesTheValuesAndTheEnableFlagAsCommandEntries()
         {
             Gear.MemoryBanks[2] = new byte[14];
-            var handler = Join(_plugin, Plain, Model(_plugin, 3000, 1500, 80, 20));
+            var handler = Handler(_plugin, Plain);
+            With(handler.Model, 3000, 1500, 80, 20);
 
-            Assert.True(Run(handler.WriteConfiguration));
+            Run(handler, handler.WriteConfiguration);
             var values = new byte[] { 0x07, 0xD0, 0x1F, 0x40, 0x05, 0xDC, 0x0B, 0xB8 };
             Assert.Equal(values.Concat(new byte[] { 4, Calculation.CalculateCheckSum(values, new byte[] { 4 }) }), Gear.MemoryBanks[2].Skip(4));
 
-            Assert.True(Run(handler.WriteEnabled));
+            Run(handler, handler.WriteEnabled);
             Assert.Equal(new byte[] { 1, 7, 2, Calculation.CalculateCheckSum(new byte[] { 1, 7 }, new byte[] { 2 }) }, Gear.MemoryBanks[2].Skip(10));
         }
 
         [Fact]
         public void RefusesADarkestVoltageOutsideItsRange()
         {
-            var handler = Join(_plugin, Plain, Model(_plugin, 3000, 500, 80, 20));
+            var handler = Handler(_plugin, Plain);
+            With(handler.Model, 3000, 500, 80, 20);
 
             Assert.Throws<ArgumentException>(() => handler.WriteConfiguration());
         }
@@ -103,7 +103,7 @@ namespace Tests.FeatureAmpDim
         [Fact]
         public void SavesAndLoadsTheEnableFlagAndTheValues()
         {
-            var model = Model(_plugin, 3000, 1500, 80, 20, openLimits: true);
+            var model = With(_plugin.GetViewModel(1), 3000, 1500, 80, 20, openLimits: true);
             var file = (IFileDataHandler)_plugin.GetDataHandler(model);
 
             var loaded = file.SetFeatureData(file.GetFeatureData(true), true, true);
@@ -115,7 +115,7 @@ namespace Tests.FeatureAmpDim
         [Fact]
         public void MarksVoltagesTooCloseAndLevelsInWrongOrderAndCorrectsThem()
         {
-            var model = Model(_plugin, 3000, 2800, 40, 60, openLimits: true);
+            var model = With(_plugin.GetViewModel(1), 3000, 2800, 40, 60, openLimits: true);
             model.MinvaluesDistance = 500;
 
             model.Validate();

@@ -2,7 +2,7 @@ using System.Linq;
 using FeatureClo;
 using FeatureGenerics.DataHandler;
 using FeatureGenerics.Interfaces;
-using Tests.FeatureGenerics;
+using Tests.Features;
 using Utility;
 using Xunit;
 
@@ -23,29 +23,26 @@ namespace Tests.FeatureClo
         public void ReadsTheEnableStateFromItsStatusBit()
         {
             Gear.MemoryBanks[4] = new byte[] { 0, 0, 0, 0, 0, 0x03 };
-            var model = _plugin.GetViewModel(1);
-            model.HasEnabled = true;
-            var handler = Join(_plugin, "CloHid", model);
+            var handler = Handler(_plugin, "CloHid");
+            handler.Model.HasEnabled = true;
 
-            Assert.True(Run(handler.ReadEnabled));
-
-            Assert.True(handler.TempModel.FeatureEnabled);
+            Assert.True(Read(handler).FeatureEnabled);
         }
 
         [Fact]
         public void WritesEnableAndAResetAsCommandEntries()
         {
             Gear.MemoryBanks[6] = new byte[14];
-            var model = (CloHidViewModelData)_plugin.GetViewModel(1);
+            var handler = Handler(_plugin, "CloHid");
+            var model = (CloHidViewModelData)handler.Model;
             model.HasEnabled = true;
             model.FeatureEnabled = true;
             model.Reset.Value = true;
-            var handler = Join(_plugin, "CloHid", model);
 
-            Assert.True(Run(handler.WriteEnabled));
+            Run(handler, handler.WriteEnabled);
             Assert.Equal(new byte[] { 1, 1, 0, Calculation.CalculateCheckSum(new byte[] { 1, 1 }, new byte[] { 0 }) },
                 Gear.MemoryBanks[6].Skip(10).Take(4));
-            Assert.True(Run(handler.WriteConfiguration));
+            Run(handler, handler.WriteConfiguration);
             Assert.Equal(new byte[] { 1, 7, Calculation.CalculateCheckSum(new byte[] { 1 }, new byte[] { 7 }) },
                 Gear.MemoryBanks[6].Skip(11).Take(3));
         }

@@ -3,7 +3,7 @@ using FeatureClo;
 using FeatureGenerics.DataHandler;
 using FeatureGenerics.Interfaces;
 using FeatureGenerics.ViewModel;
-using Tests.FeatureGenerics;
+using Tests.Features;
 using Xunit;
 
 namespace Tests.FeatureClo
@@ -36,11 +36,8 @@ namespace Tests.FeatureClo
             model.MaximumWorkingHours.Value = 48000;
             model.InitialPowerLevel.Value = 60;
             DriverHolds(model.GenerateSchedule().Parameters.Select(s => (s.WorkingHours.Value, s.DimLevel.Value)).ToArray());
-            var handler = Join(_plugin, "CloLite", _plugin.GetViewModel(1));
+            var read = (CloLiteViewModelData)Read(Handler(_plugin, "CloLite"));
 
-            Assert.True(Run(handler.ReadConfiguration));
-
-            var read = (CloLiteViewModelData)handler.TempModel;
             Assert.Equal(48000, read.MaximumWorkingHours.Value);
             Assert.Equal(60, read.InitialPowerLevel.Value);
             Assert.Equal(ParameterStatus.Normal, read.InitialPowerLevel.Status);
@@ -50,11 +47,8 @@ namespace Tests.FeatureClo
         public void MarksBothValuesWhenTheDriverHoldsNoLine()
         {
             DriverHolds((0, 60), (10000, 90), (20000, 70));
-            var handler = Join(_plugin, "CloLite", _plugin.GetViewModel(1));
+            var read = (CloLiteViewModelData)Read(Handler(_plugin, "CloLite"));
 
-            Assert.True(Run(handler.ReadConfiguration));
-
-            var read = (CloLiteViewModelData)handler.TempModel;
             Assert.Equal(ParameterStatus.Error, read.MaximumWorkingHours.Status);
             Assert.Equal(ParameterStatus.Error, read.InitialPowerLevel.Status);
         }

@@ -4,7 +4,7 @@ using DeviceLayerInterface;
 using FeatureClo;
 using FeatureGenerics.DataHandler;
 using FeatureGenerics.Interfaces;
-using Tests.FeatureGenerics;
+using Tests.Features;
 using Xunit;
 using CloPlugin = FeatureClo.FeatureClo;
 
@@ -20,9 +20,8 @@ namespace Tests.FeatureClo
         private const ushort Bank = 0xCB6E;
         private readonly IFeaturePlugin _plugin = new CloPlugin();
 
-        private CLOViewModel Model(params (int hours, int level)[] scenes)
+        private static CLOViewModel With(CLOViewModel model, params (int hours, int level)[] scenes)
         {
-            var model = (CLOViewModel)_plugin.GetViewModel(1);
             model.HasEnabled = true;
             foreach (var (hours, level) in scenes)
                 model.Schedule.Parameters.Add(new CLOScene(model.StepValue, model.MaxBurningHours, model.MaxDimLevel)
@@ -30,6 +29,11 @@ namespace Tests.FeatureClo
                     WorkingHours = { Value = hours }, DimLevel = { Value = level }
                 });
             return model;
+        }
+
+        private CLOViewModel Model(params (int hours, int level)[] scenes)
+        {
+            return With((CLOViewModel)_plugin.GetViewModel(1), scenes);
         }
 
         private static (int, int)[] Scenes(CLOViewModelData model)
@@ -45,12 +49,10 @@ namespace Tests.FeatureClo
             for (int i = 8; i < 36; i += 2)
                 (image[i], image[i + 1]) = (20, 9);
             Gear.MemoryBanks[Bank] = image;
-            var handler = Join(_plugin, "Clo", Model());
+            var handler = Handler(_plugin, "Clo");
+            handler.Model.HasEnabled = true;
 
-            Assert.True(Run(handler.ReadEnabled));
-            Assert.True(Run(handler.ReadConfiguration));
-
-            var read = (CLOViewModelData)handler.TempModel;
+            var read = (CLOViewModelData)Read(handler);
             Assert.False(read.FeatureEnabled);
             Assert.Equal(new[] { (0, 5), (100, 7), (200, 9) }, Scenes(read));
         }
@@ -59,19 +61,16 @@ namespace Tests.FeatureClo
         public void WritesTheScheduleAsStepsPaddedToSixteenScenesAndReadsItBackEqual()
         {
             Gear.MemoryBanks[Bank] = new byte[36];
-            var model = Model((0, 5), (100, 7), (200, 9));
+            var handler = Handler(_plugin, "Clo");
+            var model = With((CLOViewModel)handler.Model, (0, 5), (100, 7), (200, 9));
             model.FeatureEnabled = true;
-            var handler = Join(_plugin, "Clo", model);
 
-            Assert.True(Run(handler.WriteEnabled));
-            Assert.True(Run(handler.WriteConfiguration));
+            Write(handler);
             Assert.Equal(1, Gear.MemoryBanks[Bank][3]);
             Assert.Equal(new byte[] { 0, 5, 10, 7 }.Concat(Enumerable.Repeat(new byte[] { 20, 9 }, 14).SelectMany(b => b)),
                 Gear.MemoryBanks[Bank].Skip(4));
 
-            Run(handler.ReadEnabled);
-            Run(handler.ReadConfiguration);
-            Assert.True(model.EqualsViewModelFromDevice(handler.TempModel, true, true));
+            Assert.True(model.EqualsViewModelFromDevice(Read(handler), true, true));
         }
 
         [Theory]
@@ -80,7 +79,8 @@ namespace Tests.FeatureClo
         public void RefusesAnEmptyScheduleAndALevelTheDriverCannotTakeBeforeWriting(int count, int level)
         {
             Gear.MemoryBanks[Bank] = new byte[36];
-            var handler = Join(_plugin, "Clo", Model(Enumerable.Range(0, count).Select(i => (i * 10, level)).ToArray()));
+            var handler = Handler(_plugin, "Clo");
+            With((CLOViewModel)handler.Model, Enumerable.Range(0, count).Select(i => (i * 10, level)).ToArray());
 
             Assert.Throws<ArgumentException>(() => handler.WriteConfiguration());
             Assert.All(Gear.MemoryBanks[Bank], b => Assert.Equal(0, b));
