@@ -42,7 +42,7 @@ internal class DimmerTypeB : MtpIndoorScript
     /// All three conversions run before UnlockMemoryBank. A value outside 0..65535 throws
     /// OverflowException here, so the bank is never unlocked and nothing is written.
     /// </summary>
-    protected override void WriteDimRange(int dimStart, int dimStop, int switchOff, NetworkNode node)
+    protected override void WriteDimRangeSwitch(int dimStart, int dimStop, int switchOff, NetworkNode node)
     {
         byte[] dimStartArray = BitConverter.GetBytes(Convert.ToUInt16(dimStart));
         byte[] dimStopArray = BitConverter.GetBytes(Convert.ToUInt16(dimStop));
@@ -105,7 +105,7 @@ internal class DimmerTypeB : MtpIndoorScript
     /// byte order. The row is added only on the switch-off reply, using the dim start and stop
     /// stored earlier.
     /// </summary>
-    protected override void ParseMessage(CommunicationMessage message)
+    protected override void ProcessMessage(CommunicationMessage message)
     {
         byte addr = message.Addr;
 

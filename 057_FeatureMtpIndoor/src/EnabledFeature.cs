@@ -3,7 +3,7 @@ using CommLayer;
 using CommLayerInterface;
 using FeatureGenerics;
 using NetworkLayout;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 /// <summary>
 /// Adds a one-column bool table holding the device's on/off flag, stored as one byte.

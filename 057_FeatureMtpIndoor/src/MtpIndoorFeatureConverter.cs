@@ -102,8 +102,8 @@ internal class MtpIndoorFeatureConverter : IFeatureConversion
         int battery = (int)oldTable.Rows[0][Constants.Battery];
         int dock = (int)oldTable.Rows[0][Constants.DockingStateId];
 
-        // Rebuilds the table with the same six columns plus ShowPopFPModeMission, defaulted to
-        // true, and replaces the old table.
+        // Rebuilds the table with the same six columns plus FeatureEnabled, defaulted to true,
+        // and replaces the old table.
         DataTable newTable = new DataTable();
         newTable.Columns.Add(Constants.FeatureValID, typeof(int));
         newTable.Columns.Add(Constants.NsapiId, typeof(int));
@@ -111,7 +111,7 @@ internal class MtpIndoorFeatureConverter : IFeatureConversion
         newTable.Columns.Add(Constants.FPModeId, typeof(int));
         newTable.Columns.Add(Constants.Battery, typeof(int));
         newTable.Columns.Add(Constants.DockingStateId, typeof(int));
-        newTable.Columns.Add("ShowPopFPModeMission", typeof(bool));
+        newTable.Columns.Add(Constants.FeatureEnabled, typeof(bool));
         newTable.Rows.Add(locked, nsapiid, fp_state, fp_mode, battery, dock, true);
         data.ItemData[FeatureSet.MtpIndoor.Values].FeatureData = newTable;
     }
@@ -149,7 +149,7 @@ internal class MtpIndoorFeatureConverter : IFeatureConversion
 
         DataTable oldTable = data.ItemData[FeatureSet.MtpIndoor.Values].FeatureData;
         // Throws if the column is missing, so the data must really be version 3 in shape.
-        oldTable.Columns.Remove("ShowPopFPModeMission");
+        oldTable.Columns.Remove(Constants.FeatureEnabled);
     }
 
     // Downgrade from 2 to 1

@@ -8,7 +8,6 @@ using System.Threading;
 using NetworkLayout;
 using FeatureGenerics.Scripts;
 
-using Utility.ExtensionMethods;
 using FeatureGenerics;
 using FeatureMtpIndoor;
 
@@ -20,6 +19,10 @@ using System.Diagnostics.CodeAnalysis;
 /// </summary>
 abstract class MtpIndoorScript : FeatureScript
 {
+    // Dim start and stop as last read, kept until the switch-off reply completes the row.
+    protected int _dimStart;
+    protected int _dimStop;
+    protected int _switchOff;
 
     #region Protected abstract member functions
 

@@ -1,18 +1,22 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using CommLayer;
 using CommLayerInterface;
 using FeatureMtpIndoor;
 using NetworkLayout;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 internal partial class NtcSettingFeature : EnabledFeature
 {
     internal NtcSettingFeature(ICommunicationManager commManager)
         : base(commManager)
     {
+        DataTable settingTable = new DataTable(MtpIndoor.FeatureId);
+        settingTable.Columns.Add(MtpIndoor.SelectedNtcSetting, typeof(FeatureMtpIndoor.NtcSetting));
+        FeatureData.Add(MtpIndoor.SelectedNtcSetting, settingTable);
     }
 
     internal void ReadNtcSettings(NetworkNode node)

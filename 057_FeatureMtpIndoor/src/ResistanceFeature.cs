@@ -4,10 +4,10 @@ using CommLayer;
 using CommLayerInterface;
 using FeatureGenerics;
 using NetworkLayout;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 /// <summary>
-/// Adds an "R"/"Beta" table to FeatureData and reads or writes both NTC values as 16-bit words in
+/// Adds a resistance/beta table to FeatureData and reads or writes both NTC values as 16-bit words in
 /// the configuration memory bank.
 /// </summary>
 internal class ResistanceFeature : DimmerTypeB
@@ -20,8 +20,8 @@ internal class ResistanceFeature : DimmerTypeB
         #region DataSets
 
         DataTable registanceTable = new DataTable(MtpIndoor.FeatureId);
-        registanceTable.Columns.Add("R", typeof(int));
-        registanceTable.Columns.Add("Beta", typeof(int));
+        registanceTable.Columns.Add(MtpIndoor.ResistanceValue, typeof(int));
+        registanceTable.Columns.Add(MtpIndoor.BetaValue, typeof(int));
         FeatureData.Add(MtpIndoor.Resistance, registanceTable);
 
         #endregion
@@ -82,7 +82,7 @@ internal class ResistanceFeature : DimmerTypeB
         if(message.Addr == MtpIndoor.NtcResistanceAddress)
         {
             int value = (message.Data[0] << 8) + message.Data[1];
-            FeatureData[MtpIndoor.Resistance].Rows.Add(_betaValue, value);
+            FeatureData[MtpIndoor.Resistance].Rows.Add(value, _betaValue);
         }
     }
 }

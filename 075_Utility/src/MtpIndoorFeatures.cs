@@ -19,5 +19,16 @@ namespace Utility
         public string LongName { get { return v.dq(2246); } }
         public string ShortName { get { return v.dq(2272); } }
         public string LedLightEnginesEnabled { get { return v.dq(11494); } }
+        public string BetaValue { get { return v.dq(9081); } }
+        public string ResistanceValue { get { return v.dq(9082); } }
+        /// <summary>
+        /// The bank that holds the NTC configuration, and where each value lies in it after the
+        /// bank's header (last address, checksum, lock byte); beta and resistance take two bytes.
+        /// </summary>
+        public ushort CfgMemoryBank { get { return 0x6420; } }
+        public byte TherapyEnableAddr { get { return 3; } }
+        public byte SelectedNtcSettingAddr { get { return 4; } }
+        public byte NtcBeatValueAddress { get { return 5; } }
+        public byte NtcResistanceAddress { get { return 7; } }
     }
 }

@@ -36,5 +36,13 @@ namespace FeatureGenerics.ViewModel
             statusMessage = String.Join(System.Environment.NewLine, messages.ToArray());
             return result;
         }
+
+        /// <summary>
+        /// The same, for callers that pass the message field by reference.
+        /// </summary>
+        public static ParameterStatus GetCombinedStatus(IEnumerable<Parameter> parameters, ref string statusMessage)
+        {
+            return GetCombinedStatus(parameters.ToList(), out statusMessage);
+        }
     }
 }

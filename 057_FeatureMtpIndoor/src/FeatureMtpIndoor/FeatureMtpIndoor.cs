@@ -3,7 +3,7 @@ using DeviceLayerInterface;
 using FeatureGenerics.DataHandler;
 using FeatureGenerics.Interfaces;
 using FeatureGenerics.Scripts;
-using FeatureGenerics.Validator.ViewModelValidator;
+using static FeatureGenerics.Validator.ViewModelValidator;
 using FeatureGenerics.ViewModel;
 using NetworkLayout;
 using Utility;

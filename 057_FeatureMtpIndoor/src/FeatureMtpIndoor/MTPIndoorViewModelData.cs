@@ -19,9 +19,21 @@ namespace FeatureMtpIndoor
         /// </summary>
         private const int MIN_VALUES_DISTANCE = 5;
 
+        /// <summary>
+        /// The sensor of a new view model, the values it starts with. The second sensor's own
+        /// constants are not in the source, so it takes the same ones.
+        /// </summary>
+        public const int DefaultViewModelBetaValue = 3577;
+        public const int DefaultViewModelResistanceValue = 12343;
+        public const int DefaultViewModelSeriesResitance = 0;
+        public const int SynezaViewModelBetaValue = DefaultViewModelBetaValue;
+        public const int SynezaViewModelResistanceValue = DefaultViewModelResistanceValue;
+        public const int SynezaViewModelSeriesResitance = DefaultViewModelSeriesResitance;
+
         public enum NtcOptions
         {
             Custom = 0,
+            USER = Custom,
             Ntc1 = 1,
             Ntc2 = 2,
             Ntc3 = 3

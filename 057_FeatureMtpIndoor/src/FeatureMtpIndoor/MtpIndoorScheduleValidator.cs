@@ -1,8 +1,8 @@
 using System;
+using String = System.String;
 using System.Linq;
 using FeatureGenerics;
 using FeatureGenerics.ViewModel;
-using FeatureGenerics.ViewModel.Elements;
 using Utility;
 
 namespace FeatureMtpIndoor
