@@ -7,7 +7,7 @@ using FeatureOemTraceability;
 /// </summary>
 class AdditionalInfoValidator : ValidatorBase, Formatter
 {
-    public void ValidateAdditionalInfo(OemTraceabilityViewModelData model)
+    public void ExecuteValidation(OemTraceabilityViewModelData model)
     {
         if (AllCharactersValid(model.AdditionalInfo.Value, false))
         {

@@ -313,7 +313,7 @@ internal class ExtendedOemTraceabilityCodec : OemTraceabilityCodec {
 /// is written here.
 /// </summary>
 internal class AdditionalInfoFieldWriter : ValidatorBase, Formatter {
-    public void WriteAdditionalInfo(FeatureOemTraceability.OemTraceabilityViewModelData model) {
+    public void ExecuteValidation(FeatureOemTraceability.OemTraceabilityViewModelData model) {
         ValidateParameterText(model.AdditionalInfo);
         ValidateParameterText(model.ServiceTag);
         ValidateParameterText(model.LuminaireDesignation);
@@ -327,7 +327,7 @@ internal class AdditionalInfoFieldWriter : ValidatorBase, Formatter {
 /// FormatIdentifier, so that must be set first.
 /// </summary>
 internal class IdentificationFieldWriter : ValidatorBase, Formatter {
-    public void WriteIdentification(FeatureOemTraceability.OemTraceabilityViewModelData model) {
+    public void ExecuteValidation(FeatureOemTraceability.OemTraceabilityViewModelData model) {
         ValidateParameterText(model.LuminaireIdentification);
         ValidateParameterText(model.LuminaireManufacturerName);
         ValidateParameterText(model.LuminaireStyle);

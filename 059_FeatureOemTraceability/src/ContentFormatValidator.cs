@@ -9,7 +9,7 @@ internal class ContentFormatValidator : ValidatorBase, Formatter
 	/// Validates the content format, the Gtin and the identification nr.
 	/// </summary>
 	/// <param name="model">The view model object.</param>
-	public void ValidateContentFormat(OemTraceabilityViewModelData model)
+	public void ExecuteValidation(OemTraceabilityViewModelData model)
 	{
 		if (!model.SupportedContentFormat.ContainsKey(model.FormatIdentifier.Value))
 		{

@@ -11,7 +11,7 @@ static class ConverterFactory
     /// </summary>
     /// <param name="formatIdentifier">The format identifier.</param>
     /// <returns>Format code</returns>
-    internal static FormatConverter CreateConverter(UInt16 formatIdentifier)
+    internal static OemFieldConverter CreateConverter(UInt16 formatIdentifier)
     {
         // Optical and RF base identifiers, as well as any unknown identifier, fall through to
         // AdditionalInfoCodec.
@@ -21,10 +21,10 @@ static class ConverterFactory
                 return new OemTraceabilityCodec();
             case 0x0003:
                 return new OemTraceabilityCodec2();
-            case FeatureSet.OemTraceability.EXTENDED_FORMAT_IDENTIFIER:
+            case OemTraceability.EXTENDED_FORMAT_IDENTIFIER:
                 return new ExtendedOemTraceabilityCodec();
-            case FeatureSet.OemTraceability.OPTICAL_BASE_FORMAT_IDENTIFIER:
-            case FeatureSet.OemTraceability.RF_BASE_FORMAT_IDENTIFIER:
+            case OemTraceability.OPTICAL_BASE_FORMAT_IDENTIFIER:
+            case OemTraceability.RF_BASE_FORMAT_IDENTIFIER:
             default:
                 return new AdditionalInfoCodec();
         }

@@ -6,7 +6,7 @@ using FeatureOemTraceability;
 /// <summary>
 /// OEM Traceability base format code class.
 /// </summary>
-internal abstract class OemFieldConverter : FormatConverter
+internal abstract class OemFieldConverter
 {
     /// <summary>
     /// Character used for padding.

@@ -1,6 +1,7 @@
 using CommLayer;
 using System.Collections.Generic;
 using System;
+using String = System.String;
 using System.Linq;
 using Utility;
 using CommLayerInterface;
@@ -55,12 +56,12 @@ class OemTraceabilityMemory : OemTraceabilityFeature
         ReadMemoryBank(Constants.BANK_RFU, ID_NUM_START_ADDR, ID_NUM_LENGTH, OemIdNumberReadComplete, node);
     }
 
-    protected override void ReadFormatIdentifier(NetworkNode node)
+    protected override void ReadFormatValueFromTag_Implementation(NetworkNode node)
     {
         ReadMemoryBank(Constants.BANK_RFU, OemTraceabilityAddresses.FORMAT_IDENTIFIER_ADDR, OemTraceabilityLengths.FORMAT_IDENTIFIER_LENGTH, FormatIdentifierReadComplete, node);
     }
 
-    protected override void WriteGtin(string value, NetworkNode node)
+    protected override void WriteOemGtinValueToTag_Implementation(string value, NetworkNode node)
     {
         // Value must parse as a signed 64-bit number; non-numeric text makes Convert throw before
         // any bank is unlocked.
@@ -125,13 +126,13 @@ class OemTraceabilityMemory : OemTraceabilityFeature
     }
 
     /// <summary>
-    /// The caller's bytes are written as given; no length check against CONTENT_ID_LENGTH is made
-    /// here.
+    /// The caller's bytes are written as given, from the address the additional info is read from;
+    /// no length check is made here.
     /// </summary>
-    protected override void WriteContentIdentifier(byte[] value, NetworkNode node)
+    protected override void WriteOemAdditionalInfoToTag_Implementation(byte[] value, NetworkNode node)
     {
         UnlockMemoryBank(Constants.BANK_RFU, node);
-        WriteMemoryBank(Constants.BANK_RFU, CONTENT_ID_START_ADDR, value, node);
+        WriteMemoryBank(Constants.BANK_RFU, ADD_INFO_START_ADDR, value, node);
         LockMemoryBank(Constants.BANK_RFU, node);
     }
 

@@ -3,7 +3,7 @@ using FeatureOemTraceability;
 
 internal class OemTraceabilityValidator : ValidatorBase, Formatter
 {
-	public void ValidateOemFields(OemTraceabilityViewModelData model)
+	public void ExecuteValidation(OemTraceabilityViewModelData model)
 	{
 		// Each field is validated on its own, so one error does not stop the checks on the later
 		// fields.

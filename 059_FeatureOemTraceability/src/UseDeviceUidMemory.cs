@@ -74,7 +74,7 @@ class UseDeviceUidMemory : ExtendedOemTraceabilityMemory
     {
         FeatureData[FeatureSet.OemTraceability.UseDeviceUid].Clear();
         // The same table is cleared before the write is queued.
-        QueueAction(() => { RequestSetUseDeviceUid(value, node); }, FeatureSet.OemTraceability.UseDeviceUid, ReadWriteStatus.OK, node);
+        QueueAction(() => { RequestSetUseDeviceUid(value, node); }, FeatureSet.OemTraceability.UseDeviceUid, ReadWriteStatus.WRITE, node);
     }
 
     /// <summary>

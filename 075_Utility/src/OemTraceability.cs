@@ -60,5 +60,17 @@ namespace Utility
         public string ServiceTag { get { return v.dq(5608); } }
         public string LuminaireDesignation { get { return v.dq(5605); } }
         public string LuminaireIdentification { get { return v.dq(5512); } }
+        /// <summary>
+        /// The GTIN's digits and what pads it to them.
+        /// </summary>
+        public int OemGtinLength { get { return 13; } }
+        public char OemGtinPadChar { get { return '0'; } }
+        /// <summary>
+        /// The format of the extended fields; the optical and RF base formats have no fields of
+        /// their own and hold plain text.
+        /// </summary>
+        public const ushort EXTENDED_FORMAT_IDENTIFIER = 200;
+        public const ushort OPTICAL_BASE_FORMAT_IDENTIFIER = 201;
+        public const ushort RF_BASE_FORMAT_IDENTIFIER = 202;
     }
 }

@@ -1,4 +1,3 @@
-using FeatureGenerics.Extension;
 using FeatureGenerics.ViewModel;
 using FeatureSet = Utility.FeatureSet;
 using System;
@@ -52,6 +51,19 @@ namespace FeatureOemTraceability
         /// </summary>
         private const UInt16 DEFAULT_FORMAT_IDENTIFIER = 0x0000;
         private const string DEFAULT_DATE_MANUFACTURE = "0000";   
+
+        /// <summary>
+        /// The feature versions, the text length of a field that is switched off, and the GTIN's
+        /// limit: its 13 digits and one more.
+        /// </summary>
+        private const int GENERIC_VERSION_ID_1 = 1;
+        private const int GENERIC_VERSION_ID_2 = 2;
+        private const int GENERIC_VERSION_ID_3 = 3;
+        private const int GENERIC_VERSION_ID_4 = 4;
+        private const int GENERIC_VERSION_ID_5 = 5;
+        private const int GENERIC_VERSION_ID_6 = 6;
+        private const string GENERIC_DISABLED_VALUE = "0";
+        private const string GENERIC_MAX_WITHOUT_DEPENDABLE_VALUE = "14";
 
         /// <summary>
         /// Constructor
@@ -551,8 +563,8 @@ namespace FeatureOemTraceability
             ((Parameter<bool>)Parameters[FeatureSet.OemTraceability.UseDeviceUid]).Max = true;
             ((Parameter<bool>)Parameters[FeatureSet.OemTraceability.UseDeviceUid]).Value = false;
             ((Parameter<string>)Parameters[FeatureSet.OemTraceability.LuminaireDateOfManufacture]).Value = "1122";
-            ((Parameter<string>)Parameters[FeatureSet.OemTraceability.LuminaireDateOfManufacture]).Max = GENERIC_MAX_WITHOUT_DEPENDABLE_VALUE + GENERIC_VERSION_ID_5;
-            ((Parameter<string>)Parameters[FeatureSet.OemTraceability.LuminaireDateOfManufacture]).Min = GENERIC_MAX_WITHOUT_DEPENDABLE_VALUE + GENERIC_VERSION_ID_5;
+            ((Parameter<string>)Parameters[FeatureSet.OemTraceability.LuminaireDateOfManufacture]).Max = DEFAULT_DATE_MANUFACTURE.Length.ToString();
+            ((Parameter<string>)Parameters[FeatureSet.OemTraceability.LuminaireDateOfManufacture]).Min = DEFAULT_DATE_MANUFACTURE.Length.ToString();
             ((Parameter<string>)Parameters[FeatureSet.OemTraceability.LuminaireManufacturerName]).Value = "";
             ((Parameter<string>)Parameters[FeatureSet.OemTraceability.LuminaireManufacturerName]).Max = GENERIC_DISABLED_VALUE;
             ((Parameter<string>)Parameters[FeatureSet.OemTraceability.LuminaireManufacturerName]).Min = "0";

@@ -109,6 +109,15 @@ namespace FeatureOemTraceability {
                 return ResourceManager.GetString("ResourceText7", resourceCulture);
             }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to OemTraceabilityViewModelData.
+        /// </summary>
+        internal static string FeatureOemTraceability_ViewModel_OEMTraceabilityViewModelData {
+            get {
+                return ResourceManager.GetString("FeatureOemTraceability_ViewModel_OEMTraceabilityViewModelData", resourceCulture);
+            }
+        }
         /// <summary>
         /// Maps a switch constant to a hard coded integer value
         /// </summary>
