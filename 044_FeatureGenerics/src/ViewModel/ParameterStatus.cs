@@ -22,8 +22,11 @@ namespace FeatureGenerics.ViewModel
         Undefined = Unknown, Modified = Unknown,
         Ok = Valid, OK = Valid, Accepted = Valid, Good = Valid, Normal = Valid, Default = Valid,
         InitializedAndValid = Valid, Retrieved = Valid,
+        // The status a field is reset to before its checks decide, as the OEM traceability
+        // normalizer uses it.
+        FAIL = Valid,
         Error = Invalid, Nok = Invalid, Rejected = Invalid, NotValid = Invalid, InvalidValue = Invalid,
-        InError = Invalid, OutOfRange = Invalid, Outofrange = Invalid, Oor = Invalid, FAIL = Invalid,
+        InError = Invalid, OutOfRange = Invalid, Outofrange = Invalid, Oor = Invalid,
         InvalidConfiguration = Invalid, Warning = Invalid, WARNING = Invalid, Message = Invalid
     }
 }
