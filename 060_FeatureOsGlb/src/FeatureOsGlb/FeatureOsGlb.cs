@@ -83,8 +83,7 @@ internal class OsGlbDataHandler : FeatureDataHandlerBase, IFileDataHandler
     public FeatureGenerics.ViewModel.FeatureViewModel SetFeatureData(FeatureGenerics.DataHandler.FeatureData data, 
         bool allowLoadingEnabled, bool allowLoadingConfiguration)
     {
-        // Passes when at least one of the two items is present, yet both are read below, so data
-        // holding only one item still reaches the indexer for the other.
+        // Both items are read below, so both must be present.
         if (!IsDataValid(data))
         {
             string message = string.Format(FeatureGenerics.FeatureGenericStrings.DataHandler_Error_WhileLoadingFeatureValues, base.FeatureId);
@@ -239,8 +238,7 @@ internal class OsGlbDataHandler : FeatureDataHandlerBase, IFileDataHandler
     private static bool IsDataValid(FeatureGenerics.DataHandler.FeatureData data)
     {
         {
-            // This is an OR, so a single item is enough to pass.
-            return data.ItemData.ContainsKey(Utility.FeatureSet.OsGlb.OccupancySharingEnabled) ||
+            return data.ItemData.ContainsKey(Utility.FeatureSet.OsGlb.OccupancySharingEnabled) &&
             data.ItemData.ContainsKey(Utility.FeatureSet.OsGlb.GroupLightBehavior);
         }
     }

@@ -1,0 +1,9 @@
+// Placeholder for the OsGlb plug-in's hidden string table: the real texts are not in the source,
+// so each read gives back the member's name followed by the number asked for.
+internal static class ResourceStrings
+{
+    internal static string GetString(int index)
+    {
+        return "GetString" + index;
+    }
+}
