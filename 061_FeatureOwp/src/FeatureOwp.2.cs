@@ -46,6 +46,14 @@ namespace FeatureOwp
 
         #region Public Properties
 
+        /// <summary>
+        /// The key, and parameter name, of a password or verify field.
+        /// </summary>
+        public static string GetParamKey(ParamKeyType keyType)
+        {
+            return keyType.ToString();
+        }
+
         public List<OwpFeature> Features { get; private set; }
         public bool EnabledIsRead { get; set; }
         public bool IsEnabledInDriver { get; set; }
@@ -193,6 +201,21 @@ namespace FeatureOwp
     }
 }
 #region ParameterNames
+
+/// <summary>
+/// The password fields of the four levels and the fields that verify them.
+/// </summary>
+public enum ParamKeyType
+{
+    PasswordLevel0,
+    PasswordLevel1,
+    PasswordLevel2,
+    PasswordLevel3,
+    VerifyLevel0,
+    VerifyLevel1,
+    VerifyLevel2,
+    VerifyLevel3
+}
 
 /// <summary>
 /// Keys are looked up through GetParamKey on every access rather than cached, so they always match

@@ -1,4 +1,5 @@
 using System;
+using String = System.String;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
@@ -8,7 +9,6 @@ using FeatureGenerics.ViewModel;
 using FeatureGenerics.DataHandler;
 using ConversionWrapper;
 using Utility;
-using Infrastructure.Interface.Device.DeviceDataProvider;
 using FeatureGenerics;
 
 namespace FeatureOwp
@@ -274,7 +274,7 @@ namespace FeatureOwp
                 this.TempModelData.Password0.Value = password[0].ToString(CultureInfo.InvariantCulture);
                 this.TempModelData.Password1.Value = password[1].ToString(CultureInfo.InvariantCulture);
                 this.TempModelData.Password2.Value = password[2].ToString(CultureInfo.InvariantCulture);
-                // The fourth field comes from index 4, matching the layout WritePassword sends.
+                // The fourth field comes from index 4, as in the saved layout.
                 this.TempModelData.Password3.Value = password[4].ToString(CultureInfo.InvariantCulture);
             }
         }
@@ -350,17 +350,14 @@ namespace FeatureOwp
 
         private void WritePassword(OwpViewModelData viewModel)
         {
-            // The device password travels as a five-byte buffer: the four fields fill indices 0,
-            // 1, 2 and 4, and index 3 stays zero. Reads in HandleFeatureDataReceived and loads in
-            // SetFeatureData take the fourth field from index 4, so the layout must match on both
-            // sides.
-            var password = new byte[5];
+            // The device password is the four fields, one byte each, as the scripts write it.
+            var password = new byte[4];
             // An empty field is sent as 0. A non-empty field must parse as 0 to 255, or byte.Parse
             // throws before anything is written.
             password[0] = !string.IsNullOrEmpty(viewModel.Password0.Value) ? byte.Parse(viewModel.Password0.Value) : (byte)0;
             password[1] = !string.IsNullOrEmpty(viewModel.Password1.Value) ? byte.Parse(viewModel.Password1.Value) : (byte)0;
             password[2] = !string.IsNullOrEmpty(viewModel.Password2.Value) ? byte.Parse(viewModel.Password2.Value) : (byte)0;
-            password[4] = !string.IsNullOrEmpty(viewModel.Password3.Value) ? byte.Parse(viewModel.Password3.Value) : (byte)0;
+            password[3] = !string.IsNullOrEmpty(viewModel.Password3.Value) ? byte.Parse(viewModel.Password3.Value) : (byte)0;
 
             this.ExecuteReadWriteFunction(() => ((OwpScript)this.Script).WritePassword(password, this.WriteNode, this._privilegesData.AllowEnabledWrite), FeatureSet.Owp.Password);
         }
@@ -382,9 +379,10 @@ namespace FeatureOwp
             }
             else
             {
-                // This uses the same five-byte layout as WritePassword, with index 3 left at zero.
-                // Every field is parsed here without a fallback, so a partly filled password
-                // throws, unlike WritePassword.
+                // Saved as a five-byte buffer: the four fields fill indices 0, 1, 2 and 4, and
+                // index 3 stays zero; the loaders take the fourth field from index 4. Every field
+                // is parsed here without a fallback, so a partly filled password throws, unlike
+                // WritePassword.
                 var password = new byte[5];
                 password[0] = byte.Parse(this.ModelData.Password0.Value);
                 password[1] = byte.Parse(this.ModelData.Password1.Value);

@@ -77,6 +77,14 @@ namespace FeatureOwp
         public OwpScriptV2(ICommunicationManager commManager)
             : base(commManager)
         {
+            // One row holding the list of enabled feature ids, as UpdateFeatureIdTable adds it.
+            FeatureData.Add(FeatureSet.Owp.EnabledFeatures, new System.Data.DataTable(FeatureSet.Owp.EnabledFeatures)
+            {
+                Columns =
+                {
+                    { FeatureSet.Owp.EnabledFeatures, typeof(List<string>) }
+                }
+            });
         }
 
         /// <summary>

@@ -113,5 +113,14 @@ namespace FeatureOwp {
                 return ResourceManager.GetString("Owp_Invalid_EnableSubFeaturesDesc", resourceCulture);
             }
         }
+
+        /// <summary>
+        ///   Looks up a localized string similar to OwpViewModelData.
+        /// </summary>
+        internal static string VIEWMODEL_OWP_DATA {
+            get {
+                return ResourceManager.GetString("VIEWMODEL_OWP_DATA", resourceCulture);
+            }
+        }
     }
 }
