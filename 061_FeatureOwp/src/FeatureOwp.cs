@@ -107,14 +107,14 @@ internal class OwpFeatureConverter : IFeatureConversion
     // Checks for convertibility of owp data
     public bool ConversionPossible(FeatureData data, int targetVersion)
     {
-        // Any lower source version counts as convertible, so the two explicit cases give the same
-        // answer as the final check.
+        // Any lower or equal source version counts as convertible, so the two explicit cases give
+        // the same answer as the final check.
         if (data.FeatureVersion == 2 && targetVersion > 2)
             return true;
         else if (data.FeatureVersion == 4 && targetVersion == 6)
             return true;
 
-        return data.FeatureVersion < targetVersion ? true : false;
+        return data.FeatureVersion <= targetVersion ? true : false;
     }
 
     // Converts owp to target version
