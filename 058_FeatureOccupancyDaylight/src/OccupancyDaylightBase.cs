@@ -4,7 +4,6 @@ using CommLayer;
 using NetworkLayout;
 using Utility;
 using CommLayerInterface;
-using Common;
 using System.Timers;
 
 #region FeatureCommManager
@@ -30,7 +29,7 @@ internal class OccupancyDaylightBase : OccupancyDaylightScript
     /// This Method is Used to  Get State Information from the Device  
     /// </summary>
     /// <param name="node"></param>
-    protected override void GetOccupancyDaylightData(NetworkNode node)
+    protected override void ReadOccupancySettings(NetworkNode node)
     {
         // A fresh holder per read, so a row is added only after both banks answer for this request
         // and stale values from an earlier read never complete it.
@@ -43,7 +42,7 @@ internal class OccupancyDaylightBase : OccupancyDaylightScript
         ReadMemoryBank(Constants.MemoryBankAddress.SysConfig, (byte)Constants.MemoryAddress.R6LedIndicator,
             6, HandleMessage, node);
     }
-    protected override void HandleReceivedMessage(CommunicationMessage message)
+    protected override void HandleMessage(CommunicationMessage message)
     {
         // Replies are told apart only by their memory bank, so both reads may arrive in either
         // order.

@@ -160,5 +160,11 @@ namespace FeatureOccupancyDaylight {
                 return ResourceManagerInstance.GetString("ExtraLabel", resourceCulture);
             }
         }
+
+        internal static string ky0601 {
+            get {
+                return ResourceManagerInstance.GetString("ky0601", resourceCulture);
+            }
+        }
     }
 }
