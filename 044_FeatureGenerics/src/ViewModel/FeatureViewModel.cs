@@ -6,7 +6,7 @@ using FeatureGenerics.Validator;
 
 namespace FeatureGenerics.ViewModel
 {
-    public abstract class FeatureViewModel : INotifyPropertyChanged, IEquatable<FeatureViewModel>, ICloneable
+    public abstract partial class FeatureViewModel : INotifyPropertyChanged, IEquatable<FeatureViewModel>, ICloneable
     {
         #region Fields
 
@@ -25,6 +25,8 @@ namespace FeatureGenerics.ViewModel
             ReadableName = readableName;
             FeatureVersion = featureVersion;
             FeatureIdExtension = featureIdExtension;
+            // A feature can be switched on and off unless its view model says otherwise.
+            HasEnabled = true;
             _validator = new ViewModelValidator();
         }
 
