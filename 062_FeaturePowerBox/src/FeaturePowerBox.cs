@@ -204,7 +204,7 @@ namespace FeaturePowerBox
         protected override void ReadFeatureInternal(NetworkNode node)
         {
             InitData();
-            ReadMemoryBank(POWERBOX_MB, SERIAL_NUMBER_ADDRESS, 43, Get_SerialNumber, node);
+            ReadMemoryBank(POWERBOX_MB, SERIAL_NUMBER_ADDRESS, 12, Get_SerialNumber, node);
             ReadMemoryBank(POWERBOX_MB, COMMERCIAL_DESIGNATION10_NC_ADDRESS, 13, Get_SerialNumber, node);
             ReadMemoryBank(POWERBOX_MB, COMMERCIAL_DESIGNATIONLLC_ADDRESS, 13, Get_SerialNumber, node);
             ReadMemoryBank(POWERBOX_MB, SWVERSION_ADDRESS, 9, Get_SerialNumber, node);
