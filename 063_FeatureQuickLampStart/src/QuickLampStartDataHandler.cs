@@ -7,7 +7,7 @@ using FeatureGenerics.ViewModel;
 using FeatureQuickLampStart;
 using NetworkLayout;
 using Utility;
-using Utility.Language;
+using String = System.String;
 
 internal class QuickLampStartDataHandler : FeatureDataHandlerBase, IFileDataHandler
 {
