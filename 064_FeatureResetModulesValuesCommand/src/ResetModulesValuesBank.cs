@@ -5,6 +5,7 @@ using CommLayer;
 using CommLayerInterface;
 using NetworkLayout;
 using Utility;
+using FeatureResetModulesValuesCommand;
 
 internal class ResetModulesValuesBank : ResetModulesValuesScriptBase
 {
@@ -20,7 +21,7 @@ internal class ResetModulesValuesBank : ResetModulesValuesScriptBase
 		};
 	}
 
-	protected override void Command(NetworkNode node)
+	protected override void PerformRead(NetworkNode node)
 	{
 		ReadMemoryBank((ushort)ConstantProvider.GetValue(12), (byte)ConstantProvider.GetValue(10), (byte)ConstantProvider.GetValue(2), SendMessage, node);
 	}
@@ -34,7 +35,7 @@ internal class ResetModulesValuesBank : ResetModulesValuesScriptBase
 		LockMemoryBank((ushort)ConstantProvider.GetValue(12), node);
 	}
 
-	protected override void HandleMessage(CommunicationMessage message)
+	protected override void SendMessage(CommunicationMessage message)
 	{
 		// Four message bytes are OR-ed into one address, the last byte taken unshifted as the
 		// lowest part; reordering the indices or shifts changes every stored address.
