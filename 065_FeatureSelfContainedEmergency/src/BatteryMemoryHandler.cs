@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Data;
 using Utility;
 using CommLayer;
-using CommLayer.Commands;
 using CommLayerInterface;
 using FeatureGenerics;
 
@@ -13,6 +12,12 @@ using FeatureGenerics;
 /// </summary>
 internal class BatteryMemoryHandler : SelfContainedEmergencyBase
 {
+	/// <summary>
+	/// Ids in the hidden number table.
+	/// </summary>
+	private const int START_BATTERY_TYPE_ADDR = 10;
+	private const int START_BATTERY_CAPACITY_ADDR = 12;
+
 	#region Constructors
 	public BatteryMemoryHandler(ICommunicationManager commManager) : base(commManager) { }
 	#endregion
@@ -26,7 +31,7 @@ internal class BatteryMemoryHandler : SelfContainedEmergencyBase
 			return l;
 		}
 
-		protected override void ReadFeatureGet(NetworkLayout.NetworkNode node)
+		protected override void OnClearRequested(NetworkLayout.NetworkNode node)
 		{
 			ReadMemoryBank((ushort)CodeTable.ct(7), (byte)CodeTable.ct(5), (byte)CodeTable.ct(8), new Action<CommunicationMessage>(HandleMessage), node);
 		}
@@ -79,7 +84,7 @@ internal class BatteryMemoryHandler : SelfContainedEmergencyBase
 			LockMemoryBank((ushort)CodeTable.ct(7), node);
 		}
 
-		protected override void HandleBatteryMessage(CommunicationMessage message)
+		protected override void HandleMessage(CommunicationMessage message)
 		{
 			// All offsets are fixed, so message.Data must be at least as long as the highest index
 			// read, or an IndexOutOfRangeException is thrown.

@@ -6,7 +6,7 @@ namespace FeatureSelfContainedEmergency
     /// Choice lists for the UI. Each getter builds a new dictionary on every call, so callers may
     /// change the result without touching shared state.
     /// </summary>
-    public static class SelfContainedEmergencyViewModelDefaults
+    public static partial class SelfContainedEmergencyViewModelDefaults
     {
         public static Dictionary<byte, string> RegionDefaults
         {

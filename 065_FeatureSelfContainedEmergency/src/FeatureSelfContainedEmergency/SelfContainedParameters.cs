@@ -1,5 +1,4 @@
 using FeatureGenerics.ViewModel;
-using FeatureGenerics.ViewModel.Model;
 
 namespace FeatureSelfContainedEmergency
 {
