@@ -14,5 +14,10 @@ namespace Utility
         public string Values { get { return v.dq(9407); } }
         public string PowerLimit { get { return v.dq(4427); } }
         public string MinimumLampDetectionDimLevel { get { return v.dq(4416); } }
+
+        /// <summary>
+        /// The script id the device's feature description names.
+        /// </summary>
+        public const string ScriptId = nameof(ScriptId);
     }
 }

@@ -25,7 +25,7 @@ namespace FeatureSrBridgeLoadSpecification
             // Only the load specification script id is known; any other id yields null.
             switch (scriptId)
             {
-                case FeatureSet.SrBridgeLoadSpecification.ScriptId: return new LoadSpecificationScript(commManager);
+                case SrBridgeLoadSpecificationFeatures.ScriptId: return new LoadSpecificationScript(commManager);
             }
 
             return null;
