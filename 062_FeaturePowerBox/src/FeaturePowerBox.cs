@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Data;
 using System.Text;
+using System.Threading;
 using CommLayer;
 using CommLayerInterface;
 using DeviceLayerInterface;
@@ -185,6 +186,7 @@ namespace FeaturePowerBox
         private string _10Nc;
         private string _llc;
         private string _swVersion;
+        private int _repliesReceived;
 
         internal PowerBoxScript(ICommunicationManager commManager) : base(commManager)
         {
@@ -213,21 +215,19 @@ namespace FeaturePowerBox
 
         private void Get_SerialNumber(CommunicationMessage message)
         {
-            // Only the software version reply adds the row, so the row holds whatever fields
-            // arrived before it and empty strings for any that had not.
             switch (message.Addr)
             {
                 case SERIAL_NUMBER_ADDRESS:
                     // Bytes are decoded as ASCII as received, with no trimming of padding or
                     // terminators.
                     _serialNumber = Encoding.ASCII.GetString(message.Data);
-                    return;
+                    break;
                 case COMMERCIAL_DESIGNATION10_NC_ADDRESS:
                     _10Nc = Encoding.ASCII.GetString(message.Data);
-                    return;
+                    break;
                 case COMMERCIAL_DESIGNATIONLLC_ADDRESS:
                     _llc = Encoding.ASCII.GetString(message.Data);
-                    return;
+                    break;
                 case SWVERSION_ADDRESS:
                     _swVersion = Encoding.ASCII.GetString(message.Data);
                     break;
@@ -235,7 +235,10 @@ namespace FeaturePowerBox
                     // Replies from any other address are ignored.
                     return;
             }
-            AddDeviceInfoRow(_serialNumber, _10Nc, _llc, _swVersion);
+            // Replies are handled each on its own thread, in any order, so the row is added once
+            // all four have arrived.
+            if (Interlocked.Increment(ref _repliesReceived) == 4)
+                AddDeviceInfoRow(_serialNumber, _10Nc, _llc, _swVersion);
         }
 
         private void InitData()
@@ -244,6 +247,7 @@ namespace FeaturePowerBox
             _10Nc = string.Empty;
             _llc = string.Empty;
             _swVersion = string.Empty;
+            _repliesReceived = 0;
         }
     }
     #endregion Script Implementations
