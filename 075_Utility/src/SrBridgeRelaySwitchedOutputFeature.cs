@@ -12,6 +12,10 @@ namespace Utility
         /// </summary>
         public string ShortName { get { return v.dq(4481); } }
         public string RelayBehavior { get { return v.dq(4485); } }
+        /// <summary>
+        /// The script id the device's feature description names.
+        /// </summary>
+        public string ScriptId { get { return nameof(ScriptId); } }
 
         /// <summary>
         /// This method maps an int to an int through ordered conditional tests.

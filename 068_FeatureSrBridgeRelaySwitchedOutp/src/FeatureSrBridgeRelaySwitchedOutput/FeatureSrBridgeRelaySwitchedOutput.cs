@@ -1,17 +1,12 @@
 using CommLayer;
 using CommLayerInterface;
 using DeviceLayerInterface;
-using DeviceLayerInterface.Constants;
-using DeviceLayerInterface.Models;
-using DeviceLayerInterface.Utility;
-using FeatureGenerics.Attributes;
 using FeatureGenerics.DataHandler;
 using FeatureGenerics.Interfaces;
 using FeatureGenerics.Scripts;
 using FeatureGenerics.ViewModel;
 using NetworkLayout;
 using Utility;
-using Utility.Attributes;
 
 namespace FeatureSrBridgeRelaySwitchedOutput
 {
