@@ -8,9 +8,7 @@ using FeatureGenerics.Interfaces;
 using FeatureGenerics.Scripts;
 using FeatureGenerics.ViewModel;
 using NetworkLayout;
-using static Utility.Constants.DeviceVariables;
-using static Utility.Devices;
-using static Utility.FeatureSet.SrBridgeZtvOutput;
+using static Utility.FeatureSet;
 using static FeatureGenerics.FeatureGenericStrings;
 using ViewModelData = FeatureSrBridgeZtvOutput.SrBridgeZtvOutputViewModelData;
 using UserSpecifiedCurve = FeatureSrBridgeZtvOutput.UserSpecifiedCurve;
@@ -30,7 +28,7 @@ namespace FeatureSrBridgeZtvOutput
         public FeatureScript GetScript(string scriptId, ICommunicationManager commManager)
         {
             // Returns null for any script id other than this feature's own.
-            if (scriptId == ScriptId)
+            if (scriptId == SrBridgeZtvOutput.ScriptId)
             {
                 return new SrBridgeZtvOutputFeature(commManager);
             }
@@ -41,7 +39,7 @@ namespace FeatureSrBridgeZtvOutput
         // See base class.
         public FeatureViewModel GetViewModel(int featureVersion, string featureId = null, string readableName = null)
         {
-            return new SrBridgeZtvOutputViewModel(FeatureId, ShortName, featureVersion);
+            return new SrBridgeZtvOutputViewModel(FeatureId, SrBridgeZtvOutput.ShortName, featureVersion);
         }
 
         // See base class.
@@ -147,13 +145,13 @@ namespace FeatureSrBridgeZtvOutput
                 // resume once loading is done.
                 tempModel.SuspendEvents();
 
-                FeatureItemData item = data.ItemData[ZtvCurveSelection];
+                FeatureItemData item = data.ItemData[SrBridgeZtvOutput.ZtvCurveSelection];
 
                 // Unboxing with a byte cast needs the cell to hold a boxed byte; any other stored
                 // type throws InvalidCastException. The table must have at least one row.
-                tempModel.ZtvCurveSelection.Value = (byte)item.FeatureData.Rows[0][ZtvCurveSelection];
+                tempModel.ZtvCurveSelection.Value = (byte)item.FeatureData.Rows[0][SrBridgeZtvOutput.ZtvCurveSelection];
 
-                item = data.ItemData[UserSpecifiedCurves];
+                item = data.ItemData[SrBridgeZtvOutput.UserSpecifiedCurves];
 
                 var userSpecifiedCurvesTable = item.FeatureData;
 
@@ -195,15 +193,15 @@ namespace FeatureSrBridgeZtvOutput
 
             if (allowSaving)
             {
-                DataTable curveSelection = new DataTable(ZtvCurveSelection);
+                DataTable curveSelection = new DataTable(SrBridgeZtvOutput.ZtvCurveSelection);
 
-                curveSelection.Columns.Add(ZtvCurveSelection, typeof(byte));
+                curveSelection.Columns.Add(SrBridgeZtvOutput.ZtvCurveSelection, typeof(byte));
 
                 curveSelection.Rows.Add(_model.ZtvCurveSelection.Value);
 
                 FeatureItemData curveSelectionData = new FeatureItemData()
                 {
-                    ItemName = ZtvCurveSelection,
+                    ItemName = SrBridgeZtvOutput.ZtvCurveSelection,
                     FeatureData = curveSelection
                 };
 
@@ -211,7 +209,7 @@ namespace FeatureSrBridgeZtvOutput
 
                 FeatureItemData userSpecifiedCurvesData = new FeatureItemData()
                 {
-                    ItemName = UserSpecifiedCurves,
+                    ItemName = SrBridgeZtvOutput.UserSpecifiedCurves,
                     FeatureData = userSpecifiedCurves
                 };
 
@@ -231,15 +229,15 @@ namespace FeatureSrBridgeZtvOutput
         /// </param>
         public override void HandleFeatureDataReceived(string featureName)
         {
-            if (featureName == Values)
+            if (featureName == SrBridgeZtvOutput.Values)
             {
-                var curveSelection = Script.GetData(ZtvCurveSelection);
+                var curveSelection = Script.GetData(SrBridgeZtvOutput.ZtvCurveSelection);
 
-                _tempModel.ZtvCurveSelection.Value = curveSelection.Rows[0].Field<byte>(ZtvCurveSelection);
+                _tempModel.ZtvCurveSelection.Value = curveSelection.Rows[0].Field<byte>(SrBridgeZtvOutput.ZtvCurveSelection);
 
-                var userSpecifiedCurves = Script.GetData(UserSpecifiedCurves);
+                var userSpecifiedCurves = Script.GetData(SrBridgeZtvOutput.UserSpecifiedCurves);
 
-                var parameters = userSpecifiedCurves.Rows[0].Field<List<Tuple<byte, byte>>>(UserSpecifiedCurves);
+                var parameters = userSpecifiedCurves.Rows[0].Field<List<Tuple<byte, byte>>>(SrBridgeZtvOutput.UserSpecifiedCurves);
 
                 // Clearing first makes a new read replace the earlier points instead of adding to
                 // them.
@@ -261,7 +259,7 @@ namespace FeatureSrBridgeZtvOutput
 
             // The read result comes back under the Values name, which HandleFeatureDataReceived
             // handles.
-            ExecuteReadWriteFunction(() => script.ResetCurveTables(ReadNode), Values);
+            ExecuteReadWriteFunction(() => script.ResetCurveTables(ReadNode), SrBridgeZtvOutput.Values);
         }
 
         /// <summary>
@@ -273,12 +271,12 @@ namespace FeatureSrBridgeZtvOutput
 
             byte dataValue = _model.ZtvCurveSelection.Value;
 
-            ExecuteReadWriteFunction(() => script.QueueCurveSelectionWrite(_model.ZtvCurveSelection.Value, WriteNode), ZtvCurveSelection);
+            ExecuteReadWriteFunction(() => script.QueueCurveSelectionWrite(_model.ZtvCurveSelection.Value, WriteNode), SrBridgeZtvOutput.ZtvCurveSelection);
 
             // The selection is always written first. Curve points are sent only when the selection
             // is the user-defined option, so other selections leave the device's stored curve as
             // it is.
-            if (!dataValue.Equals((byte)ZtvCurveSelectionOptions.UserDefined))
+            if (!dataValue.Equals(USER_SPECIFIED_CURVE))
             {
                 return;
             }
@@ -300,13 +298,13 @@ namespace FeatureSrBridgeZtvOutput
                 data[i++] = item.OutputVoltage.Value;
             }
 
-            ExecuteReadWriteFunction(() => script.QueueUserCurvesWrite(data, WriteNode), UserSpecifiedCurves);
+            ExecuteReadWriteFunction(() => script.QueueUserCurvesWrite(data, WriteNode), SrBridgeZtvOutput.UserSpecifiedCurves);
         }
 
         private static bool VerifyFeatureHasData(FeatureData data)
         {
             // A file is loaded only if it has both the selection table and the curve table.
-            return data.ItemData.ContainsKey(ZtvCurveSelection) && data.ItemData.ContainsKey(UserSpecifiedCurves);
+            return data.ItemData.ContainsKey(SrBridgeZtvOutput.ZtvCurveSelection) && data.ItemData.ContainsKey(SrBridgeZtvOutput.UserSpecifiedCurves);
         }
 
         private static void SetUserDefinedCurves(DataTable data, ViewModelData model)
@@ -317,9 +315,9 @@ namespace FeatureSrBridgeZtvOutput
             {
                 // Columns are looked up by name, so the column order in GetUserSpecifiedCurves
                 // does not matter here. Each cell must hold a boxed byte.
-                var dimLevel = (byte)row[DimLevel];
+                var dimLevel = (byte)row[SrBridgeZtvOutput.DimLevel];
 
-                var outputVoltage = (byte)row[OutputVoltage];
+                var outputVoltage = (byte)row[SrBridgeZtvOutput.OutputVoltage];
 
                 model.UserSpecifiedCurves.Parameters.Add(
                     new UserSpecifiedCurve(dimLevel, outputVoltage));
@@ -332,9 +330,9 @@ namespace FeatureSrBridgeZtvOutput
 
             // This column order, voltage then dim level, is the reverse of the byte order used by
             // WriteConfiguration. Only the names tie the columns to the curve fields.
-            data.Columns.Add(OutputVoltage, typeof(byte));
+            data.Columns.Add(SrBridgeZtvOutput.OutputVoltage, typeof(byte));
 
-            data.Columns.Add(DimLevel, typeof(byte));
+            data.Columns.Add(SrBridgeZtvOutput.DimLevel, typeof(byte));
 
             var model = (SrBridgeZtvOutputViewModel)Model;
 
@@ -342,9 +340,9 @@ namespace FeatureSrBridgeZtvOutput
             {
                 var row = data.NewRow();
 
-                row[OutputVoltage] = curve.OutputVoltage.Value;
+                row[SrBridgeZtvOutput.OutputVoltage] = curve.OutputVoltage.Value;
 
-                row[DimLevel] = curve.DimLevel.Value;
+                row[SrBridgeZtvOutput.DimLevel] = curve.DimLevel.Value;
 
                 data.Rows.Add(row);
             }

@@ -4,7 +4,7 @@ using System.Data;
 using CommLayer;
 using CommLayerInterface;
 using NetworkLayout;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 using Utility.Types;
 
 namespace FeatureSrBridgeZtvOutput

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using CommLayer;
 using CommLayerInterface;
 using NetworkLayout;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 namespace FeatureSrBridgeZtvOutput
 {
@@ -48,9 +48,9 @@ namespace FeatureSrBridgeZtvOutput
 
     protected override void ReadCurveData( NetworkNode node )
     {
-      // Reads 28 bytes from offset 4. Byte 0 is the curve selection, and the other 27 bytes hold
-      // the points, 3 bytes each.
-      ReadMemoryBank( FEATURE_MB, ZTV_CURVE_SELECTION, 0x1C, message =>
+      // Reads 39 bytes from offset 4. Byte 0 is the curve selection, and the other 38 bytes hold
+      // the 19 points, 2 bytes each, as the handler writes them.
+      ReadMemoryBank( FEATURE_MB, ZTV_CURVE_SELECTION, 0x27, message =>
       {
         FeatureData[ SrBridgeZtvOutput.ZtvCurveSelection ].Rows.Add( new Object[] { message.Data[ 0 ] } );
 
@@ -60,12 +60,11 @@ namespace FeatureSrBridgeZtvOutput
 
         while (curveStartIndex < message.Data.Length)
         {
-          // Only the first two bytes of each 3-byte entry are kept, as dim level and voltage. The
-          // third byte is skipped.
+          // Dim level first, then voltage.
           userSpecifiedCurve.Add( new Tuple<Byte, Byte>( message.Data[ curveStartIndex ], message.Data[ curveStartIndex + 1 ] ) );
 
-          // With 28 bytes, entries start at 1, 4, …, 25, which gives 9 points.
-          curveStartIndex = curveStartIndex + 3;
+          // With 39 bytes, entries start at 1, 3, …, 37, which gives 19 points.
+          curveStartIndex = curveStartIndex + 2;
         }
 
         FeatureData[ SrBridgeZtvOutput.UserSpecifiedCurves ].Rows.Add( new Object[] { userSpecifiedCurve } );

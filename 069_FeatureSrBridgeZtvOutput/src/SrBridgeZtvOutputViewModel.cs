@@ -1,6 +1,6 @@
 using System;
 using FeatureGenerics.ViewModel;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 namespace FeatureSrBridgeZtvOutput
 {

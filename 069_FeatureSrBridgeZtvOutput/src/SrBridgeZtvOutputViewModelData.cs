@@ -84,7 +84,7 @@ namespace FeatureSrBridgeZtvOutput
             base.Copy(model);
 
             // Forced so listeners refresh even if the copied values match the current ones.
-            InvokeViewModelChanged(force: true);
+            InvokeViewModelChanged(forceFireEvent: true);
         }
 
         public override bool EqualsViewModelFromDevice(FeatureViewModel other, bool compareEnable, bool compareConfiguration)

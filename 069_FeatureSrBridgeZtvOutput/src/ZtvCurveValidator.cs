@@ -1,7 +1,7 @@
 using System;
 using System.Text;
 using FeatureGenerics.ViewModel;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 namespace FeatureSrBridgeZtvOutput
 {

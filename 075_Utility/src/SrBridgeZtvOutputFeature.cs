@@ -23,5 +23,9 @@ namespace Utility {
                 v.dq(9067);
         public string OutputVoltage =>
                 v.dq(4517);
+        /// <summary>
+        /// The script id the device's feature description names.
+        /// </summary>
+        public string ScriptId => nameof(ScriptId);
     }
 }
