@@ -9,6 +9,8 @@ using Utility;
 
 internal class PowerSupplyCommands : SrPowerSupplyScript
 {
+    private readonly CommunicationInterfaceProxy _commInterfaceProxy;
+
     public PowerSupplyCommands(ICommunicationManager commManager) : base(commManager)
     {
         _commInterfaceProxy = new CommunicationInterfaceProxy(commManager);
@@ -27,7 +29,7 @@ internal class PowerSupplyCommands : SrPowerSupplyScript
         ReadMemoryBank((ushort)ColumnIndexProvider.cc(5), (byte)ColumnIndexProvider.cc(3), 1, SendMessage, node);
     }
 
-    protected override void HandleReadResult(CommunicationMessage message)
+    protected override void SendMessage(CommunicationMessage message)
     {
         // Only the first byte is used, and only 1 counts as enabled.
         var value = message.Data[0];

@@ -9,7 +9,7 @@ using NetworkLayout;
 using System.Data;
 using DeviceLayerInterface;
 using Utility;
-using static Utility.FeatureSet.SrPowerSupply;
+using static Utility.FeatureSet;
 
 /// <summary>
 /// Converts stored feature data between versions 0 and 1; version 1 adds four boolean items.
@@ -48,15 +48,15 @@ internal class SrPowerSupplyConverter : IFeatureConversion
     private static bool IsDisabledOrWithoutNewItems(FeatureData data)
     {
         bool isDisabled = false;
-        if (data.ItemData.ContainsKey(Enabled))
+        if (data.ItemData.ContainsKey(SrPowerSupply.Enabled))
         {
             // Reads only the first row, so the Enabled table must hold at least one row.
-            isDisabled = ((Convert.ToBoolean(data.ItemData[Enabled].FeatureData.Rows[0][Enabled]) == false));
+            isDisabled = ((Convert.ToBoolean(data.ItemData[SrPowerSupply.Enabled].FeatureData.Rows[0][SrPowerSupply.Enabled]) == false));
         }
-        bool hasNoNewItems = !(data.ItemData.ContainsKey(SrPsuCurrentSelect)
-                || data.ItemData.ContainsKey(SrPsuAutoDisable)
-                || data.ItemData.ContainsKey(SrPsuHeartBeat)
-                || data.ItemData.ContainsKey(SrPsuLastGasp));
+        bool hasNoNewItems = !(data.ItemData.ContainsKey(SrPowerSupply.SrPsuCurrentSelect)
+                || data.ItemData.ContainsKey(SrPowerSupply.SrPsuAutoDisable)
+                || data.ItemData.ContainsKey(SrPowerSupply.SrPsuHeartBeat)
+                || data.ItemData.ContainsKey(SrPowerSupply.SrPsuLastGasp));
         // A feature with no Enabled item counts as enabled, so it can be downgraded only when none
         // of the new items are present.
         return isDisabled | hasNoNewItems;
@@ -103,15 +103,15 @@ internal class SrPowerSupplyConverter : IFeatureConversion
     AddSrPsuCurrentSelect(FeatureData data)
     {
         FeatureItemData itemData;
-        if (!data.ItemData.ContainsKey(SrPsuCurrentSelect))
+        if (!data.ItemData.ContainsKey(SrPowerSupply.SrPsuCurrentSelect))
         {
-            DataTable table = new DataTable(SrPsuCurrentSelect);
-            table.Columns.Add(SrPsuCurrentSelect, typeof(bool));
+            DataTable table = new DataTable(SrPowerSupply.SrPsuCurrentSelect);
+            table.Columns.Add(SrPowerSupply.SrPsuCurrentSelect, typeof(bool));
             // New items default to true, so after an upgrade each new option is on.
             table.Rows.Add(true);
             itemData = new FeatureItemData
             {
-                ItemName = SrPsuCurrentSelect,
+                ItemName = SrPowerSupply.SrPsuCurrentSelect,
                 FeatureData = table
             };
             data.ItemData.Add(itemData.ItemName, itemData);
@@ -122,14 +122,14 @@ internal class SrPowerSupplyConverter : IFeatureConversion
     AddSrPsuHeartBeat(FeatureData data)
     {
         FeatureItemData itemData;
-        if (!data.ItemData.ContainsKey(SrPsuHeartBeat))
+        if (!data.ItemData.ContainsKey(SrPowerSupply.SrPsuHeartBeat))
         {
-            DataTable table = new DataTable(SrPsuHeartBeat);
-            table.Columns.Add(SrPsuHeartBeat, typeof(bool));
+            DataTable table = new DataTable(SrPowerSupply.SrPsuHeartBeat);
+            table.Columns.Add(SrPowerSupply.SrPsuHeartBeat, typeof(bool));
             table.Rows.Add(true);
             itemData = new FeatureItemData
             {
-                ItemName = SrPsuHeartBeat,
+                ItemName = SrPowerSupply.SrPsuHeartBeat,
                 FeatureData = table
             };
             data.ItemData.Add(itemData.ItemName, itemData);
@@ -140,14 +140,14 @@ internal class SrPowerSupplyConverter : IFeatureConversion
     AddSrPsuAutoDisable(FeatureData data)
     {
         FeatureItemData itemData;
-        if (!data.ItemData.ContainsKey(SrPsuAutoDisable))
+        if (!data.ItemData.ContainsKey(SrPowerSupply.SrPsuAutoDisable))
         {
-            DataTable table = new DataTable(SrPsuAutoDisable);
-            table.Columns.Add(SrPsuAutoDisable, typeof(bool));
+            DataTable table = new DataTable(SrPowerSupply.SrPsuAutoDisable);
+            table.Columns.Add(SrPowerSupply.SrPsuAutoDisable, typeof(bool));
             table.Rows.Add(true);
             itemData = new FeatureItemData
             {
-                ItemName = SrPsuAutoDisable,
+                ItemName = SrPowerSupply.SrPsuAutoDisable,
                 FeatureData = table
             };
             data.ItemData.Add(itemData.ItemName, itemData);
@@ -158,14 +158,14 @@ internal class SrPowerSupplyConverter : IFeatureConversion
     AddSrPsuLastGasp(FeatureData data)
     {
         FeatureItemData itemData;
-        if (!data.ItemData.ContainsKey(SrPsuLastGasp))
+        if (!data.ItemData.ContainsKey(SrPowerSupply.SrPsuLastGasp))
         {
-            DataTable table = new DataTable(SrPsuLastGasp);
-            table.Columns.Add(SrPsuLastGasp, typeof(bool));
+            DataTable table = new DataTable(SrPowerSupply.SrPsuLastGasp);
+            table.Columns.Add(SrPowerSupply.SrPsuLastGasp, typeof(bool));
             table.Rows.Add(true);
             itemData = new FeatureItemData
             {
-                ItemName = SrPsuLastGasp,
+                ItemName = SrPowerSupply.SrPsuLastGasp,
                 FeatureData = table
             };
             data.ItemData.Add(itemData.ItemName, itemData);

@@ -2,7 +2,6 @@ using System;
 using DeviceLayerInterface;
 using DeviceLayerInterface.FeatureProperties;
 using FeatureGenerics;
-using FeatureGenerics.Controller;
 using FeatureGenerics.ViewModel;
 using FeatureSrPowerSupply;
 

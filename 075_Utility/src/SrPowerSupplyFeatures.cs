@@ -17,6 +17,11 @@ namespace Utility
         public string SrPsuAutoDisable { get { return v.dq(4392); } }
         public string SrPsuHeartBeat { get { return v.dq(4413); } }
         public string SrPsuLastGasp { get { return v.dq(4556); } }
+        /// <summary>
+        /// Script ids the device's feature description names: view and update the settings.
+        /// </summary>
+        public string ScriptViewPowerSupplySettings { get { return nameof(ScriptViewPowerSupplySettings); } }
+        public string ScriptUpdatePowerSupplySettings { get { return nameof(ScriptUpdatePowerSupplySettings); } }
 
         /// <summary>
         /// This method maps an int to an int through a chain of conditional tests.

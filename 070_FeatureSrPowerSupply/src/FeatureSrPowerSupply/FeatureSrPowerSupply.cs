@@ -6,8 +6,7 @@ using CommLayer;
 using Utility;
 using DeviceLayerInterface;
 using NetworkLayout;
-using static Utility.FeatureSet.SrPowerSupply;
-using static Utility.FeatureSet.Common;
+using static Utility.FeatureSet;
 
 
 namespace FeatureSrPowerSupply
@@ -32,11 +31,11 @@ namespace FeatureSrPowerSupply
         /// </summary>
         public FeatureScript GetScript(string scriptId, ICommunicationManager commManager)
         {
-            if (scriptId == ScriptViewPowerSupplySettings)
+            if (scriptId == SrPowerSupply.ScriptViewPowerSupplySettings)
             {
                 return new PowerSupplyCommands(commManager);
             }
-            if (scriptId == ScriptUpdatePowerSupplySettings)
+            if (scriptId == SrPowerSupply.ScriptUpdatePowerSupplySettings)
             {
                 return new SrPowerSupplyFeature(commManager);
             }
