@@ -65,9 +65,9 @@ internal class SrPowerSupplyDataHandler : FeatureGenerics.DataHandler.FeatureDat
             ItemName = FeatureSet.SrPowerSupply.Enabled,
             FeatureData = dataTable};
         result.ItemData.Add(enabledItem.ItemName, enabledItem);
-        // Version 1 files carry only the Enabled item, so the four settings are left out for those
+        // Version 0 files carry only the Enabled item, so the four settings are left out for those
         // models.
-        if (this.Model.FeatureVersion <= 1) {
+        if (this.Model.FeatureVersion < 1) {
             return result;
         }
         // Each optional setting is written only when the model reports it as present, so a file
@@ -161,8 +161,8 @@ internal class SrPowerSupplyDataHandler : FeatureGenerics.DataHandler.FeatureDat
         enabledItem = data.ItemData[FeatureSet.SrPowerSupply.Enabled];
         newModel.FeatureEnabled = ((bool)(enabledItem.FeatureData.Rows[0][FeatureSet.SrPowerSupply.Enabled]));
         // The dictionary indexer throws if any of the four items is missing, so converted data for
-        // version 2 and later must contain all four, even though saving may omit some.
-        if (this.Model.FeatureVersion > 1)
+        // version 1 must contain all four, even though saving may omit some.
+        if (this.Model.FeatureVersion > 0)
         {
             dummyItem = data.ItemData[FeatureSet.SrPowerSupply.SrPsuCurrentSelect];
             newModel.CurrentSelect.Value = ((bool)(dummyItem.FeatureData.Rows[0][FeatureSet.SrPowerSupply.SrPsuCurrentSelect]));
