@@ -13,7 +13,7 @@ internal class ReadableMemoryBank : StartUpFadeTimeScript
         return new List<ushort>() { (ushort)ConstantTable.bg(9) };
     }
 
-    protected override void ReadValueFromNode(NetworkNode node)
+    protected override void GetConfigurationInternal(NetworkNode node)
     {
         base.ReadMemoryBank((ushort)ConstantTable.bg(9), (byte)ConstantTable.bg(5), (byte)ConstantTable.bg(3), HandleMessage, node);
     }
@@ -32,7 +32,7 @@ internal class ReadableMemoryBank : StartUpFadeTimeScript
         base.WriteCommandEntry((ushort)ConstantTable.bg(11), (byte)ConstantTable.bg(12), data, node, ConstantTable.bg(6) != 0);
     }
 
-    protected override void ProcessReadResponse(CommunicationMessage message)
+    protected override void HandleMessage(CommunicationMessage message)
     {
         int value;
         var data = message.Data;

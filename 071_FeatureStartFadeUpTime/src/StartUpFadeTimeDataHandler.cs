@@ -5,6 +5,7 @@ using FeatureStartFadeUpTime;
 using System;
 using System.Data;
 using Utility;
+using String = System.String;
 
 /// <summary>
 /// Data handler for Adjustable startup time to handle communication with device and saving data into database.

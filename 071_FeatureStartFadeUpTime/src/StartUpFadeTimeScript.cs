@@ -5,6 +5,7 @@ using NetworkLayout;
 using System;
 using System.Data;
 using Utility;
+using String = System.String;
 using FeatureGenerics;
 using Utility.Types;
 

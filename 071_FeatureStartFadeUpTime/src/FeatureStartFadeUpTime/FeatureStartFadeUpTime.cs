@@ -7,6 +7,7 @@ using FeatureGenerics.Scripts;
 using FeatureGenerics.ViewModel;
 using System;
 using Utility;
+using String = System.String;
 
 namespace FeatureStartFadeUpTime
 {
