@@ -230,10 +230,7 @@ internal class StepDimmingDataHandler : FeatureDataHandlerBase, IFileDataHandler
 			context.Handler = this;
 			// The context object captures the script and handler so the deferred action reads the
 			// node current when it runs.
-			this.ExecuteReadWriteFunction(new Action(context.LoadEnabled), new string[]
-			{
-				FeatureSet.StepDimming.Enabled
-			});
+			this.ExecuteReadWriteFunction(new Action(context.LoadEnabled), FeatureSet.StepDimming.Enabled);
 		}
 	}
 
@@ -245,10 +242,7 @@ internal class StepDimmingDataHandler : FeatureDataHandlerBase, IFileDataHandler
 			StepDimmingDataHandler.WriteEnabledContext context = new StepDimmingDataHandler.WriteEnabledContext();
 			context.script = (StepDimmingFeature)base.Script;
 			context.Handler = this;
-			this.ExecuteReadWriteFunction(new Action(context.SaveEnabled), new string[]
-			{
-				FeatureSet.StepDimming.Enabled
-			});
+			this.ExecuteReadWriteFunction(new Action(context.SaveEnabled), FeatureSet.StepDimming.Enabled);
 		}
 	}
 
@@ -257,10 +251,7 @@ internal class StepDimmingDataHandler : FeatureDataHandlerBase, IFileDataHandler
 		StepDimmingDataHandler.ReadConfigurationContext context = new StepDimmingDataHandler.ReadConfigurationContext();
 		context.script = (StepDimmingFeature)base.Script;
 		context.Handler = this;
-		this.ExecuteReadWriteFunction(new Action(context.LoadValues), new string[]
-		{
-			FeatureSet.StepDimming.Values
-		});
+		this.ExecuteReadWriteFunction(new Action(context.LoadValues), FeatureSet.StepDimming.Values);
 	}
 
 	/// <summary>
@@ -292,10 +283,7 @@ internal class StepDimmingDataHandler : FeatureDataHandlerBase, IFileDataHandler
 				this.Model.TriLevelLine2ActiveDimLevel.Value
 			}
 		};
-		this.ExecuteReadWriteFunction(new Action(context.SaveValues), new string[]
-		{
-			FeatureSet.StepDimming.Values
-		});
+		this.ExecuteReadWriteFunction(new Action(context.SaveValues), FeatureSet.StepDimming.Values);
 	}
 
 	/// <summary>

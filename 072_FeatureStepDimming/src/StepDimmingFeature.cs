@@ -28,7 +28,7 @@ internal class StepDimmingFeature : StepDimmingFeatureScript
         ReadMemoryBank(MemoryBanksAndOffsets.TuningDataBank, MemoryBanksAndOffsets.CfgTuningDataAddress, 1, new Action<CommunicationMessage>(OnReadStepDimmingEnabled), node);
     }
 
-    protected override void DoConfigureFeature(bool enabled, NetworkNode node)
+    protected override void SetEnabled(bool enabled, NetworkNode node)
     {
         byte value = (enabled == true ? (byte)1 : (byte)0);
 

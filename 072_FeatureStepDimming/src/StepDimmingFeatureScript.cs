@@ -5,7 +5,7 @@ using CommLayerInterface;
 using DeviceLayerInterface;
 using FeatureGenerics.Scripts;
 using NetworkLayout;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 using Utility.Types;
 
 // ReSharper disable once CheckNamespace

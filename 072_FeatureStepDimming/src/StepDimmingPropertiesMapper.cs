@@ -3,7 +3,7 @@ using DeviceLayerInterface.FeatureProperties;
 using FeatureGenerics.ViewModel;
 using FeatureStepDimming;
 using System;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 /// <summary>
 /// Applies the step-dimming limits a device reports to a view model. Only properties that carry a

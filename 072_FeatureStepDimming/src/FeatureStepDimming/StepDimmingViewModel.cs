@@ -1,5 +1,5 @@
 using FeatureGenerics.ViewModel;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 namespace FeatureStepDimming
 {
