@@ -43,10 +43,10 @@ internal abstract class StepDimmingFeatureScript : FeatureScript
 
     internal void ResetEnabled(NetworkNode node)
     {
-        // The read is queued before the cached table is cleared, so the cleared table stands for a
+        // The cached table is cleared before the read is queued, so the cleared table stands for a
         // value that is pending from the device rather than a known one.
-        QueueAction(() => ResetEnabledState(node), StepDimming.Enabled, ReadWriteStatus.ReadRequested, node);
         FeatureData[StepDimming.Enabled].Clear();
+        QueueAction(() => ResetEnabledState(node), StepDimming.Enabled, ReadWriteStatus.ReadRequested, node);
     }
 
     internal void SetEnabledState(bool enabled, NetworkNode node)
