@@ -5,7 +5,7 @@ using CommLayerInterface;
 using FeatureGenerics;
 using FeatureGenerics.Scripts;
 using NetworkLayout;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 /// <summary>
 /// Base for the touch-and-dim scripts; keeps one result table per value in FeatureData, keyed by

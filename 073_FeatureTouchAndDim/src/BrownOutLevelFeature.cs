@@ -3,7 +3,7 @@ using CommLayer;
 using CommLayerInterface;
 using NetworkLayout;
 using Utility.Types;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 internal class BrownOutLevelFeature : BrownOutFeatureBase
 {

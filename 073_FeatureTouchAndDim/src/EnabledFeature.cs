@@ -3,7 +3,7 @@ using System.Data;
 using CommLayer;
 using CommLayerInterface;
 using NetworkLayout;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 using Utility.Types;
 
 /// <summary>

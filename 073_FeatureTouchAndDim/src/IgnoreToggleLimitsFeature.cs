@@ -3,7 +3,7 @@ using System.Data;
 using CommLayer;
 using CommLayerInterface;
 using NetworkLayout;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 /// <summary>
 /// Adds the ignore-toggle-limits flag at address 5 of the same feature bank, with its own bool

@@ -1,7 +1,7 @@
 using FeatureGenerics;
 using FeatureGenerics.DataHandler;
 using FeatureGenerics.Interfaces;
-using FeatureGenerics.Model;
+using String = System.String;
 using FeatureGenerics.ViewModel;
 using FeatureTouchAndDim;
 using Utility;
