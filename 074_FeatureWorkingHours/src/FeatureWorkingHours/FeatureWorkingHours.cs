@@ -70,7 +70,7 @@ namespace FeatureWorkingHours
 /// Every script keeps its values in one int table keyed by FeatureSet.WorkingHours.Value, and the
 /// data handler reads that table back by the same key.
 /// </summary>
-abstract class WorkingHoursScriptBase : FeatureGenerics.Scripts.FeatureScript
+abstract partial class WorkingHoursScriptBase : FeatureGenerics.Scripts.FeatureScript
 {
     public abstract void WriteWorkingHours(int workingHours, NetworkLayout.NetworkNode node);
 

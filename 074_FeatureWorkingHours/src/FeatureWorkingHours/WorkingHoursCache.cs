@@ -17,7 +17,7 @@ namespace FeatureWorkingHours
     {
         public WorkingHoursCache(ICommunicationManager commManager) : base(commManager) {}
 
-        public override void ApplyWorkingHours(int workingHours, NetworkNode node)
+        public override void WriteWorkingHours(int workingHours, NetworkNode node)
         {
             // Accepts only 0 to 100 hours; anything outside throws before any device access is
             // queued.
@@ -47,7 +47,7 @@ namespace FeatureWorkingHours
             LockMemoryBank(BANK1, node);
         }
 
-        protected override void RequestValueFromDevice(NetworkNode node)
+        protected override void HandleWorkingHoursReceived(NetworkNode node)
         {
             ReadMemoryBank(BANK1, (byte)WorkingHoursAddress, WorkingHoursLength, ProcessDeviceMessage, node);
         }

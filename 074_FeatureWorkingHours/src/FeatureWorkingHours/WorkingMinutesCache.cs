@@ -17,7 +17,7 @@ namespace FeatureWorkingHours
     {
         public WorkingMinutesCache(ICommunicationManager commManager) : base(commManager) { }
 
-        public override void ApplyWorkingHours(int workingHours, NetworkNode node)
+        public override void WriteWorkingHours(int workingHours, NetworkNode node)
         {
             // Hours become minutes here, so the 65535 limit means at most 1092 hours (1092 * 60 =
             // 65520).
@@ -51,7 +51,7 @@ namespace FeatureWorkingHours
             return new List<ushort>{BANK2};
         }
 
-        protected override void RequestValueFromDevice(NetworkNode node)
+        protected override void HandleWorkingHoursReceived(NetworkNode node)
         {
             ReadMemoryBank(BANK2, WorkingHour145, WorkingHour145Length, ProcessDeviceMessage, node);
         }
