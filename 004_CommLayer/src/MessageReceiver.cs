@@ -7,8 +7,9 @@ using Utility;
 namespace CommLayer
 {
     /// <summary>
-    /// Buffers messages from the transport and raises MessageReceived for each one on its own
-    /// thread, so a slow subscriber does not stall the pickup loop.
+    /// Buffers messages from the transport and raises MessageReceived for each one on the pickup
+    /// loop's thread, one after the other in the order they came, as the scripts that take a
+    /// reply's data from an earlier reply expect.
     /// </summary>
     public class MessageReceiver
     {
@@ -57,10 +58,7 @@ namespace CommLayer
                 }
 
                 if (message != null)
-                    Utility.Threading.ThreadedExecution(() =>
-                    {
-                        Common_MessageReceived(message);
-                    }, "Common Message Received");
+                    Common_MessageReceived(message);
                 else
                     _waitPulse.Wait();
                 Thread.Sleep(0);
