@@ -17,10 +17,11 @@ namespace CommLayerInterface
         private const ushort MAX_SUBMB_AVAILABLE_RANGE = 51199;
 
         /// <summary>
-        /// Stays null until the first conversion. Lazy creation is unsynchronized, so two first
-        /// callers on different threads could both build or append to it.
+        /// Stays null until the first conversion, which builds it under TableLock, so a caller on
+        /// another thread waits until it is complete.
         /// </summary>
         private static List<KeyValuePair<ushort, ushort>> _subMemorybankMemorybankLookupTable;
+        private static readonly object TableLock = new object();
 
         /// <summary>
         /// subMbToMb true looks the number up as a key and returns its value; false looks it up as
@@ -38,9 +39,12 @@ namespace CommLayerInterface
             }
 
             // Built once; a later call reuses the same list.
-            if (_subMemorybankMemorybankLookupTable == null)
+            lock (TableLock)
             {
-                GenerateSubMbTables();
+                if (_subMemorybankMemorybankLookupTable == null)
+                {
+                    GenerateSubMbTables();
+                }
             }
 
             // Keys repeat across the sub-tables (key 2 maps to 48640 first and to 5 later), so
