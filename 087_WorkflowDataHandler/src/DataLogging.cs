@@ -1,5 +1,4 @@
 using CommLayerInterface;
-using DevLayer.Activity;
 using System;
 using System.ComponentModel;
 using System.Xml;

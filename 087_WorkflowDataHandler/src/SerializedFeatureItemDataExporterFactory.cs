@@ -1,3 +1,4 @@
+using FeatureGenerics.ViewModel;
 using System.Linq;
 
 namespace WorkflowDataHandler

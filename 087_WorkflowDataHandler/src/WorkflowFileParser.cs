@@ -1,5 +1,6 @@
 using CommLayerInterface;
 using Languages;
+using Resources = Languages.Resources;
 using System;
 using System.Collections.Generic;
 using System.IO;

@@ -435,6 +435,42 @@ namespace Languages.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The value {0} in the workflow file is not valid..
+        /// </summary>
+        public static string WorkflowFileParser_InvalidArguments {
+            get {
+                return ResourceManager.GetString("WorkflowFileParser_InvalidArguments", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The line {0} in the workflow file is not valid..
+        /// </summary>
+        public static string WorkflowFileParser_InvalidLineInFile {
+            get {
+                return ResourceManager.GetString("WorkflowFileParser_InvalidLineInFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The line {0} in the workflow file has no key or no value..
+        /// </summary>
+        public static string WorkflowFileParser_InvalidParameterInFile {
+            get {
+                return ResourceManager.GetString("WorkflowFileParser_InvalidParameterInFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The workflow file holds unknown fields: {0}.
+        /// </summary>
+        public static string WorkflowFileParser_TooManyFieldsInFile {
+            get {
+                return ResourceManager.GetString("WorkflowFileParser_TooManyFieldsInFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to The workflow file {0} was not found..
         /// </summary>
         public static string WorkflowFileParser_WorkflowFileNotFound {
