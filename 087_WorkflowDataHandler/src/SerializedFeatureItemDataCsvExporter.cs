@@ -48,9 +48,8 @@ namespace WorkflowDataHandler
 
         /// <summary>
         /// Walks items depth-first; leaves add one column. Nested items are flattened under the
-        /// top-level name only, e.g. group "A" with leaf "x" adds the header cells "A,x,". That
-        /// takes two cells in the name row but one in the unit and value rows, so those rows can
-        /// shift. Values are not quoted or escaped, so commas inside them split cells.
+        /// top-level name only, e.g. group "A" with leaf "x" adds the header cells "A,x,", and the
+        /// unit and value rows get an empty cell under "A". Values are not quoted or escaped, so commas inside them split cells.
         /// </summary>
         private void AddSerializedFeatureItemData(string prefix, List<SerializedFeatureItemData> serializedFeatureItemDatas)
         {
@@ -67,6 +66,8 @@ namespace WorkflowDataHandler
                     else
                     {
                         _nameHeader = _nameHeader + prefix + SEPARATOR + serializedFeatureItemData.ItemName + SEPARATOR;
+                        _unitHeader = _unitHeader + SEPARATOR;
+                        _data = _data + SEPARATOR;
                     }
                     _unitHeader = _unitHeader + unit + SEPARATOR;
                     _data = _data + serializedFeatureItemData.ItemValue + SEPARATOR;

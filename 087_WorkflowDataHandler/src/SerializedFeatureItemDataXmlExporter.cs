@@ -84,9 +84,9 @@ namespace WorkflowDataHandler
         }
 
         /// <summary>
-        /// Recurses into values that have children. Note that nodeToExtend is already named after
-        /// data.ItemName, so each value appears twice, e.g.
-        /// &lt;Speed&gt;&lt;Speed&gt;5&lt;/Speed&gt;&lt;/Speed&gt;.
+        /// Recurses into values that have children. The element returned is first appended to
+        /// nodeToExtend, and the caller's AppendChild moves it out again, so each value appears
+        /// once, e.g. &lt;Speed&gt;5&lt;/Speed&gt;.
         /// </summary>
         private XmlNode SetMembersWithData(XmlDocument document, XmlNode nodeToExtend, SerializedFeatureItemData data)
         {

@@ -16,8 +16,8 @@ namespace WorkflowDataHandler
         private readonly Dictionary<string, string> _settings = new Dictionary<string, string>();
 
         /// <summary>
-        /// Keys are compared after the whole line is lowercased, so these constants must stay
-        /// lowercase to ever match.
+        /// Keys are lowercased before they are compared, so these constants must stay lowercase
+        /// to ever match.
         /// </summary>
         private const string VERIFY = "daliverify";
         private const string IDENTIFY_ALWAYS = "daliidentifyalways";
@@ -42,6 +42,7 @@ namespace WorkflowDataHandler
         {
             if(!string.IsNullOrEmpty(fileLocation))
             {
+                _settings.Clear();
                 ParseFile(fileLocation);
                 ValidateMandatoryFields(commType);
                 ParseLinesFile();
@@ -116,16 +117,16 @@ namespace WorkflowDataHandler
         }
 
         /// <summary>
-        /// Matching is exact, so only the lowercase "true" and "false" are accepted; " True " still
-        /// works because the line was lowercased and the value trimmed before it got here.
+        /// Case is ignored, and " True " still works because the value was trimmed before it got
+        /// here.
         /// </summary>
         private bool ParseStringToBoolean(string boolean)
         {
-            if(boolean == TRUE)
+            if(boolean.ToLower() == TRUE)
             {
                 return true;
             }
-            else if(boolean == FALSE)
+            else if(boolean.ToLower() == FALSE)
             {
                 return false;
             }
@@ -173,9 +174,6 @@ namespace WorkflowDataHandler
 
         private void ParseLine(string line)
         {
-            // Lowercasing the whole line also lowercases values, including the output location
-            // path.
-            line = line.ToLower();
             // Leading '=' characters are stripped, so "=key=value" parses as "key=value" and a
             // line of only '=' is treated as blank.
             line = line.TrimStart(LINE_DIVIDER);
@@ -200,7 +198,9 @@ namespace WorkflowDataHandler
             {
                 case 2:
                 {
-                    key = parts[0].Trim();
+                    // Only the key is lowercased; values keep their case, so the output location
+                    // path stays as written.
+                    key = parts[0].Trim().ToLower();
                     parameter = parts[1].Trim();
 
                     if(string.IsNullOrEmpty(key))
