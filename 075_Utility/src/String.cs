@@ -87,6 +87,11 @@ namespace Utility
             {
                 return false;
             }
+            catch (PlatformNotSupportedException)
+            {
+                // No Windows access rules on this platform: the file system decides when the file is written.
+                return true;
+            }
             catch (NotSupportedException)
             {
                 return false;

@@ -47,9 +47,7 @@ namespace Tests.WorkflowDataHandler
         [Fact]
         public void XmlWritesOneElementPerItem()
         {
-            // The file exists already: the writable-path check reads Windows access rules for a new file.
             var path = Path.Combine(_folder, "export.xml");
-            File.WriteAllText(path, string.Empty);
 
             SerializedFeatureItemDataExporterFactory.CreateExpoter(FileFormat.XML).Export(Features(), path);
 
