@@ -7,7 +7,6 @@ namespace FeatureCctMultiChannel
 {
     using global::FeatureGenerics;
     using global::FeatureGenerics.DataHandler;
-    using global::FeatureGenerics.FeatureGenericExtensions;
     using global::FeatureGenerics.ViewModel;
 
     /// <summary>
@@ -54,6 +53,20 @@ namespace FeatureCctMultiChannel
         #endregion
 
         #region Constructor
+
+        /// <summary>
+        /// Initializes a new instance of the <see cref="CctCurves"/> class with its three sub
+        /// parameters, whose bounds and values the creator sets.
+        /// </summary>
+        public CctCurves()
+            : base(CctMultiChannelParameters.CctCurves, Strings.CctCurvesLabel)
+        {
+            _parameters.Add(CctMultiChannelParameters.CctCurveValue, _cctCurveValue);
+            _parameters.Add(CctMultiChannelParameters.WarmPercentage, _warmPercentage);
+            _parameters.Add(CctMultiChannelParameters.ColdPercentage, _coldPercentage);
+
+            this.AddParameterChangedHandler();
+        }
 
         /// <summary>
         /// Initializes a new instance of the <see cref="CctCurves"/> class.
