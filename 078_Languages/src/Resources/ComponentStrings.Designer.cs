@@ -557,6 +557,15 @@ namespace Languages.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to Traceability.
+        /// </summary>
+        public static string Traceability_Activity_TraceabilityActivity_Name {
+            get {
+                return ResourceManager.GetString("Traceability_Activity_TraceabilityActivity_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to The printer is no longer connected..
         /// </summary>
         public static string ValidateDirectPrinterActivity_PrinterIsNoLongerConnected {

@@ -16,13 +16,13 @@ namespace Traceability
     public class TraceabilityController : ITraceabilityController
     {
         private readonly ICommunicationManager _commManager;
-        private readonly PrivilegesAdapter _privilegesAdapter;
+        private readonly LicenseManager _privilegesAdapter;
         private ProgrammerBase _traceabilityStrategy;
 
         public TraceabilityController(ICommunicationManager commManager)
         {
             _commManager = commManager;
-            _privilegesAdapter = new LicenseActivator();
+            _privilegesAdapter = new LicenseManager();
         }
 
         /// <summary>
@@ -166,6 +166,9 @@ namespace Traceability
                 case CommType.XcpOnLin: return TraceabilityInterfaceType.XCPOnLIN;
                 case CommType.XcpOnCAN: return TraceabilityInterfaceType.XCP;
                 case CommType.XcpOnUsb: return TraceabilityInterfaceType.USB;
+                case CommType.Local:
+                case CommType.DaliUsb:
+                case CommType.Nfc: return TraceabilityInterfaceType.Other;
                 // Bsl has no traceability interface type and is rejected like any unknown value.
                 case CommType.Bsl: throw new ArgumentException();
                 default: throw new ArgumentException();
