@@ -1,8 +1,5 @@
-using System.Collections.Generic;
 using System.Linq;
 using ActivitiesInterface;
-using DevLayer;
-using FeaturesHandler;
 using Tests.DevLayer;
 using Traceability;
 using Traceability.Activity;
@@ -29,18 +26,12 @@ namespace Tests.Traceability
         {
             var node = AddNode(4, "Unknown driver");
             var device = LoadDevices().Single(d => d.Node == node);
-            var controller = new TraceabilityController(Manager);
-            var events = new List<object>();
-            controller.SessionStarted += (s, e) => events.Add(e);
-            controller.LogRead += (s, e) => events.Add(e);
 
-            controller.StartSession(device, TraceabilityProgrammerType.ProgramOTP, verify);
-            controller.ReadTraceabilityLog(device);
+            var (session, log) = TraceabilityControllerTests.StartAndRead(new TraceabilityController(Manager), device, verify);
 
-            var session = (TraceabilitySessionEventArgs)events[0];
             Assert.Equal(mode, session.SessionMode);
             Assert.True(session.Success);
-            Assert.False(((TraceabilityEventArgs)events[1]).Success);
+            Assert.False(log.Success);
         }
 
         [Fact]

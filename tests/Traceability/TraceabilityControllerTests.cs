@@ -1,10 +1,10 @@
 using System;
 using System.CodeDom.Compiler;
-using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using CommLayer;
 using DaliCommunicationModule;
+using DeviceLayerInterface;
 using FeaturesHandler;
 using Microsoft.CSharp;
 using NfcCommunication;
@@ -50,7 +50,7 @@ static class Program
         public void ASessionIsStartedVerifiedAndItsLogRead(string commType)
         {
             var assemblies = new[] { typeof(AssemblyInfo), typeof(CommunicationManager), typeof(CommLayerInterface.CommType), typeof(TraceabilityController),
-                typeof(TraceabilityEventArgs), typeof(DeviceLayerInterface.IDevice), typeof(DaliCommunicationFactory), typeof(NfcCommunicationFactory),
+                typeof(TraceabilityEventArgs), typeof(IDevice), typeof(DaliCommunicationFactory), typeof(NfcCommunicationFactory),
                 typeof(NetworkLayout.NetworkNode) }.Select(t => t.Assembly.Location).ToArray();
             string exe = Path.Combine(Path.GetTempPath(), "TraceabilityTest" + Guid.NewGuid().ToString("N") + ".exe");
             var compiled = new CSharpCodeProvider().CompileAssemblyFromSource(
@@ -78,18 +78,29 @@ static class Program
         public void TheNullControllerSucceedsAtOnce(bool verify, TraceabilitySessionMode mode)
         {
             var controller = new NullTraceabilityController();
-            var events = new List<object>();
-            controller.SessionStarted += (s, e) => events.Add(e);
-            controller.LogRead += (s, e) => events.Add(e);
 
-            controller.StartSession(null, TraceabilityProgrammerType.ProgramOTP, verify);
-            controller.ReadTraceabilityLog(null);
+            var (session, log) = StartAndRead(controller, null, verify);
 
-            var session = (TraceabilitySessionEventArgs)events[0];
             Assert.Equal(mode, session.SessionMode);
             Assert.True(session.Success);
-            Assert.True(((TraceabilityEventArgs)events[1]).Success);
+            Assert.True(log.Success);
             Assert.Empty(controller.TraceabilityData.TraceabilityRecords);
+        }
+
+        /// <summary>
+        /// Starts a session and reads the log, and gives the events each raised.
+        /// </summary>
+        internal static (TraceabilitySessionEventArgs, TraceabilityEventArgs) StartAndRead(ITraceabilityController controller, IDevice device, bool verify)
+        {
+            TraceabilitySessionEventArgs session = null;
+            TraceabilityEventArgs log = null;
+            controller.SessionStarted += (s, e) => session = e;
+            controller.LogRead += (s, e) => log = e;
+
+            controller.StartSession(device, TraceabilityProgrammerType.ProgramOTP, verify);
+            controller.ReadTraceabilityLog(device);
+
+            return (session, log);
         }
     }
 }
