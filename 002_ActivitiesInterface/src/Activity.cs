@@ -107,6 +107,11 @@ namespace ActivitiesInterface
             done(this, stateEventArgs);
         }
 
+        protected void InvokeLoggableEvent(string message)
+        {
+            InvokeLoggableEvent(message, LoggableEventArgs.Levels.Info);
+        }
+
         protected void InvokeLoggableEvent(string message, LoggableEventArgs.Levels level)
         {
             InvokeLoggableEvent(message, level, LoggableEventArgs.Type.Log);

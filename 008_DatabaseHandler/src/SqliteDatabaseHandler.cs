@@ -893,6 +893,8 @@ namespace DatabaseHandler
             dt.Columns.Add(new DataColumn("DEVICE_ID", typeof(int)));
             dt.Columns.Add(new DataColumn("ACCESSLEVEL_ID", typeof(int)));
             dt.Columns.Add(new DataColumn("COMMANDNAME", typeof(string)));
+            // The catalogue holds no id extension for a feature, so this column stays empty.
+            dt.Columns.Add(new DataColumn("FEATURE_ID_EXTENSION", typeof(int)));
 
             while (reader.Read())
             {

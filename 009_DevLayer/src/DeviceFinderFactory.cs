@@ -32,7 +32,7 @@ internal static class DeviceFinderFactory
             return new CodeLookup(activityContent.CommunicationManager, networkNode);
         }
 
-        throw new NotSupportedException(DevLayer.Resources.Properties.DevLayerStrings.AlarmModuleIsNotSupported);
+        throw new NotSupportedException(DevLayer.Properties.Resources.AlarmModuleIsNotSupported);
     }
 
     private static DeviceFinder CreateIdentification(IIdentifyDeviceActivityContent activityContent, NetworkNode networkNode,

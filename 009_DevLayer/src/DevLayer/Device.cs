@@ -135,7 +135,7 @@ namespace DevLayer
         /// </returns>
         public bool AbortInitializationSupported
         {
-            get { return _commInit.AbortInitializationSupported; }
+            get { return _commInit.CanAbortInitialization; }
         }
 
         private EepromStoreStrategy _storeToEepromStrategy;
@@ -156,7 +156,7 @@ namespace DevLayer
             }
             catch (FileNotFoundException e)
             {
-                throw new DatabaseException(Languages.Resources.DatabasePathNotSetInConfigurationFile, e.InnerException);
+                throw new DatabaseException(Languages.Resources.ComponentStrings.DatabasePathNotSetInConfigurationFile, e.InnerException);
             }
 
             _diagnosticsLegacyReader = new DiagnosticsLegacyReader(_memoryBankLoader);
@@ -251,7 +251,7 @@ namespace DevLayer
         public string GetFeatureScriptId(string featureId, int? featureIdExtension)
         {
             if (!HasFeature(featureId, featureIdExtension))
-                throw new IOException(string.Format(Languages.Resources.DeviceHasNoFeature, featureId));
+                throw new IOException(string.Format(Languages.Resources.ComponentStrings.DeviceHasNoFeature, featureId));
 
             // Only the feature id is matched here, not the extension; when several rows share an
             // id, the first script in list order is returned even if HasFeature matched a
@@ -332,11 +332,11 @@ namespace DevLayer
                 // ends up with the device-level value.
                 if (featureParameters != null)
                 {
-                    DeviceFeatureLoader.SetDeviceProperties(featureParameters, _deviceProperties);
+                    DeviceFeatureLoader.PopulateDeviceFeatures(featureParameters, _deviceProperties);
                 }
                 if (parameters != null)
                 {
-                    DeviceFeatureLoader.SetDeviceProperties(parameters, _deviceProperties);
+                    DeviceFeatureLoader.PopulateDeviceProperties(parameters, _deviceProperties);
                 }
 
                 _deviceNode.IsInitialized = true;
@@ -385,12 +385,12 @@ namespace DevLayer
 
         public bool InitializationRequiresUserAction(out string header, out string text)
         {
-            return _commInit.InitializationRequiresUserAction(out header, out text);
+            return _commInit.RequiresUserAction(out header, out text);
         }
 
         public bool InitializationRequired()
         {
-            return _commInit.InitializationRequired();
+            return _commInit.RequiresInitialization();
         }
 
         public void InitializeCommunication(ReadWriteStatus status, List<ushort> featuresToWrite = null,
@@ -398,30 +398,30 @@ namespace DevLayer
         {
             // Subscribing on every call is balanced by the handler removing itself when
             // initialization finishes; two overlapping calls would raise the event twice.
-            _commInit.InitializationDone += OnInitializationDone;
-            _commInit.InitializeCommunication(_deviceProperties.AccessLevelRequired, status, featuresToWrite, writableMemoryBanks);
+            _commInit.DeviceInitializeDone += OnInitializationDone;
+            _commInit.InitializeDevice(_deviceProperties.AccessLevelRequired, status, featuresToWrite, writableMemoryBanks);
         }
 
         public void FinalizeCommunication()
         {
-            _commInit.FinalizationDone += OnFinalizationDone;
-            _commInit.FinalizeCommunication(_deviceProperties.AccessLevelRequired);
+            _commInit.DeviceFinalizeDone += OnFinalizationDone;
+            _commInit.ApplyAccessLevel(_deviceProperties.AccessLevelRequired);
         }
 
         public void FinalizeMemorybankWrite()
         {
             // With no store setting on the device, the enum default is passed to the factory.
             _storeToEepromStrategy =
-                StoreStrategyFactory.GetStoreToNvramStrategy(_deviceNode,
+                StoreStrategyFactory.CreateOperation(_deviceNode,
                     DeviceProperties.StoreSubmbToNvram.HasValue
                         ? DeviceProperties.StoreSubmbToNvram.Value
                         : default(StoreSubmbToNvram));
 
             // The handler detaches itself when it runs, so a later call does not stack handlers on
             // an old strategy.
-            _storeToEepromStrategy.FinalizeDone += _storeToEepromStrategy_FinalizeDone;
+            _storeToEepromStrategy.EepromStored += _storeToEepromStrategy_FinalizeDone;
 
-            _storeToEepromStrategy.FinalizeNode(_deviceNode);
+            _storeToEepromStrategy.DoCommand(_deviceNode);
         }
 
         public bool FinalizeMemorybankWriteRequired()
@@ -470,7 +470,7 @@ namespace DevLayer
         /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
         private void _storeToEepromStrategy_FinalizeDone(object sender, EventArgs e)
         {
-            _storeToEepromStrategy.FinalizeDone -= _storeToEepromStrategy_FinalizeDone;
+            _storeToEepromStrategy.EepromStored -= _storeToEepromStrategy_FinalizeDone;
             OnFinalizeMemorybankWriteDone();
         }
 
@@ -669,7 +669,7 @@ namespace DevLayer
             }
             catch (SQLiteException sqLiteException)
             {
-                throw new DatabaseException(Languages.Resources.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
+                throw new DatabaseException(Languages.Resources.ComponentStrings.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
             }
         }
 
@@ -698,7 +698,7 @@ namespace DevLayer
             }
             catch (SQLiteException sqLiteException)
             {
-                throw new DatabaseException(Languages.Resources.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
+                throw new DatabaseException(Languages.Resources.ComponentStrings.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
             }
 
             _deviceProperties.SupportsZentevikTraceability = supportsZentevikTraceability;
@@ -751,7 +751,7 @@ namespace DevLayer
             }
             catch (SQLiteException sqLiteException)
             {
-                throw new DatabaseException(Languages.Resources.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
+                throw new DatabaseException(Languages.Resources.ComponentStrings.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
             }
         }
 
@@ -763,7 +763,7 @@ namespace DevLayer
             }
             catch (SQLiteException sqLiteException)
             {
-                throw new DatabaseException(Languages.Resources.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
+                throw new DatabaseException(Languages.Resources.ComponentStrings.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
             }
         }
 
@@ -775,7 +775,7 @@ namespace DevLayer
             }
             catch (SQLiteException sqLiteException)
             {
-                throw new DatabaseException(Languages.Resources.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
+                throw new DatabaseException(Languages.Resources.ComponentStrings.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
             }
         }
 
@@ -787,7 +787,7 @@ namespace DevLayer
             }
             catch (SQLiteException sqLiteException)
             {
-                throw new DatabaseException(Languages.Resources.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
+                throw new DatabaseException(Languages.Resources.ComponentStrings.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
             }
         }
 
@@ -799,7 +799,7 @@ namespace DevLayer
             }
             catch (SQLiteException sqLiteException)
             {
-                throw new DatabaseException(Languages.Resources.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
+                throw new DatabaseException(Languages.Resources.ComponentStrings.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
             }
         }
 
@@ -807,13 +807,13 @@ namespace DevLayer
         {
             // The handler is removed before the event is raised, so a subscriber that starts a new
             // initialization adds a fresh handler that does not fire for this result.
-            _commInit.InitializationDone -= OnInitializationDone;
+            _commInit.DeviceInitializeDone -= OnInitializationDone;
             OnInitializationDone(eventArgs);
         }
 
         private void OnFinalizationDone(object sender, StatusEventArgs e)
         {
-            _commInit.FinalizationDone -= OnFinalizationDone;
+            _commInit.DeviceFinalizeDone -= OnFinalizationDone;
             OnFinalizationDone(e);
         }
 

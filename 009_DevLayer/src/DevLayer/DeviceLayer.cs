@@ -124,6 +124,32 @@ namespace DevLayer
 
         #endregion events
 
+        #region constructor
+
+        /// <summary>
+        /// Creates the device layer on the communication manager, with empty device lists for every
+        /// communication type, and selects the chosen device again whenever the type changes.
+        /// </summary>
+        private DeviceLayer()
+        {
+            _commManager = CommunicationManager.Instance;
+            _physicalDevices = new Dictionary<CommType, Dictionary<NetworkNode, IDevice>>();
+            _virtualDevices = new Dictionary<CommType, Dictionary<NetworkNode, IDevice>>();
+            _selectedDevice = new Dictionary<CommType, IDevice>();
+            foreach (CommType type in Enum.GetValues(typeof(CommType)))
+            {
+                _physicalDevices[type] = new Dictionary<NetworkNode, IDevice>();
+                _virtualDevices[type] = new Dictionary<NetworkNode, IDevice>();
+                _selectedDevice[type] = null;
+            }
+            _mbLoader = new MemoryBankLoader(_commManager);
+            _shortAddressHandler = new AddressAssigner(_commManager);
+            _fireEvents = true;
+            _commManager.CommunicationTypeChanged += ReselectSelectedDevice;
+        }
+
+        #endregion constructor
+
         #region properties
 
         /// <summary>
@@ -235,6 +261,7 @@ namespace DevLayer
                 return;
 
             SelectedDevice = null;
+            _previousDevice = null;
             LoadDefaultMB();
         }
 
@@ -256,9 +283,7 @@ namespace DevLayer
 
 
             // Compared with the last device chosen through this method, not with SelectedDevice.
-            // After ResetSelectedDevice, reselecting the same node is skipped, because
-            // _previousDevice still holds that device and SelectedDevice stays null. An unknown
-            // node resolves to null, which is also skipped when _previousDevice is null.
+            // An unknown node resolves to null, which is skipped when _previousDevice is null.
             if (tmpDevice == _previousDevice) return; // Nothing to do here
 
             // The setter already calls SetAccessLevelsInAccessControl, so it runs twice per
@@ -409,8 +434,7 @@ namespace DevLayer
         /// </summary>
         private void ReselectSelectedDevice(object sender, EventArgs eventArgs)
         {
-            // Uses the raw dictionary indexer, so it throws KeyNotFoundException if no selection
-            // was ever stored for the current comm type.
+            // Every comm type has a slot from the start, so the raw indexer finds one.
             if (_selectedDevice[_commManager.CurrentCommType] != null)
                 SetSelectedDevice(_selectedDevice[_commManager.CurrentCommType].Node);
         }
@@ -424,8 +448,8 @@ namespace DevLayer
             // The handler is added on every call and removed only when ShortAddressSet fires. Two
             // address changes before the first completes would attach it twice, and one completion
             // then raises DeviceAddressChanged twice.
-            _shortAddressHandler.ShortAddressSet += OnShortAddressSet;
-            _shortAddressHandler.CommissionNode(node, shortAddress);
+            _shortAddressHandler.AddressChanged += OnShortAddressSet;
+            _shortAddressHandler.WriteShortAddress(node, shortAddress);
         }
 
         /// <summary>
@@ -438,7 +462,7 @@ namespace DevLayer
         {
             // Unsubscribe first so this handler runs once per SetShortAddress call, even if the
             // assigner raises ShortAddressSet again later.
-            _shortAddressHandler.ShortAddressSet -= OnShortAddressSet;
+            _shortAddressHandler.AddressChanged -= OnShortAddressSet;
             onDeviceAddressChanged(args);
             OnDeviceSelectedEvent();
         }
@@ -506,8 +530,7 @@ namespace DevLayer
         {
             EventHandler<DeviceEventArgs> handler = DeviceSelectedEvent;
             if (handler == null) return;
-            // Events are not raised between SuspendEvents and ResumeEvents. _fireEvents starts as
-            // false, so nothing is raised until ResumeEvents is called.
+            // Events are not raised between SuspendEvents and ResumeEvents.
             if (_fireEvents)
             {
                 EventHandler<DeviceEventArgs> handler2 = DeviceSelectedEvent;

@@ -18,6 +18,22 @@ namespace DevLayer
         public DeviceParameters DeviceParameters { get; set; }
     }
 
+    public class Feature
+    {
+        [XmlAttribute("Name")]
+        public string Name { get; set; }
+        [XmlElement("Param")]
+        public Param[] Parameters { get; set; }
+    }
+
+    public class Param
+    {
+        [XmlAttribute("Name")]
+        public string Name { get; set; }
+        [XmlAttribute("Value")]
+        public string Value { get; set; }
+    }
+
     public class DeviceParameters
     {
         [XmlElement("Param")]

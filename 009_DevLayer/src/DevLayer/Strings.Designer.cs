@@ -185,5 +185,83 @@ namespace DevLayer {
                 return ResourceManager.GetString(ResourceKeys.hf(20647), resourceCulture);
             }
         }
+        
+        internal static string CommLayer_Activity_FinalizeNfcCommunicationActivity_MultipleMemoryBanksFound {
+            get {
+                return ResourceManager.GetString("CommLayer_Activity_FinalizeNfcCommunicationActivity_MultipleMemoryBanksFound", resourceCulture);
+            }
+        }
+        
+        internal static string DeviceLayer_Activity_CheckIfDevicePresentActivity {
+            get {
+                return ResourceManager.GetString("DeviceLayer_Activity_CheckIfDevicePresentActivity", resourceCulture);
+            }
+        }
+        
+        internal static string EngineeringAccessLevel {
+            get {
+                return ResourceManager.GetString("EngineeringAccessLevel", resourceCulture);
+            }
+        }
+        
+        internal static string FinalizeMemoryBanksNowBecomeReadOnlyMemoryBankIds {
+            get {
+                return ResourceManager.GetString("FinalizeMemoryBanksNowBecomeReadOnlyMemoryBankIds", resourceCulture);
+            }
+        }
+        
+        internal static string LogDeviceIdentifier {
+            get {
+                return ResourceManager.GetString("LogDeviceIdentifier", resourceCulture);
+            }
+        }
+        
+        internal static string LogDeviceVersion {
+            get {
+                return ResourceManager.GetString("LogDeviceVersion", resourceCulture);
+            }
+        }
+        
+        internal static string LogFYIDOSBuildNumber {
+            get {
+                return ResourceManager.GetString("LogFYIDOSBuildNumber", resourceCulture);
+            }
+        }
+        
+        internal static string LogFYIDOSHardwareVersion {
+            get {
+                return ResourceManager.GetString("LogFYIDOSHardwareVersion", resourceCulture);
+            }
+        }
+        
+        internal static string LogFYIDOSRevision {
+            get {
+                return ResourceManager.GetString("LogFYIDOSRevision", resourceCulture);
+            }
+        }
+        
+        internal static string LogNodeName {
+            get {
+                return ResourceManager.GetString("LogNodeName", resourceCulture);
+            }
+        }
+        
+        internal static string ResetShortAddressMessage {
+            get {
+                return ResourceManager.GetString("ResetShortAddressMessage", resourceCulture);
+            }
+        }
+        
+        internal static string WorkflowComponent_Activity_DoneAndWaitForDeviceToStart {
+            get {
+                return ResourceManager.GetString("WorkflowComponent_Activity_DoneAndWaitForDeviceToStart", resourceCulture);
+            }
+        }
+        
+        internal static string WorkflowComponent_Activity_IdenticalDeviceComparison {
+            get {
+                return ResourceManager.GetString("WorkflowComponent_Activity_IdenticalDeviceComparison", resourceCulture);
+            }
+        }
     }
 }

@@ -66,6 +66,24 @@ namespace Languages.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The database path is not set in the configuration file or the database cannot be opened..
+        /// </summary>
+        public static string DatabasePathNotSetInConfigurationFile {
+            get {
+                return ResourceManager.GetString("DatabasePathNotSetInConfigurationFile", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The device has no feature {0}..
+        /// </summary>
+        public static string DeviceHasNoFeature {
+            get {
+                return ResourceManager.GetString("DeviceHasNoFeature", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Unable To Discover Device.
         /// </summary>
         public static string DeviceLayer_Activity_CheckIfDevicePresentActivity_NoDeviceFound {

@@ -41,11 +41,10 @@ namespace DevLayer.Activity
 
             if (ActivityContent.WriteDevice != null && ActivityContent.WriteDevice.FinalizeMemorybankWriteRequired())
             {
-                // The completion handler is attached only after FinalizeMemorybankWrite is called,
-                // so a write that signals completion synchronously would raise the event before
-                // anyone listens.
-                ActivityContent.WriteDevice.FinalizeMemorybankWrite();
+                // The completion handler is attached before FinalizeMemorybankWrite is called, so a
+                // write that signals completion synchronously is still heard.
                 ActivityContent.WriteDevice.FinalizeMemorybankWriteDone += Proxy_CommFinalizationDone;
+                ActivityContent.WriteDevice.FinalizeMemorybankWrite();
                 // Communication finalization continues from the memory bank completion handler
                 // instead of running here.
                 return;

@@ -32,6 +32,11 @@ namespace DevLayer.Activity
         Tuple<string, string> StepAndGuiMessage { set; }
 
         /// <summary>
+        /// Set the exit code of the last failure.
+        /// </summary>
+        ExitCode LastExitCode { set; }
+
+        /// <summary>
         /// Set the current step event handler from the activity to this wrapper
         /// </summary>
         /// <param name="step">The current step property</param>

@@ -18,6 +18,15 @@ namespace DevLayer.Activity
 		///<summary>
 		///In this case no device was there for transform hence, a small text is added that should be replaced.
 		/// </summary>
-		IdentificationErrorNoDevices
+		IdentificationErrorNoDevices,
+
+		/// <summary>Same step as CheckIfDevicesAreTheSame.</summary>
+		IdenticalDeviceComparison = CheckIfDevicesAreTheSame,
+
+		/// <summary>Same step as DevicesNotMatchingError.</summary>
+		DevicesNotTheSame = DevicesNotMatchingError,
+
+		/// <summary>Same step as IdentificationErrorNoDevices.</summary>
+		DevicesNotFound = IdentificationErrorNoDevices
 	}
 }

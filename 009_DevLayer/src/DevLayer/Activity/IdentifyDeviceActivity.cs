@@ -2,6 +2,7 @@ using ActivitiesInterface;
 using CommLayer;
 using CommLayer.InterfaceProxy;
 using DeviceLayerInterface;
+using DevLayer.Properties;
 using NetworkLayout;
 using System;
 using System.Linq;
@@ -59,11 +60,11 @@ namespace DevLayer.Activity {
             // not count old devices again.
             _activityContent.DevLayer.ClearDevices();
 
-            _findDevicesStrategy = DeviceFinderFactory.CreateFindFirstDeviceCommStrategyOnRoot(_activityContent, _rootNode, _activityContent.CommunicationAddress);
-            _findDevicesStrategy.LogMessageNeeded += OnLogMessageNeededReceived;
-            _findDevicesStrategy.FindDevicesStrategyFinished += OnFindDevicesStrategyFinished;
+            _findDevicesStrategy = DeviceFinderFactory.Create(_activityContent, _rootNode, _activityContent.CommunicationAddress);
+            _findDevicesStrategy.LogRaised += OnLogMessageNeededReceived;
+            _findDevicesStrategy.DevicesFound += OnFindDevicesStrategyFinished;
 
-            _findDevicesStrategy.CarryOutStrategy();
+            _findDevicesStrategy.Run();
         }
 
         private void OnLogMessageNeededReceived(object sender, LoggableEventArgs e) {
@@ -73,8 +74,8 @@ namespace DevLayer.Activity {
         private void OnFindDevicesStrategyFinished(object sender, ResultEventArgs e) {
             // Detach the handlers before acting on the result, because a retry runs
             // RunFindDevicesStrategy again with a new finder that subscribes its own handlers.
-            _findDevicesStrategy.LogMessageNeeded -= OnLogMessageNeededReceived;
-            _findDevicesStrategy.FindDevicesStrategyFinished -= OnFindDevicesStrategyFinished;
+            _findDevicesStrategy.LogRaised -= OnLogMessageNeededReceived;
+            _findDevicesStrategy.DevicesFound -= OnFindDevicesStrategyFinished;
 
             if (!e.Result) {
                 InvokeLoggableEvent(Resources.LogMsgCommError, LoggableEventArgs.Levels.Error);

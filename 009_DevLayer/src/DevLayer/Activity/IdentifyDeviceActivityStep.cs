@@ -60,7 +60,28 @@ namespace DevLayer.Activity
 		///<summary>
 		///Step to resolve an issue in the database.
 		/// </summary>
-		DatabaseError
+		DatabaseError,
+
+		/// <summary>Start of the identification (same step as IdentifyDevice).</summary>
+		Start = IdentifyDevice,
+
+		/// <summary>Loading the found devices from the database (same step as DatabaseError).</summary>
+		Prepare = DatabaseError,
+
+		/// <summary>A found node has a temporary address (same step as IdentificationCollisionOnShortAddress).</summary>
+		UsedTemp = IdentificationCollisionOnShortAddress,
+
+		/// <summary>The user chose to reset the addresses (same step as IdentificationResettingAddresses).</summary>
+		WaitForUserSelection = IdentificationResettingAddresses,
+
+		/// <summary>The target device is chosen (same step as IdentificationDone).</summary>
+		CheckTempUsed = IdentificationDone,
+
+		/// <summary>Communication or the number of found devices failed the check.</summary>
+		CheckCommunication,
+
+		/// <summary>A found device is not supported or not writable.</summary>
+		FindTargetDevices
 	}
 
 }

@@ -35,7 +35,7 @@ namespace DevLayer.Activity
                     ActivityContent.LastExitCode = ExitCode.InitializeCommunicationFailure;
                     // The component name is looked up in the English culture whatever the current
                     // UI language is.
-                    InvokeLoggableEvent(Resources.ComponentStrings.ResourceManager.GetString(ActivitiesInterface.LanguageKeys.COMPONENT_TSL, CultureInfo.CreateSpecificCulture(ActivitiesInterface.LanguageKeys.LANG_ENGLISH)), LoggableEventArgs.Levels.Verbose);
+                    InvokeLoggableEvent(Languages.Resources.ComponentStrings.ResourceManager.GetString(ActivitiesInterface.LanguageKeys.COMPONENT_TSL, CultureInfo.CreateSpecificCulture(ActivitiesInterface.LanguageKeys.LANG_ENGLISH)), LoggableEventArgs.Levels.Verbose);
 
 
                     ActivityContent.StepAndGuiMessage =
@@ -43,7 +43,7 @@ namespace DevLayer.Activity
                             Enum.GetName(typeof(InitializeFinalizeCommunicationActivityStep),
                                          InitializeFinalizeCommunicationActivityStep.
                                              InitializeCommunication),
-                            Languages.Languages.PrefixWithErrorNumber(Resources.ComponentStrings.DeviceLayer_Activity_InitializeCommunicationActivity_Failure));
+                            Languages.Languages.PrefixWithErrorNumber(Languages.Resources.ComponentStrings.DeviceLayer_Activity_InitializeCommunicationActivity_Failure));
 
                     FinishAsUnsuccessful();
                     break;

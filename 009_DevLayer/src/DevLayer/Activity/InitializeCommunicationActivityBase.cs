@@ -46,14 +46,13 @@ namespace DevLayer.Activity
                 // over.
                 _cancellationToken = new CancellationToken();
 
-                // The Done handler is attached after InitializeCommunication is started, so a
-                // completion raised synchronously would be missed.
-                _proxy.InitializeCommunication(nwlRoot, CommLayerInterface.ReadWriteStatus.ReWrite);
-
+                // The handlers are attached before InitializeCommunication is started, so a
+                // completion raised synchronously is not missed. Storage changes are watched only
+                // while initialization is pending, so a cancel is checked only during that time.
                 _proxy.CommInitializationDone += CommInitializationDone;
-                // Storage changes are watched only while initialization is pending, so a cancel is
-                // checked only during that time.
                 ActivityContent.StorageChangedEvent += ActivityContent_StorageChangedEvent;
+
+                _proxy.InitializeCommunication(nwlRoot, CommLayerInterface.ReadWriteStatus.ReWrite);
             }
             else
             {

@@ -27,6 +27,15 @@ namespace DevLayer.Activity
         ///<para>This will now increase the finalize timeout parameter and then a connection is made with connect and then disconnected.</para>
         ///<para>Only after this operation it is safe to go ahead and disconnect.</para>
         /// </summary>
-        FinalizingCommunicationError
+        FinalizingCommunicationError,
+
+        /// <summary>Same step as InitializingCommunication.</summary>
+        InitializeCommunication = InitializingCommunication,
+
+        /// <summary>Same step as FinalizingCommunication.</summary>
+        FinalizeCommunication = FinalizingCommunication,
+
+        /// <summary>Same step as FinalizingCommunicationError.</summary>
+        CommunicationFinalization = FinalizingCommunicationError
 	}
 }

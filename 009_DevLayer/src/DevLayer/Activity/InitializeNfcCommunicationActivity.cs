@@ -57,7 +57,7 @@ namespace DevLayer.Activity
             // The NFC failure path uses a different exit code and a numeric resource message
             // instead of a prefixed text.
             ActivityContent.LastExitCode = ExitCode.InitializeNfcFailure;
-            InvokeLoggableEvent(Resources.ComponentStrings.ResourceManager.GetString(ActivitiesInterface.LanguageKeys.COMPONENT_TSL, CultureInfo.CreateSpecificCulture(ActivitiesInterface.LanguageKeys.LANG_ENGLISH)), LoggableEventArgs.Levels.Verbose);
+            InvokeLoggableEvent(Languages.Resources.ComponentStrings.ResourceManager.GetString(ActivitiesInterface.LanguageKeys.COMPONENT_TSL, CultureInfo.CreateSpecificCulture(ActivitiesInterface.LanguageKeys.LANG_ENGLISH)), LoggableEventArgs.Levels.Verbose);
 
             ActivityContent.StepAndGuiMessage = new Tuple<string, string>(
                 Enum.GetName(typeof(InitializeFinalizeCommunicationActivityStep),

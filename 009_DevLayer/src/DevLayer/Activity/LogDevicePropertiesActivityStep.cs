@@ -9,5 +9,8 @@ namespace DevLayer.Activity
 		/// Only step of this activity; each step has an associated step in the step handler.
 		/// </summary>
 		LogDeviceProperties,
+
+		/// <summary>Same step as LogDeviceProperties.</summary>
+		LogProperties = LogDeviceProperties,
 	}
 }

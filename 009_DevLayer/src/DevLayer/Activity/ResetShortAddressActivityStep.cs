@@ -9,5 +9,8 @@ namespace DevLayer.Activity
 		/// Only step of this activity; resetting short addresses happens in this single step.
 		/// </summary>
 		ResetShortAddress,
+
+		/// <summary>Same step as ResetShortAddress.</summary>
+		StartResetShortAddress = ResetShortAddress,
 	}
 }

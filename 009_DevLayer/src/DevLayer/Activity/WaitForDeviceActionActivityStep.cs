@@ -40,6 +40,18 @@ namespace DevLayer.Activity
         ///<summary>
         ///DtR operations have been removed from the software
         /// </summary>
-        WaitForDeviceToRead
+        WaitForDeviceToRead,
+
+        /// <summary>Same step as WaitForDevicePresent.</summary>
+        Start = WaitForDevicePresent,
+
+        /// <summary>Same step as DoneAndWaitForDeviceLeave.</summary>
+        DoneForDevice = DoneAndWaitForDeviceLeave,
+
+        /// <summary>Same step as DoneAndWaitForDeviceToStart.</summary>
+        WaitForActionOnDevice = DoneAndWaitForDeviceToStart,
+
+        /// <summary>Waiting for a device before it is read or started.</summary>
+        WaitForDevice
     }
 }
