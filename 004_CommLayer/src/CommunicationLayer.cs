@@ -8,6 +8,23 @@ namespace CommLayer
 
 	public class CommunicationLayer : ICommunicationLayer
 	{
+		#region Constants
+
+		/// <summary>
+		/// Protocol labels under which the device catalogue lists the devices of each kind.
+		/// </summary>
+		public const string DetectLabelDali = "DALI";
+		public const string DetectLabel1To2Hid = "HID";
+		public const string DetectLabelRf = "RF";
+		public const string DetectLabelPlc = "PLC";
+
+		/// <summary>
+		/// Tag in the display name of the legacy outdoor devices.
+		/// </summary>
+		public const string PhoenixNameTag = "Phoenix";
+
+		#endregion Constants
+
 		#region Variables
 
 		private readonly DataCollector _collector;

@@ -112,6 +112,35 @@ namespace FeatureDiagnostics
         public static string TimeSinceLastDurationTest { get { return ResourceStrings.GetString(28491); } }
 
         public static string TotalNumberOfDischargeCycles { get { return ResourceStrings.GetString(27809); } }
+
+        // Display-name keys that get a suffix from the value's DisplayNameExt
+
+        public const string LastSetTemperatureChange = "LastSetTemperatureChange";
+
+        public const string IntensityHasBeenChangedAfterCommission = "IntensityHasBeenChangedAfterCommission";
+
+        public const string ProductNode = "ProductNode";
+
+        /// <summary>
+        /// Suffixes of LastSetTemperatureChange; ChangedByOneDegree is also the one-degree limit.
+        /// </summary>
+        public enum Temps
+        {
+            ChangedByOneDegree = 1,
+            ChangedByMoreThanOneDegreeIndex1,
+            ChangedByMoreThanOneDegreeIndex2
+        }
+
+        public enum Intensity
+        {
+            Changed
+        }
+
+        public enum Boolean
+        {
+            No,
+            Yes
+        }
     }
 
     /// <summary>

@@ -110,6 +110,33 @@ namespace FeatureDiagnostics
     /// </summary>
     public abstract class DiagnosticsScript : FeatureScript
     {
+        /// <summary>Bytes of one LED value word.</summary>
+        protected const byte LedData_SIZE = 2;
+
+        /// <summary>Bytes of the dim level.</summary>
+        protected const byte UsedDimLevel_SIZE = 1;
+
+        /// <summary>Bytes of the driver temperature in the newer layout.</summary>
+        protected const byte UsedTemperature_SIZE = 1;
+
+        /// <summary>Bytes of one histogram bin.</summary>
+        protected const int HistogramBinDataSize = 4;
+
+        /// <summary>Bins of a histogram with six ranges.</summary>
+        protected const int FactorGainOffsetDataSize = 6;
+
+        /// <summary>Bins of the voltage histogram.</summary>
+        protected const int FactorDataSize = 4;
+
+        protected DiagnosticsScript(ICommunicationManager commManager, CancellationToken cancellationToken = null)
+            : base(commManager, cancellationToken)
+        {
+            SingleDiagnosticsValues = new List<SingleDiagnosticsValue>();
+            TimeDiagnosticsValues = new List<TimeDiagnosticsValue>();
+            BitDiagnosticsValues = new List<BitDiagnosticsValue>();
+            ListDiagnosticsValues = new List<ListDiagnosticsValue>();
+        }
+
         protected abstract void ReadSpecificDiagnostics(NetworkNode node);
 
         const ushort DRIVER_DIAGNOSTICS_MB = 52998;

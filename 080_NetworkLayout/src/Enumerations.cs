@@ -84,7 +84,8 @@ namespace NetworkLayout
         Configured,
         Offline,
         Unknown = None,
-        NOT_PRESENT = Offline
+        NOT_PRESENT = Offline,
+        TemporaryUsed = Collision
     }
 
     public enum ProtocolType

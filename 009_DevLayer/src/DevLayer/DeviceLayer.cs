@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using CommLayer;
-using CommLayer.DataCollector;
+using static CommLayer.DataCollector;
 using CommLayerInterface;
 using DeviceLayerInterface;
 using DevLayer.Properties;

@@ -160,7 +160,7 @@ namespace DevLayer.Activity {
             var readTargetDevice = true;
             // A temporarily addressed node needs the user decision in CheckTempUsed before it can
             // be read.
-            if (firstNodeFound.State == NodeState.TemporaryUsed) {
+            if (firstNodeFound.State == NetworkState.TemporaryUsed) {
                 readTargetDevice = CheckTempUsed();
             }
 
