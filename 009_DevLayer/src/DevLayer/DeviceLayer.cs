@@ -9,6 +9,8 @@ using DevLayer.Properties;
 using NetworkLayout;
 using Utility;
 using DatabaseHandler;
+using DaliCommunicationModule;
+using NfcCommunication;
 
 namespace DevLayer
 {
@@ -127,12 +129,17 @@ namespace DevLayer
         #region constructor
 
         /// <summary>
-        /// Creates the device layer on the communication manager, with empty device lists for every
-        /// communication type, and selects the chosen device again whenever the type changes.
+        /// Creates the device layer on the communication manager, with the DALI and NFC handlers
+        /// registered and empty device lists for every communication type, and selects the chosen
+        /// device again whenever the type changes.
         /// </summary>
         private DeviceLayer()
         {
             _commManager = CommunicationManager.Instance;
+            _commManager.InitProtocol(CommType.DaliUsb, DaliCommunicationFactory.CreateDaliCommHandler());
+            var nfcAdapter = new AddressSource();
+            _commManager.InitProtocol(CommType.Nfc, new NfcCommHandler(MemoryBanksDatabaseHandler.Instance, nfcAdapter,
+                new DiscoverService(), new NfcMemoryBankManager(nfcAdapter), true, new Utility.Types.CancellationToken()));
             _physicalDevices = new Dictionary<CommType, Dictionary<NetworkNode, IDevice>>();
             _virtualDevices = new Dictionary<CommType, Dictionary<NetworkNode, IDevice>>();
             _selectedDevice = new Dictionary<CommType, IDevice>();
