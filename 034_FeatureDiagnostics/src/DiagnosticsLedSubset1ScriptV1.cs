@@ -4,7 +4,7 @@ using CommLayer;
 using CommLayerInterface;
 using NetworkLayout;
 using Utility;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 using Utility.Types;
 
 namespace FeatureDiagnostics
@@ -118,7 +118,7 @@ namespace FeatureDiagnostics
             // status for each node.
             QueueActions(
                 actions,
-                DiagnosticsLed.Values,
+                FeatureSet.DiagnosticsLed.Values,
                 ReadWriteStatus.OneDiagnoticsScriptRead,
                 node);
         }

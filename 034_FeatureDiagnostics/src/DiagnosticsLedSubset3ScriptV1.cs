@@ -2,10 +2,8 @@ using System;
 using System.Collections.Generic;
 using CommLayer;
 using CommLayerInterface;
-using FeatureDiagnostics.Resources;
 using NetworkLayout;
-using Utility.FeatureSet;
-using Utility.Locator;
+using static Utility.FeatureSet;
 using Utility.Types;
 
 namespace FeatureDiagnostics

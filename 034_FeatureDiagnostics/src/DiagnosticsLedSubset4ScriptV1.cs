@@ -1,9 +1,8 @@
 using System.Collections.Generic;
 using CommLayer;
 using CommLayerInterface;
-using FeatureDiagnostics.Resources;
 using NetworkLayout;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 using Utility.Types;
 
 namespace FeatureDiagnostics

@@ -266,7 +266,7 @@ namespace FeatureDiagnostics
             this._deviceLayer.SelectedDevice.DiagnosticsReadDone -= this.OnDiagnosticsReadDone;
             // This uses &= so that one failed diagnostics read stays failed even when finalization
             // later succeeds.
-            this._communicationStatus &= e.CommunicationMessage.Result == true;
+            this._communicationStatus &= e.CommunicationMessage.Result == CommLayerInterface.Result.Success;
             this._deviceLayer.SelectedDevice.CommFinalizationDone += this.OnCommFinalizationDone;
             this._deviceLayer.SelectedDevice.FinalizeCommunication();
         }

@@ -463,5 +463,16 @@ namespace FeatureDiagnostics
         public override void InitializeParameterDictionary()
         {
         }
+
+        public override bool EqualsViewModelFromDevice(FeatureGenerics.ViewModel.FeatureViewModel other, bool compareEnable, bool compareConfiguration)
+        {
+            var otherViewModel = other as DiagnosticsViewModel;
+            if (otherViewModel == null)
+            {
+                return false;
+            }
+
+            return EqualsWithParams(otherViewModel, compareEnable, compareConfiguration);
+        }
     }
 }

@@ -75,7 +75,7 @@ namespace FeatureDiagnostics
         /// <summary>
         /// Intentionally empty. The view model needs no device-based initialization here.
         /// </summary>
-        public void InitializeViewModel(IDeviceProperties properties, FeatureViewModel viewModel, NetworkLayout.NetworkNode readNode = null)
+        public void InitializeViewModel(IDeviceProperties properties, FeatureViewModel viewModel, NetworkNode readNode = null)
         {
         }
 

@@ -6,7 +6,6 @@ using NetworkLayout;
 using FeatureGenerics.Scripts;
 using Utility;
 using Utility.Types;
-using Utility.ScriptCommands.EmOne.MemoryRead;
 
 namespace FeatureDiagnostics
 {

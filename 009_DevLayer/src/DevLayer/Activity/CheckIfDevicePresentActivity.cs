@@ -59,7 +59,7 @@ namespace DevLayer.Activity
         /// </summary>
         private void CommunicationReadDone(CommunicationMessage message)
         {
-            if (message.Result == CommunicationStatus.OK)
+            if (message.Result == Result.OK)
             {
                 CommunicationReadOk();
                 return;
