@@ -7,6 +7,7 @@ namespace Utility
     public enum ApplicationProfile
     {
         WorksDorbelia,
-        WorksVenusPump
+        WorksVenusPump,
+        Engineering
     }
 }

@@ -25,6 +25,11 @@ namespace NetworkLayout
         public bool PropertiesRead { get; set; }
 
         /// <summary>
+        /// A node that is not identified has no device identifier.
+        /// </summary>
+        public string DeviceIdentifier { get; set; }
+
+        /// <summary>
         /// Get the properties as a datatable
         /// </summary>
         /// <returns>Propertie as a datatable</returns>

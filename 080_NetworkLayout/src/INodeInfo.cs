@@ -11,6 +11,8 @@ namespace NetworkLayout
         /// </summary>
         bool PropertiesRead { get; set; }
 
+        string DeviceIdentifier { get; }
+
         /// <summary>
         /// Returns the device's property table as ADO.NET rows.
         /// </summary>

@@ -1,4 +1,7 @@
+using System;
 using System.Collections.Generic;
+using NetworkLayout;
+using Utility;
 
 namespace DeviceLayerInterface
 {
@@ -12,5 +15,11 @@ namespace DeviceLayerInterface
         IMemoryBankLoader MemBankLoader { get; }
 
         List<IDevice> GetPhysicalDevices();
+
+        event EventHandler DevicesLoaded;
+
+        void LoadDevices(NetworkNode rootNode, ApplicationProfile applicationType);
+
+        void ClearDevices();
     }
 }

@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
-using Activities;
 using CommLayer;
 using CommLayerInterface;
 using DatabaseHandler;
@@ -685,15 +684,15 @@ namespace DevLayer
             try
             {
                 _databaseHandler.GetDeviceProperties(DeviceId,
-                    ref supportsZentevikTraceability, ref supportsOemReadoutProtection,
-                    ref supportsFirmwareUpdateByUuFile);
+                    out supportsZentevikTraceability, out supportsOemReadoutProtection,
+                    out supportsFirmwareUpdateByUuFile);
 
                 // The firmware access level is read only for devices that support update by file.
                 if (supportsFirmwareUpdateByUuFile)
                 {
                     hasFirmwareUpdateAccessLevel = _databaseHandler.GetFirmwareUpdateAccessLevel(DeviceId,
-                        ref passwordLevel,
-                        ref passwordPassPhrase);
+                        out passwordLevel,
+                        out passwordPassPhrase);
                 }
             }
             catch (SQLiteException sqLiteException)

@@ -137,9 +137,7 @@ namespace DevLayer
         {
             _commManager = CommunicationManager.Instance;
             _commManager.InitProtocol(CommType.DaliUsb, DaliCommunicationFactory.CreateDaliCommHandler());
-            var nfcAdapter = new AddressSource();
-            _commManager.InitProtocol(CommType.Nfc, new NfcCommHandler(MemoryBanksDatabaseHandler.Instance, nfcAdapter,
-                new DiscoverService(), new NfcMemoryBankManager(nfcAdapter), true, new Utility.Types.CancellationToken()));
+            _commManager.InitProtocol(CommType.Nfc, NfcCommunicationFactory.CreateNfcCommHandler());
             _physicalDevices = new Dictionary<CommType, Dictionary<NetworkNode, IDevice>>();
             _virtualDevices = new Dictionary<CommType, Dictionary<NetworkNode, IDevice>>();
             _selectedDevice = new Dictionary<CommType, IDevice>();

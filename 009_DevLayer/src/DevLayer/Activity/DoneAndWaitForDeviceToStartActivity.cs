@@ -1,6 +1,5 @@
 using CommLayerInterface;
 
-using CommLayerInterface.Exceptions;
 
 using Languages;
 

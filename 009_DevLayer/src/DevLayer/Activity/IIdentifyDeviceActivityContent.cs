@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using ActivitiesInterface;
 using CommLayer;
+using CommLayerInterface;
 using DeviceLayerInterface;
 
 namespace DevLayer.Activity

@@ -1,7 +1,6 @@
 using System;
 using ActivitiesInterface;
 using CommLayer.InterfaceProxy;
-using CommLayerInterface.InterfaceProxy;
 using DeviceLayerInterface;
 using NetworkLayout;
 

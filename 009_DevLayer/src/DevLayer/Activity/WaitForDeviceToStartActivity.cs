@@ -1,7 +1,6 @@
 using System;
 using ActivitiesInterface;
 using CommLayerInterface;
-using CommLayerInterface.EventArguments;
 using Utility;
 using Languages;
 
