@@ -30,7 +30,7 @@ namespace Tests.DatabaseHandler
 
             var features = _handler.GetFeaturesForDeviceEngineering(1, "DALI");
             var feature = Assert.Single(features.Rows.Cast<DataRow>());
-            Assert.Equal(new object[] { "ACTCOOL", "ActiveCooling", 1, 1, 1, System.DBNull.Value }, feature.ItemArray);
+            Assert.Equal(new object[] { "ACTCOOL", "ActiveCooling", 1, 1, 1, System.DBNull.Value, System.DBNull.Value }, feature.ItemArray);
             // The expert list adds the device's command scripts.
             Assert.Equal(new[] { "ACTCOOL", "RESET" }, _handler.GetFeaturesForDeviceExpert(1, "DALI").Rows.Cast<DataRow>().Select(r => (string)r["FEATURE_NAME"]));
 
