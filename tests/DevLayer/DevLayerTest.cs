@@ -45,6 +45,7 @@ namespace Tests.DevLayer
         protected DevLayerTest()
         {
             Gear = Bus.Add(new ControlGear { ShortAddress = 3, RandomAddress = 0x102030 });
+            Gear.MemoryBanks[0] = new byte[] { 0x1A, 0x00, 0x01 }.Concat(new byte[0x18]).ToArray();
             Gear.MemoryBanks[1] = new byte[] { 0x10, 0x11, 0x12, 0x13, 0x14, 0x15, 0x16, 0x17 };
             Gear.MemoryBanks[0x9001] = new byte[8];
             DaliBuster.Plug("DALI USB", "DB2-1", Bus);
