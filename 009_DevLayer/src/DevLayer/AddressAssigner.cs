@@ -53,13 +53,18 @@ namespace DevLayer
 
         private void DtrSetResponse(CommunicationMessage message)
         {
-            // Each response removes its command, and the second one empties the queue.
-            var removed = _messageQueue.Remove(message.Cmd[0]);
-            if (!_messageQueue.Any())
+            // Each response removes its command, and the second one empties the queue. The two
+            // responses may arrive on different threads at once.
+            lock (_messageQueue)
             {
-                ((DaliAddress) _node.Address).Address = _newShortAddress;
-                NotifyAddressSet(_node);
+                var removed = _messageQueue.Remove(message.Cmd[0]);
+                if (_messageQueue.Any())
+                {
+                    return;
+                }
             }
+            ((DaliAddress) _node.Address).Address = _newShortAddress;
+            NotifyAddressSet(_node);
         }
 
         private void NotifyAddressSet(NetworkNode node)
