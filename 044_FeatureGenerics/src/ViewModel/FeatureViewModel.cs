@@ -25,6 +25,9 @@ namespace FeatureGenerics.ViewModel
             ReadableName = readableName;
             FeatureVersion = featureVersion;
             FeatureIdExtension = featureIdExtension;
+            // A model without parameters keeps this empty dictionary; the others replace it in
+            // InitializeParameterDictionary.
+            Parameters = new Dictionary<string, Parameter>();
             _validator = new ViewModelValidator();
         }
 
