@@ -5,6 +5,7 @@ using Xunit;
 
 namespace Tests.DevLayer
 {
+    [Collection("CommunicationManager")]
     public class AddressingTests : DevLayerTest
     {
         [Fact]

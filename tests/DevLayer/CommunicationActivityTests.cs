@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Tests.DevLayer
 {
+    [Collection("CommunicationManager")]
     public class CommunicationActivityTests : DevLayerTest
     {
         private void UseNfcDevice(StoreSubmbToNvram storeToNvram)

@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Tests.DevLayer
 {
+    [Collection("CommunicationManager")]
     public class CommunicationTests : DevLayerTest
     {
         private static (bool Initialized, bool Finalized) OpenAndClose(IDevice device)

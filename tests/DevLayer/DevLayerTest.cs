@@ -24,7 +24,6 @@ namespace Tests.DevLayer
     /// The device layer over the DALI handler on a stand-in bus with gear at short address 3, or
     /// over the NFC handler on a stand-in reader with a tag in its field once a test asks for it.
     /// </summary>
-    [Collection("CommunicationManager")]
     public abstract class DevLayerTest : IDisposable
     {
         protected const string CatalogueName = "DALI driver";

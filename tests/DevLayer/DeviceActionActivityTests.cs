@@ -10,6 +10,7 @@ using Xunit;
 
 namespace Tests.DevLayer
 {
+    [Collection("CommunicationManager")]
     public class DeviceActionActivityTests : DevLayerTest
     {
         [Fact]

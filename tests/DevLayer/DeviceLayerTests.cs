@@ -8,6 +8,7 @@ using Xunit;
 
 namespace Tests.DevLayer
 {
+    [Collection("CommunicationManager")]
     public class DeviceLayerTests : DevLayerTest
     {
         [Fact]

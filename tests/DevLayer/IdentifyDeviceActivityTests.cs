@@ -6,6 +6,7 @@ using Xunit;
 
 namespace Tests.DevLayer
 {
+    [Collection("CommunicationManager")]
     public class IdentifyDeviceActivityTests : DevLayerTest
     {
         [Theory]

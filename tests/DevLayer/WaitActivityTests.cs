@@ -9,6 +9,7 @@ using Xunit;
 
 namespace Tests.DevLayer
 {
+    [Collection("CommunicationManager")]
     public class WaitActivityTests : DevLayerTest
     {
         public static IEnumerable<object[]> WaitForDevice()

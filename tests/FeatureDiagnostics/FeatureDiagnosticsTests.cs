@@ -12,6 +12,7 @@ using Xunit;
 
 namespace Tests.FeatureDiagnostics
 {
+    [Collection("CommunicationManager")]
     public class FeatureDiagnosticsTests : DevLayerTest
     {
         private const string Map = "<?xml version=\"1.0\" encoding=\"utf-8\"?><MemoryDatabase><Settings><Endianness>Big Endian</Endianness></Settings>" +

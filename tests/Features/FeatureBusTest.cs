@@ -54,15 +54,19 @@ namespace Tests.Features
 
         private readonly ManualResetEventSlim _idle = new ManualResetEventSlim();
         private bool _result = true;
+        private bool _queueing;
 
         protected void Run(FeatureDataHandlerBase handler, params Action[] jobs)
         {
             _idle.Reset();
-            // Items that finish while later ones are still being queued wait for the lock.
+            // Items that finish while later ones are still being queued do not count as idle. The
+            // jobs run outside the lock, because a reply takes it while the script holds its own.
+            _queueing = true;
+            foreach (var job in jobs)
+                job();
             lock (handler.FeaturesPending)
             {
-                foreach (var job in jobs)
-                    job();
+                _queueing = false;
                 if (handler.FeaturesPending.Count == 0)
                     _idle.Set();
             }
@@ -78,7 +82,7 @@ namespace Tests.Features
             {
                 handler.FeaturesPending.Remove(e.FeatureName);
                 _result &= e.Result;
-                if (handler.FeaturesPending.Count == 0)
+                if (handler.FeaturesPending.Count == 0 && !_queueing)
                     _idle.Set();
             }
         }
