@@ -27,5 +27,27 @@ namespace Utility {
         public string ShortName => v.dq(2925);
 
         public string LightLevel => v.dq(11673);
+
+        /// <summary>
+        /// Columns of a scene, named as the LED dimmer names them, and the names the scripts'
+        /// range errors give.
+        /// </summary>
+        public string Scenes_Hrs => "Hours";
+
+        public string Scenes_Min => "Minutes";
+
+        public string Scenes_DimLevel => "DimPercent";
+
+        public string Scenes_FadeTime => nameof(Scenes_FadeTime);
+
+        public string Scenes_IsValid => nameof(Scenes_IsValid);
+
+        public string DimLevel => nameof(DimLevel);
+
+        public string Fade => nameof(Fade);
+
+        public string Hour => nameof(Hour);
+
+        public string Minute => nameof(Minute);
     }
 }

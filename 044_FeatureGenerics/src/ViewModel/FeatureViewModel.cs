@@ -6,7 +6,7 @@ using FeatureGenerics.Validator;
 
 namespace FeatureGenerics.ViewModel
 {
-    public abstract class FeatureViewModel : INotifyPropertyChanged, IEquatable<FeatureViewModel>, ICloneable
+    public abstract partial class FeatureViewModel : INotifyPropertyChanged, IEquatable<FeatureViewModel>, ICloneable
     {
         #region Fields
 
@@ -25,9 +25,8 @@ namespace FeatureGenerics.ViewModel
             ReadableName = readableName;
             FeatureVersion = featureVersion;
             FeatureIdExtension = featureIdExtension;
-            // A model without parameters keeps this empty dictionary; the others replace it in
-            // InitializeParameterDictionary.
-            Parameters = new Dictionary<string, Parameter>();
+            // A feature can be switched on and off unless its view model says otherwise.
+            HasEnabled = true;
             _validator = new ViewModelValidator();
         }
 
@@ -86,7 +85,10 @@ namespace FeatureGenerics.ViewModel
         #endregion
         #region Sub Classes
 
-        public Dictionary<string, Parameter> Parameters { get; set; }
+        /// <summary>
+        /// Empty until the view model fills it; a feature with only its enabled flag keeps it so.
+        /// </summary>
+        public Dictionary<string, Parameter> Parameters { get; set; } = new Dictionary<string, Parameter>();
 
         #endregion
         #region Abstransct methods
