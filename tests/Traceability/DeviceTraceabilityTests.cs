@@ -11,6 +11,7 @@ namespace Tests.Traceability
     /// Devices loaded from the catalogue over the DALI stand-in: the catalogue's driver supports
     /// traceability, a driver it does not know does not.
     /// </summary>
+    [Collection("CommunicationManager")]
     public class DeviceTraceabilityTests : DevLayerTest
     {
         private class TraceabilityContent : Content, ITraceabilityActivityContent
