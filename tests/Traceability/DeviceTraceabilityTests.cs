@@ -4,6 +4,7 @@ using Tests.DevLayer;
 using Traceability;
 using Traceability.Activity;
 using Xunit;
+using ComponentStrings = Languages.Resources.ComponentStrings;
 
 namespace Tests.Traceability
 {
@@ -57,7 +58,7 @@ namespace Tests.Traceability
             Assert.IsType<FailurePurpose>(Run(new TraceabilityActivity(_content, false)));
             Assert.Equal(ExitCode.Failure, _content.LastExitCode);
             Assert.Equal("StartSession", _content.StepAndGuiMessage.Item1);
-            Assert.EndsWith(Languages.Resources.ComponentStrings.Traceability_Activity_TraceabilityActivity_Failure, _content.StepAndGuiMessage.Item2);
+            Assert.EndsWith(ComponentStrings.Traceability_Activity_TraceabilityActivity_Failure, _content.StepAndGuiMessage.Item2);
         }
     }
 }

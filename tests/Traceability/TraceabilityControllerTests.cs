@@ -7,6 +7,7 @@ using DaliCommunicationModule;
 using DeviceLayerInterface;
 using FeaturesHandler;
 using Microsoft.CSharp;
+using NetworkLayout;
 using NfcCommunication;
 using Traceability;
 using Utility;
@@ -51,7 +52,7 @@ static class Program
         {
             var assemblies = new[] { typeof(AssemblyInfo), typeof(CommunicationManager), typeof(CommLayerInterface.CommType), typeof(TraceabilityController),
                 typeof(TraceabilityEventArgs), typeof(IDevice), typeof(DaliCommunicationFactory), typeof(NfcCommunicationFactory),
-                typeof(NetworkLayout.NetworkNode) }.Select(t => t.Assembly.Location).ToArray();
+                typeof(NetworkNode) }.Select(t => t.Assembly.Location).ToArray();
             string exe = Path.Combine(Path.GetTempPath(), "TraceabilityTest" + Guid.NewGuid().ToString("N") + ".exe");
             var compiled = new CSharpCodeProvider().CompileAssemblyFromSource(
                 new CompilerParameters(assemblies, exe) { GenerateExecutable = true }, Program);
