@@ -94,12 +94,14 @@ namespace CommLayerInterface
         Collision,
         CommunicationError,
         COMM_SIO_ERROR = CommunicationError,
+        CommunicationFailure = CommunicationError,
         ConnectionError,
         DirtyBitError,
         DeviceBusy,
         BadSequence,
         Aborted,
-        InvalidResponse
+        InvalidResponse,
+        NotSupported
     }
 
     /// <summary>

@@ -18,6 +18,10 @@ namespace Utility
         public string GroupValues { get { return "ACTLGRP"; } }
         public string LongName { get { return "ACTLMODE"; } }
         public string ShortName { get { return "MODE"; } }
+        /// <summary>
+        /// The name a mode is shown under; the feature's long name.
+        /// </summary>
+        public string Caption { get { return LongName; } }
         public string HoldTimer { get { return "HT"; } }
         public string ProlongTimer { get { return "PT"; } }
         public string SmartTimer { get { return "ST"; } }

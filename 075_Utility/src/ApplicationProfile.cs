@@ -7,6 +7,8 @@ namespace Utility
     public enum ApplicationProfile
     {
         WorksDorbelia,
-        WorksVenusPump
+        WorksVenusPump,
+        LightDesigner,
+        Workflow
     }
 }

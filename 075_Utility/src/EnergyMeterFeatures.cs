@@ -18,6 +18,10 @@ namespace Utility
         public string ActiveEnergy { get { return v.dq(8882); } }
         public string ResetEnabled { get { return v.dq(9448); } }
         /// <summary>
+        /// The automatic reset is the reset enable: one key under both names.
+        /// </summary>
+        public string AutoReset { get { return ResetEnabled; } }
+        /// <summary>
         /// LongName and ShortName resolve the same key, so both return the same string.
         /// </summary>
         public string LongName { get { return v.dq(2864); } }

@@ -15,5 +15,9 @@ namespace Utility {
                 v.dq(11224);
         public string Enabled =>
                 v.dq(9432);
+        /// <summary>
+        /// The first feature version with the ignore toggle limits option.
+        /// </summary>
+        public int TouchAndDimVersionWithIgnoreToggleLimits => 2;
     }
 }

@@ -111,6 +111,7 @@ namespace NetworkLayout
         Rf,
         Plc,
         ERP,
+        PC,
         DALI = Dali,
         Group = Dali,
         DMX512 = DMX

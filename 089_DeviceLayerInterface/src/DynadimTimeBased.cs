@@ -14,6 +14,7 @@ namespace DeviceLayerInterface
         TimeBased = SwitchingPer24H,
         Sunset = SwitchingPer24H,
         Sequential = SwitchingPer24H,
+        Relative = SwitchingPer24H,
         TwoStagesPer24H = 2,
         Sunrise = 3
     }

@@ -12,6 +12,16 @@ namespace FeatureMtpIndoor
     /// </summary>
     public class MTPIndoorSchedule : Parameter
     {
+        /// <summary>
+        /// The changes the schedule reports: a value of one of its parameters (the start of dimming
+        /// among them), or the schedule as a whole (the turn-off point with it).
+        /// </summary>
+        public static class PropertyName
+        {
+            public const ParameterChangedEventArgs.PropertyName RStartDim = ParameterChangedEventArgs.PropertyName.Value;
+            public const ParameterChangedEventArgs.PropertyName HasTurnOffPoint = ParameterChangedEventArgs.PropertyName.Any;
+        }
+
         private readonly Dictionary<string, Parameter> _parameters = new Dictionary<string, Parameter>();
         private readonly Parameter<int> _rStartDim     = new Parameter<int>(MTPIndoorParameters.RStartDim, Strings.LocalizedText15) { Unit = FeatureGenerics.FeatureGenericStrings.ViewModel_Ohm };
         private readonly Parameter<int> _rStopDim      = new Parameter<int>(MTPIndoorParameters.RStopDim, Strings.LocalizedText16) { Unit = FeatureGenerics.FeatureGenericStrings.ViewModel_Ohm };

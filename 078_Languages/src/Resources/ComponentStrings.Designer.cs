@@ -9,7 +9,7 @@ namespace Languages.Resources {
     [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Resources.Tools.StronglyTypedResourceBuilder", "15.0.0.0")]
     [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
     [global::System.Runtime.CompilerServices.CompilerGeneratedAttribute()]
-    public class ComponentStrings {
+    public partial class ComponentStrings {
         
         private static global::System.Resources.ResourceManager resourceMan;
         
