@@ -16,6 +16,8 @@ using Utility.Types;
 /// </summary>
 internal class ActiLumeGeneralScript : FeatureScript
 {
+    internal const string ScriptId = nameof(ActiLumeGeneralScript);
+
 	private const ushort FEATURE_MB = 0x640B; //25611
 	private const ushort CONTROLS_COMMAND_ENTRY_MB = 0x6402; //25602
 

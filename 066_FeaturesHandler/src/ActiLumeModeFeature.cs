@@ -21,6 +21,8 @@ using Strings = FeaturesHandler.Scripts.Strings;
 [SuppressMessage("ReSharper", "InconsistentNaming")]
 internal class ActiLumeModeFeature : FeatureScript
 {
+    internal const string ScriptId = nameof(ActiLumeModeFeature);
+
     #region Constants
 
     /// <summary>

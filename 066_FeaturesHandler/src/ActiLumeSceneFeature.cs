@@ -3,14 +3,13 @@ using System.Collections.Generic;
 using System.Linq;
 using CommLayer;
 using CommLayerInterface;
-using DeviceLayer;
 using FeatureGenerics.Scripts;
 using FeaturesHandler.Activity;
 using FeaturesHandler.Export.Feature;
 using FeaturesHandler.Scripts;
 using NetworkLayout;
 using Utility;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 using DataRow = System.Data.DataRow;
 
 /// <summary>
@@ -19,6 +18,8 @@ using DataRow = System.Data.DataRow;
 /// </summary>
 internal class ActiLumeSceneFeature : FeatureScript
 {
+    internal const string ScriptId = nameof(ActiLumeSceneFeature);
+
     #region Constants
     private const int NUMBER_OF_CHANNELS = 5;
     private const ushort PRESET_CHANNEL_SETTINGS_MB = 0x6410;
@@ -59,7 +60,7 @@ internal class ActiLumeSceneFeature : FeatureScript
 
     public override List<UInt16> UsedMemoryBanks()
     {
-        return new List<UInt16> { MemoryBanks.Configuration };
+        return new List<UInt16> { PRESET_CHANNEL_SETTINGS_MB };
     }
 
     #endregion Implementation of abstract methods
@@ -88,7 +89,7 @@ internal class ActiLumeSceneFeature : FeatureScript
             actions.Add(() => ReadChannelSceneSettings(ch, sceneNumber, node));
             actions.Add(() => ReadLevelDataComplete(node));
         }
-        QueueActions(actions, sceneData, MemoryMapping.MemBankModeRead, node);
+        QueueActions(actions, sceneData, ReadWriteStatus.Read, node);
     }
 
     internal void QueueSceneDataActions(List<SceneData> sceneData, int sceneNumber, NetworkNode node)
@@ -121,14 +122,14 @@ internal class ActiLumeSceneFeature : FeatureScript
             actions.Add(() => ReadChannelSceneSettings(ch, sceneNumber, node));
             actions.Add(() => WriteChannelSceneSettings(thisSceneData, ch, sceneNumber, node));
         }
-        QueueActions(actions, sceneDataDetails, MemoryMapping.MemBankModeWrite, node);
+        QueueActions(actions, sceneDataDetails, ReadWriteStatus.Write, node);
     }
 
     internal void QueueSceneParameters(int sceneNumber, NetworkNode node)
     {
         var controlsData = ActiLumeScene.Values;
         var parameters = new byte[] { (byte)sceneNumber, 0x02 };
-        QueueAction(() => WriteCommandEntry(CONTROLS_COMMAND_ENTRY_MB, PRESET_CHANNEL_SETTINGS_CMD, parameters, node, true), controlsData, MemoryMapping.MemBankModeRead, node);
+        QueueAction(() => WriteCommandEntry(CONTROLS_COMMAND_ENTRY_MB, PRESET_CHANNEL_SETTINGS_CMD, parameters, node, true), controlsData, ReadWriteStatus.Read, node);
     }
 
     #endregion Public methods
@@ -151,8 +152,8 @@ internal class ActiLumeSceneFeature : FeatureScript
     {
         // The basic address must complete before the extended one, because the extended completion
         // stores the row and resets the buffer.
-        ReadMemoryBank(MemoryBanks.Configuration, BASIC_PRESET_CONFIGURATION, 1, ReadSceneSettingsComplete, node);
-        ReadMemoryBank(MemoryBanks.Configuration, EXTENDED_PRESET_CONFIGURATION, 1, ReadSceneSettingsComplete, node);
+        ReadMemoryBank(PRESET_CHANNEL_SETTINGS_MB, BASIC_PRESET_CONFIGURATION, 1, ReadSceneSettingsComplete, node);
+        ReadMemoryBank(PRESET_CHANNEL_SETTINGS_MB, EXTENDED_PRESET_CONFIGURATION, 1, ReadSceneSettingsComplete, node);
     }
 
     private void WriteChannelSceneSettings(SceneData actiLumeSceneData, int group, int sceneNumber, NetworkNode node)
@@ -172,11 +173,11 @@ internal class ActiLumeSceneFeature : FeatureScript
         byte[] data01 = { (byte)(enableDaylight | groupState) };
         byte[] data02 = { overrideDaylight };
         WriteCommandEntry(CONTROLS_COMMAND_ENTRY_MB, PRESET_CHANNEL_SETTINGS_CMD, actiLumeGroupZentevikSceneParameters, node, true);
-        // Both addresses are written between one lock and unlock so the pair goes out together.
-        LockMemoryBank(MemoryBanks.Configuration, node);
-        WriteMemoryBank(MemoryBanks.Configuration, BASIC_PRESET_CONFIGURATION, data01, node);
-        WriteMemoryBank(MemoryBanks.Configuration, EXTENDED_PRESET_CONFIGURATION, data02, node);
-        UnlockMemoryBank(MemoryBanks.Configuration, node);
+        // Both addresses are written between one unlock and lock so the pair goes out together.
+        UnlockMemoryBank(PRESET_CHANNEL_SETTINGS_MB, node);
+        WriteMemoryBank(PRESET_CHANNEL_SETTINGS_MB, BASIC_PRESET_CONFIGURATION, data01, node);
+        WriteMemoryBank(PRESET_CHANNEL_SETTINGS_MB, EXTENDED_PRESET_CONFIGURATION, data02, node);
+        LockMemoryBank(PRESET_CHANNEL_SETTINGS_MB, node);
     }
 
     private void ReadSceneSettingsComplete(CommunicationMessage message)

@@ -14,6 +14,8 @@ using Utility.Types;
 /// two memory banks and reads them back into two DataTables.
 /// </summary>
 internal class ActiLumeWiredFeature : FeatureGenerics.Scripts.FeatureScript {
+    internal const string ScriptId = nameof(ActiLumeWiredFeature);
+
     private const ushort CONTROLS_COMMAND_ENTRY_MB = 0x643D;
     private const byte AREA_LIGHTING_CONTROL_SYSTEM_SETTINGS_CMD = 0x6F;
 

@@ -18,5 +18,15 @@ namespace
             get { return wiredSceneCount; }
             set { wiredSceneCount = value; }
         }
+
+        /// <summary>
+        /// How the group dims in the scene: automatic, ignore or manual (0 to 2).
+        /// </summary>
+        internal int DimBehavior { get; set; }
+
+        /// <summary>
+        /// The group's dim level in the scene, 0 to 100.
+        /// </summary>
+        internal int GroupDimLevel { get; set; }
     }
 }

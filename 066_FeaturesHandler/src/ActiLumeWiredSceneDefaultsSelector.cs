@@ -1,4 +1,3 @@
-using DeviceLayer;
 using FeaturesHandler.ViewModel;
 using FeaturesHandler.ViewModelDefaults.DeviceSpecificDefaults;
 using FeaturesHandler.ViewModelDefaults.DeviceSpecificDefaults.ActiLumeDefaults;

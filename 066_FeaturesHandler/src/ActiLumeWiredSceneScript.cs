@@ -8,6 +8,8 @@ using Utility;
 
 internal class ActiLumeWiredSceneScript : FeatureGenerics.Scripts.FeatureScript
 {
+    internal const string ScriptId = nameof(ActiLumeWiredSceneScript);
+
     #region Fields
 
     /// <summary>
@@ -70,7 +72,7 @@ internal class ActiLumeWiredSceneScript : FeatureGenerics.Scripts.FeatureScript
         // up in a row.
         _valuesReadBuffer = new ActiLumeWiredSceneData();
 
-        const string name = FeatureSet.ActiLumeWiredScene.Values;
+        string name = FeatureSet.ActiLumeWiredScene.Values;
         // The table is cleared so the rows come only from this run, giving one row per channel
         // when all reads succeed.
         FeatureData[name].Clear();
@@ -105,7 +107,7 @@ internal class ActiLumeWiredSceneScript : FeatureGenerics.Scripts.FeatureScript
         // allow only values 0-100 for the group dim level
         if (sceneData.Any(d => d.GroupDimLevel < 0x00 || d.GroupDimLevel > 0x64)) { throw new ArgumentException(string.Format(FeaturesHandler.Scripts.Strings.ScriptMessage6, nameof(ActiLumeWiredSceneData.GroupDimLevel), 0x64)); }
 
-        const string name = FeatureSet.ActiLumeWiredScene.Values;
+        string name = FeatureSet.ActiLumeWiredScene.Values;
         FeatureData[name].Clear();
 
         List<Action> actionQueue = new List<Action>();
@@ -129,7 +131,7 @@ internal class ActiLumeWiredSceneScript : FeatureGenerics.Scripts.FeatureScript
 
     internal void SendSceneCommand(int sceneNumber, NetworkNode node)
     {
-        const string name = FeatureSet.ActiLumeWiredScene.Values;
+        string name = FeatureSet.ActiLumeWiredScene.Values;
         NetworkNode tmpNode = node;
         QueueAction(() => WriteLightScene(sceneNumber, tmpNode),name,ReadWriteStatus.SceneRecall,node);
     }

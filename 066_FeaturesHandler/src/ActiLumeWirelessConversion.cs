@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Data;
 using FeatureGenerics.DataHandler;
 using FeatureGenerics.Interfaces;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 /// <summary>
 /// Converts the GeneralValues table between versions 1 and 2; the only difference is the

@@ -15,6 +15,8 @@ using Utility;
 
 internal class ActiLumeWirelessGeneralFeatureScript : FeatureScript
 {
+    internal const string ScriptId = nameof(ActiLumeWirelessGeneralFeatureScript);
+
     /// <summary>
     /// Memory bank numbers and address offsets in the device memory map. The six FEATURE_MB offsets
     /// are also the keys HandleGeneralMessage uses to decide which buffer field a reply fills.

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Data;
-using FeaturesHandler.Framework;
 using FeaturesHandler.Scripts.ActiLume;
 using FeaturesHandler.ViewModel;
 using FeatureGenerics.DataHandler;
@@ -11,9 +10,7 @@ using FeaturesHandler.DataHandler;
 using FeaturesHandler.Activity;
 using FeaturesHandler.FileHandler;
 using FeaturesHandler.Scripts;
-using FeaturesHandler.ResourceLibrary;
 using DataRowExtensions = System.Data.DataRowExtensions;
-using Item = FileHandler.Item;
 
 internal class ActiLumeWirelessModeDataHandler : FeatureDataHandlerBase, IFileDataHandler
 {

@@ -10,6 +10,8 @@ using Utility;
 
 class ActiLumeWirelessModeFeature : FeatureGenerics.Scripts.FeatureScript
 {
+    internal const string ScriptId = nameof(ActiLumeWirelessModeFeature);
+
     #region fields
     internal const ushort CONTROLS_APPLICATION_MODE_SETTINGS_MB = 0x6440;
     internal ActiLumeWirelessModeGeneralData GeneralDataReadBuffer;

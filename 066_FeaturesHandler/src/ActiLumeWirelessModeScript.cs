@@ -10,6 +10,8 @@ using Utility;
 /// </summary>
 internal class ActiLumeWirelessModeScript : ActiLumeWirelessModeFeature
 {
+    internal new const string ScriptId = nameof(ActiLumeWirelessModeScript);
+
 	private const byte RETENTION_TIME = 13;
 
 	#region Constructor
@@ -28,12 +30,12 @@ internal class ActiLumeWirelessModeScript : ActiLumeWirelessModeFeature
 
 	#region General
 
-	internal override void ReadGeneralDataActivity(NetworkNode node)
+	internal override void ReadModeSettings(NetworkNode node)
 	{
 		// The retention read is queued before the base reads, so its response can arrive before
 		// the base parses the rest.
 		ReadMemoryBank((ushort)ResourceReader.GetInt(123), RETENTION_TIME, 1, HandleGeneralDataResponse, node);
-		base.ReadGeneralDataActivity(node);
+		base.ReadModeSettings(node);
 	}
 
 	internal override void HandleGeneralDataResponse(CommunicationMessage message)

@@ -16,6 +16,8 @@ using Utility;
 /// </summary>
 internal class ActualPowerConsumptionFeature : EnergyConsumedFeature
 {
+    internal const string ScriptId = nameof(ActualPowerConsumptionFeature);
+
     private const ushort GENERIC_ZENTEVIK_CONTROLS_DC = 51203;
     private const byte ACTUAL_POWER_CONSUMPTION_OFFSET = 19;
     private const byte ACTUAL_POWER_CONSUMPTION_LENGHT = 2;

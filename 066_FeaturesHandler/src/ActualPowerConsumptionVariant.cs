@@ -6,5 +6,7 @@ using Utility;
 /// </summary>
 internal class ActualPowerConsumptionVariant : ActualPowerConsumptionFeature
 {
+    internal const string ScriptId = nameof(ActualPowerConsumptionVariant);
+
     public ActualPowerConsumptionVariant(ICommunicationManager commManager) : base(commManager) { }
 }

@@ -1,10 +1,9 @@
 using FeatureGenerics.Scripts;
 using CommLayer;
 using System;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 using System.Collections.Generic;
 using FeaturesHandler.ViewModelDefaults.DeviceSpecificDefaults.ActiLumeDefaults;
-using Utility.Activities;
 
 
 /// <summary>
@@ -13,6 +12,8 @@ using Utility.Activities;
 /// </summary>
 internal class DimmingConfigFeature : MtpOutdoorFeature
 {
+    internal const string ScriptId = nameof(DimmingConfigFeature);
+
     private const ushort FEATURE_MB = 52074;
     private const byte ENABLED_ADDR = 26;
     private const byte NTC_WARN_ADDR = 27;
@@ -47,9 +48,9 @@ internal class DimmingConfigFeature : MtpOutdoorFeature
     {
         // The order matters: the dim stop response stores the row, so high temp and dim start must
         // be read before it.
-        ReadMemoryBank(FEATURE_MB, LumiConfigurationData.HIGH_TEMP_LIMIT_PERC_ADDR, LumiConfigurationData.HIGH_TEMP_LIMIT_PERC_LEN, HandleValuesMessage, node);
-        ReadMemoryBank(FEATURE_MB, LumiConfigurationData.DIM_START_ADDR, LumiConfigurationData.DIM_START_LEN, HandleValuesMessage, node);
-        ReadMemoryBank(FEATURE_MB, LumiConfigurationData.DIM_STOP_ADDR, LumiConfigurationData.DIM_STOP_LEN, HandleValuesMessage, node);
+        ReadMemoryBank(FEATURE_MB, DIMLEVEL_ADDR, 1, HandleValuesMessage, node);
+        ReadMemoryBank(FEATURE_MB, NTC_WARN_ADDR, 1, HandleValuesMessage, node);
+        ReadMemoryBank(FEATURE_MB, NTC_MAX_ADDR, 1, HandleValuesMessage, node);
     }
     protected override void ReadEnabledCore(NetworkLayout.NetworkNode node)
     {
@@ -77,9 +78,9 @@ internal class DimmingConfigFeature : MtpOutdoorFeature
         // Every write is wrapped in unlock and lock of the same bank; values are cast to byte, so
         // anything above 255 wraps.
         UnlockMemoryBank(FEATURE_MB, node);
-        WriteMemoryBank(FEATURE_MB, LumiConfigurationData.DIM_START_ADDR, new byte[LumiConfigurationData.DIM_START_LEN] { (byte)dimStart }, node);
-        WriteMemoryBank(FEATURE_MB, LumiConfigurationData.DIM_STOP_ADDR, new byte[LumiConfigurationData.DIM_STOP_LEN] { (byte)dimStop }, node);
-        WriteMemoryBank(FEATURE_MB, LumiConfigurationData.HIGH_TEMP_LIMIT_PERC_ADDR, new byte[LumiConfigurationData.HIGH_TEMP_LIMIT_PERC_LEN] { (byte)highTempPerc }, node);
+        WriteMemoryBank(FEATURE_MB, NTC_WARN_ADDR, new byte[1] { (byte)dimStart }, node);
+        WriteMemoryBank(FEATURE_MB, NTC_MAX_ADDR, new byte[1] { (byte)dimStop }, node);
+        WriteMemoryBank(FEATURE_MB, DIMLEVEL_ADDR, new byte[1] { (byte)highTempPerc }, node);
         LockMemoryBank(FEATURE_MB, node);
     }
     protected override void WriteEnabledCore(bool enabled, NetworkLayout.NetworkNode node )
@@ -125,16 +126,16 @@ internal class DimmingConfigFeature : MtpOutdoorFeature
     {
         switch (message.Addr)
         {
-            case LumiConfigurationData.HIGH_TEMP_LIMIT_PERC_ADDR:
+            case DIMLEVEL_ADDR:
                 // The stored byte is a scaled dim level, turned back into a rounded percentage.
                 _highTempPerc = (int)Math.Round(message.Data[0] / Device.DimmingCurve.DimLevelPercentageConstant);
                 break;
-            case LumiConfigurationData.DIM_START_ADDR:
+            case NTC_WARN_ADDR:
                 _dimStart = message.Data[0];
                 break;
             // Dim stop is the last of the three reads, so the row is stored here using the fields
             // kept from the earlier responses.
-            case LumiConfigurationData.DIM_STOP_ADDR:
+            case NTC_MAX_ADDR:
                 _dimStop = message.Data[0];
                 //parse value and invoke Action
                 StoreValuesRow(_highTempPerc, _dimStart, _dimStop );

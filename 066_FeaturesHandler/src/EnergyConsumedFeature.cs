@@ -17,6 +17,8 @@ using Utility;
 /// </summary>
 internal class EnergyConsumedFeature : EnergyConsumedFeatureBase
 {
+    internal const string ScriptId = nameof(EnergyConsumedFeature);
+
     private const ushort GENERIC_ZENTEVIK_CONTROLS_DC = 51203;
     private const byte ENERGY_CONSUMED_OFFSET = 10;
     private const byte ENERGY_CONSUMED_LENGTH = 6;

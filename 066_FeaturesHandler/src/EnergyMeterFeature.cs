@@ -5,23 +5,15 @@ using D = System.Data;
 
 using FeaturesHandler.DataHandler;
 using FeaturesHandler.FileHandler;
-using FeaturesHandler.Support;
 using FeaturesHandler.ViewModel;
-using FeaturesHandler.ViewModel.FeatureItem;
 
 using FeatureGenerics.DataHandler;
 using FeatureGenerics.ViewModel;
-using FeatureGenerics.ViewModel.FeatureItem;
 
 using Utility;
-using Utility.StrongName;
-using Resources;
 using Languages;
-using Languages.FeatureStrings;
-using Languages.DataStrings;
-using Languages.UI;
+using String = System.String;
 
-using DeviceLayer.DataAccess.Feature;
 
 
 /// <summary>

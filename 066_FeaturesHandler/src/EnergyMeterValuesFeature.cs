@@ -12,6 +12,8 @@ using Utility;
 /// </summary>
 internal class EnergyMeterValuesFeature : EnergyMeterFeatureBase
 {
+    internal const string ScriptId = nameof(EnergyMeterValuesFeature);
+
     private const ushort FEATURE_MB = 51203;
     private const byte START_ADDR = 4;
     private const byte LENGTH = 51;

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using FeatureGenerics.DataHandler;
 using FeatureGenerics.Interfaces;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 
 internal static class FeatureConversionFactory
 {

@@ -222,7 +222,7 @@ internal class LicenseManager : DevicePrivileges
         return GetIsLicenseGenuineWin32 (forceCheck);
     }
 
-    public bool IsOperationAllowedOnFeature(Feature2 feature, FeatureOperation operation)
+    public override bool IsOperationAllowedOnFeature(Feature2 feature, FeatureOperation operation)
     {
         return OperationAllowedOnFeatureWin32(feature, operation);
     }
@@ -232,7 +232,7 @@ internal class LicenseManager : DevicePrivileges
         return OperationAllowedOnPluginWin32(plugin, operation);
     }
 
-    public bool IsCreateFeatureButtonAllowed(Feature2 feature)
+    public override bool IsCreateFeatureButtonAllowed(Feature2 feature)
     {
         return ShowAllowedOnFeatureWin32(feature);
     }

@@ -2,7 +2,7 @@ using FeatureGenerics.Scripts;
 using CommLayer;
 using CommLayerInterface;
 using System;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 using System.Data;
 using Utility.Types;
 

@@ -1,11 +1,13 @@
 using CommLayer;
-using Utility.FeatureSet;
+using static Utility.FeatureSet;
 using System.Collections.Generic;
 using System.Text;
 using CommLayerInterface;
 
 internal class LuminaireNameFeature : LuminaireFeatureBase
 {
+    internal const string ScriptId = nameof(LuminaireNameFeature);
+
     private const ushort FEATURE_MB = 53122;
     private const byte LUMINAIRE_ADDR = 3;
     private const int LUMINAIRE_MAXSIZE = 32;

@@ -2,14 +2,10 @@ using System.Collections.Generic;
 using CommLayer;
 using CommLayerInterface;
 using DeviceLayerInterface;
-using DeviceLayerInterface.DriverRepositories.ConfigRepositories.DefinitionFile;
-using DeviceLayerInterface.LuminaireDevice;
-using DeviceLayerInterface.LuminaireDevice.MemoryExtentions;
 using FeatureGenerics.Scripts;
 using FeaturesHandler.Activity;
 using FeaturesHandler.ViewModelDefaults.DeviceSpecificDefaults.ActiLumeDefaults;
 using Utility;
-using Utility.Attributes;
 using Utility.Types;
 using NetworkLayout;
 
@@ -19,13 +15,15 @@ using NetworkLayout;
     /// </summary>
     internal class MtpLiteFeature : MtpLiteScriptBase
     {
+        internal const string ScriptId = nameof(MtpLiteFeature);
+
         private const ushort FEATURE_MB = 52998;
 		private const byte ENABLED_ADDR = 17;
         internal MtpLiteFeature(CommLayer.ICommunicationManager commManager) : base(commManager) {}
 
         public override List<ushort> UsedMemoryBanks()
         {
-            return new List<ushort> { (ushort) (MemoryBanks.Mb_ExtFeatures)};
+            return new List<ushort> { FEATURE_MB};
         }
         
         internal override void RefreshState(NetworkNode node)

@@ -3,16 +3,12 @@ using System.Data;
 using CommLayer;
 using CommLayerInterface;
 using DeviceLayerInterface;
-using DeviceLayerInterface.DriverRepositories.ConfigRepositories.DefinitionFile;
-using DeviceLayerInterface.LuminaireDevice;
-using DeviceLayerInterface.LuminaireDevice.MemoryExtentions;
 using FeatureGenerics.Scripts;
 using FeaturesHandler.Activity;
 using FeaturesHandler.Export.Feature;
 using FeaturesHandler.Scripts;
 using FeaturesHandler.ViewModelDefaults.DeviceSpecificDefaults.ActiLumeDefaults;
 using Utility;
-using Utility.Attributes;
 using Utility.Types;
 using NetworkLayout;
 

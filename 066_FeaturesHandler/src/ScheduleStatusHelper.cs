@@ -1,5 +1,4 @@
 using System;
-using FeatureGenerics.Exceptions;
 using FeatureGenerics.ViewModel;
 using FeaturesHandler.Validator;
 using FeaturesHandler.ViewModel;

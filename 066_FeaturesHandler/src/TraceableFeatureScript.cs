@@ -15,7 +15,7 @@ internal abstract class TraceableFeatureScript : FeatureScript {
     /// <summary>
     /// timeStamp is an int, so the caller decides its unit and range.
     /// </summary>
-    internal abstract void WriteTraceabilityData (int programmerType, int interfaceType, long userId, SimpleVersion programmerVersion, int timeStamp, NetworkNode node);
+    internal abstract void WriteTraceability (int programmerType, int interfaceType, long userId, SimpleVersion programmerVersion, int timeStamp, NetworkNode node);
 
     internal abstract void ProcessNode (NetworkNode node);
 

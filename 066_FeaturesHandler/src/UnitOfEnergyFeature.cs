@@ -16,6 +16,8 @@ using Utility;
 /// </summary>
 internal class UnitOfEnergyFeature : ActualPowerConsumptionVariant
 {
+    internal const string ScriptId = nameof(UnitOfEnergyFeature);
+
     private const ushort GENERIC_ZENTEVIK_CONTROLS_DC = 51203;
     private const byte UNIT_OF_ENERGY_CONSUMED_TOTAL_OFFSET = 21;
     private const byte UNIT_OF_ENERGY_CONSUMED_TOTAL_LENGTH = 1;

@@ -10,21 +10,21 @@ namespace FeaturesHandler
 {
     public partial class FeatureDataHandlerFacade : IFeatureDataHandlerFacade
     {
-        private readonly PrivilegeManager _privileges;
+        private readonly DevicePrivileges _privileges;
         private readonly string _featureId;
         private FacadeState _state;
 
         private readonly List<IScriptDataHandler> _scriptHandlers = new List<IScriptDataHandler>();
         private readonly List<IFileDataHandler> _fileHandlers = new List<IFileDataHandler>();
-        private readonly List<PrivilegeFeature> _privilegesFeatures = new List<PrivilegeFeature>();
+        private readonly List<Feature2> _privilegesFeatures = new List<Feature2>();
         private readonly List<FeatureViewModel> _writtenViewModels = new List<FeatureViewModel>();
 
-        internal FeatureDataHandlerFacade(string featureId, IScriptDataHandler scriptHandler, IFileDataHandler fileHandler, PrivilegeManager privileges)
+        internal FeatureDataHandlerFacade(string featureId, IScriptDataHandler scriptHandler, IFileDataHandler fileHandler, DevicePrivileges privileges)
             : this(featureId, new List<IScriptDataHandler> { scriptHandler }, new List<IFileDataHandler> { fileHandler }, privileges)
         {
         }
 
-        internal FeatureDataHandlerFacade(string featureId, IEnumerable<IScriptDataHandler> scriptHandlers, IEnumerable<IFileDataHandler> fileHandlers, PrivilegeManager privileges)
+        internal FeatureDataHandlerFacade(string featureId, IEnumerable<IScriptDataHandler> scriptHandlers, IEnumerable<IFileDataHandler> fileHandlers, DevicePrivileges privileges)
         {
             _featureId = featureId;
             // Materialise the handlers once so the sequence is not enumerated twice, once for the
@@ -183,7 +183,7 @@ namespace FeaturesHandler
 
         private void AddPrivilegesFeature(string featureId)
         {
-            PrivilegeFeature? privilegesFeature = FeatureCodeMapper.MapFeatureCode(featureId);
+            Feature2? privilegesFeature = FeatureCodeMapper.MapFeatureCode(featureId);
             if (!privilegesFeature.HasValue)
             {
                 throw new InvalidOperationException(DataHandlerStrings.LocalizedText09);
@@ -504,37 +504,37 @@ namespace FeaturesHandler
             return false;
         }
 
-        private bool IsReadAllowed(PrivilegeFeature privilegesFeature)
+        private bool IsReadAllowed(Feature2 privilegesFeature)
         {
             return _privileges.HasPrivilege(privilegesFeature, PrivilegeKind.Read);
         }
 
-        private bool IsWriteAllowed(PrivilegeFeature privilegesFeature)
+        private bool IsWriteAllowed(Feature2 privilegesFeature)
         {
             return _privileges.HasPrivilege(privilegesFeature, PrivilegeKind.Write);
         }
 
-        private bool IsResetAllowed(PrivilegeFeature privilegesFeature)
+        private bool IsResetAllowed(Feature2 privilegesFeature)
         {
             return _privileges.HasPrivilege(privilegesFeature, PrivilegeKind.Reset);
         }
 
-        private bool IsVerifyAllowed(PrivilegeFeature privilegesFeature)
+        private bool IsVerifyAllowed(Feature2 privilegesFeature)
         {
             return _privileges.HasPrivilege(privilegesFeature, PrivilegeKind.Verify);
         }
 
-        private bool IsLoadAllowed(PrivilegeFeature privilegesFeature)
+        private bool IsLoadAllowed(Feature2 privilegesFeature)
         {
             return _privileges.HasPrivilege(privilegesFeature, PrivilegeKind.Load);
         }
 
-        private bool IsImportAllowed(PrivilegeFeature privilegesFeature)
+        private bool IsImportAllowed(Feature2 privilegesFeature)
         {
             return _privileges.HasPrivilege(privilegesFeature, PrivilegeKind.Import);
         }
 
-        private bool IsSaveAllowed(PrivilegeFeature privilegesFeature)
+        private bool IsSaveAllowed(Feature2 privilegesFeature)
         {
             return _privileges.HasPrivilege(privilegesFeature, PrivilegeKind.Save);
         }

@@ -1,7 +1,6 @@
 using FeatureGenerics.DataHandler;
 using FeatureGenerics.Interfaces;
 using FeatureGenerics.ViewModel;
-using FeatureGenerics.ViewModel.FeatureControlGroup;
 using FeaturesHandler.DataHandler;
 using FeaturesHandler.Export.Feature;
 using System.Linq;

@@ -5,6 +5,7 @@ using System.Linq;
 using Utility;
 
 using DeviceLayerInterface;
+using DeviceType = NetworkLayout.ProtocolType;
 
 using FeatureGenerics.ViewModel;
 
@@ -16,6 +17,7 @@ using FeatureClo;
 using FeatureAlo;
 using FeatureLanralin;
 using FeatureCodedLightPwm;
+using String = System.String;
 
 namespace FeaturesHandler
 {

@@ -280,5 +280,257 @@ namespace FeaturesHandler {
                 return ResourceManagerInstance.GetString("ActiLumeGeneralText26", resourceCulture);
             }
         }
-    }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Type {
+            get {
+                return ResourceManagerInstance.GetString("Type", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string FeatureInfoIdv {
+            get {
+                return ResourceManagerInstance.GetString("FeatureInfoIdv", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string FileFeatureId {
+            get {
+                return ResourceManagerInstance.GetString("FileFeatureId", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string WriteDevice {
+            get {
+                return ResourceManagerInstance.GetString("WriteDevice", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string InformationFileContent {
+            get {
+                return ResourceManagerInstance.GetString("InformationFileContent", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string FileDataForDev {
+            get {
+                return ResourceManagerInstance.GetString("FileDataForDev", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string CreateLanralinFeatureActivity_LogReenableMaster {
+            get {
+                return ResourceManagerInstance.GetString("CreateLanralinFeatureActivity_LogReenableMaster", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string CreateLanralinFeatureActivity_LogReenableMaster2 {
+            get {
+                return ResourceManagerInstance.GetString("CreateLanralinFeatureActivity_LogReenableMaster2", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string CreateLanralinFeatureActivity_LogCreateLanralin {
+            get {
+                return ResourceManagerInstance.GetString("CreateLanralinFeatureActivity_LogCreateLanralin", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string CreateLanralinFeatureActivity_LogCreateLanralin2 {
+            get {
+                return ResourceManagerInstance.GetString("CreateLanralinFeatureActivity_LogCreateLanralin2", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string CreateLanralinFeatureActivity_LogReenableMasters {
+            get {
+                return ResourceManagerInstance.GetString("CreateLanralinFeatureActivity_LogReenableMasters", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string FeatureCouldNotBeWritten {
+            get {
+                return ResourceManagerInstance.GetString("FeatureCouldNotBeWritten", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string CreateMinDimTo10vOneSubscriberOneGroupWriteDevNoFeature {
+            get {
+                return ResourceManagerInstance.GetString("CreateMinDimTo10vOneSubscriberOneGroupWriteDevNoFeature", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string FeatureIsMissingOnDevice {
+            get {
+                return ResourceManagerInstance.GetString("FeatureIsMissingOnDevice", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string OpenOrSaveFeatureFilePath {
+            get {
+                return ResourceManagerInstance.GetString("OpenOrSaveFeatureFilePath", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ReadMinDimLevel1To10VActivity_FeatureHandlersMasterHandler_ActionDoneCheckResult_Feature_handler_report_a_problem_ {
+            get {
+                return ResourceManagerInstance.GetString("ReadMinDimLevel1To10VActivity_FeatureHandlersMasterHandler_ActionDoneCheckResult_Feature_handler_report_a_problem_", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ReadMinDimLevel1To10VActivity_ActionDone_Timeout_ {
+            get {
+                return ResourceManagerInstance.GetString("ReadMinDimLevel1To10VActivity_ActionDone_Timeout_", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string SetFeatureWriteFlagsActivity_RunActivity_Communication_failure {
+            get {
+                return ResourceManagerInstance.GetString("SetFeatureWriteFlagsActivity_RunActivity_Communication_failure", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string SetFeatureWriteFlagsActivity_RunActivity_Fail {
+            get {
+                return ResourceManagerInstance.GetString("SetFeatureWriteFlagsActivity_RunActivity_Fail", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string SetFeatureWriteFlagsActivity_RunActivity_Timeout {
+            get {
+                return ResourceManagerInstance.GetString("SetFeatureWriteFlagsActivity_RunActivity_Timeout", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string SetFeatureWriteFlagsActivity_RunActivity_Failed {
+            get {
+                return ResourceManagerInstance.GetString("SetFeatureWriteFlagsActivity_RunActivity_Failed", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string SetFeatureWriteFlagsActivity_RunActivity_Only_valid_dirty_bytes_found__Writing__Success {
+            get {
+                return ResourceManagerInstance.GetString("SetFeatureWriteFlagsActivity_RunActivity_Only_valid_dirty_bytes_found__Writing__Success", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string VerifyFeaturesDataCompletedActivityNoFatalIssueMessageNewLine {
+            get {
+                return ResourceManagerInstance.GetString("VerifyFeaturesDataCompletedActivityNoFatalIssueMessageNewLine", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string VerifyFeaturesDataCompletedActivityNoFatalIssueMessageStart {
+            get {
+                return ResourceManagerInstance.GetString("VerifyFeaturesDataCompletedActivityNoFatalIssueMessageStart", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Colon {
+            get {
+                return ResourceManagerInstance.GetString("Colon", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string LampOccupancyMode {
+            get {
+                return ResourceManagerInstance.GetString("LampOccupancyMode", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Mode {
+            get {
+                return ResourceManagerInstance.GetString("Mode", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string MasterViewModelInvalidNull {
+            get {
+                return ResourceManagerInstance.GetString("MasterViewModelInvalidNull", resourceCulture);
+            }
+        }
+}
 }

@@ -87,7 +87,7 @@ namespace FeaturesHandler.Activity
             }
 
             // Any user action other than Cancel counts as a retry.
-            if (_activityContent.UserAction == ActivityContent.UserActions.Cancel)
+            if (_activityContent.UserAction == UserAction.Cancel)
             {
                 InvokeDone(new CancelPurpose());
                 return;

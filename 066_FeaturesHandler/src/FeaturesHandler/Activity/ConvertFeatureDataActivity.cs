@@ -71,7 +71,8 @@ namespace FeaturesHandler.Activity
             {
                 if (_activityContent.FeatureConfigFileData.Features != null)
                 {
-                    var updatedFileData = new SaveData(_activityContent.FeatureConfigFileData);
+                    var updatedFileData = SaveData.CopyMemberOf(_activityContent.FeatureConfigFileData);
+                    updatedFileData.Version = _activityContent.FeatureConfigFileData.Version;
 
                     // The features list is copied first, so an empty list is caught on the copy
                     // before any version check.
@@ -541,7 +542,7 @@ namespace FeaturesHandler.Activity
 
                 if (!Terminating)
                 {
-                    if (_activityContent.UserAction == UserAction.cancel)
+                    if (_activityContent.UserAction == UserAction.Cancel)
                     {
                         InvokeDone(new CancelPurpose());
                     }

@@ -44,7 +44,7 @@ namespace FeaturesHandler.Activity
                 encrypted = !string.IsNullOrEmpty(_activityContent.EncryptedProjectFile);
 
                 // Offline mode counts as success without loading, so ProjectFile is left unset.
-                if (_activityContent.ConfigurationType == ConfigurationTypes.Offline)
+                if (_activityContent.ConfigurationType == ConfigurationType.Offline)
                 {
                     // Skip opening the file since we're in offline configuration mode and have no project file
                     base.InvokeDone(new SuccessPurpose());
@@ -132,7 +132,7 @@ namespace FeaturesHandler.Activity
             }
             else
             {
-                if (_activityContent.UserAction == UserActions.AbortCommand)
+                if (_activityContent.UserAction == UserAction.Abort)
                 {
                     base.InvokeDone(new CancelPurpose());
                 }

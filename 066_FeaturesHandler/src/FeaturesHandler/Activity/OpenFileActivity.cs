@@ -6,6 +6,7 @@ using FeatureGenerics.FileHandler;
 using FeaturesHandler.FileHandler;
 using Languages;
 using Utility;
+using Resources = Languages.Resources;
 
 namespace FeaturesHandler.Activity
 {

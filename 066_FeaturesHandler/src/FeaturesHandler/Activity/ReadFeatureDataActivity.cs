@@ -249,19 +249,19 @@ namespace FeaturesHandler.Activity
                 df.ActionDone -= masterFeatureHandler_ActionDone;
             }
 
-            // Any recorded result, even a plain success, gives PartialSuccess; only no results at
-            // all give Success. The later branches may overwrite this code.
-            _activityContent.LastExitCode = _results != null && (_results.Any(r => r.Success == DatabaseAccessReturnValue.DatabaseAccessWarning) ||
-                                                                 _results.Any(r => r.Success == DatabaseAccessReturnValue.Success) ||
-                                                                 _results.Any(r => r.Success == DatabaseAccessReturnValue.DatabaseAccessFailure))
+            // A warning, an incomplete or a failed result gives PartialSuccess; clean results give
+            // Success. The later branches may overwrite this code.
+            _activityContent.LastExitCode = _results != null && (_results.Any(r => r.Success == Success.Warning) ||
+                                                                 _results.Any(r => r.Success == Success.Incomplete) ||
+                                                                 _results.Any(r => r.Success == Success.Failed))
                 ? ExitCode.PartialSuccess
                 : ExitCode.Success;
 
             // A failure wins over warnings: the first failing result's message is shown, or the
             // generic read failure text when that message is empty.
-            if (_results != null && _results.Any(r => r.Success == DatabaseAccessReturnValue.DatabaseAccessFailure))
+            if (_results != null && _results.Any(r => r.Success == Success.Failed))
             {
-                var resultEventArgs = _results.First(r => r.Success == DatabaseAccessReturnValue.DatabaseAccessFailure).Message;
+                var resultEventArgs = _results.First(r => r.Success == Success.Failed).Message;
                 FinishWithError(ReadFeatureDataActivityStep.Finish, ExitCode.ReadFailure,
                     string.IsNullOrEmpty(resultEventArgs) ? Languages.Languages.PrefixWithErrorNumber(ComponentStrings.FeaturesHandler_Activity_ReadFeatureDataActivity_ReadFailure) : resultEventArgs);
 
@@ -270,8 +270,8 @@ namespace FeaturesHandler.Activity
 
             // Reached only with no failures, so this ends as unsuccessful with PartialSuccess at
             // the ReadData step.
-            if (_results != null && (_results.Any(r => r.Success == DatabaseAccessReturnValue.DatabaseAccessWarning) ||
-                                     _results.Any(r => r.Success == DatabaseAccessReturnValue.Success)))
+            if (_results != null && (_results.Any(r => r.Success == Success.Warning) ||
+                                     _results.Any(r => r.Success == Success.Incomplete)))
             {
                 FinishWithError(ReadFeatureDataActivityStep.ReadData, ExitCode.PartialSuccess,
                     Languages.Languages.PrefixWithErrorNumber(ComponentStrings.FeaturesHandler_Activity_ReadFeatureDataActivity_ReadFailure));

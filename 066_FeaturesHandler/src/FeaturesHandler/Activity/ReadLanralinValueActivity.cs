@@ -133,9 +133,8 @@ namespace FeaturesHandler.Activity
 
             if (e.ResultEventArgs.Any())
             {
-                // Comparing with != true also treats a null Success as a failure, if Success is a
-                // nullable bool.
-                if (e.ResultEventArgs.First().Success != true)
+                // Anything but OK, a warning too, counts as a failure.
+                if (e.ResultEventArgs.First().Success != Success.OK)
                 {
                     _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(ReadLanralinValueActivityStep), ReadLanralinValueActivityStep.AwaitUserToAcknowledgeError), ((int)ExitCode.ReadingFromDeviceFailed).ToString());
                     FinishAsUnsuccessful();

@@ -2,11 +2,8 @@ using ActivitiesInterface;
 using CommLayerInterface;
 using DatabaseHandler.CalmeVio;
 using FeatureGenerics;
-using FeatureGenerics.FeatureHandler;
 using FeatureGenerics.ViewModel;
-using FeaturesHandler.ContentFactories;
 using FeaturesHandler.FeatureFactories;
-using FeaturesHandler.Handlers;
 using FeaturesHandler.MasterFeatureHandler;
 using FeatureMinDimLevel1To10V;
 using System;
@@ -128,7 +125,7 @@ namespace FeaturesHandler.Activity
             // leaves completion to ViewModelReplaced.
             if (e.ResultEventArgs.Any())
             {
-                if (e.ResultEventArgs.First().Success is false)
+                if (e.ResultEventArgs.First().Success == Success.Failed)
                 {
                     _activityContent.StepAndGuiMessage = new Tuple<string, string>(
                         Enum.GetName(typeof(ReadMinDimLevel1To10VActivityStep), ReadMinDimLevel1To10VActivityStep.Error),

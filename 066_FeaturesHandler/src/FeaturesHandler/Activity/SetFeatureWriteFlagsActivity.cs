@@ -6,10 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using DeviceLayerInterface;
 using FeaturesHandler.Export.Feature;
-using FeaturesHandler.Export.Protocol;
-using FeaturesHandler.Search.BitEditing;
-using FeaturesHandler.Search.Common;
-using FeaturesHandler.Search.MemoryBank;
 using FeaturesHandler.DataHandler;
 using FeaturesHandler.MasterFeatureHandler;
 

@@ -102,13 +102,35 @@ namespace FeaturesHandler.Activity
             }
         }
 
-        private void ResultDelegate(object sender, MasterFeatureHandlerResultEventArgs resultEventArgs)
+        /// <summary>
+        /// Logs and keeps the results of the group just verified, then verifies the next group or
+        /// ends the verify.
+        /// </summary>
+        private void ResultDelegate(object sender, MasterFeatureHandlerResultEventArgs masterResultEventArgs)
         {
-            InvokeLoggableEvent(
-                string.Format(
-                    Strings.ResourceText21,
-                    resultEventArgs.Message, resultEventArgs.CommunicationAction,
-                    resultEventArgs.FeatureName), LoggableEventArgs.Levels.Standard);
+            if (_currentFeatureHandler == _featuresWrittenToDevicesHandlers.First)
+            {
+                _results = new List<ResultEventArgs>();
+            }
+
+            foreach (var resultEventArgs in masterResultEventArgs.ResultEventArgs)
+            {
+                InvokeLoggableEvent(
+                    string.Format(
+                        Strings.ResourceText21,
+                        resultEventArgs.Message, resultEventArgs.CommunicationAction,
+                        resultEventArgs.FeatureName), LoggableEventArgs.Levels.Standard);
+                _results.Add(resultEventArgs);
+            }
+
+            var next = _currentFeatureHandler.Next;
+            if (next != null)
+            {
+                InitializeHandlersAndStartVerify(next);
+                return;
+            }
+
+            VerifyDone();
         }
 
         private void InitializeFeatureInfo(IMasterFeatureHandler masterFeatureHandler, IFeatureInfo featureInfo)
@@ -216,11 +238,11 @@ namespace FeaturesHandler.Activity
             // as success.
             _activityContent.LastExitCode = _results != null &&
                                             (_results.Any(
-                                                r => r.Success == ResultEventArgs.SeverityLevel.ERROR) ||
+                                                r => r.Success == Success.Error) ||
                                              _results.Any(
-                                                 r => r.Success == ResultEventArgs.SeverityLevel.FAILURE) ||
+                                                 r => r.Success == Success.Failure) ||
                                              _results.Any(
-                                                 r => r.Success == ResultEventArgs.SeverityLevel.FireExit))
+                                                 r => r.Success == Success.Incomplete))
                 ? ExitCode.VerifyFailed
                 : ExitCode.Success;
             if (_results != null)
@@ -228,13 +250,13 @@ namespace FeaturesHandler.Activity
                 // FireExit takes priority: the step uses its first message, or the numeric
                 // VerifyFailed code when that message is empty, and the method returns before the
                 // non-fatal branch.
-                if (_results.Any(r => r.Success == ResultEventArgs.SeverityLevel.FireExit))
+                if (_results.Any(r => r.Success == Success.Incomplete))
                 {
                     SetStep(VerifyFeatureDataActivityStep.VerificationFailed, ExitCode.VerifyFailed,
                         !string.IsNullOrEmpty(_results.First(
-                            r => r.Success == ResultEventArgs.SeverityLevel.FireExit).Message)
+                            r => r.Success == Success.Incomplete).Message)
                             ? _results.First(
-                                r => r.Success == ResultEventArgs.SeverityLevel.FireExit).Message
+                                r => r.Success == Success.Incomplete).Message
                             : ((int)ExitCode.VerifyFailed).ToString());
 
                     return;
@@ -243,15 +265,15 @@ namespace FeaturesHandler.Activity
 
             if (_results != null)
             {
-                if (_results.Any(r => r.Success == ResultEventArgs.SeverityLevel.ERROR) ||
-                    _results.Any(r => r.Success == ResultEventArgs.SeverityLevel.FAILURE))
+                if (_results.Any(r => r.Success == Success.Error) ||
+                    _results.Any(r => r.Success == Success.Failure))
                 {
                     // Joins the feature names of every ERROR or FAILURE result for the log, so one
                     // feature may appear more than once.
                     var noFatalIssueMessages = string.Join(
                         Strings.VerifyFeaturesDataCompletedActivityNoFatalIssueMessageNewLine, _results.Where(r =>
-                            r.Success == ResultEventArgs.SeverityLevel.ERROR ||
-                            r.Success == ResultEventArgs.SeverityLevel.FAILURE)
+                            r.Success == Success.Error ||
+                            r.Success == Success.Failure)
                         .Select(r => r.FeatureName).ToList());
                     InvokeLoggableEvent(
                         ComponentStrings.FeaturesHandler_Activity_VerifyFeatureDataActivity_VerifyFailure + Strings.VerifyFeaturesDataCompletedActivityNoFatalIssueMessageStart + noFatalIssueMessages, LoggableEventArgs.Levels.Standard);

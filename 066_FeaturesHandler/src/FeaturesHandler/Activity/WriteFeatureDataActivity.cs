@@ -170,22 +170,22 @@ namespace FeaturesHandler.Activity
             // Any warning, failure or NoAction result turns the whole write into an error; with no
             // results collected the exit code is Success.
             _activityContent.LastExitCode =
-                (_results != null && (_results.Any(r => r.Success == WithResult.Failure) ||
-                                      _results.Any(r => r.Success == WithResult.SucceededButWithWarning) ||
-                                      _results.Any(r => r.Success == WithResult.NoAction)))
+                (_results != null && (_results.Any(r => r.Success == Success.Failure) ||
+                                      _results.Any(r => r.Success == Success.Warning) ||
+                                      _results.Any(r => r.Success == Success.Incomplete)))
                     ? ExitCode.Error
                     : ExitCode.Success;
             // A warning is checked before failures, so its message wins when both occur; an empty
             // warning message falls back to the code 25.
-            if (_results != null && _results.Any(r => r.Success == WithResult.SucceededButWithWarning))
+            if (_results != null && _results.Any(r => r.Success == Success.Warning))
             {
-                var result = _results.First(r => r.Success == WithResult.SucceededButWithWarning).Message;
+                var result = _results.First(r => r.Success == Success.Warning).Message;
                 Finalize((WriteFeatureDataActivityStep.WriteFeatureData), ExitCode.Error,
                     string.IsNullOrEmpty(result) ? 25.ToString() : result);
                 return;
             }
-            if (_results != null && (_results.Any(r => r.Success == WithResult.Failure) ||
-                                     _results.Any(r => r.Success == WithResult.NoAction)))
+            if (_results != null && (_results.Any(r => r.Success == Success.Failure) ||
+                                     _results.Any(r => r.Success == Success.Incomplete)))
             {
                 Finalize((WriteFeatureDataActivityStep.WriteFeatureData), ExitCode.Error,
                     26.ToString());

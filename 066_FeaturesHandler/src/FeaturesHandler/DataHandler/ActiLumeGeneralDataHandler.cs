@@ -6,6 +6,7 @@ using FeatureGenerics.ViewModel;
 using Utility;
 using FeaturesHandler.Scripts.ActiLume;
 using FeaturesHandler.ViewModel;
+using String = System.String;
 
 namespace FeaturesHandler.DataHandler
 {

@@ -133,8 +133,8 @@ namespace FeaturesHandler.DataHandler
             foreach (ActiLumeWiredSceneGroupData parameter in Model.GroupData.Parameters)
             {
                 ActiLumeWiredSceneData activiLumeWiredSceneData = new ActiLumeWiredSceneData();
-                activiLumeWiredSceneData.Behavior = parameter.DimBehavior.Value;
-                activiLumeWiredSceneData.DimLevel = parameter.DimLevel.Value;
+                activiLumeWiredSceneData.DimBehavior = parameter.DimBehavior.Value;
+                activiLumeWiredSceneData.GroupDimLevel = parameter.DimLevel.Value;
                 list.Add(activiLumeWiredSceneData);
             }
             return list;

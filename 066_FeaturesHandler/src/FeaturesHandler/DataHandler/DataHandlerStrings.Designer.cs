@@ -172,5 +172,14 @@ namespace FeaturesHandler.DataHandler {
                 return ResourceManager.GetString("Phasecut_HandlerFailedtoReadProxyDeviceInfo", resourceCulture);
             }
         }
-    }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string DataNotAvailable {
+            get {
+                return ResourceManager.GetString("DataNotAvailable", resourceCulture);
+            }
+        }
+}
 }

@@ -8,7 +8,7 @@ namespace FeaturesHandler.FeatureFactories
 {
     public class AdvancedFeatureFactory : AbstractFeatureFactory
     {
-        internal override void AddPlatformFeatures(List<IFeatureInfo> featureListToBuild, PrivilegeManager privileges)
+        internal override void AddPlatformFeatures(List<IFeatureInfo> featureListToBuild, DevicePrivileges privileges)
         {
             // The same ResourceReader values are read at several points here; changing one entry
             // alters the version, the script flag and the feature type together.
@@ -24,7 +24,7 @@ namespace FeaturesHandler.FeatureFactories
         /// This profile adds no settings-driven features; the empty body is what derived factories
         /// extend through the base call.
         /// </summary>
-        internal override void AddPlatformFeaturesWithSettings(List<IFeatureInfo> featureListToBuild, List<IFeatureSettings> deviceFeatures, PrivilegeManager privileges)
+        internal override void AddPlatformFeaturesWithSettings(List<IFeatureInfo> featureListToBuild, List<IFeatureSettings> deviceFeatures, DevicePrivileges privileges)
         {
         }
 

@@ -5,7 +5,7 @@ namespace FeaturesHandler.FeatureFactories
 {
     public class ExpertFeatureFactory : AdvancedFeatureFactory
     {
-        internal override void AddPlatformFeaturesWithSettings(List<IFeatureInfo> featureListToBuild, List<IFeatureSettings> deviceFeatures, PrivilegeManager privileges)
+        internal override void AddPlatformFeaturesWithSettings(List<IFeatureInfo> featureListToBuild, List<IFeatureSettings> deviceFeatures, DevicePrivileges privileges)
         {
             // The base call runs first so any features added by the parent stay ahead of the
             // coded-light ones in the list.

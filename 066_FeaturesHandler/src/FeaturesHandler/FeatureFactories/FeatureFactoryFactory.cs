@@ -6,15 +6,11 @@ namespace FeaturesHandler.FeatureFactories
     {
         public static IFeatureFactory GetFeatureFactory(ApplicationProfile applicationProfile = ApplicationProfile.LightDesigner)
         {
-            // Any profile other than the two matched below leaves this null, so callers must check
-            // the result.
-            IFeatureFactory factory = null;
+            // Every profile gets a factory (callers use it without a check): the expert one for the
+            // profile matched below, the advanced one for LightDesigner and any other.
+            IFeatureFactory factory = new AdvancedFeatureFactory();
 
-            if (applicationProfile == ApplicationProfile.LightDesigner)
-            {
-                factory = new AdvancedFeatureFactory();
-            }
-            else if ((int)applicationProfile == ResourceReader.GetInt(4))
+            if ((int)applicationProfile == ResourceReader.GetInt(4))
             {
                 factory = new ExpertFeatureFactory();
             }

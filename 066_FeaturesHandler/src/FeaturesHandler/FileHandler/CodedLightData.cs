@@ -34,6 +34,15 @@ namespace FeaturesHandler.FileHandler
 
 	public class ConfigData
 	{
+		/// <summary>
+		/// The limits the ActiLume validators check against: the group checked first, the prolong
+		/// timer range of a mode and the sensitivity only a standalone sensor may have.
+		/// </summary>
+		internal const int defaultValueAfterInitialisation = 0;
+		internal static int MinProlongTimerLimitInMinutes => ViewModelDefaults.ActiLumeWiredModeViewModelDefaults.MinProlongTimer;
+		internal static int MaxProlongTimerLimitInMinutes => ViewModelDefaults.ActiLumeWiredModeViewModelDefaults.MaxProlongTimer;
+		internal static int PresenceSensorSensitivityStandaloneValue => System.Linq.Enumerable.Max(ViewModelDefaults.ActiLumeWiredGeneralViewModelDefaults.PresenceSensorSensitivityValues.Keys);
+
 		public byte DimLevel { get; set; }
 		public ushort DutyCycleAvg { get; set; }
 		public PwmOffsetFrom PwmOffsetFromM1 { get; set; }

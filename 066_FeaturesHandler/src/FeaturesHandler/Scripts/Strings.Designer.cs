@@ -76,5 +76,14 @@ namespace FeaturesHandler.Scripts {
                 return ResourceManager.GetString("ScriptMessage6", resourceCulture);
             }
         }
-    }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string RangeZeroToX {
+            get {
+                return ResourceManager.GetString("RangeZeroToX", resourceCulture);
+            }
+        }
+}
 }

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FeatureGenerics.Notifier;
 using FeatureGenerics.ViewModel;
-using FeatureGenerics.ViewModelDefault;
 using FeatureGenerics.Validator;
-using FeaturesHandler.ViewModel.Messages;
 using FeaturesHandler.ViewModelDefaults.DeviceSpecificDefaults;
 using FeaturesHandler.ViewModelDefaults;
 

@@ -11,6 +11,14 @@ namespace FeaturesHandler.ViewModel
     /// </summary>
     public class ActiLumeSceneGroupData : Parameter
     {
+        /// <summary>
+        /// The groups of a luminaire: all five with full functionality, the four fading ones
+        /// without.
+        /// </summary>
+        internal const int MAX_NR_GROUPS = 5;
+        internal const int NUMBER_OF_4_CHANNEL_GROUPS = MAX_NR_GROUPS;
+        internal const int NUMBER_OF_FADING_GROUPS = MAX_NR_GROUPS - 1;
+
         #region Fields
 
         /// <summary>

@@ -1,4 +1,3 @@
-using FeatureGenerics.Model;
 using FeatureGenerics.ViewModel;
 
 namespace FeaturesHandler.ViewModel

@@ -294,6 +294,24 @@ namespace FeaturesHandler.ViewModel
             };
         }
         /// <summary>
+        /// The states of the settings that are only off or on.
+        /// </summary>
+        public static class Type
+        {
+            public enum SendHvacMessages
+            {
+                Inactive,
+                Active
+            }
+
+            public enum DaliOccupancyReporting
+            {
+                Inactive,
+                Active
+            }
+        }
+
+        /// <summary>
         /// Keys are the property names taken with nameof, so renaming a property changes the key
         /// that stored parameters are found under.
         /// </summary>

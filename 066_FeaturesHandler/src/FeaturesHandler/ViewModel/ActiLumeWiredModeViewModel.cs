@@ -1,5 +1,4 @@
 using FeatureGenerics.ViewModel;
-using DeviceLayerInterface.Model;
 
 namespace FeaturesHandler.ViewModel
 {
@@ -17,7 +16,7 @@ namespace FeaturesHandler.ViewModel
             // raise no notifications midway; one change signal follows once the copy is complete.
             UnsubscribeEvents();
             base.Copy(model);
-            InvokeViewModelChanged(enableEvents);
+            InvokeViewModelChanged(false);
             // Listening resumes only after that signal, restoring the subscription the constructor
             // set up.
             SubscribeEvents();

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using FeatureGenerics.Enum;
 using FeatureGenerics.ViewModel;
 using FeaturesHandler.FileHandler;
 using FeaturesHandler.ViewModelDefaults;

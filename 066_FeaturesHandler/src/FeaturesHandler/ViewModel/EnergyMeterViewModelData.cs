@@ -385,7 +385,7 @@ namespace FeaturesHandler.ViewModel
         {
             // The builder is chosen by FeatureVersion, so the list's contents and order depend on
             // the version rather than on which units have been set.
-            return EnergyMeterValuesBuilderFactory.CreateBuilder(FeatureVersion).GetValues(this);
+            return EnergyMeterValuesBuilderFactory.CreateBuilder(FeatureVersion).BuildMeterValues(this);
         }
 
         // private methods

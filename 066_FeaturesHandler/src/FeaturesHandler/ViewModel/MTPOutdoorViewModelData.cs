@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using FeatureGenerics.Validator;
+using Utility;
 using FeatureGenerics.ViewModel;
 using FeaturesHandler.Activity;
 using FeaturesHandler.ViewModelDefaults.DeviceSpecificDefaults.ActiLumeDefaults;

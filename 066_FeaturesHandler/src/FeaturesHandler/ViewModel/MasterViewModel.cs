@@ -7,7 +7,7 @@ using FeatureGenerics.ViewModel;
 
 namespace FeaturesHandler.ViewModel;
 
-public class MasterViewModel : FeatureViewModel
+public abstract class MasterViewModel : FeatureViewModel
 {
     public List<FeatureViewModel> ViewModels { get; } = new();
 

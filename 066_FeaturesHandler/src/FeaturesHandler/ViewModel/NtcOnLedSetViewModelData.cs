@@ -2,7 +2,6 @@ namespace FeaturesHandler.ViewModel
 {
     using DeviceLayerInterface;
     using DeviceLayerInterface.FeatureProperties;
-    using FeatureGenerics.Validator.ViewModelValidator;
     using System;
     using FeatureGenerics.ViewModel;
     using FeatureMtpIndoor;

@@ -496,5 +496,1454 @@ namespace FeaturesHandler.ViewModel {
                 return ResourceManager.GetString("ViewModel_FeaturesIdentifiers_MtpOutdoorLighting", resourceCulture);
             }
         }
-    }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string CurrentModeNotPresent {
+            get {
+                return ResourceManager.GetString("CurrentModeNotPresent", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string TooLowDaylightOffset {
+            get {
+                return ResourceManager.GetString("TooLowDaylightOffset", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string cea {
+            get {
+                return ResourceManager.GetString("cea", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string cfd {
+            get {
+                return ResourceManager.GetString("cfd", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ceb {
+            get {
+                return ResourceManager.GetString("ceb", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string cdw {
+            get {
+                return ResourceManager.GetString("cdw", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string cfg {
+            get {
+                return ResourceManager.GetString("cfg", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string WrongViewModelInFactory {
+            get {
+                return ResourceManager.GetString("WrongViewModelInFactory", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string caj {
+            get {
+                return ResourceManager.GetString("caj", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string cah {
+            get {
+                return ResourceManager.GetString("cah", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string cad {
+            get {
+                return ResourceManager.GetString("cad", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string cej {
+            get {
+                return ResourceManager.GetString("cej", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string cae {
+            get {
+                return ResourceManager.GetString("cae", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string cak {
+            get {
+                return ResourceManager.GetString("cak", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string cai {
+            get {
+                return ResourceManager.GetString("cai", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string caf {
+            get {
+                return ResourceManager.GetString("caf", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string cey {
+            get {
+                return ResourceManager.GetString("cey", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string cag {
+            get {
+                return ResourceManager.GetString("cag", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string cac {
+            get {
+                return ResourceManager.GetString("cac", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string cal {
+            get {
+                return ResourceManager.GetString("cal", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string PercentUnit {
+            get {
+                return ResourceManager.GetString("PercentUnit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string GROUP_CHANNEL_DATA {
+            get {
+                return ResourceManager.GetString("GROUP_CHANNEL_DATA", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string GROUP {
+            get {
+                return ResourceManager.GetString("GROUP", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string MODE_BASED_LINKING {
+            get {
+                return ResourceManager.GetString("MODE_BASED_LINKING", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string MODE {
+            get {
+                return ResourceManager.GetString("MODE", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string GROUP_BASED_LINKING {
+            get {
+                return ResourceManager.GetString("GROUP_BASED_LINKING", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string GROUP1 {
+            get {
+                return ResourceManager.GetString("GROUP1", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string GROUP2 {
+            get {
+                return ResourceManager.GetString("GROUP2", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string SECONDS {
+            get {
+                return ResourceManager.GetString("SECONDS", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string SECONDS_N_MINUTES {
+            get {
+                return ResourceManager.GetString("SECONDS_N_MINUTES", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string PERCENTAGE_WITHOUT_SIGN {
+            get {
+                return ResourceManager.GetString("PERCENTAGE_WITHOUT_SIGN", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ENABLE_DAYLIGHT {
+            get {
+                return ResourceManager.GetString("ENABLE_DAYLIGHT", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string OVERRIDE_DAYLIGHT {
+            get {
+                return ResourceManager.GetString("OVERRIDE_DAYLIGHT", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string DIM_LEVEL {
+            get {
+                return ResourceManager.GetString("DIM_LEVEL", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string PERCENT {
+            get {
+                return ResourceManager.GetString("PERCENT", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string FeaturesHandlerInvalidTypeActiLumeSceneGroup {
+            get {
+                return ResourceManager.GetString("FeaturesHandlerInvalidTypeActiLumeSceneGroup", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string DeviceViewModelGroupViewModelListIsNull {
+            get {
+                return ResourceManager.GetString("DeviceViewModelGroupViewModelListIsNull", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Configuration {
+            get {
+                return ResourceManager.GetString("Configuration", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Mode {
+            get {
+                return ResourceManager.GetString("Mode", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeWiredGeneralIrChannel {
+            get {
+                return ResourceManager.GetString("ActiLumeWiredGeneralIrChannel", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeWiredGeneralRegion {
+            get {
+                return ResourceManager.GetString("ActiLumeWiredGeneralRegion", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeWiredGeneralOccupancySharing {
+            get {
+                return ResourceManager.GetString("ActiLumeWiredGeneralOccupancySharing", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeWiredGeneralLocalDaylightSensing {
+            get {
+                return ResourceManager.GetString("ActiLumeWiredGeneralLocalDaylightSensing", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeWiredGeneralLocalPresenceSensing {
+            get {
+                return ResourceManager.GetString("ActiLumeWiredGeneralLocalPresenceSensing", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeWiredGeneralPresenceSensorSensitivity {
+            get {
+                return ResourceManager.GetString("ActiLumeWiredGeneralPresenceSensorSensitivity", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeWiredGeneralCalibratedSetpoint {
+            get {
+                return ResourceManager.GetString("ActiLumeWiredGeneralCalibratedSetpoint", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeWiredGeneralCalibratedSetpointUnit {
+            get {
+                return ResourceManager.GetString("ActiLumeWiredGeneralCalibratedSetpointUnit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeWiredGeneralNightModeHoldTime {
+            get {
+                return ResourceManager.GetString("ActiLumeWiredGeneralNightModeHoldTime", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeWiredGeneralNightModeHoldTimeUnit {
+            get {
+                return ResourceManager.GetString("ActiLumeWiredGeneralNightModeHoldTimeUnit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeWiredGeneralNightModeBackgroundLevel {
+            get {
+                return ResourceManager.GetString("ActiLumeWiredGeneralNightModeBackgroundLevel", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeWiredGeneralNightModeBackgroundLevelUnit {
+            get {
+                return ResourceManager.GetString("ActiLumeWiredGeneralNightModeBackgroundLevelUnit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeWiredGeneralNightModeProlongTime {
+            get {
+                return ResourceManager.GetString("ActiLumeWiredGeneralNightModeProlongTime", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeWiredGeneralSendHvacMessages {
+            get {
+                return ResourceManager.GetString("ActiLumeWiredGeneralSendHvacMessages", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeWiredGeneralDaliOccupancyReporting {
+            get {
+                return ResourceManager.GetString("ActiLumeWiredGeneralDaliOccupancyReporting", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string OccupancyMode {
+            get {
+                return ResourceManager.GetString("OccupancyMode", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string DaylightOverride {
+            get {
+                return ResourceManager.GetString("DaylightOverride", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string DaylightSwitching {
+            get {
+                return ResourceManager.GetString("DaylightSwitching", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string DaylightRegulation {
+            get {
+                return ResourceManager.GetString("DaylightRegulation", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string DaylightOffset {
+            get {
+                return ResourceManager.GetString("DaylightOffset", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Percantage {
+            get {
+                return ResourceManager.GetString("Percantage", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string SwitchOnLevel {
+            get {
+                return ResourceManager.GetString("SwitchOnLevel", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string GroupData {
+            get {
+                return ResourceManager.GetString("GroupData", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string GroupModeValueReadableName {
+            get {
+                return ResourceManager.GetString("GroupModeValueReadableName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ModeBasedLinkingReadableName {
+            get {
+                return ResourceManager.GetString("ModeBasedLinkingReadableName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ModeBasedLinkingValueReadableName {
+            get {
+                return ResourceManager.GetString("ModeBasedLinkingValueReadableName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string GroupBasedLinkingReadableName {
+            get {
+                return ResourceManager.GetString("GroupBasedLinkingReadableName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string GroupBasedLinkingNotMasterGroupReadableName {
+            get {
+                return ResourceManager.GetString("GroupBasedLinkingNotMasterGroupReadableName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string GroupBasedLinkingMasterGroupReadableName {
+            get {
+                return ResourceManager.GetString("GroupBasedLinkingMasterGroupReadableName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string HoldTimerReadableName {
+            get {
+                return ResourceManager.GetString("HoldTimerReadableName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string HoldTimerUnit {
+            get {
+                return ResourceManager.GetString("HoldTimerUnit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ProlongTimerReadableName {
+            get {
+                return ResourceManager.GetString("ProlongTimerReadableName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string MinutesUnit {
+            get {
+                return ResourceManager.GetString("MinutesUnit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ProlongTimeInfiniteReadableName {
+            get {
+                return ResourceManager.GetString("ProlongTimeInfiniteReadableName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string SmartTimerReadableName {
+            get {
+                return ResourceManager.GetString("SmartTimerReadableName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string LightStatusReadableName {
+            get {
+                return ResourceManager.GetString("LightStatusReadableName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string BackgroundLevelReadableName {
+            get {
+                return ResourceManager.GetString("BackgroundLevelReadableName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string DwellTimeReadableName {
+            get {
+                return ResourceManager.GetString("DwellTimeReadableName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string SecondsUnit {
+            get {
+                return ResourceManager.GetString("SecondsUnit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string CalibratedSetpointReadableName {
+            get {
+                return ResourceManager.GetString("CalibratedSetpointReadableName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string LuxUnit {
+            get {
+                return ResourceManager.GetString("LuxUnit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string DaylightRegulationCutoffReadableName {
+            get {
+                return ResourceManager.GetString("DaylightRegulationCutoffReadableName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string GraceTimerReadableName {
+            get {
+                return ResourceManager.GetString("GraceTimerReadableName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string GraceFadingReadableName {
+            get {
+                return ResourceManager.GetString("GraceFadingReadableName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string RetentionTimeReadableName {
+            get {
+                return ResourceManager.GetString("RetentionTimeReadableName", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string General_ParameterStringFormat {
+            get {
+                return ResourceManager.GetString("General_ParameterStringFormat", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeWiredSceneViewModel_DimLevelDescription {
+            get {
+                return ResourceManager.GetString("ActiLumeWiredSceneViewModel_DimLevelDescription", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeWiredSceneViewModel_DimLevelUnit {
+            get {
+                return ResourceManager.GetString("ActiLumeWiredSceneViewModel_DimLevelUnit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeWiredSceneViewModel_DimBehaviorDescription {
+            get {
+                return ResourceManager.GetString("ActiLumeWiredSceneViewModel_DimBehaviorDescription", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeRegion {
+            get {
+                return ResourceManager.GetString("ActiLumeRegion", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeMode {
+            get {
+                return ResourceManager.GetString("ActiLumeMode", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeCalibratedSetpoint {
+            get {
+                return ResourceManager.GetString("ActiLumeCalibratedSetpoint", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string UnitPercentageOfRatedOutput {
+            get {
+                return ResourceManager.GetString("UnitPercentageOfRatedOutput", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeIrChannel {
+            get {
+                return ResourceManager.GetString("ActiLumeIrChannel", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeBurnIn {
+            get {
+                return ResourceManager.GetString("ActiLumeBurnIn", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeSetpointCorrectionFactor {
+            get {
+                return ResourceManager.GetString("ActiLumeSetpointCorrectionFactor", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string UnitPercentageOfSetpoint {
+            get {
+                return ResourceManager.GetString("UnitPercentageOfSetpoint", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiLumeOccupancyModeOverride {
+            get {
+                return ResourceManager.GetString("ActiLumeOccupancyModeOverride", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string SelectOccupancyMode {
+            get {
+                return ResourceManager.GetString("SelectOccupancyMode", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ExceptionDifferentTypesCopy_Text {
+            get {
+                return ResourceManager.GetString("ExceptionDifferentTypesCopy_Text", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string mpAdimLeadingEdgeRelay__HoldTimer {
+            get {
+                return ResourceManager.GetString("mpAdimLeadingEdgeRelay__HoldTimer", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string UnitSeconds {
+            get {
+                return ResourceManager.GetString("UnitSeconds", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string mpAdimLeadingEdgeRelay__ProlongTimer {
+            get {
+                return ResourceManager.GetString("mpAdimLeadingEdgeRelay__ProlongTimer", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string mpAdimLeadingEdgeRelay__LightStatus {
+            get {
+                return ResourceManager.GetString("mpAdimLeadingEdgeRelay__LightStatus", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string mpAdimLeadingEdgeRelay__ProlongTimeBackgroundLevel {
+            get {
+                return ResourceManager.GetString("mpAdimLeadingEdgeRelay__ProlongTimeBackgroundLevel", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Unit1To100Procent {
+            get {
+                return ResourceManager.GetString("Unit1To100Procent", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string mpAdimLeadingEdgeRelay__ProlongTimeInfinite {
+            get {
+                return ResourceManager.GetString("mpAdimLeadingEdgeRelay__ProlongTimeInfinite", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string mpAdimLeadingEdgeRelay__CalibratedSetpoint {
+            get {
+                return ResourceManager.GetString("mpAdimLeadingEdgeRelay__CalibratedSetpoint", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string mpAdim1VPc__RetentionTime_Time {
+            get {
+                return ResourceManager.GetString("mpAdim1VPc__RetentionTime_Time", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string type_error {
+            get {
+                return ResourceManager.GetString("type_error", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Energy {
+            get {
+                return ResourceManager.GetString("Energy", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string unit_dummy {
+            get {
+                return ResourceManager.GetString("unit_dummy", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string EnergyTotal {
+            get {
+                return ResourceManager.GetString("EnergyTotal", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActualPowerConsumption {
+            get {
+                return ResourceManager.GetString("ActualPowerConsumption", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiveEnergyConsumption {
+            get {
+                return ResourceManager.GetString("ActiveEnergyConsumption", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiveEnergyResettable {
+            get {
+                return ResourceManager.GetString("ActiveEnergyResettable", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActivePowerConsumption {
+            get {
+                return ResourceManager.GetString("ActivePowerConsumption", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string unit_deviceSpecific {
+            get {
+                return ResourceManager.GetString("unit_deviceSpecific", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ApparentEnergy {
+            get {
+                return ResourceManager.GetString("ApparentEnergy", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ApparentEnergyResettable {
+            get {
+                return ResourceManager.GetString("ApparentEnergyResettable", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ApparentPower {
+            get {
+                return ResourceManager.GetString("ApparentPower", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiveEnergyLoadside {
+            get {
+                return ResourceManager.GetString("ActiveEnergyLoadside", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActiveEnergyLoadsideResettable {
+            get {
+                return ResourceManager.GetString("ActiveEnergyLoadsideResettable", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ActivePowerLoadside {
+            get {
+                return ResourceManager.GetString("ActivePowerLoadside", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ResetEnabled {
+            get {
+                return ResourceManager.GetString("ResetEnabled", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string eWh {
+            get {
+                return ResourceManager.GetString("eWh", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string eVAh {
+            get {
+                return ResourceManager.GetString("eVAh", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string eVArh {
+            get {
+                return ResourceManager.GetString("eVArh", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string eWh_MWh {
+            get {
+                return ResourceManager.GetString("eWh_MWh", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string eVAh_MVAh {
+            get {
+                return ResourceManager.GetString("eVAh_MVAh", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string eVArh_MVArh {
+            get {
+                return ResourceManager.GetString("eVArh_MVArh", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string unit_undefined {
+            get {
+                return ResourceManager.GetString("unit_undefined", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ePowerW {
+            get {
+                return ResourceManager.GetString("ePowerW", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ePowerVA {
+            get {
+                return ResourceManager.GetString("ePowerVA", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ePowerVAr {
+            get {
+                return ResourceManager.GetString("ePowerVAr", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ePowerW_kW {
+            get {
+                return ResourceManager.GetString("ePowerW_kW", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ePowerVA_kVA {
+            get {
+                return ResourceManager.GetString("ePowerVA_kVA", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ePowerVAr_kVAr {
+            get {
+                return ResourceManager.GetString("ePowerVAr_kVAr", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string cee {
+            get {
+                return ResourceManager.GetString("cee", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ced {
+            get {
+                return ResourceManager.GetString("ced", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string TempStartDim_Label {
+            get {
+                return ResourceManager.GetString("TempStartDim_Label", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string TempStopDim_Label {
+            get {
+                return ResourceManager.GetString("TempStopDim_Label", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string DimLevel_Label {
+            get {
+                return ResourceManager.GetString("DimLevel_Label", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string DimLevel_Unit {
+            get {
+                return ResourceManager.GetString("DimLevel_Unit", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Schedule_Label {
+            get {
+                return ResourceManager.GetString("Schedule_Label", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Off {
+            get {
+                return ResourceManager.GetString("Off", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string PresenceDetector480 {
+            get {
+                return ResourceManager.GetString("PresenceDetector480", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string ModelProtection528 {
+            get {
+                return ResourceManager.GetString("ModelProtection528", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string SelectedResistance {
+            get {
+                return ResourceManager.GetString("SelectedResistance", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Feature_EnergyMeter_ActiveEnergyConsumption {
+            get {
+                return ResourceManager.GetString("Feature_EnergyMeter_ActiveEnergyConsumption", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Feature_EnergyMeter_ActiveEnergyResettableConsumption {
+            get {
+                return ResourceManager.GetString("Feature_EnergyMeter_ActiveEnergyResettableConsumption", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Feature_EnergyMeter_ActivePowerConsumption {
+            get {
+                return ResourceManager.GetString("Feature_EnergyMeter_ActivePowerConsumption", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Feature_EnergyMeter_ApparentEnergyConsumption {
+            get {
+                return ResourceManager.GetString("Feature_EnergyMeter_ApparentEnergyConsumption", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Feature_EnergyMeter_ApparentEnergyResettableConsumption {
+            get {
+                return ResourceManager.GetString("Feature_EnergyMeter_ApparentEnergyResettableConsumption", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Feature_EnergyMeter_ActivePowerLoadsideConsumption {
+            get {
+                return ResourceManager.GetString("Feature_EnergyMeter_ActivePowerLoadsideConsumption", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Feature_EnergyMeter_ActiveEnergyLoadsideConsumption {
+            get {
+                return ResourceManager.GetString("Feature_EnergyMeter_ActiveEnergyLoadsideConsumption", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Feature_EnergyMeter_ActiveEnergyLoadsideResettableConsumption {
+            get {
+                return ResourceManager.GetString("Feature_EnergyMeter_ActiveEnergyLoadsideResettableConsumption", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string Feature_EnergyMeter_ApparentPowerConsumption {
+            get {
+                return ResourceManager.GetString("Feature_EnergyMeter_ApparentPowerConsumption", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string IncorrectPresenceSensorSensitivityNoStandalone {
+            get {
+                return ResourceManager.GetString("IncorrectPresenceSensorSensitivityNoStandalone", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string TooHighProlongNightTimer {
+            get {
+                return ResourceManager.GetString("TooHighProlongNightTimer", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string NotAllowedModelWrongMessageTables {
+            get {
+                return ResourceManager.GetString("NotAllowedModelWrongMessageTables", resourceCulture);
+            }
+        }
+
+        /// <summary>
+        ///   Looks up a localized string.
+        /// </summary>
+        internal static string TooHighProlongTimer {
+            get {
+                return ResourceManager.GetString("TooHighProlongTimer", resourceCulture);
+            }
+        }
+}
 }

@@ -26,6 +26,15 @@ namespace FeaturesHandler.ViewModelDefaults
         public static int MinDimLevel =>
             0x00;
 
+        /// <summary>
+        /// The keys the scene's groups and their values are kept under.
+        /// </summary>
+        public static string SceneGroupName => "SceneGroup";
+
+        public static string DimLevelName => "DimLevel";
+
+        public static string DimBehaviorName => "DimBehavior";
+
         public static int MaxDimLevel =>
             ResourceReader.GetInt(86);
 

@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 
-using FeaturesHandler.FeatureInfo;
 using FeaturesHandler.MasterFeatureHandler;
 
 using FeaturesHandler.ViewModel;
@@ -9,8 +8,6 @@ using FeaturesHandler.ViewModel;
 using FeatureGenerics;
 
 using FeatureGenerics.ViewModel;
-using FeaturesHandler.DataHandler.FieldTaskTuning;
-using FeaturesHandler.DataHandler.Common;
 using CommLayerInterface;
 using FeatureEmergency;
 
@@ -55,7 +52,7 @@ namespace FeaturesHandler.DataHandler.EnergyMeter
             //After all handling of features events must be done, we can execute the events
             _masterFeatureHandler.ActionDone += ReadFeatureHandlersActionDone;
 
-            _masterFeatureHandler.HandleFeatureInfos(ReadWriteStatus.Read, checkIfFeatureShouldBeHandled: false, doInitializeNeeded: false, restoreDatabaseOnReadFail: false, CheckIfDeviceIsAvailable: false);
+            _masterFeatureHandler.HandleFeatureInfos(ReadWriteStatus.Read, false, false);
         }
 
         public void Reset()
@@ -81,8 +78,7 @@ namespace FeaturesHandler.DataHandler.EnergyMeter
             //After all handling of features events must be done, we can execute the events
             _masterFeatureHandler.ActionDone += ResetFeatureHandlersActionDone;
 
-            // Unlike Read, this passes doInitializeNeeded as true.
-            _masterFeatureHandler.HandleFeatureInfos(ReadWriteStatus.Reset, checkIfFeatureShouldBeHandled: false, doInitializeNeeded: true, restoreDatabaseOnReadFail: false, CheckIfDeviceIsAvailable: false);
+            _masterFeatureHandler.HandleFeatureInfos(ReadWriteStatus.Reset, false, false);
         }
 
         void ReadFeatureHandlersActionDone(object sender, MasterFeatureHandlerResultEventArgs e)

@@ -5,6 +5,21 @@ namespace FeaturesHandler.ViewModelDefaults.DeviceSpecificDefaults.ActiLumeDefau
 	/// </summary>
 	public class ActiLumeGeneralDaliZentevikDefaults_1_0 : IActiLumeGeneralDeviceSpecificDefaults
 	{
+		/// <summary>
+		/// The resistances the outdoor module temperature protection offers, and the light
+		/// temperature table, which the device keeps as the extended model's resistance with a
+		/// marker.
+		/// </summary>
+		public enum SelectableResistanceOptions
+		{
+			Off = MTPOutdoorResistanceOption.Off,
+			PresenceDetector_480 = MTPOutdoorResistanceOption.PresenceDetector_480,
+			ModelProtectionExtended_528 = MTPOutdoorResistanceOption.ModelProtectionExtended_528,
+			LightTemperatureTableEnabled
+		}
+
+		public const int ACTILUME_PH8704_MTP_EXTEND_DEFAULT_RESISTANCE = (int)MTPOutdoorResistanceOption.ModelProtectionExtended_528;
+
 		public int Region => ResourceReader.GetInt(0);
 
 		public int Mode => ResourceReader.GetInt(4);

@@ -1,4 +1,3 @@
-using DeviceLayer;
 
 namespace FeaturesHandler.ViewModelDefaults.DeviceSpecificDefaults.ActiLumeWiredDefaults
 {

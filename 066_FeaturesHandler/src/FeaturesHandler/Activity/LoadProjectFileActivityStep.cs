@@ -1,0 +1,11 @@
+namespace FeaturesHandler.Activity
+{
+    /// <summary>
+    /// The steps of loading a project file.
+    /// </summary>
+    public enum LoadProjectFileActivityStep
+    {
+        FileExists,
+        LogInitialized
+    }
+}

@@ -1,0 +1,11 @@
+namespace FeaturesHandler.Activity
+{
+    /// <summary>
+    /// The steps of writing the features to a device.
+    /// </summary>
+    public enum WriteFeatureDataActivityStep
+    {
+        Nothing,
+        WriteFeatureData
+    }
+}

@@ -1,0 +1,9 @@
+namespace FeaturesHandler.ViewModelDefaults.DeviceSpecificDefaults
+{
+    /// <summary>
+    /// The defaults of an ActiLume scene that depend on the device type and firmware version.
+    /// </summary>
+    public interface IActiLumeSceneDeviceSpecificDefaults
+    {
+    }
+}
