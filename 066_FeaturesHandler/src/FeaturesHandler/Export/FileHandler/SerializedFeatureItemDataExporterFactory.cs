@@ -1,3 +1,5 @@
+using FeatureGenerics.ViewModel;
+
 namespace FeaturesHandler.Export.FileHandler
 {
     public static class SerializedFeatureItemDataExporterFactory
