@@ -4,6 +4,37 @@
 /// </summary>
 internal abstract class DevicePrivileges
 {
+    // What the native licence library exchanges about plug-ins and the licence itself. The members
+    // are the library's own and are not in the source; nothing in the program names one.
+
+    /// <summary>
+    /// A plug-in the licence grants rights on.
+    /// </summary>
+    public enum Plugin
+    {
+    }
+
+    /// <summary>
+    /// What may be done with a plug-in.
+    /// </summary>
+    public enum PluginOperation
+    {
+    }
+
+    /// <summary>
+    /// The outcome of handing the licence library new proxy settings.
+    /// </summary>
+    public enum ProxyUpdateResult
+    {
+    }
+
+    /// <summary>
+    /// The outcome of the licence library's check that the licence is genuine.
+    /// </summary>
+    public enum LicenseGenuineResult
+    {
+    }
+
     public abstract bool IsOperationAllowedOnFeature(Feature2 feature, FeatureOperation operation);
 
     /// <summary>

@@ -23,6 +23,17 @@ internal class DimmingConfigFeature : MtpOutdoorFeature
     private const byte NTC_EXTEND_ADDR = 34;
 
     /// <summary>
+    /// How a stored dim level turns back into a percentage: the inverse of the step it is written in.
+    /// </summary>
+    private static class Device
+    {
+        internal static class DimmingCurve
+        {
+            internal const double DimLevelPercentageConstant = 1 / GeneralLANRALIN.OWP_PWM_fraction_step;
+        }
+    }
+
+    /// <summary>
     /// Declared but never read here; the light-engine table marker written and checked below is the
     /// literal 55.
     /// </summary>

@@ -41,17 +41,6 @@ internal static class GeneralLANRALIN
 }
 
 /// <summary>
-/// How a stored dim level turns back into a percentage.
-/// </summary>
-internal static class Device
-{
-    internal static class DimmingCurve
-    {
-        internal const double DimLevelPercentageConstant = 1 / GeneralLANRALIN.OWP_PWM_fraction_step;
-    }
-}
-
-/// <summary>
 /// Messages of the outdoor module temperature protection.
 /// </summary>
 internal static class AppConst

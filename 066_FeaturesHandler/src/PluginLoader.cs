@@ -26,8 +26,8 @@ internal static class PluginLoader
 
 
     /// <summary>
-    /// Any failure while loading a file or getting its types escapes from here and makes later use
-    /// of this class throw TypeInitializationException.
+    /// A failure while loading a file escapes from here and makes later use of this class throw
+    /// TypeInitializationException.
     /// </summary>
     static PluginLoader()
     {
@@ -90,9 +90,17 @@ internal static class PluginLoader
     private static List<IFeaturePlugin> GetInstancesOfPluginsInAssembly(Assembly pluginAssembly)
     {
         var featurePluginTypes = new List<IFeaturePlugin>();
-        // GetTypes is outside the try block, so a ReflectionTypeLoadException from it aborts the
-        // whole load.
-        var allTypes = pluginAssembly.GetTypes();
+        // An assembly with types that cannot be loaded (a WPF view where WPF is missing) still
+        // offers the types that can.
+        Type[] allTypes;
+        try
+        {
+            allTypes = pluginAssembly.GetTypes();
+        }
+        catch (ReflectionTypeLoadException ex)
+        {
+            allTypes = ex.Types.Where(type => type != null).ToArray();
+        }
         for (var typeIndex = 0; typeIndex < allTypes.Length; typeIndex++)
         {
             var type = allTypes[typeIndex];

@@ -718,7 +718,7 @@ namespace FeaturesHandler.ViewModel {
         /// </summary>
         internal static string MODE {
             get {
-                return ResourceManager.GetString("MODE", resourceCulture);
+                return ResourceManager.GetString("Mode", resourceCulture);
             }
         }
 
