@@ -28,6 +28,11 @@ namespace DeviceLayerInterface
 
         string DisplayName { get; }
 
+        /// <summary>
+        /// True while the device's firmware is being updated; it is then not to be read or written.
+        /// </summary>
+        bool IsInUpdateMode { get; }
+
         string Version { get; }
 
         string MbContent { get; }

@@ -30,6 +30,7 @@ namespace Tests.FeaturesHandler
         public NetworkNode Node { get; }
         public string DisplayName { get; set; } = "Driver";
         public string Version { get; set; } = "1.0";
+        public bool IsInUpdateMode => false;
         public string MbContent => string.Empty;
         public string DiagnosticsFileContent => string.Empty;
         public List<IFeatureSettings> Features { get; }

@@ -3,7 +3,7 @@ namespace Languages.Resources {
     ///   The texts of the diagnostics values, looked up by the keys the diagnostics scripts give
     ///   their values.
     /// </summary>
-    public class MultiOneDiagnosticsStrings {
+    public partial class MultiOneDiagnosticsStrings {
         
         private static global::System.Resources.ResourceManager resourceMan;
         

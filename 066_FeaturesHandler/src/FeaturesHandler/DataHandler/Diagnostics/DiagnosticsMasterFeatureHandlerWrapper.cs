@@ -50,7 +50,7 @@ namespace FeaturesHandler.DataHandler.Diagnostics
             // needs a new ReadConfiguration call.
             _masterFeatureHandler.ActionDone += OnActionDone;
 
-            _masterFeatureHandler.HandleFeatureInfos(ReadWriteStatus.Read);
+            _masterFeatureHandler.HandleFeatureInfos(ReadWriteStatus.Read, false, false);
         }
 
         #endregion

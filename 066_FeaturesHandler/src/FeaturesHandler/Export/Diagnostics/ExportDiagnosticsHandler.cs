@@ -14,6 +14,7 @@ using FeaturesHandler.Export.Feature;
 using Languages.Resources;
 using Utility;
 using CancellationToken = Utility.Types.CancellationToken;
+using String = System.String;
 
 namespace FeaturesHandler.Export.Diagnostics
 {
@@ -169,6 +170,7 @@ namespace FeaturesHandler.Export.Diagnostics
 
             if (selectedDevicesToExport.Any(x => x.ExportState != ExportProcessState.ExportSuccessful) == false)
             {
+                ExportReady();
                 return;
             }
 
@@ -312,7 +314,7 @@ namespace FeaturesHandler.Export.Diagnostics
 
             IDiagnosticsDataHandler diagnosticsDataHandler = (IDiagnosticsDataHandler) sender;
 
-            if (e.Success == false)
+            if (e.Success != Success.OK)
             {
                 exportDevice.ExportState = ExportProcessState.ExportFailed;
             }

@@ -169,10 +169,10 @@ namespace FeaturesHandler.Export.Feature
 			// are processed again.
 			UpdateExportState(selectedDevices, ExportProcessState.PleaseRetryLater);
 
-			// When nothing is left to export, this returns without raising ActionFinished, and
-			// IsExporting stays true.
+			// When nothing is left to export, the export is over at once.
 			if (!selectedDevices.Any(x => x.ExportState != ExportProcessState.Done))
 			{
+				HandleExportDone();
 				return;
 			}
 
@@ -314,7 +314,7 @@ namespace FeaturesHandler.Export.Feature
 		private void HandleMasterFeatureHandler(LinkedListNode<IMasterFeatureHandler> featureHandler)
 		{
 			_currentFeatureHandler = featureHandler;
-			featureHandler.Value.HandleFeatureInfos(readWriteStatus :ReadWriteStatus.New);
+			featureHandler.Value.HandleFeatureInfos(ReadWriteStatus.New, false, false);
 		}// HandleMasterFeatureHandler
 
 		/// <summary>
@@ -381,7 +381,7 @@ namespace FeaturesHandler.Export.Feature
 			foreach (var featureInfo in masterFeatureHandler.FeatureInfos)
 			{
 				// Check for error.
-				if (e.ResultEventArgs.Any(r => r.Success == false))
+				if (e.ResultEventArgs.Any(r => r.Success != Success.OK))
 				{
 					if (featureInfo.ScriptHandler.FeatureId != FeatureSet.CalmeVio.FeatureId)
 					{
