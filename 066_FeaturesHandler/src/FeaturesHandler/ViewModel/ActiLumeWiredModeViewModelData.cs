@@ -344,17 +344,17 @@ namespace FeaturesHandler.ViewModel
         /// <summary>
         /// GraceTimer
         /// </summary>
-        public Parameter<int> GraceTimer => (Parameter<int>)Parameters[ActiLumeModeParameters.GraceTimer];
+        public Parameter<int> GraceTimer => (Parameter<int>)Parameters[ActiLumeWiredModeParameters.GraceTimer];
 
         /// <summary>
         /// GraceFading
         /// </summary>
-        public Parameter<bool> GraceFading => (Parameter<bool>)Parameters[ActiLumeModeParameters.GraceFading];
+        public Parameter<bool> GraceFading => (Parameter<bool>)Parameters[ActiLumeWiredModeParameters.GraceFading];
 
         /// <summary>
         /// RetentionTime
         /// </summary>
-        public Parameter<int> RetentionTime => (Parameter<int>)Parameters[ActiLumeModeParameters.RetentionTime];
+        public Parameter<int> RetentionTime => (Parameter<int>)Parameters[ActiLumeWiredModeParameters.RetentionTime];
 
         /// <summary>
         /// Deep copies this FeatureViewModel

@@ -1,0 +1,71 @@
+using System.Linq;
+using CommLayerInterface;
+using FeatureGenerics;
+using FeaturesHandler;
+using FeaturesHandler.DataHandler;
+using FeaturesHandler.MasterFeatureHandler;
+using FeaturesHandler.ViewModel;
+using Utility;
+using Xunit;
+
+namespace Tests.FeaturesHandler
+{
+    /// <summary>
+    /// The ActiLume features the features handler implements itself, over the DALI stand-in.
+    /// </summary>
+    [Collection("CommunicationManager")]
+    public class ActiLumeTests : FeaturesHandlerBusTest
+    {
+        private const ushort CommandEntryBank = 0x643D;
+        private const ushort ModeSettingsBank = 0x6440;
+
+        [Fact]
+        public void WritesAWiredModeAndReadsItBack()
+        {
+            foreach (var bank in new ushort[] { CommandEntryBank, ModeSettingsBank, 0x6441, 0x6442, 0x6443 })
+                Gear.MemoryBanks[bank] = new byte[32];
+            var device = new TestDevice(Node);
+            var written = new ActiLumeWiredModeViewModel(FeatureSet.ActiLumeWiredMode.FeatureId, "Mode", 1, 16, true, 1, 1);
+            written.HoldTimer.Value = 7;
+            written.DwellTime.Value = 3;
+            written.CalibratedSetpoint.Value = 90; // within the placeholder maximum (hidden number 95)
+
+            Assert.Equal(Success.OK, Handle(Wired(written, device), ReadWriteStatus.Write).ResultEventArgs.Single().Success);
+            var read = new ActiLumeWiredModeViewModel(FeatureSet.ActiLumeWiredMode.FeatureId, "Mode", 1, 16, true, 1, 1);
+            Assert.Equal(Success.OK, Handle(Wired(read, device), ReadWriteStatus.Read).ResultEventArgs.Single().Success);
+
+            Assert.Equal(7, Gear.MemoryBanks[ModeSettingsBank][4]);
+            Assert.Equal((7, 3, 90), (read.HoldTimer.Value, read.DwellTime.Value, read.CalibratedSetpoint.Value));
+            Assert.Equal(0xFF, Gear.MemoryBanks[ModeSettingsBank][2]);
+        }
+
+        private MasterFeatureHandlerBase Wired(ActiLumeWiredModeViewModel model, TestDevice device)
+        {
+            var handler = new ActiLumeWiredModeDataHandler(model, device);
+            var script = new PastLicenceCheck(handler) { Script = new ActiLumeWiredModeFeature(Manager, true) };
+            script.ReadNode = script.WriteNode = Node;
+            var master = new MasterFeatureHandlerBase();
+            master.AddFeatureInfo(new FeatureInfo(script, handler, FeatureSet.ActiLumeWiredMode, model, 1, new LicenseManager(), 1));
+            return master;
+        }
+
+        [Fact]
+        public void WritesASceneIntoTheUnlockedBankAndLocksItAgain()
+        {
+            Gear.MemoryBanks[0x6402] = new byte[32];
+            Gear.MemoryBanks[0x6410] = new byte[16];
+            var model = new ActiLumeSceneViewModel(FeatureSet.ActiLumeScene.FeatureId, "Scene", 1, true, 1, 1);
+            model.GroupData.Parameters[0].DimLevel.Value = 40;
+            model.GroupData.Parameters[0].EnableDaylight.Value = true;
+            var handler = new ActiLumeSceneDataHandler(model);
+            var script = new PastLicenceCheck(handler) { Script = new ActiLumeSceneFeature(Manager, true) };
+            script.ReadNode = script.WriteNode = Node;
+            var master = new MasterFeatureHandlerBase();
+            master.AddFeatureInfo(new FeatureInfo(script, handler, FeatureSet.ActiLumeScene, model, 1, new LicenseManager(), 1));
+
+            Assert.Equal(Success.OK, Handle(master, ReadWriteStatus.Write).ResultEventArgs.Single().Success);
+
+            Assert.Equal(0xFF, Gear.MemoryBanks[0x6410][2]);
+        }
+    }
+}
