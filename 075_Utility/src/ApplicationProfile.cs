@@ -8,6 +8,8 @@ namespace Utility
     {
         WorksDorbelia,
         WorksVenusPump,
-        Engineering
+        Engineering,
+        LightDesigner,
+        Workflow
     }
 }

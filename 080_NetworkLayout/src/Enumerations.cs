@@ -112,6 +112,7 @@ namespace NetworkLayout
         Rf,
         Plc,
         ERP,
+        PC,
         DALI = Dali,
         Group = Dali,
         DMX512 = DMX
