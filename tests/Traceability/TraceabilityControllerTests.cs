@@ -1,5 +1,6 @@
 using System;
 using System.CodeDom.Compiler;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using CommLayer;
@@ -10,16 +11,19 @@ using Microsoft.CSharp;
 using NetworkLayout;
 using NfcCommunication;
 using Traceability;
-using Utility;
+using AssemblyInfo = Utility.AssemblyInfo;
 using Xunit;
 
 namespace Tests.Traceability
 {
+    // The program opens the catalogue, which a catalogue test moves away for a while.
+    [Collection("Catalogue")]
     public class TraceabilityControllerTests
     {
         // A session records the program's version, which AssemblyInfo reads from the entry
         // assembly; the test host carries none, so a small program carrying one starts the session
-        // on the selected node of the stand-in interface it is given, in its own domain.
+        // on the selected node of the stand-in interface it is given, reads the log and prints what
+        // the controller raised.
         private const string Program = @"
 [assembly: Utility.AssemblyInfoAttributes.SimpleVersionMajor(1)]
 [assembly: Utility.AssemblyInfoAttributes.SimpleVersionMinor(2)]
@@ -29,7 +33,6 @@ static class Program
 {
     static void Main(string[] args)
     {
-        var domain = System.AppDomain.CurrentDomain;
         var manager = CommLayer.CommunicationManager.Instance;
         if (args[0] == ""Nfc"")
             manager.InitProtocol(CommLayerInterface.CommType.Nfc, NfcCommunication.NfcCommunicationFactory.CreateNfcCommHandler());
@@ -37,8 +40,8 @@ static class Program
             manager.InitProtocol(CommLayerInterface.CommType.DaliUsb, DaliCommunicationModule.DaliCommunicationFactory.CreateDaliCommHandler());
         manager.SwitchToProtocol((CommLayerInterface.CommType)System.Enum.Parse(typeof(CommLayerInterface.CommType), args[0]));
         var controller = new Traceability.TraceabilityController(manager);
-        controller.SessionStarted += (s, e) => domain.SetData(""session"", e.SessionMode + "" "" + e.Success);
-        controller.LogRead += (s, e) => domain.SetData(""log"", e.Success);
+        controller.SessionStarted += (s, e) => System.Console.Write(e.SessionMode + "" "" + e.Success + "" "");
+        controller.LogRead += (s, e) => System.Console.Write(e.Success);
         controller.StartSession(null, Traceability.TraceabilityProgrammerType.ProgramOTP, true);
         controller.ReadTraceabilityLog(null);
         manager.StopServices();
@@ -53,22 +56,29 @@ static class Program
             var assemblies = new[] { typeof(AssemblyInfo), typeof(CommunicationManager), typeof(CommLayerInterface.CommType), typeof(TraceabilityController),
                 typeof(TraceabilityEventArgs), typeof(IDevice), typeof(DaliCommunicationFactory), typeof(NfcCommunicationFactory),
                 typeof(NetworkNode) }.Select(t => t.Assembly.Location).ToArray();
-            string exe = Path.Combine(Path.GetTempPath(), "TraceabilityTest" + Guid.NewGuid().ToString("N") + ".exe");
+            string exe = Path.Combine(Path.GetDirectoryName(assemblies[0]), "TraceabilityTest" + Guid.NewGuid().ToString("N") + ".exe");
             var compiled = new CSharpCodeProvider().CompileAssemblyFromSource(
                 new CompilerParameters(assemblies, exe) { GenerateExecutable = true }, Program);
             Assert.Empty(compiled.Errors);
 
-            var domain = AppDomain.CreateDomain("TraceabilityTest", null, new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(assemblies[0]) });
+            // Under Mono the program runs through the runtime, elsewhere by itself.
+            bool mono = Type.GetType("Mono.Runtime") != null;
+            var start = new ProcessStartInfo(mono ? "mono" : exe, (mono ? "\"" + exe + "\" " : "") + commType)
+            {
+                UseShellExecute = false,
+                RedirectStandardOutput = true
+            };
             try
             {
-                domain.ExecuteAssembly(exe, new[] { commType });
-
-                Assert.Equal("VerifySessionData True", domain.GetData("session"));
-                Assert.Equal(true, domain.GetData("log"));
+                using (var program = Process.Start(start))
+                {
+                    Assert.Equal("VerifySessionData True True", program.StandardOutput.ReadToEnd());
+                    program.WaitForExit();
+                    Assert.Equal(0, program.ExitCode);
+                }
             }
             finally
             {
-                AppDomain.Unload(domain);
                 File.Delete(exe);
             }
         }
