@@ -1,0 +1,45 @@
+using System.Collections.Concurrent;
+using System.Linq;
+using FeatureDiagnostics;
+using FeatureGenerics;
+using FeaturesHandler;
+using FeaturesHandler.DataHandler.Diagnostics;
+using FeaturesHandler.MasterFeatureHandler;
+using Utility;
+using Utility.Constants;
+using Xunit;
+
+namespace Tests.FeaturesHandler
+{
+    /// <summary>
+    /// The diagnostics tab: every diagnostics feature of the driver read and merged into one view
+    /// model. The motor controller keeps seven big-endian counters in bank 50949 from offset 4.
+    /// </summary>
+    [Collection("CommunicationManager")]
+    public class DiagnosticsTests : FeaturesHandlerBusTest
+    {
+        [Fact]
+        public void ReadsTheDiagnosticsOfTheDriverIntoOneViewModelOrderedByName()
+        {
+            Gear.MemoryBanks[50949] = new byte[4].Concat(Enumerable.Range(1, 7).SelectMany(i => new byte[] { 0, 0, 1, (byte)i })).ToArray();
+            var plugin = new global::FeatureDiagnostics.FeatureDiagnostics();
+            var viewModel = (DiagnosticsViewModel)plugin.GetViewModel(1, FeatureSet.DiagnosticsMotorController.FeatureId, "Motor controller");
+            var handler = plugin.GetDataHandler(viewModel);
+            var script = new PastLicenceCheck(handler) { Script = plugin.GetScript(Script.DiagnosticsMotorController, Manager) };
+            script.ReadNode = script.WriteNode = Node;
+            var master = new MasterFeatureHandlerBase();
+            master.AddFeatureInfo(new FeatureInfo(script, null, FeatureSet.Diagnostics, viewModel, 1, new LicenseManager()));
+            var wrapper = new DiagnosticsMasterFeatureHandlerWrapper(master);
+            var done = new BlockingCollection<ResultEventArgs>();
+            wrapper.ReadDone += (s, e) => done.Add(e);
+
+            wrapper.ReadConfiguration();
+
+            Assert.Equal(Success.OK, Next(done).Success);
+            var values = wrapper.DiagnosticsViewModel.Values;
+            Assert.Equal(7, values.Count);
+            Assert.Equal(values.Select(v => v.DisplayName).OrderBy(n => n), values.Select(v => v.DisplayName));
+            Assert.Contains(0x107u, wrapper.DiagnosticsViewModel.TimeDiagnosticsValues.Select(v => v.DriverValue));
+        }
+    }
+}
