@@ -42,11 +42,7 @@ namespace Tests.FeaturesHandler
         private MasterFeatureHandlerBase Wired(ActiLumeWiredModeViewModel model, TestDevice device)
         {
             var handler = new ActiLumeWiredModeDataHandler(model, device);
-            var script = new PastLicenceCheck(handler) { Script = new ActiLumeWiredModeFeature(Manager, true) };
-            script.ReadNode = script.WriteNode = Node;
-            var master = new MasterFeatureHandlerBase();
-            master.AddFeatureInfo(new FeatureInfo(script, handler, FeatureSet.ActiLumeWiredMode, model, 1, new LicenseManager(), 1));
-            return master;
+            return Alone(handler, new ActiLumeWiredModeFeature(Manager, true), FeatureSet.ActiLumeWiredMode, handler, 1);
         }
 
         [Fact]
@@ -58,10 +54,7 @@ namespace Tests.FeaturesHandler
             model.GroupData.Parameters[0].DimLevel.Value = 40;
             model.GroupData.Parameters[0].EnableDaylight.Value = true;
             var handler = new ActiLumeSceneDataHandler(model);
-            var script = new PastLicenceCheck(handler) { Script = new ActiLumeSceneFeature(Manager, true) };
-            script.ReadNode = script.WriteNode = Node;
-            var master = new MasterFeatureHandlerBase();
-            master.AddFeatureInfo(new FeatureInfo(script, handler, FeatureSet.ActiLumeScene, model, 1, new LicenseManager(), 1));
+            var master = Alone(handler, new ActiLumeSceneFeature(Manager, true), FeatureSet.ActiLumeScene, handler, 1);
 
             Assert.Equal(Success.OK, Handle(master, ReadWriteStatus.Write).ResultEventArgs.Single().Success);
 

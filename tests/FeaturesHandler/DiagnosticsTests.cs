@@ -25,11 +25,7 @@ namespace Tests.FeaturesHandler
             var plugin = new global::FeatureDiagnostics.FeatureDiagnostics();
             var viewModel = (DiagnosticsViewModel)plugin.GetViewModel(1, FeatureSet.DiagnosticsMotorController.FeatureId, "Motor controller");
             var handler = plugin.GetDataHandler(viewModel);
-            var script = new PastLicenceCheck(handler) { Script = plugin.GetScript(Script.DiagnosticsMotorController, Manager) };
-            script.ReadNode = script.WriteNode = Node;
-            var master = new MasterFeatureHandlerBase();
-            master.AddFeatureInfo(new FeatureInfo(script, null, FeatureSet.Diagnostics, viewModel, 1, new LicenseManager()));
-            var wrapper = new DiagnosticsMasterFeatureHandlerWrapper(master);
+            var wrapper = new DiagnosticsMasterFeatureHandlerWrapper(Alone(handler, plugin.GetScript(Script.DiagnosticsMotorController, Manager), FeatureSet.Diagnostics));
             var done = new BlockingCollection<ResultEventArgs>();
             wrapper.ReadDone += (s, e) => done.Add(e);
 

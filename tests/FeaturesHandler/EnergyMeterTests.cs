@@ -26,11 +26,7 @@ namespace Tests.FeaturesHandler
             Gear.MemoryBanks[51203] = new byte[16];
             var model = new EnergyMeterViewModel(FeatureSet.EnergyMeter.FeatureId, "Energy", 1) { AutoResetEnergy = true };
             model.Energy.Value = 1234;
-            var handler = new EnergyMeterFeature(model, 1);
-            var script = new PastLicenceCheck(handler) { Script = new EnergyConsumedFeature(Manager) };
-            script.ReadNode = script.WriteNode = Node;
-            var master = new MasterFeatureHandlerBase();
-            master.AddFeatureInfo(new FeatureInfo(script, null, FeatureSet.EnergyMeter, model, 1, new LicenseManager()));
+            var master = Alone(new EnergyMeterFeature(model, 1), new EnergyConsumedFeature(Manager), FeatureSet.EnergyMeter);
 
             Assert.Equal(Success.OK, Handle(master, ReadWriteStatus.Write).ResultEventArgs.Single().Success);
 

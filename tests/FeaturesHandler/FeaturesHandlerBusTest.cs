@@ -45,6 +45,20 @@ namespace Tests.FeaturesHandler
         }
 
         /// <summary>
+        /// A feature alone in a master feature handler, its handler past the licence check and
+        /// talking to the driver.
+        /// </summary>
+        internal MasterFeatureHandlerBase Alone(FeatureDataHandlerBase handler, IFeatureScript script, IFeatures feature,
+            IFileDataHandler file = null, int? extension = null)
+        {
+            var past = new PastLicenceCheck(handler) { Script = script };
+            past.ReadNode = past.WriteNode = Node;
+            var master = new MasterFeatureHandlerBase();
+            master.AddFeatureInfo(new FeatureInfo(past, file, feature, handler.Model, 1, new LicenseManager(), extension));
+            return master;
+        }
+
+        /// <summary>
         /// Runs one action on the features and waits for the handler to report it done.
         /// </summary>
         internal static MasterFeatureHandlerResultEventArgs Handle(IMasterFeatureHandler handler, CommLayerInterface.ReadWriteStatus status, bool writeAndVerify = false)

@@ -23,15 +23,6 @@ namespace Tests.FeaturesHandler
         private const ushort OutdoorBank = 52074;
         private const ushort LiteBank = 52998;
 
-        private MasterFeatureHandlerBase Master(FeatureDataHandlerBase handler, global::FeatureGenerics.Interfaces.IFeatureScript script, IFeatures feature, FeatureViewModel model)
-        {
-            var past = new PastLicenceCheck(handler) { Script = script };
-            past.ReadNode = past.WriteNode = Node;
-            var master = new MasterFeatureHandlerBase();
-            master.AddFeatureInfo(new FeatureInfo(past, (IFileDataHandler)handler, feature, model, 1, new LicenseManager()));
-            return master;
-        }
-
         [Fact]
         public void WritesTheOutdoorProtectionAndReadsItBack()
         {
@@ -43,8 +34,8 @@ namespace Tests.FeaturesHandler
             written.Schedule.DimLevel.Value = 37;
             var read = new MTPOutdoorViewModel(FeatureSet.MtpOutdoor.FeatureId, "MTP");
 
-            var wrote = Handle(Master(new MtpOutdoorDataHandler(written), new DimmingConfigFeature(Manager), FeatureSet.MtpOutdoor, written), ReadWriteStatus.Write);
-            var got = Handle(Master(new MtpOutdoorDataHandler(read), new DimmingConfigFeature(Manager), FeatureSet.MtpOutdoor, read), ReadWriteStatus.Read);
+            var wrote = Handle(Alone(new MtpOutdoorDataHandler(written), new DimmingConfigFeature(Manager), FeatureSet.MtpOutdoor), ReadWriteStatus.Write);
+            var got = Handle(Alone(new MtpOutdoorDataHandler(read), new DimmingConfigFeature(Manager), FeatureSet.MtpOutdoor), ReadWriteStatus.Read);
 
             Assert.Equal(Success.OK, wrote.ResultEventArgs.Single().Success);
             Assert.Equal(Success.OK, got.ResultEventArgs.Single().Success);
@@ -59,8 +50,8 @@ namespace Tests.FeaturesHandler
             var written = new MTPLiteViewModel(FeatureSet.MtpLite.FeatureId, "MTP lite") { FeatureEnabled = true };
             var read = new MTPLiteViewModel(FeatureSet.MtpLite.FeatureId, "MTP lite");
 
-            var wrote = Handle(Master(new MtpLiteDataHandler(written), new MtpLiteFeature(Manager), FeatureSet.MtpLite, written), ReadWriteStatus.Write);
-            var got = Handle(Master(new MtpLiteDataHandler(read), new MtpLiteFeature(Manager), FeatureSet.MtpLite, read), ReadWriteStatus.Read);
+            var wrote = Handle(Alone(new MtpLiteDataHandler(written), new MtpLiteFeature(Manager), FeatureSet.MtpLite), ReadWriteStatus.Write);
+            var got = Handle(Alone(new MtpLiteDataHandler(read), new MtpLiteFeature(Manager), FeatureSet.MtpLite), ReadWriteStatus.Read);
 
             Assert.Equal(Success.OK, wrote.ResultEventArgs.Single().Success);
             Assert.Equal(Success.OK, got.ResultEventArgs.Single().Success);
