@@ -149,6 +149,27 @@ namespace Tests.FeaturesHandler
         }
 
         [Fact]
+        public void NtcOnLedSetThroughTheIndoorProtectionHandler()
+        {
+            var plugin = new global::FeatureMtpIndoor.FeatureMtpIndoor();
+            NtcOnLedSetViewModel Model()
+            {
+                // The resistance limits come from the device (here its defaults).
+                var model = new NtcOnLedSetViewModel(FeatureSet.NtcOnLedSet.FeatureId, "NTC");
+                NtcOnLedSetPropertyMapper.ApplyDeviceProperties(new DeviceLayerInterface.DeviceProperties(), model);
+                return model;
+            }
+            IFileDataHandler Handler(NtcOnLedSetViewModel model) => (IFileDataHandler)plugin.GetDataHandler(model, FeatureSet.NtcOnLedSet, null);
+            var saved = Model();
+            saved.DimLevel.Value = saved.DimLevel.Min + 1;
+            saved.ResistanceStopDim.Value = saved.ResistanceStopDim.Min + 100;
+
+            var loaded = SaveAndLoad<NtcOnLedSetViewModelData>(Handler(saved), Handler(Model()));
+
+            Assert.Equal((saved.DimLevel.Value, saved.ResistanceStopDim.Value), (loaded.DimLevel.Value, loaded.ResistanceStopDim.Value));
+        }
+
+        [Fact]
         public void FactoryLink()
         {
             FactoryLinkViewModel Model() => new FactoryLinkViewModel(FeatureSet.CalmeVio.FeatureId, "Factory link");
