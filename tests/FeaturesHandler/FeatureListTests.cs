@@ -1,4 +1,8 @@
+using System.Collections.Generic;
+using DeviceLayerInterface;
+using FeatureControlsInterfaceSelection;
 using FeatureGenerics.DataHandler;
+using FeatureGenerics.Interfaces;
 using FeaturesHandler;
 using NetworkLayout;
 using Utility;
@@ -30,6 +34,30 @@ namespace Tests.FeaturesHandler
 
             Assert.IsType(plugin.GetScript(Lanralin.ScriptIdGetLanralin, null).GetType(), info.ScriptHandler.Script);
             Assert.Same(device.Node, info.ScriptHandler.ReadNode);
+        }
+    
+        private static IFeatureInfo Feature(IFeaturePlugin plugin, IFeatures feature, int version)
+        {
+            var viewModel = plugin.GetViewModel(version);
+            var handler = plugin.GetDataHandler(viewModel, feature);
+            return new FeatureInfo(new PastLicenceCheck(handler), (IFileDataHandler)handler, feature, viewModel, version, new LicenseManager());
+        }
+
+        [Fact]
+        public void TakesTheLineSwitchOutOfUseWhereTheDriverSelectsItsControlsInterfaceAndSelectsIt()
+        {
+            var selection = Feature(new global::FeatureControlsInterfaceSelection.FeatureControlsInterfaceSelection(), FeatureSet.ControlsInterfaceSelection, 3);
+            var lineSwitch = Feature(new global::FeatureLineSwitch.FeatureLineSwitch(), FeatureSet.LineSwitch, 1);
+            var device = new TestDevice(new DeviceNode(ProtocolType.Dali),
+                new FeatureSettings(FeatureSet.ControlsInterfaceSelection.FeatureId, 3, null), new FeatureSettings(FeatureSet.LineSwitch.FeatureId, 1, null))
+            {
+                DeviceProperties = new DeviceProperties { AvailableInterfaces = new List<string> { "DALI", FeatureSet.LineSwitch.FeatureId } }
+            };
+
+            new FeaturesHandlerInitializers().InitViewModelsAndDataHandlers(device, new List<IFeatureInfo> { selection, lineSwitch });
+
+            Assert.False(lineSwitch.ViewModel.HasEnabled);
+            Assert.Equal(1, ((ControlsInterfaceSelectionViewModelData)selection.ViewModel).SelectedInterface.Value);
         }
     }
 }
