@@ -11,7 +11,7 @@ namespace Tests.DatabaseHandler
     /// Runs on the catalogue the build ships beside DatabaseHandler.dll. The handlers are
     /// singletons over that one file, so these tests run one at a time.
     /// </summary>
-    [Collection("Catalogue")]
+    [Collection("CommunicationManager")]
     public class CatalogueTests
     {
         private readonly SqliteDatabaseHandler _handler = SqliteDatabaseHandler.Instance;

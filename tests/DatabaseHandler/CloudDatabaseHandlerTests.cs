@@ -7,7 +7,7 @@ namespace Tests.DatabaseHandler
     /// <summary>
     /// The cache file lies in the application-data folder of the running program.
     /// </summary>
-    [Collection("Catalogue")]
+    [Collection("CommunicationManager")]
     public class CloudDatabaseHandlerTests
     {
         [Fact]

@@ -3,7 +3,7 @@ using Xunit;
 
 namespace Tests.DatabaseHandler
 {
-    [Collection("Catalogue")]
+    [Collection("CommunicationManager")]
     public class MemoryBanksTests
     {
         private readonly IMemoryBanksDatabaseHandler _handler = MemoryBanksDatabaseHandler.Instance;
