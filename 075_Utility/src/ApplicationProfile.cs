@@ -7,6 +7,10 @@ namespace Utility
     public enum ApplicationProfile
     {
         WorksDorbelia,
-        WorksVenusPump
+        WorksVenusPump,
+        Manufacturing,
+        Service,
+        OptimaPlus,
+        Router
     }
 }
