@@ -8,7 +8,6 @@ using CommLayer;
 using System.CodeDom.Compiler;
 using Security;
 using Security.Activity;
-using Security.SecurityActivities;
 using ConversionWrapper;
 using FeaturesHandler;
 using System.Linq;

@@ -6,7 +6,6 @@ using CommLayer;
 using System.CodeDom.Compiler;
 using Security;
 using Security.Activity;
-using Security.SecurityActivities;
 using ConversionWrapper;
 using System.Activities;
 using CommLayerInterface;

@@ -5,7 +5,6 @@ using SecurityInterface;
 using CommLayer;
 using System.CodeDom.Compiler;
 using Security;
-using Security.SecurityActivities;
 using System.Activities;
 using ConversionWrapper;
 using Security.Activity;

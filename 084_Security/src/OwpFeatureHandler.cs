@@ -25,8 +25,8 @@ internal class OwpFeatureHandler {
     private string _enabledName = FeatureSet.Owp.Enabled;
     public OwpFeatureHandler(ICommunicationManager commManager, int featureVersion) {
         var owpFeature = new FeatureOwp.FeatureOwp();
-        // Versions 5 and 6 and any value above 9 leave _owpScript null, so Initialize then throws;
-        // versions 3 and below use the base feature id.
+        // FeatureOwp offers no script for versions 5, 6, 7, 9 and above 9, so _owpScript stays
+        // null and Initialize then throws; versions 3 and below use the base feature id.
         if (featureVersion > 3) {
             if (featureVersion == 7)
             {
@@ -36,13 +36,13 @@ internal class OwpFeatureHandler {
 
             if (featureVersion == 4)
             {
-                _owpScript = (OwpScript)owpFeature.GetScript("owpV4", commManager);
+                _owpScript = (OwpScript)owpFeature.GetScript("OwpDimScript", commManager);
                 return;
             }
 
             if (featureVersion == 8)
             {
-                _owpScript = (OwpScript)owpFeature.GetScript("owpV5", commManager);
+                _owpScript = (OwpScript)owpFeature.GetScript("OwpEnumerationScript", commManager);
                 return;
             }
 

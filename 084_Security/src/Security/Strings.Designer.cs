@@ -100,5 +100,23 @@ namespace Security {
                 return ResourceManagerInstance.GetString("LocalizedMessage09", resourceCulture);
             }
         }
+        
+        internal static string Activity_HandleOWPActivity_Device_Owp_Initialization_Failed {
+            get {
+                return ResourceManagerInstance.GetString("Activity_HandleOWPActivity_Device_Owp_Initialization_Failed", resourceCulture);
+            }
+        }
+        
+        internal static string Activity_HandleOWPActivity_OWP_Is_Not_Enabled_In_Connected_Device {
+            get {
+                return ResourceManagerInstance.GetString("Activity_HandleOWPActivity_OWP_Is_Not_Enabled_In_Connected_Device", resourceCulture);
+            }
+        }
+        
+        internal static string Activity_HandleOWPActivity_Error {
+            get {
+                return ResourceManagerInstance.GetString("Activity_HandleOWPActivity_Error", resourceCulture);
+            }
+        }
     }
 }

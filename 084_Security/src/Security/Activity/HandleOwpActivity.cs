@@ -152,8 +152,8 @@ namespace Security.Activity
                         .ToList();
                     // The device result is only examined when some feature from the config file is
                     // OEM write protectable. Find returns null for config features the device
-                    // lacks, so configFeatureInfos can hold null entries.
-                    if (owpInitializeEventArgs?.FeatureResult != null && configFeatureInfos.Exists(f => f.IsOemWriteProtectable))
+                    // lacks; those are skipped.
+                    if (owpInitializeEventArgs?.FeatureResult != null && configFeatureInfos.Exists(f => f != null && f.IsOemWriteProtectable))
                     {
                         FinishActivityForFeatureResult(owpInitializeEventArgs.FeatureResult);
                     }

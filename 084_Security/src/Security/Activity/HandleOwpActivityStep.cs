@@ -13,6 +13,11 @@ namespace Security.Activity
         /// <summary>
         /// Owp error
         /// </summary>
-        OwpPasswordError
+        OwpPasswordError,
+
+        /// <summary>
+        /// Checking the device's write protection before the features are written
+        /// </summary>
+        PerformingFeaturePersistency
     }
 }

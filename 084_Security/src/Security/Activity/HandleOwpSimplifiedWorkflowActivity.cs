@@ -123,7 +123,7 @@ namespace Security.Activity
             IFeatureFactory featureFactory = FeatureFactoryFactory.GetFeatureFactory(ApplicationProfile.Router);
             List<IFeatureInfo> deviceFeatureInfos = featureFactory.InitializeFeatures(_activityContent.WriteDevice.Features, _activityContent.WriteDevice).ToList();
             _owpFeatureInfo = deviceFeatureInfos.FirstOrDefault(x => x.Feature.FeatureId == FeatureSet.Owp.FeatureId);
-            var dataHandlersInitializers = new FeaturesHandlersInitializers();
+            var dataHandlersInitializers = new FeaturesHandlerInitializers();
             dataHandlersInitializers.InitDataHandlerScript(_activityContent.WriteDevice, _owpFeatureInfo, owp.FeatureScript);
             _masterFeatureHandler = new MasterFeatureHandlerBase();
             _masterFeatureHandler.AddFeatureInfo(_owpFeatureInfo);
@@ -136,10 +136,9 @@ namespace Security.Activity
         {
                 // Any outcome other than success, including a null event or result, still ends the
                 // activity as successful.
-                if (e?.Result?.Result == FeatureResult.Success)
+                if (e?.ResultEventArgs != null && e.ResultEventArgs.All(r => r.Success == Success.OK))
                 {
-                    ProcessOwpActionDone(e.Result);
-                    return;
+                    ProcessOwpActionDone((OwpViewModelData)_owpFeatureInfo.ViewModel);
                 }
             
 
@@ -147,11 +146,11 @@ namespace Security.Activity
             InvokeDone(new SuccessPurpose());
         }
 
-        void ProcessOwpActionDone(FeatureResult result)
+        void ProcessOwpActionDone(OwpViewModelData owp)
         {
             // Only features the device reports as enabled become selected; features that are
             // already selected but absent stay as they are.
-            List<OwpFeature> deviceEnabledFeatures = result.FeatureScript as List<OwpFeature>;
+            List<OwpFeature> deviceEnabledFeatures = owp.Features.Where(owpFeature => owpFeature.Selected).ToList();
             foreach (IFeatureInfo featureInfo in GetFeatures().Where(featureInfo =>
                 {
                     bool any = deviceEnabledFeatures.Any(owpFeature => owpFeature.FeatureId == featureInfo.Feature.FeatureId);

@@ -16,6 +16,11 @@ namespace Security.Activity
     public interface IHandleOwpActivityContent : IActivityContent
     {
         /// <summary>
+        /// Sets why the step ended.
+        /// </summary>
+        ExitCode LastExitCode { set; }
+
+        /// <summary>
         /// Gets or sets the converted feature config file data.
         /// </summary>
         /// <value>The converted feature config file data.</value>
