@@ -8,6 +8,7 @@ namespace Utility
     {
         WorksDorbelia,
         WorksVenusPump,
+        Engineering,
         Manufacturing,
         Service,
         OptimaPlus,

@@ -4,7 +4,6 @@ using System.Data;
 using System.Data.SQLite;
 using System.IO;
 using System.Linq;
-using Activities;
 using CommLayer;
 using CommLayerInterface;
 using DatabaseHandler;
@@ -135,7 +134,7 @@ namespace DevLayer
         /// </returns>
         public bool AbortInitializationSupported
         {
-            get { return _commInit.AbortInitializationSupported; }
+            get { return _commInit.CanAbortInitialization; }
         }
 
         private EepromStoreStrategy _storeToEepromStrategy;
@@ -156,7 +155,7 @@ namespace DevLayer
             }
             catch (FileNotFoundException e)
             {
-                throw new DatabaseException(Languages.Resources.DatabasePathNotSetInConfigurationFile, e.InnerException);
+                throw new DatabaseException(Languages.Resources.ComponentStrings.DatabasePathNotSetInConfigurationFile, e.InnerException);
             }
 
             _diagnosticsLegacyReader = new DiagnosticsLegacyReader(_memoryBankLoader);
@@ -251,7 +250,7 @@ namespace DevLayer
         public string GetFeatureScriptId(string featureId, int? featureIdExtension)
         {
             if (!HasFeature(featureId, featureIdExtension))
-                throw new IOException(string.Format(Languages.Resources.DeviceHasNoFeature, featureId));
+                throw new IOException(string.Format(Languages.Resources.ComponentStrings.DeviceHasNoFeature, featureId));
 
             // Only the feature id is matched here, not the extension; when several rows share an
             // id, the first script in list order is returned even if HasFeature matched a
@@ -332,11 +331,11 @@ namespace DevLayer
                 // ends up with the device-level value.
                 if (featureParameters != null)
                 {
-                    DeviceFeatureLoader.SetDeviceProperties(featureParameters, _deviceProperties);
+                    DeviceFeatureLoader.PopulateDeviceFeatures(featureParameters, _deviceProperties);
                 }
                 if (parameters != null)
                 {
-                    DeviceFeatureLoader.SetDeviceProperties(parameters, _deviceProperties);
+                    DeviceFeatureLoader.PopulateDeviceProperties(parameters, _deviceProperties);
                 }
 
                 _deviceNode.IsInitialized = true;
@@ -385,12 +384,12 @@ namespace DevLayer
 
         public bool InitializationRequiresUserAction(out string header, out string text)
         {
-            return _commInit.InitializationRequiresUserAction(out header, out text);
+            return _commInit.RequiresUserAction(out header, out text);
         }
 
         public bool InitializationRequired()
         {
-            return _commInit.InitializationRequired();
+            return _commInit.RequiresInitialization();
         }
 
         public void InitializeCommunication(ReadWriteStatus status, List<ushort> featuresToWrite = null,
@@ -398,30 +397,30 @@ namespace DevLayer
         {
             // Subscribing on every call is balanced by the handler removing itself when
             // initialization finishes; two overlapping calls would raise the event twice.
-            _commInit.InitializationDone += OnInitializationDone;
-            _commInit.InitializeCommunication(_deviceProperties.AccessLevelRequired, status, featuresToWrite, writableMemoryBanks);
+            _commInit.DeviceInitializeDone += OnInitializationDone;
+            _commInit.InitializeDevice(_deviceProperties.AccessLevelRequired, status, featuresToWrite, writableMemoryBanks);
         }
 
         public void FinalizeCommunication()
         {
-            _commInit.FinalizationDone += OnFinalizationDone;
-            _commInit.FinalizeCommunication(_deviceProperties.AccessLevelRequired);
+            _commInit.DeviceFinalizeDone += OnFinalizationDone;
+            _commInit.ApplyAccessLevel(_deviceProperties.AccessLevelRequired);
         }
 
         public void FinalizeMemorybankWrite()
         {
             // With no store setting on the device, the enum default is passed to the factory.
             _storeToEepromStrategy =
-                StoreStrategyFactory.GetStoreToNvramStrategy(_deviceNode,
+                StoreStrategyFactory.CreateOperation(_deviceNode,
                     DeviceProperties.StoreSubmbToNvram.HasValue
                         ? DeviceProperties.StoreSubmbToNvram.Value
                         : default(StoreSubmbToNvram));
 
             // The handler detaches itself when it runs, so a later call does not stack handlers on
             // an old strategy.
-            _storeToEepromStrategy.FinalizeDone += _storeToEepromStrategy_FinalizeDone;
+            _storeToEepromStrategy.EepromStored += _storeToEepromStrategy_FinalizeDone;
 
-            _storeToEepromStrategy.FinalizeNode(_deviceNode);
+            _storeToEepromStrategy.DoCommand(_deviceNode);
         }
 
         public bool FinalizeMemorybankWriteRequired()
@@ -470,7 +469,7 @@ namespace DevLayer
         /// <param name="e">The <see cref="System.EventArgs"/> instance containing the event data.</param>
         private void _storeToEepromStrategy_FinalizeDone(object sender, EventArgs e)
         {
-            _storeToEepromStrategy.FinalizeDone -= _storeToEepromStrategy_FinalizeDone;
+            _storeToEepromStrategy.EepromStored -= _storeToEepromStrategy_FinalizeDone;
             OnFinalizeMemorybankWriteDone();
         }
 
@@ -669,7 +668,7 @@ namespace DevLayer
             }
             catch (SQLiteException sqLiteException)
             {
-                throw new DatabaseException(Languages.Resources.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
+                throw new DatabaseException(Languages.Resources.ComponentStrings.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
             }
         }
 
@@ -685,20 +684,20 @@ namespace DevLayer
             try
             {
                 _databaseHandler.GetDeviceProperties(DeviceId,
-                    ref supportsZentevikTraceability, ref supportsOemReadoutProtection,
-                    ref supportsFirmwareUpdateByUuFile);
+                    out supportsZentevikTraceability, out supportsOemReadoutProtection,
+                    out supportsFirmwareUpdateByUuFile);
 
                 // The firmware access level is read only for devices that support update by file.
                 if (supportsFirmwareUpdateByUuFile)
                 {
                     hasFirmwareUpdateAccessLevel = _databaseHandler.GetFirmwareUpdateAccessLevel(DeviceId,
-                        ref passwordLevel,
-                        ref passwordPassPhrase);
+                        out passwordLevel,
+                        out passwordPassPhrase);
                 }
             }
             catch (SQLiteException sqLiteException)
             {
-                throw new DatabaseException(Languages.Resources.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
+                throw new DatabaseException(Languages.Resources.ComponentStrings.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
             }
 
             _deviceProperties.SupportsZentevikTraceability = supportsZentevikTraceability;
@@ -751,7 +750,7 @@ namespace DevLayer
             }
             catch (SQLiteException sqLiteException)
             {
-                throw new DatabaseException(Languages.Resources.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
+                throw new DatabaseException(Languages.Resources.ComponentStrings.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
             }
         }
 
@@ -763,7 +762,7 @@ namespace DevLayer
             }
             catch (SQLiteException sqLiteException)
             {
-                throw new DatabaseException(Languages.Resources.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
+                throw new DatabaseException(Languages.Resources.ComponentStrings.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
             }
         }
 
@@ -775,7 +774,7 @@ namespace DevLayer
             }
             catch (SQLiteException sqLiteException)
             {
-                throw new DatabaseException(Languages.Resources.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
+                throw new DatabaseException(Languages.Resources.ComponentStrings.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
             }
         }
 
@@ -787,7 +786,7 @@ namespace DevLayer
             }
             catch (SQLiteException sqLiteException)
             {
-                throw new DatabaseException(Languages.Resources.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
+                throw new DatabaseException(Languages.Resources.ComponentStrings.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
             }
         }
 
@@ -799,7 +798,7 @@ namespace DevLayer
             }
             catch (SQLiteException sqLiteException)
             {
-                throw new DatabaseException(Languages.Resources.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
+                throw new DatabaseException(Languages.Resources.ComponentStrings.DatabasePathNotSetInConfigurationFile, sqLiteException.InnerException);
             }
         }
 
@@ -807,13 +806,13 @@ namespace DevLayer
         {
             // The handler is removed before the event is raised, so a subscriber that starts a new
             // initialization adds a fresh handler that does not fire for this result.
-            _commInit.InitializationDone -= OnInitializationDone;
+            _commInit.DeviceInitializeDone -= OnInitializationDone;
             OnInitializationDone(eventArgs);
         }
 
         private void OnFinalizationDone(object sender, StatusEventArgs e)
         {
-            _commInit.FinalizationDone -= OnFinalizationDone;
+            _commInit.DeviceFinalizeDone -= OnFinalizationDone;
             OnFinalizationDone(e);
         }
 
