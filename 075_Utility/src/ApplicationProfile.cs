@@ -9,6 +9,8 @@ namespace Utility
         WorksDorbelia,
         WorksVenusPump,
         Engineering,
+        LightDesigner,
+        Workflow,
         Manufacturing,
         Service,
         OptimaPlus,
