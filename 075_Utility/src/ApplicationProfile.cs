@@ -10,6 +10,10 @@ namespace Utility
         WorksVenusPump,
         Engineering,
         LightDesigner,
-        Workflow
+        Workflow,
+        Manufacturing,
+        Service,
+        OptimaPlus,
+        Router
     }
 }
