@@ -17,7 +17,7 @@ using Xunit;
 namespace Tests.Traceability
 {
     // The program opens the catalogue, which a catalogue test moves away for a while.
-    [Collection("Catalogue")]
+    [Collection("CommunicationManager")]
     public class TraceabilityControllerTests
     {
         // A session records the program's version, which AssemblyInfo reads from the entry
