@@ -548,6 +548,132 @@ namespace Languages.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to The schedule was answered in a bad sequence..
+        /// </summary>
+        public static string Scheduler_Activity_ExecuteScheduleActivity_BadSequence {
+            get {
+                return ResourceManager.GetString("Scheduler_Activity_ExecuteScheduleActivity_BadSequence", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The device is busy..
+        /// </summary>
+        public static string Scheduler_Activity_ExecuteScheduleActivity_DeviceBusy {
+            get {
+                return ResourceManager.GetString("Scheduler_Activity_ExecuteScheduleActivity_DeviceBusy", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The schedule received an invalid response..
+        /// </summary>
+        public static string Scheduler_Activity_ExecuteScheduleActivity_InvalidResponse {
+            get {
+                return ResourceManager.GetString("Scheduler_Activity_ExecuteScheduleActivity_InvalidResponse", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Schedule item {0} executed: {1}.
+        /// </summary>
+        public static string Scheduler_Activity_ExecuteScheduleActivity_ItemExecutedSuccessfullyOtherCommands {
+            get {
+                return ResourceManager.GetString("Scheduler_Activity_ExecuteScheduleActivity_ItemExecutedSuccessfullyOtherCommands", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Schedule item {0} executed: {1}, data {2}.
+        /// </summary>
+        public static string Scheduler_Activity_ExecuteScheduleActivity_ItemExecutedSuccessfullyQuery {
+            get {
+                return ResourceManager.GetString("Scheduler_Activity_ExecuteScheduleActivity_ItemExecutedSuccessfullyQuery", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Execute schedule.
+        /// </summary>
+        public static string Scheduler_Activity_ExecuteScheduleActivity_Name {
+            get {
+                return ResourceManager.GetString("Scheduler_Activity_ExecuteScheduleActivity_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The schedule could not be executed: {0}.
+        /// </summary>
+        public static string Scheduler_Activity_ExecuteScheduleActivity_OthersException {
+            get {
+                return ResourceManager.GetString("Scheduler_Activity_ExecuteScheduleActivity_OthersException", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Receiving the schedule response timed out..
+        /// </summary>
+        public static string Scheduler_Activity_ExecuteScheduleActivity_ReceiveScheduleResponseTimeout {
+            get {
+                return ResourceManager.GetString("Scheduler_Activity_ExecuteScheduleActivity_ReceiveScheduleResponseTimeout", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The schedule was aborted..
+        /// </summary>
+        public static string Scheduler_Activity_ExecuteScheduleActivity_ScheduleAborted {
+            get {
+                return ResourceManager.GetString("Scheduler_Activity_ExecuteScheduleActivity_ScheduleAborted", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The schedule received an error..
+        /// </summary>
+        public static string Scheduler_Activity_ExecuteScheduleActivity_ScheduleReceivedAnError {
+            get {
+                return ResourceManager.GetString("Scheduler_Activity_ExecuteScheduleActivity_ScheduleReceivedAnError", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Sending the schedule timed out..
+        /// </summary>
+        public static string Scheduler_Activity_ExecuteScheduleActivity_SendScheduleTimedOut {
+            get {
+                return ResourceManager.GetString("Scheduler_Activity_ExecuteScheduleActivity_SendScheduleTimedOut", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Successful.
+        /// </summary>
+        public static string Scheduler_Activity_ExecuteScheduleActivity_Successful {
+            get {
+                return ResourceManager.GetString("Scheduler_Activity_ExecuteScheduleActivity_Successful", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to The schedule file could not be read: {0}.
+        /// </summary>
+        public static string Scheduler_Activity_LoadScheduleActivity_CryptographicException {
+            get {
+                return ResourceManager.GetString("Scheduler_Activity_LoadScheduleActivity_CryptographicException", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized string similar to Load schedule file.
+        /// </summary>
+        public static string Scheduler_Activity_LoadScheduleActivity_Name {
+            get {
+                return ResourceManager.GetString("Scheduler_Activity_LoadScheduleActivity_Name", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to Traceability file could not be created..
         /// </summary>
         public static string Traceability_Activity_TraceabilityActivity_Failure {
