@@ -147,8 +147,8 @@ namespace Scheduler
                 if (Schedule.ScheduleItems.OfType<DcItem>().Any(item => item.ItemType == DcItem.DcItemType.Write ||
                         item.ItemType == DcItem.DcItemType.Copy))
                 {
-                    _traceability.StartSession(_devLayer.SelectedDevice, TraceabilityProgrammerType.ProgramOTP, false);
                     _traceability.SessionStarted += OnSessionStarted;
+                    _traceability.StartSession(_devLayer.SelectedDevice, TraceabilityProgrammerType.ProgramOTP, false);
                     return;
                 }
                 var thread = new Thread(RunScheduleThread) { Name = "Schedule run execute thread" };
@@ -406,11 +406,13 @@ namespace Scheduler
 
         private void ExecuteScheduleItem(CmdItem item)
         {
-            // While running, command items are only executed on the Simulator connection type. Any
-            // other type throws.
-            if (_commManager.CurrentCommType != CommType.Simulator && _running)
+            // The Simulator connection type executes no command items: the run reports it and
+            // stops after the current step.
+            if (_commManager.CurrentCommType == CommType.Simulator && _running)
             {
-                throw new NotSupportedException(string.Format(SchedulerResources.ht, _commManager.CurrentCommType));
+                ScheduleErrorBox(string.Format(SchedulerResources.ht, _commManager.CurrentCommType));
+                _running = false;
+                return;
             }
             var selectedNode = _selectedNode;
 
@@ -460,7 +462,7 @@ namespace Scheduler
                     if (!_running) break;
                     _devLayer.MemBankLoader.DataContainerWriteArray(selectedNode, item.ToDc, item.ToField, _dataToCopy, null);
                     break;
-                case DcItem.DcItemType.Compare:
+                case DcItem.DcItemType.Verify:
                     // This must be set before the read, because OnCompareDataRead compares against
                     // it.
                     _dataToVerify = item.DataArray;
@@ -515,11 +517,11 @@ namespace Scheduler
 
         private void OnCompareDataRead(object sender, DataChangedEventArgs args)
         {
-            if (BitConverter.IsLittleEndian)
+            if (BitConverter.IsLittleEndian && args.CommunicationMessage.Data != null)
             {
                 Array.Reverse(args.CommunicationMessage.Data);
             }
-            var data = args.CommunicationMessage.Data;
+            var data = args.CommunicationMessage.Data ?? new byte[0];
             // Any mismatch or unsuccessful result reports the error and stops the run after the
             // current step.
             if (!data.SequenceEqual(_dataToVerify) || args.CommunicationMessage.Result != Result.Success)

@@ -362,5 +362,140 @@ namespace Scheduler {
                 return ResourceManager.GetString("Scheduler_Stop_Name", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Sucht eine lokalisierte Zeichenfolge, die ForBeginNotFound ähnelt.
+        /// </summary>
+        internal static string ForBeginNotFound {
+            get {
+                return ResourceManager.GetString("ForBeginNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Sucht eine lokalisierte Zeichenfolge, die ForEndNotFound ähnelt.
+        /// </summary>
+        internal static string ForEndNotFound {
+            get {
+                return ResourceManager.GetString("ForEndNotFound", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Sucht eine lokalisierte Zeichenfolge, die InvalidScheduleFileVersion ähnelt.
+        /// </summary>
+        internal static string InvalidScheduleFileVersion {
+            get {
+                return ResourceManager.GetString("InvalidScheduleFileVersion", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Sucht eine lokalisierte Zeichenfolge, die NotFoundExceptionOnListChange ähnelt.
+        /// </summary>
+        internal static string NotFoundExceptionOnListChange {
+            get {
+                return ResourceManager.GetString("NotFoundExceptionOnListChange", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Sucht eine lokalisierte Zeichenfolge, die hk ähnelt.
+        /// </summary>
+        internal static string hk {
+            get {
+                return ResourceManager.GetString("hk", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Sucht eine lokalisierte Zeichenfolge, die hl ähnelt.
+        /// </summary>
+        internal static string hl {
+            get {
+                return ResourceManager.GetString("hl", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Sucht eine lokalisierte Zeichenfolge, die hm ähnelt.
+        /// </summary>
+        internal static string hm {
+            get {
+                return ResourceManager.GetString("hm", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Sucht eine lokalisierte Zeichenfolge, die hn ähnelt.
+        /// </summary>
+        internal static string hn {
+            get {
+                return ResourceManager.GetString("hn", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Sucht eine lokalisierte Zeichenfolge, die ho ähnelt.
+        /// </summary>
+        internal static string ho {
+            get {
+                return ResourceManager.GetString("ho", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Sucht eine lokalisierte Zeichenfolge, die hp ähnelt.
+        /// </summary>
+        internal static string hp {
+            get {
+                return ResourceManager.GetString("hp", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Sucht eine lokalisierte Zeichenfolge, die hq ähnelt.
+        /// </summary>
+        internal static string hq {
+            get {
+                return ResourceManager.GetString("hq", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Sucht eine lokalisierte Zeichenfolge, die hr ähnelt.
+        /// </summary>
+        internal static string hr {
+            get {
+                return ResourceManager.GetString("hr", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Sucht eine lokalisierte Zeichenfolge, die ht ähnelt.
+        /// </summary>
+        internal static string ht {
+            get {
+                return ResourceManager.GetString("ht", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Sucht eine lokalisierte Zeichenfolge, die hw ähnelt.
+        /// </summary>
+        internal static string hw {
+            get {
+                return ResourceManager.GetString("hw", resourceCulture);
+            }
+        }
+        
+        /// <summary>
+        ///   Sucht eine lokalisierte Zeichenfolge, die ir ähnelt.
+        /// </summary>
+        internal static string ir {
+            get {
+                return ResourceManager.GetString("ir", resourceCulture);
+            }
+        }
     }
 }

@@ -9,7 +9,6 @@ using NetworkLayout;
 using Utility;
 using Resources = Languages.Resources;
 using ComponentStrings = Languages.Resources.ComponentStrings;
-using MainStrings = Languages.Resources.MainStrings;
 using static Languages.Languages;
 
 #endregion
@@ -57,7 +56,7 @@ namespace Scheduler.Activity
             {
                 // A null dictionary counts as finished, so the state check holds before
                 // ResetActivity has built the executors.
-                return _schedulersExecutor == null || _schedulersExecutor.All(x => x.Value.State == ExecutorState.Finished);
+                return _schedulersExecutor == null || _schedulersExecutor.All(x => x.Value.State == ScheduleExecutorState.Finished);
             }
         }
         #endregion
@@ -114,7 +113,8 @@ namespace Scheduler.Activity
                 foreach (var schedulePair in _schedulersExecutor)
                 {
                     _runningExecutor = schedulePair.Value;
-                    RunSchedule(schedulePair.Value);
+                    // A schedule that failed to start has already finished the activity.
+                    if (!RunSchedule(schedulePair.Value)) return;
                     _waitPulse.Wait();
                 }
             }
@@ -126,7 +126,7 @@ namespace Scheduler.Activity
             }
         }
 
-        private void RunSchedule(ScheduleExecutor schedule)
+        private bool RunSchedule(ScheduleExecutor schedule)
         {
             // Handlers are attached on every start and removed for all executors together in
             // RunScheduleFinished.
@@ -151,11 +151,11 @@ namespace Scheduler.Activity
                 _activityContent.StepAndGuiMessage = new Tuple<string, string>(
                                              Enum.GetName(typeof(SchedulerActivityStep), SchedulerActivityStep.ExecuteSchedule),
                                              PrefixWithErrorNumber(ComponentStrings.Scheduler_Activity_ExecuteScheduleActivity_InvalidSchedulerFile));
-                // Failure finishes the activity here while RunActivity is still going to wait on
-                // the pulse for this executor.
+                // Failure finishes the activity here, and RunActivity starts no further schedule.
                 RunScheduleFinished(false);
-                return;
+                return false;
             }
+            return true;
         }
 
         /// <summary>

@@ -8,7 +8,6 @@ using Traceability;
 using Utility;
 using Resources = Languages.Resources;
 using ComponentStrings = Languages.Resources.ComponentStrings;
-using MainStrings = Languages.Resources.MainStrings;
 using static Languages.Languages;
 
 #endregion

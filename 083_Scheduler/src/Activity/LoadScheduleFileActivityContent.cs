@@ -2,7 +2,6 @@ using NetworkLayout;
 using System;
 using System.Collections.Generic;
 using ActivitiesInterface;
-using ActivityResources=Scheduler.Activities.Interaction.Resources;
 using CommLayer;
 
 namespace Scheduler.Activity
@@ -33,6 +32,8 @@ namespace Scheduler.Activity
         /// ตัว  Comm ของกำหนดการ ซึ่งได้มาจาก master Comm
         /// </summary>
         ICommunicationManager CommunicationManager { get; set; }
+
+        ExitCode LastExitCode { set; }
         /// <summary>
         /// ตัวคลัสเลเยอร์ ซึ่งได้มาจาก ตัว comm
         /// </summary>
@@ -52,14 +53,17 @@ namespace Scheduler.Activity
         /// โหลดไฟล์กำหนดการไว้ที่ <see cref="ILoadScheduleFileActivityContent.SchedulerFileLocation"/>
         /// </summary>
         LoadScheduleFile, 
+        None = LoadScheduleFile,
         /// <summary>
         /// เกิดปัญหาการเปิดไฟล์กำหนดการ
         /// </summary>
         ScheduleFileError,
+        LoadSchedulerState = ScheduleFileError,
         /// <summary>
         /// เกิดปัญหาการเปิดไฟล์กำหนดการช๊อตเดี่ยว
         /// </summary>
-        SingleShotFileError
+        SingleShotFileError,
+        LoadSingleState = SingleShotFileError
     }
     /// <summary>
     /// ชนิดของไฟล์กำหนดการ
@@ -70,9 +74,12 @@ namespace Scheduler.Activity
         /// ถูกเรียกเมื่อกำหนดการเริ่มนับ 1
         /// </summary>
         Configuration, 
+        Single = Configuration,
         /// <summary>
         /// ถูกเรียกเมื่อกำหนดการนับสองขึ้นไป
         /// </summary>
-        Load
+        Load,
+        Scheduler = Load,
+        LoopSchedule = Load
     }
 }

@@ -1,6 +1,5 @@
 using ActivitiesInterface;
 using Scheduler;
-using Scheduler.Activities.Interaction;
 
 namespace Scheduler.Activity
 {
@@ -13,10 +12,12 @@ namespace Scheduler.Activity
         /// รันกำหนดการ
         /// </summary>
         RunSchedule,
+        None = RunSchedule,
         /// <summary>
         /// เกิดข้อผิดพลาดระหว่างทำกำหนดการ
         /// </summary>
 		ErrorWhileExecutingSchedule,
+		ExecuteSchedule = ErrorWhileExecutingSchedule,
 	}
 
 
