@@ -26,9 +26,13 @@ namespace FileHandler
             XMLHandler.SaveObjectToXml(fileName, objSave, type);
         }
 
+        /// <summary>
+        /// The byte order mark the serializer puts first is left out: the encryption takes single-byte text.
+        /// </summary>
         public void SerializeObjectAndEncrypt(object objSave, string fileName)
         {
-            File.WriteAllText(fileName, ConversionWrapper.ConversionDllWrapper.Convert(XMLHandler.SerializeObject(objSave), true));
+            var xml = XMLHandler.SerializeObject(objSave).TrimStart('\uFEFF');
+            File.WriteAllText(fileName, ConversionWrapper.ConversionDllWrapper.Convert(xml, true));
         }
     }
 }
