@@ -4,8 +4,13 @@ namespace CommLayerInterface
 
     public partial class Commands
     {
+        /// <summary>
+        /// An empty command set: a communication layer without commands hands this on, and its
+        /// callers count the rows.
+        /// </summary>
         public Commands()
         {
+            CommandsTable = new DataTable();
         }
 
         /// <summary>
