@@ -1,0 +1,50 @@
+namespace ActivitiesInterface
+{
+    /// <summary>
+    /// The error a step reports to the user of the Express program, as its number in GuiMessage.
+    /// </summary>
+    public enum ErrorCode
+    {
+        CommunicationLoggerError = 1,
+        DeviceLayerError,
+        ErrorDaliDeviceContainsControlsInterfaceSelection,
+        ErrorFailedLightLevel10VOnOffSupportedDoesNotExist,
+        ExportTaskFailed,
+        FailedAlreadyConfigured,
+        FailedDatabaseError,
+        FailedDetectionTimeOut,
+        FailedFeatureDoesNotExist,
+        FailedFeatureInvalidValue,
+        FailedFeatureIsReadOnly,
+        FailedInconsistentIp,
+        FailedMultipleDevicesDetected,
+        FailedMultipleInterfacesConnected,
+        FailedNfcStateVariableMissing,
+        FailedOldProduct,
+        FailedPolicyError,
+        FailedProtocolNotKnown,
+        FailedReadingUnknownProduct,
+        FailedTaskExecution,
+        FailedToReadAreaData,
+        FailedToReadValue,
+        FailedToWriteDevice,
+        FailedUnsupportedIdentifier,
+        FailedWriteProfileUsed,
+        FeatureWriteNotAllowedWithFactoryNew,
+        ImportTaskFailed,
+        LanralinDimLevelReadingFailed,
+        PrintingError,
+        SpecificErrorDetectionTimeOut,
+        SpecificErrorDeviceDoesNotContainLanralinFeature,
+        SpecificErrorIpNotFound,
+        SpecificErrorMultipleDevicesFound,
+        SpecificErrorMultipleIpsForIpSwitching,
+        SpecificErrorNoDefaultPrinter,
+        SpecificErrorNoInterfacesConnected,
+        SpecificErrorNoMatchingIp,
+        SpecificErrorPostWriteVerificationFailed,
+        SpecificErrorPrinterNotConnected,
+        SpecificErrorProductNotWritten,
+        SpecificErrorVirtualDeviceDoesNotContainLanralinFeature,
+    }
+}
