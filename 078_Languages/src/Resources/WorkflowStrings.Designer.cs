@@ -120,6 +120,15 @@ namespace Languages.Resources {
         }
         
         /// <summary>
+        ///   Looks up a localized string similar to An unexpected error occurred in {0}..
+        /// </summary>
+        public static string ExceptionOccurred {
+            get {
+                return ResourceManager.GetString("ExceptionOccurred", resourceCulture);
+            }
+        }
+        
+        /// <summary>
         ///   Looks up a localized string similar to The feature data does not match the device..
         /// </summary>
         public static string FeatureDataDoesNotMatchDeviceView_FeatureDataDoesNotMatchDevice {
