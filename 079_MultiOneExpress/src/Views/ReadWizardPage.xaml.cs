@@ -1,0 +1,13 @@
+namespace MultiOneExpress.Views
+{
+    /// <summary>
+    /// ReadWizardPage.xaml
+    /// </summary>
+    public partial class ReadWizardPage
+    {
+        public ReadWizardPage()
+        {
+            InitializeComponent();
+        }
+    }
+}
