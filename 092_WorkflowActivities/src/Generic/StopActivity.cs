@@ -4,6 +4,10 @@ using WorkflowActivities.Storage;
 
 namespace WorkflowActivities.Generic
 {
+    /// <summary>
+    /// Ends a run: the outcome of the run is left in LastExitCode for the user interface and the
+    /// interface the run talked through is disconnected.
+    /// </summary>
     public class StopActivity : Activity
     {
         private readonly WorkflowStorage _storage;
@@ -17,11 +21,27 @@ namespace WorkflowActivities.Generic
 
         protected override void ResetActivity()
         {
+            _storage.SetCurrentStep(Enum.GetName(typeof(StopActivityStep), StopActivityStep.Stop));
         }
 
         protected override void RunActivity()
         {
-            throw new NotImplementedException();
+            EndRun();
+            InvokeDone(new SuccessPurpose());
+        }
+
+        /// <summary>
+        /// A run that had no failing step ends with Success; a failing step that left no exit code
+        /// of its own is reported as a plain Failure.
+        /// </summary>
+        protected void EndRun()
+        {
+            if (!_storage.EarlierActivityFailed)
+                _storage.LastExitCode = ExitCode.Success;
+            else if (_storage.LastExitCode == ExitCode.Success)
+                _storage.LastExitCode = ExitCode.Failure;
+
+            _storage.CommunicationManager.GetCurrentCommunicationLayer?.Disconnect();
         }
     }
 }

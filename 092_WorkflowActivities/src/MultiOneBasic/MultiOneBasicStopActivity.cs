@@ -1,10 +1,16 @@
 using System;
 using ActivitiesInterface;
+using WorkflowActivities.Generic;
 using WorkflowActivities.Storage;
 
 namespace WorkflowActivities.MultiOneBasic
 {
-    public class MultiOneBasicStopActivity : Activity
+    /// <summary>
+    /// Ends a read or write run of the Basic and Express flows. Waiting for user input, the result
+    /// of the run stays shown until the user goes on, so the next run does not start on the same
+    /// device by itself.
+    /// </summary>
+    public class MultiOneBasicStopActivity : StopActivity
     {
         private readonly MultiOneBasicStorage _storage;
 
@@ -15,13 +21,17 @@ namespace WorkflowActivities.MultiOneBasic
 
         public override string Name => nameof(MultiOneBasicStopActivity);
 
-        protected override void ResetActivity()
-        {
-        }
-
         protected override void RunActivity()
         {
-            throw new NotImplementedException();
+            EndRun();
+
+            if (WaitForUserInput)
+            {
+                _storage.SetCurrentStep(Enum.GetName(typeof(StopActivityStep), StopActivityStep.AwaitUserToAcknowledgeResult));
+                WaitForUserToCompleteInteraction();
+            }
+
+            InvokeDone(new SuccessPurpose());
         }
     }
 }
