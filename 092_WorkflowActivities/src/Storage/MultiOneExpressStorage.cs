@@ -15,10 +15,6 @@ namespace WorkflowActivities.Storage
 
         public bool CheckUniqueId { get; set; }
 
-        public bool LabelPrintingEnablePrinter { get; set; }
-
-        public bool LabelDataEnabled { get; set; }
-
         public bool LabelPrintingPrintLanralinCurrent { get; set; }
 
         public bool LabelPrintingPrintMinDimLevel { get; set; }

@@ -4,6 +4,10 @@ using WorkflowActivities.Storage;
 
 namespace WorkflowActivities.Workflow
 {
+    /// <summary>
+    /// The hand-off where the user enters the text added to every label of the batch
+    /// (SpecificLabelData) and confirms it, or cancels.
+    /// </summary>
     public class AddSpecificLabelDataActivity : Activity
     {
         private readonly WorkflowStorage _storage;
@@ -17,11 +21,27 @@ namespace WorkflowActivities.Workflow
 
         protected override void ResetActivity()
         {
+            _storage.SetCurrentStep(Enum.GetName(typeof(LabelActivityStep), LabelActivityStep.AddSpecificLabelData));
         }
 
         protected override void RunActivity()
         {
-            throw new NotImplementedException();
+            if (WaitForUserInput)
+            {
+                WaitForUserToCompleteInteraction();
+            }
+            if (Terminating)
+            {
+                InvokeDone(new TerminatedPurpose());
+                return;
+            }
+            if (_storage.UserAction == UserAction.Cancel)
+            {
+                InvokeDone(new CancelPurpose());
+                return;
+            }
+
+            InvokeDone(new SuccessPurpose());
         }
     }
 }
