@@ -1,0 +1,10 @@
+namespace WorkflowActivities.Workflow
+{
+    /// <summary>
+    /// The step of the CalmeVioInputExporterActivity.
+    /// </summary>
+    public enum CalmeVioInputExporterActivityStep
+    {
+        ExportInput
+    }
+}

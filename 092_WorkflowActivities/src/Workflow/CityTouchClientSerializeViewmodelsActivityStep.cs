@@ -1,0 +1,10 @@
+namespace WorkflowActivities.Workflow
+{
+    /// <summary>
+    /// The step of the CityTouchClientSerializeViewmodelsActivity.
+    /// </summary>
+    public enum CityTouchClientSerializeViewmodelsActivityStep
+    {
+        SerializeViewModels
+    }
+}
