@@ -138,9 +138,9 @@ namespace WorkflowDataHandler
 
         /// <summary>
         /// Turns an item name into an element name. For example, "_max_level[]" becomes
-        /// "GlobalMaxLevelList" and "dim_curve" becomes "DimCurve". Each part is capitalised unless
-        /// the name starts with a digit, in which case the parts are joined as they are. The result
-        /// is not otherwise checked, so names with spaces or a leading digit make CreateElement
+        /// "GlobalMaxLevelList" and "dim_curve" or "Dim curve" becomes "DimCurve". Each part is
+        /// capitalised unless the name starts with a digit, in which case the parts are joined as
+        /// they are. The result is not otherwise checked, so a leading digit makes CreateElement
         /// throw, and an empty name returns an empty string.
         /// </summary>
         private string FormatName(string name)
@@ -159,7 +159,7 @@ namespace WorkflowDataHandler
                     // whose split gives the parts "Global" and "x".
                     nameFirstPart = "Global" + nameFirstPart.Remove(0, 1);
                 }
-                string[] nameSplitted = nameFirstPart.Split('_');
+                string[] nameSplitted = nameFirstPart.Split('_', ' ');
 
                 int i = 0;
                 string[] nameSplittedArray = nameSplitted;
@@ -186,7 +186,7 @@ namespace WorkflowDataHandler
                 {
                     nameWithGlobals = "Global" + nameWithGlobals.Remove(0, 1);
                 }
-                string[] nameSplitted = nameWithGlobals.Split('_');
+                string[] nameSplitted = nameWithGlobals.Split('_', ' ');
 
 
                 int i = 0;
