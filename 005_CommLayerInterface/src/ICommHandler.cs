@@ -171,6 +171,8 @@ namespace CommLayerInterface
         void AbortScan();
 
         bool AbortScanSupported();
+
+        void CompleteReset();
     }
 
     /// <summary>

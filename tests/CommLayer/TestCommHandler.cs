@@ -146,6 +146,7 @@ namespace Tests.CommLayer
         public void ScanSingleDeviceAndCommission() => Record("ScanSingleDevice");
         public void AbortScan() => Record("AbortScan");
         public bool AbortScanSupported() => true;
+        public void CompleteReset() => CompleteResetDone?.Invoke(this, new BooleanResultEventArgs(true));
 
         public event EventHandler<DiscoverResultEventArgs> DiscoveryDone;
         public event EventHandler<IdentifyStatusEventArgs> IdentifyStatusEvent;

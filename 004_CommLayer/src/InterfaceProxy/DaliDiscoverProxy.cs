@@ -106,6 +106,23 @@ namespace CommLayer.InterfaceProxy
             Utility.Threading.ThreadedExecution(delegate { _daliDiscover.InitAndIdentifyDevices(devices, node); }, "DaliDiscoverProxy - Init and Identify Devices");
         }
 
+        /// <summary>
+        /// Resets every device on the bus to its reset values and removes their short addresses;
+        /// CompleteResetDone reports the result.
+        /// </summary>
+        public void CompleteReset()
+        {
+            if (_daliDiscover == null)
+            {
+                CompleteResetStatusEvent(false);
+                return;
+            }
+
+            _daliDiscover.CompleteResetDone += DaliDiscoverStatusEvent;
+
+            Utility.Threading.ThreadedExecution(delegate { _daliDiscover.CompleteReset(); }, "DaliDiscoverProxy - Complete Reset");
+        }
+
         public bool AbortScan()
         {
             if (_daliDiscover == null)
@@ -175,10 +192,6 @@ namespace CommLayer.InterfaceProxy
             DaliDiscoverStatusEvent(e.ShortAddress, e.Success);
         }
 
-        /// <summary>
-        /// Nothing shown subscribes this handler to CompleteResetDone, so CompleteResetDone is
-        /// never raised from here.
-        /// </summary>
         private void DaliDiscoverStatusEvent(object sender, BooleanResultEventArgs e)
         {
             _daliDiscover.CompleteResetDone -= DaliDiscoverStatusEvent;

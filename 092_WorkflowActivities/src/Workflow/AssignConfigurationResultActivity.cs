@@ -1,9 +1,13 @@
-using System;
 using ActivitiesInterface;
 using WorkflowActivities.Storage;
+using WorkflowDataHandler;
 
 namespace WorkflowActivities.Workflow
 {
+    /// <summary>
+    /// Sets the result logged for the device: a success only when no step before it for this
+    /// device failed, was skipped or was cancelled.
+    /// </summary>
     public class AssignConfigurationResultActivity : Activity
     {
         private readonly WorkflowStorage _storage;
@@ -21,7 +25,8 @@ namespace WorkflowActivities.Workflow
 
         protected override void RunActivity()
         {
-            throw new NotImplementedException();
+            _storage.ConfigurationResult = _storage.EarlierActivityFailed ? ConfigurationResult.Failure : ConfigurationResult.Success;
+            InvokeDone(new SuccessPurpose());
         }
     }
 }

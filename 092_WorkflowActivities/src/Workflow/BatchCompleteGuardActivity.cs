@@ -1,9 +1,12 @@
-using System;
 using ActivitiesInterface;
 using WorkflowActivities.Storage;
 
 namespace WorkflowActivities.Workflow
 {
+    /// <summary>
+    /// Succeeds once the batch holds as many finished devices as the user asked for; until then it
+    /// fails, which leads on to the next device.
+    /// </summary>
     public class BatchCompleteGuardActivity : Activity
     {
         private readonly WorkflowStorage _storage;
@@ -21,7 +24,10 @@ namespace WorkflowActivities.Workflow
 
         protected override void RunActivity()
         {
-            throw new NotImplementedException();
+            if (_storage.BatchProgress >= _storage.BatchSize)
+                InvokeDone(new SuccessPurpose());
+            else
+                InvokeDone(new FailurePurpose());
         }
     }
 }

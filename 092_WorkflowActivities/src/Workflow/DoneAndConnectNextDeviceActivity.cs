@@ -1,9 +1,13 @@
 using System;
 using ActivitiesInterface;
+using DevLayer.Activity;
 using WorkflowActivities.Storage;
 
 namespace WorkflowActivities.Workflow
 {
+    /// <summary>
+    /// The device is done: the user connects the next one and confirms, or cancels the run.
+    /// </summary>
     public class DoneAndConnectNextDeviceActivity : Activity
     {
         private readonly WorkflowStorage _storage;
@@ -17,11 +21,24 @@ namespace WorkflowActivities.Workflow
 
         protected override void ResetActivity()
         {
+            _storage.SetCurrentStep(Enum.GetName(typeof(WaitForDeviceActionActivityStep), WaitForDeviceActionActivityStep.DoneAndWaitForDeviceLeave));
         }
 
         protected override void RunActivity()
         {
-            throw new NotImplementedException();
+            if (WaitForUserInput)
+            {
+                WaitForUserToCompleteInteraction();
+            }
+            if (_storage.UserAction == UserAction.Cancel)
+            {
+                InvokeDone(new CancelPurpose());
+                return;
+            }
+
+            // The next device starts without the outcomes of this one.
+            _storage.EarlierActivityFailed = false;
+            InvokeDone(new SuccessPurpose());
         }
     }
 }

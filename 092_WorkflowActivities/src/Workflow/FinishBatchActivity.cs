@@ -4,6 +4,10 @@ using WorkflowActivities.Storage;
 
 namespace WorkflowActivities.Workflow
 {
+    /// <summary>
+    /// Shows the user the batch is finished and clears its count; the next batch begins with the
+    /// user choosing a settings file again.
+    /// </summary>
     public class FinishBatchActivity : Activity
     {
         private readonly WorkflowStorage _storage;
@@ -17,11 +21,19 @@ namespace WorkflowActivities.Workflow
 
         protected override void ResetActivity()
         {
+            _storage.SetCurrentStep(Enum.GetName(typeof(BatchActivityStep), BatchActivityStep.BatchFinished));
         }
 
         protected override void RunActivity()
         {
-            throw new NotImplementedException();
+            if (WaitForUserInput)
+            {
+                WaitForUserToCompleteInteraction();
+            }
+
+            _storage.BatchProgress = 0;
+            _storage.FirstTimeOrBatchCanceled = true;
+            InvokeDone(new SuccessPurpose());
         }
     }
 }
