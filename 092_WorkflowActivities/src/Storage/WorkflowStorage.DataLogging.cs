@@ -15,11 +15,6 @@ namespace WorkflowActivities.Storage
         public string DataLoggingFolder { get; set; }
 
         /// <summary>
-        /// The number of devices in the batch being configured.
-        /// </summary>
-        public uint BatchSize { get; set; }
-
-        /// <summary>
         /// The feature view models of the device, serialized for the CityTouch client.
         /// </summary>
         public List<SerializedFeatureItemData> CityTouchClientViewModelData { get; set; }
