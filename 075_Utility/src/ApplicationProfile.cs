@@ -14,6 +14,14 @@ namespace Utility
         Manufacturing,
         Service,
         OptimaPlus,
-        Router
+        Router,
+        MultiOneExpress,
+        PROFILE_FOR_READER,
+        PROFILE_FOR_EXTERNAL_SECURITY_WRITER,
+        ComConsole,
+        ComGui,
+        Debug,
+        DeviceIdentification,
+        DaliFactoryNew
     }
 }

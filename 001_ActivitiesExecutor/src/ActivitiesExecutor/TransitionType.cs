@@ -17,6 +17,6 @@ namespace ActivitiesExecutor
         Skip = OnSkip,
         OnRetry = 4,
         Retry = OnRetry,
-        Supplementary = 5,
+        Supplementary = OnSuccess,
     }
 }

@@ -54,5 +54,11 @@ namespace StateMachineHandler {
                 return ResourceManager.GetString("WorkflowEngineStateMachineVersion", resourceCulture);
             }
         }
+
+        internal static string Error_Invalid_Enum_Member {
+            get {
+                return ResourceManager.GetString("Error_Invalid_Enum_Member", resourceCulture);
+            }
+        }
     }
 }

@@ -15,6 +15,11 @@ namespace DevLayer.Activity
         {
         }
 
+        public FinalizeCommunicationActivity(IInitializeFinalizeCommunicationActivityContent activityContent)
+            : this(activityContent, false)
+        {
+        }
+
         /// <summary>
         /// Unlike the NFC variant, only eventArgs.Result decides success here. No memory bank ids
         /// or tag status are checked.

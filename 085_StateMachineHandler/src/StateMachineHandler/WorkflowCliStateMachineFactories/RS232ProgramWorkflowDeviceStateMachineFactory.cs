@@ -50,7 +50,7 @@ namespace StateMachineHandler.WorkflowCliStateMachineFactories
             // finalize without programming.
             stateMachine.AddTransition(IDENTIFY,
                 new Transition(new IdentifyDeviceActivity(workflowStorage, waitForUserInput, ignoreWarnings,
-                    ApplicationProfile.ComConsole, DeviceConfigurationNumber.One))
+                    ApplicationProfile.ComConsole))
                 {
                     OnSuccess = PROGRAM_DEVICE,
                     OnFailure = FINALIZE_COMMUNICATION

@@ -54,7 +54,7 @@ namespace StateMachineHandler.WorkflowGuiStateMachineFactories
             // Configuration number One here is what separates this machine from the mode Two
             // variant.
             var transitionIdentify = new Transition(new IdentifyDeviceActivity(workflowStorage, waitForUserInput,
-                    ignoreWarnings, ApplicationProfile.ComConsole, DeviceConfigurationNumber.One))
+                    ignoreWarnings, ApplicationProfile.ComConsole))
             {
                 OnSuccess = LOG_DEVICE_PROPERTIES,
                 OnFailure = FINALIZE_COMMUNICATION

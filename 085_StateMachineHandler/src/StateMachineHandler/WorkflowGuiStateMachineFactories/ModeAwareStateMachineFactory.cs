@@ -55,7 +55,7 @@ namespace StateMachineHandler.WorkflowGuiStateMachineFactories
             // RealComPort machine.
             stateMachine.AddTransition(IDENTIFY_DEVICE,
                 new Transition(new IdentifyDeviceActivity(workflowStorage, waitForUserInput, ignoreWarnings,
-                            ApplicationProfile.ComConsole, DeviceConfigurationNumber.One))
+                            ApplicationProfile.ComConsole))
                 {
                     OnSuccess = SCHEDULER_DESIGNER,
                     OnFailure = STOP

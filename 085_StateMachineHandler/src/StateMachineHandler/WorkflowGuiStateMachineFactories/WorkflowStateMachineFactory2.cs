@@ -52,7 +52,7 @@ namespace StateMachineHandler.WorkflowGuiStateMachineFactories
                 });
             // TwoARunslot is the only difference from the mode One RS232 machine.
             var transitionIdentify = new Transition(new IdentifyDeviceActivity(workflowStorage, waitForUserInput,
-           ignoreWarnings, ApplicationProfile.ComConsole, DeviceConfigurationNumber.TwoARunslot))
+           ignoreWarnings, ApplicationProfile.ComConsole))
             {
                 OnSuccess = LOG_DEVICE_PROPERTIES,
                 OnFailure = FINALIZE_COMMUNICATION
