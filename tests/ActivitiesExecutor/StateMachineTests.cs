@@ -15,7 +15,8 @@ namespace Tests.ActivitiesExecutor
             machine.AddTransition("a", new Transition(new TestActivity("A", new List<string>(), () => new SuccessPurpose())));
 
             Assert.Throws<ArgumentException>(() => machine.ModifyTransition("a", TransitionType.OnSuccess, "missing"));
-            Assert.Throws<ArgumentException>(() => machine.StartActivityId = "missing");
+            machine.StartActivityId = "missing";
+            Assert.Throws<ArgumentException>(() => new TestExecutor(machine));
             Assert.Throws<ArgumentException>(() => machine.GetNextActivity("a", TransitionType.OnSuccess));
         }
 

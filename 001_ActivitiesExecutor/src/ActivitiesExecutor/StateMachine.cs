@@ -50,14 +50,12 @@ namespace ActivitiesExecutor
         /// <summary>
         /// Sets the unique identifier of the activity with which execution should begin
         /// </summary>
-        /// <exception cref="ArgumentException">Thrown if the activity with the identifier that is passed in does not exist in the state machine.</exception>
         public string StartActivityId
         {
             set
             {
-                // A null value makes ContainsKey throw ArgumentNullException before this check can
-                // report it. Activities must be added before they are named as the start.
-                if (!_transitions.ContainsKey(value)) throw new ArgumentException(string.Format(Strings.ActivityNotRegistered, value));
+                // The start may be named before its activity is added; StartActivity looks it up
+                // when the machine runs and throws if it is not there then.
                 _startActivityId = value;
             }
         }
@@ -69,9 +67,8 @@ namespace ActivitiesExecutor
         {
             get
             {
-                // The setter only accepts registered IDs, but RemoveActivity does not clear this
-                // field, so a removed start activity makes the lookup below throw
-                // ArgumentException.
+                // A start that was never added, or was removed since, makes the lookup below
+                // throw ArgumentException.
                 if (string.IsNullOrEmpty(_startActivityId)) return null;
                 var isFinalActivity = _finalActivitiesIds.Contains(_startActivityId);
                 // Finality is computed on each read, so it reflects the final list in force at
@@ -86,21 +83,13 @@ namespace ActivitiesExecutor
         /// <exception cref="ArgumentNullException">
         ///     Thrown if the list being passed into this property's setter is null.
         /// </exception>
-        /// <exception cref="ArgumentException">
-        ///     Thrown if the list being passed into this property's setter is does not use unique identifiers that are used as keys in the state machine's dictionary.
-        /// </exception>
         public List<string> FinalActivitiesIds
         {
             set
             {
-                // Every ID is checked before the field is assigned, so a list with one unknown ID
-                // leaves the previous final list in place.
+                // The IDs may name activities that are added later. The caller's list is kept by
+                // reference, so later changes to it change the final set.
                 if (value == null) throw new ArgumentNullException("value");
-                foreach (var id in value)
-                    if (!_transitions.ContainsKey(id))
-                        throw new ArgumentException(string.Format(Strings.ActivityNotRegistered, id));
-                // The caller's list is kept by reference, so later changes to it change the final
-                // set without passing this validation again.
                 _finalActivitiesIds = value;
             }
         }
@@ -108,16 +97,14 @@ namespace ActivitiesExecutor
         /// <summary>
         /// Sets the unique identifier of the activity to use to shut down the execution
         /// </summary>
-        /// <exception cref="ArgumentException">Thrown if the shutdown activity being passed in is not one of the final activities.</exception>
         /// <exception cref="ArgumentNullException">Thrown if the unique identifier of the shutdown activity is null</exception>
         public string ShutdownActivityId
         {
             set
             {
+                // It may be named before the final list is set and before its activity is added.
+                // Only a shutdown activity that is also final ends the run after it.
                 if (value == null) throw new ArgumentNullException("value");
-                // Set the final activities first: a shutdown ID is only accepted if it is already
-                // in the final list. Replacing the final list later does not recheck this rule.
-                if (!_finalActivitiesIds.Contains(value)) throw new ArgumentException(Strings.ShutdownNotFinal);
                 _shutdownActivityId = value;
             }
         }

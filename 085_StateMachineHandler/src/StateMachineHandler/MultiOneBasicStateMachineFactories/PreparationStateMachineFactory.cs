@@ -47,9 +47,8 @@ namespace StateMachineHandler.MultiOneBasicStateMachineFactories
                 OnRetry = PREPARE_SYSTEM
             });
             
-            // FailStop is not final, so a failed preparation or choice does not end in a listed
-            // final state.
-            stateMachine.FinalActivitiesIds = new List<string> { STOP };
+            // A failed preparation or choice ends the run in FailStop.
+            stateMachine.FinalActivitiesIds = new List<string> { STOP, FAIL_STOP };
             return stateMachine;
         }
 

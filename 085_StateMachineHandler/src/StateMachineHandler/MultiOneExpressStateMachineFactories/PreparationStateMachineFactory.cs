@@ -48,9 +48,8 @@ namespace StateMachineHandler.MultiOneExpressStateMachineFactories
                 OnRetry = PREPARE_SYSTEM
             });
             
-            // FailStop is not listed as final, so a run that fails ends in FailStop but not in a
-            // final state.
-            stateMachine.FinalActivitiesIds = new List<string> { STOP };
+            // A failed preparation or choice ends the run in FailStop.
+            stateMachine.FinalActivitiesIds = new List<string> { STOP, FAIL_STOP };
             return stateMachine;
         }
 

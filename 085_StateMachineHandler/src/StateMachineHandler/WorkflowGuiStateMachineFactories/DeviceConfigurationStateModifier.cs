@@ -37,7 +37,7 @@ namespace StateMachineHandler.WorkflowGuiStateMachineFactories
             {
                 StartActivityId = PREPARE_SYSTEM,
                 ShutdownActivityId = STOP,
-                FinalActivitiesIds = new List<string> { FINALIZE_COMMUNICATION }
+                FinalActivitiesIds = new List<string> { FINALIZE_COMMUNICATION, STOP }
             };
             stateMachine.AddTransition(PREPARE_SYSTEM,
                 new Transition(new PrepareSystemActivity(workflowStorage, waitForUserInput))

@@ -44,10 +44,11 @@ namespace StateMachineHandler.WorkflowGuiStateMachineFactories
             {
                 case CommType.ComPort:
                     // For ComPort the configuration mode picks between the mode One and mode Two
-                    // RS232 machines.
+                    // RS232 machines; any other mode takes the mode One machine.
                     switch (deviceConfigurationMode)
                     {
                         case DeviceConfigurationMode.One:
+                        default:
                             _currentStateMachineFactory = new DeviceConfigurationStateModifier();
                             break;
                         case DeviceConfigurationMode.Two:
@@ -56,11 +57,12 @@ namespace StateMachineHandler.WorkflowGuiStateMachineFactories
                     }
                     break;
                 case CommType.RealComPort:
-                    // For RealComPort the mode picks the machine whose identify step uses
-                    // configuration number One or Two.
+                    // For RealComPort the mode picks the mode One or mode Two machine; any other
+                    // mode takes the mode One machine.
                     switch (deviceConfigurationMode)
                     {
                         case DeviceConfigurationMode.One:
+                        default:
                             _currentStateMachineFactory = new ModeAwareStateMachineFactory();
                             break;
                         case DeviceConfigurationMode.Two:
