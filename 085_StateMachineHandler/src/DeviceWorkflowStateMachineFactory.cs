@@ -353,11 +353,11 @@ internal partial class DeviceWorkflowStateMachineFactory : IAbstractStateMachine
         bool nfcAvailable = NfcButtonFeatureIsAvailable(workflowStorage);
         if (nfcAvailable)
         {
-            stateMachine.ModifyTransition("ValidateDirectPrinterAfterOpenFile", TransitionType.Supplementary, "AddSpecificLabelData");
             Transition transition = new Transition(new AddSpecificLabelDataActivity(workflowStorage, waitForUserInput));
             transition.OnSuccess = workflowStorage.ConfigurationMode == DeviceConfigurationMode.Data_Logging ? "EnterBatchSize" : "WaitForDevicePresent";
             transition.OnCancel = CancelActivityId;
             stateMachine.AddTransition("AddSpecificLabelData", transition);
+            stateMachine.ModifyTransition("ValidateDirectPrinterAfterOpenFile", TransitionType.Supplementary, "AddSpecificLabelData");
         }
         else if (workflowStorage.ConfigurationMode != DeviceConfigurationMode.Data_Logging)
         {

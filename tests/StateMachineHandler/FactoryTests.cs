@@ -85,5 +85,59 @@ namespace Tests.StateMachineHandler
             _storage.CommunicationType = CommType.Unknown;
             Assert.Throws<InvalidEnumArgumentException>(() => new CliStateMachineFactory(_storage));
         }
+        /// <summary>
+        /// The production lines as their station settings reshape them: the batch steps stay in
+        /// Data_Logging mode only, label data is asked for on NFC, and a single-device NFC line
+        /// stops after its device.
+        /// </summary>
+        [Theory]
+        [InlineData("Dali", DeviceConfigurationMode.Data_Logging, CommType.DaliUsb, "CheckSchedule", "EnterBatchSize", "DataLogging", "BatchCompletedGuard")]
+        [InlineData("Dali", DeviceConfigurationMode.Normal, CommType.DaliUsb, "CheckSchedule", "WaitForConnectedDevice", "DataLogging", "DoneAndConnectNextDevice")]
+        [InlineData("Dali", DeviceConfigurationMode.Data_Logging, CommType.Nfc, "AddSpecificLabelData", "EnterBatchSize", "CheckSchedule", "AddSpecificLabelData")]
+        [InlineData("Nfc", DeviceConfigurationMode.Data_Logging, CommType.DaliUsb, "ValidateDirectPrinterAfterOpenFile", "EnterBatchSize", "DataLogging", "BatchCompletedGuard")]
+        [InlineData("Nfc", DeviceConfigurationMode.MODidSelected, CommType.Nfc, "AddSpecificLabelData", "WaitForDevicePresent", "DataLogging", "DoneAndWaitForDeviceLeave")]
+        [InlineData("SingleNfc", DeviceConfigurationMode.Normal, CommType.Nfc, "PrepareSystem", "ValidateDirectPrinterAfterOpenFile", "DoneAndWaitForDeviceLeave", "Stop")]
+        public void TheProductionLinesFollowTheStationSettings(string line, DeviceConfigurationMode mode, CommType type, string step, string next, string otherStep, string otherNext)
+        {
+            _storage.ConfigurationMode = mode;
+            _storage.CommunicationType = type;
+            IAbstractStateMachineFactory factory = line == "Dali" ? new global::WorkflowStateMachineFactory2()
+                : line == "Nfc" ? new global::DeviceWorkflowStateMachineFactory() : new global::ModeAwareStateMachineFactory();
+            var machine = factory.GetStateMachine(_storage, false, false);
+            factory.ModifyStateMachine(machine, _storage, false);
+
+            AssertRunnable(machine);
+            Assert.Equal(next, Next(machine, step));
+            Assert.Equal(otherNext, Next(machine, otherStep));
+        }
+
+        [Theory]
+        [InlineData(false, false, "schedule.xml", "ExecuteSchedule", "InitializeCommunicationAfterFirstTime")]
+        [InlineData(false, true, null, "ResetShortAddress", "CheckDevicePresent")]
+        [InlineData(true, true, null, "ResetShortAddress", "InitializeFirstTimeCommunication")]
+        public void TheDaliLineTakesItsShortcutsForLaterDevices(bool identifyAlways, bool checkPresent, string schedulerFile, string afterReading, string nextDevice)
+        {
+            _storage.WorkflowConfiguration.IdentifyAlways = identifyAlways;
+            _storage.WorkflowConfiguration.CheckDevicePresent = checkPresent;
+            _storage.SchedulerFileLocation = schedulerFile;
+            var factory = new global::WorkflowStateMachineFactory2();
+            var machine = factory.GetStateMachine(_storage, false, false);
+            factory.ModifyStateMachine(machine, _storage, false);
+
+            Assert.Equal(afterReading, Next(machine, "ReadFeatureData"));
+            Assert.Equal(nextDevice, Next(machine, "DoneAndConnectNextDevice"));
+        }
+
+        [Theory]
+        [InlineData("Nfc")]
+        [InlineData("Simple")]
+        public void TheOtherProductionLinesAreRunnable(string line)
+        {
+            IAbstractStateMachineFactory factory = line == "Nfc" ? (IAbstractStateMachineFactory)new global::NfcStateMachineFactory() : new global::SimpleStateMachineFactory();
+            var machine = factory.GetStateMachine(_storage, false, false);
+            factory.ModifyStateMachine(machine, _storage, false);
+
+            AssertRunnable(machine);
+        }
     }
 }
