@@ -91,7 +91,8 @@ namespace StateMachineHandler.MultiOneBasicStateMachineFactories
             {
                 OnSuccess = INITIALIZE_FEATURES_TO_WRITE,
                 OnCancel = CancelActivityId,
-                OnFailure = STOP
+                OnFailure = STOP,
+                OnRetry = WAIT_FOR_DEVICE_TO_START
             });
 
             stateMachine.AddTransition(INITIALIZE_FEATURES_TO_WRITE, new Transition(

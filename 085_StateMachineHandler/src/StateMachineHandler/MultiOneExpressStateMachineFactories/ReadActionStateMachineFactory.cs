@@ -61,7 +61,7 @@ namespace StateMachineHandler.MultiOneExpressStateMachineFactories
             stateMachine.AddTransition(INITIALIZE_COMMUNICATION, new Transition(new InitializeNfcCommunicationActivity(workflowStorage, true)) { OnSuccess = IDENTIFY_DEVICE, OnFailure = STOP });
             // Sequence: identify, then properties, then features to read, then LANRALIN, then 1-10V
             // minimum dim level, then finalize.
-            stateMachine.AddTransition(IDENTIFY_DEVICE, new Transition(new IdentifyDeviceActivity(workflowStorage, true, ignoreWarnings, ApplicationProfile.MultiOneExpress)) { OnSuccess = GET_DEVICE_PROPERTIES, OnFailure = STOP });
+            stateMachine.AddTransition(IDENTIFY_DEVICE, new Transition(new IdentifyDeviceActivity(workflowStorage, true, ignoreWarnings, ApplicationProfile.MultiOneExpress)) { OnSuccess = GET_DEVICE_PROPERTIES, OnFailure = STOP, OnCancel = CANCEL_STATE, OnRetry = WAIT_FOR_DEVICE_TO_READ });
             // Finalize goes to Stop whether it succeeds or fails, so the run always ends there.
             stateMachine.AddTransition(FINALIZE_COMMUNICATION, new Transition(new BasicReadFinalizeNfcCommunicationActivity(workflowStorage, true)) { OnSuccess = STOP, OnFailure = STOP });
 

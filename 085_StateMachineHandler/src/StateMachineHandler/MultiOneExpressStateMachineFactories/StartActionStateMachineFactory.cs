@@ -97,7 +97,7 @@ namespace StateMachineHandler.MultiOneExpressStateMachineFactories
 
             //Initializing communication
             stateMachine.AddTransition(INITIALIZE_COMMUNICATION, new Transition(new InitializeNfcCommunicationActivity(workflowStorage, waitForUserInput)) { OnSuccess = IDENTIFY_DEVICE, OnCancel = CANCEL_STATE, OnFailure = STOP });
-            stateMachine.AddTransition(IDENTIFY_DEVICE, new Transition(new IdentifyDeviceActivity(workflowStorage, waitForUserInput, ignoreWarnings, ApplicationProfile.MultiOneExpress)) { OnSuccess = INITIALIZE_FEATURES_TO_WRITE, OnCancel = CANCEL_STATE, OnFailure = STOP });
+            stateMachine.AddTransition(IDENTIFY_DEVICE, new Transition(new IdentifyDeviceActivity(workflowStorage, waitForUserInput, ignoreWarnings, ApplicationProfile.MultiOneExpress)) { OnSuccess = INITIALIZE_FEATURES_TO_WRITE, OnCancel = CANCEL_STATE, OnFailure = STOP, OnRetry = WAIT_FOR_DEVICE_TO_START });
             
             //Features handler
             stateMachine.AddTransition(INITIALIZE_FEATURES_TO_WRITE, new Transition(new InitializeFeaturesToWriteActivity(workflowStorage, waitForUserInput)) { OnSuccess = CREATE_LANRALIN_FEATURE, OnCancel = CANCEL_STATE, OnFailure = STOP });
