@@ -32,7 +32,7 @@ namespace StateMachineHandler.WorkflowCliStateMachineFactories
             {
                 StartActivityId = PREPARE_SYSTEM,
                 ShutdownActivityId = STOP,
-                FinalActivitiesIds = new List<string> { FINALIZE_COMMUNICATION }
+                FinalActivitiesIds = new List<string> { FINALIZE_COMMUNICATION, STOP }
             };
             stateMachine.AddTransition(PREPARE_SYSTEM,
                 new Transition(new PrepareSystemActivity(workflowStorage, waitForUserInput))
@@ -50,7 +50,7 @@ namespace StateMachineHandler.WorkflowCliStateMachineFactories
             // finalize without programming.
             stateMachine.AddTransition(IDENTIFY,
                 new Transition(new IdentifyDeviceActivity(workflowStorage, waitForUserInput, ignoreWarnings,
-                    ApplicationProfile.ComConsole, DeviceConfigurationNumber.One))
+                    ApplicationProfile.ComConsole))
                 {
                     OnSuccess = PROGRAM_DEVICE,
                     OnFailure = FINALIZE_COMMUNICATION

@@ -37,7 +37,7 @@ namespace StateMachineHandler.WorkflowGuiStateMachineFactories
             {
                 StartActivityId = PREPARE_SYSTEM,
                 ShutdownActivityId = STOP,
-                FinalActivitiesIds = new List<string> { FINALIZE_COMMUNICATION }
+                FinalActivitiesIds = new List<string> { FINALIZE_COMMUNICATION, STOP }
             };
             stateMachine.AddTransition(PREPARE_SYSTEM,
                 new Transition(new PrepareSystemActivity(workflowStorage, waitForUserInput))
@@ -54,7 +54,7 @@ namespace StateMachineHandler.WorkflowGuiStateMachineFactories
             // Configuration number One here is what separates this machine from the mode Two
             // variant.
             var transitionIdentify = new Transition(new IdentifyDeviceActivity(workflowStorage, waitForUserInput,
-                    ignoreWarnings, ApplicationProfile.ComConsole, DeviceConfigurationNumber.One))
+                    ignoreWarnings, ApplicationProfile.ComConsole))
             {
                 OnSuccess = LOG_DEVICE_PROPERTIES,
                 OnFailure = FINALIZE_COMMUNICATION

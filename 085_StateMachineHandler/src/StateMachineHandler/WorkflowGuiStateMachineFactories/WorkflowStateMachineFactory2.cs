@@ -36,7 +36,7 @@ namespace StateMachineHandler.WorkflowGuiStateMachineFactories
             {
                 StartActivityId = PREPARE_SYSTEM,
                 ShutdownActivityId = STOP,
-                FinalActivitiesIds = new List<string> { FINALIZE_COMMUNICATION }
+                FinalActivitiesIds = new List<string> { FINALIZE_COMMUNICATION, STOP }
             };
             stateMachine.AddTransition(PREPARE_SYSTEM,
                 new Transition(new PrepareSystemActivity(workflowStorage, waitForUserInput))
@@ -52,7 +52,7 @@ namespace StateMachineHandler.WorkflowGuiStateMachineFactories
                 });
             // TwoARunslot is the only difference from the mode One RS232 machine.
             var transitionIdentify = new Transition(new IdentifyDeviceActivity(workflowStorage, waitForUserInput,
-           ignoreWarnings, ApplicationProfile.ComConsole, DeviceConfigurationNumber.TwoARunslot))
+           ignoreWarnings, ApplicationProfile.ComConsole))
             {
                 OnSuccess = LOG_DEVICE_PROPERTIES,
                 OnFailure = FINALIZE_COMMUNICATION
