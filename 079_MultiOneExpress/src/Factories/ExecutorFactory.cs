@@ -24,7 +24,7 @@ namespace MultiOneExpress.Factories
         return new WorkflowInitializeExecutor(stateMachine);
       }
 
-      return new WorkflowExecutor(stateMachine);
+      return new WorkflowExecutor(stateMachine, executionDone);
     }
   }
 }

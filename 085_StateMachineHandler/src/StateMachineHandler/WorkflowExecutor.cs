@@ -13,6 +13,14 @@ namespace StateMachineHandler
         }
 
         /// <summary>
+        /// Starts with the reason the run before ended with, which a plain run then reports.
+        /// </summary>
+        public WorkflowExecutor(StateMachine stateMachine, ExecutionDone executionDone) : base(stateMachine)
+        {
+            ExecutionDone = executionDone;
+        }
+
+        /// <summary>
         /// Leaves ExecutionDone unchanged, so a plain workflow run reports no reason of its own.
         /// </summary>
         protected override void SetExecutionDoneReason()
