@@ -42,6 +42,7 @@ namespace Tests.StateMachineHandler
             Assert.Equal(255, ((DaliAddress)device.Address).Address);
             Assert.False(device.NameRead);
             Assert.Null(storage.ReadDevice);
+            executor.Shutdown();
         }
     }
 }
