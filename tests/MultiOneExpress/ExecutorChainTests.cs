@@ -5,6 +5,7 @@ using ActivitiesInterface;
 using CommLayer;
 using CommLayerInterface;
 using MultiOneExpress.Factories;
+using MultiOneExpress.ViewModels;
 using NfcCommunication;
 using NfcReaderLibrary;
 using StateMachineHandler;
@@ -87,6 +88,26 @@ namespace Tests.MultiOneExpress
                 _storage.UserAction = UserAction.Skip;
             }));
             Assert.Equal(BasicUserAction.Read, _storage.BasicUserAction);
+        }
+
+        [Theory]
+        [InlineData(BasicUserAction.Read)]
+        [InlineData(BasicUserAction.Start)]
+        public void TheUsersChoiceEndsTheFirstRunWithThatAction(BasicUserAction action)
+        {
+            _storage.BasicUserAction = BasicUserAction.ReadWrite;
+            var choose = action == BasicUserAction.Read
+                ? new ReadViewModel(_storage, true, string.Empty, true).ReadCommand
+                : new MainWindowViewModel(_storage).StartCommand;
+
+            var first = new ExecutorFactory().GetExecutor(_storage, true);
+            Assert.Equal(ExecutionDone.Completed, Run(first, trace =>
+            {
+                if (trace.Contains("ChooseAction"))
+                    choose.Execute(null);
+            }));
+            Assert.Equal(action, _storage.BasicUserAction);
+            Assert.Equal(ExitCode.Success, _storage.LastExitCode);
         }
 
         [Fact]
