@@ -1,5 +1,6 @@
 -- Device catalogue: the tables and columns the DatabaseHandler queries read, holding one DALI and
--- one NFC device type. The build makes resources/database.db3 from this file.
+-- two NFC device types (the second, with the LANRALIN feature, listed under the empty protocol
+-- label that NFC nodes are looked up by). The build makes resources/database.db3 from this file.
 
 CREATE TABLE PACKAGE (ID INTEGER PRIMARY KEY, PACKAGE_NAME INTEGER, DISPLAY_NAME INTEGER, APPLICATION_PROFILE INTEGER);
 CREATE TABLE DEVICE (ID INTEGER PRIMARY KEY, NAME TEXT, VERSION TEXT, PROTOCOL TEXT, SOURCE TEXT, SOURCE_VERSION INTEGER, ENABLE INTEGER, DIAGNOSTIC_EXE BLOB);
@@ -45,19 +46,21 @@ INSERT INTO PACKAGE VALUES (1, 1, 1, 0);
 
 INSERT INTO DEVICE VALUES (1, 'DALI driver', '1.0', 'DALI', 'catalogue', 1, 1, CAST('diagnostics' AS BLOB));
 INSERT INTO DEVICE VALUES (2, 'NFC driver', '1.0', 'NFC', 'catalogue', 1, 1, CAST('' AS BLOB));
+INSERT INTO DEVICE VALUES (4, 'NFC LED driver', '1.0', '', 'catalogue', 1, 1, CAST('' AS BLOB));
 
 INSERT INTO DATACONTAINER VALUES (1, 1, 1, CAST('<?xml version="1.0" encoding="utf-8"?><MemoryDatabase><Settings><Endianness>Big Endian</Endianness></Settings><SectionList><DALIMemoryBankID>0</DALIMemoryBankID><MainEntry><Name>MB0</Name></MainEntry><EntryList><Name>LAMB</Name><LongName>LastAccessibleMemoryBank</LongName><Offset>2</Offset><Size>1</Size><Access>Read</Access></EntryList></SectionList></MemoryDatabase>' AS BLOB));
 INSERT INTO DATACONTAINER VALUES (2, 2, 1, CAST('<?xml version="1.0" encoding="utf-8"?><MemoryDatabase><Settings><Endianness>Big Endian</Endianness></Settings><SectionList><DALIMemoryBankID>0</DALIMemoryBankID><MainEntry><Name>MB0</Name></MainEntry><EntryList><Name>LAMB</Name><LongName>LastAccessibleMemoryBank</LongName><Offset>2</Offset><Size>1</Size><Access>Read</Access></EntryList></SectionList></MemoryDatabase>' AS BLOB));
-INSERT INTO VALUE VALUES (1, 1), (2, 2);
-INSERT INTO VALUEFIELD VALUES (1, 1), (2, 2);
+INSERT INTO DATACONTAINER VALUES (4, 4, 1, CAST('<?xml version="1.0" encoding="utf-8"?><MemoryDatabase><Settings><Endianness>Big Endian</Endianness></Settings><SectionList><DALIMemoryBankID>0</DALIMemoryBankID><MainEntry><Name>MB0</Name></MainEntry><EntryList><Name>LAMB</Name><LongName>LastAccessibleMemoryBank</LongName><Offset>2</Offset><Size>1</Size><Access>Read</Access></EntryList></SectionList></MemoryDatabase>' AS BLOB));
+INSERT INTO VALUE VALUES (1, 1), (2, 2), (4, 4);
+INSERT INTO VALUEFIELD VALUES (1, 1), (2, 2), (4, 4);
 
 INSERT INTO ACCESSLEVEL VALUES (1, 'User', '1111', 1), (2, 'Service', '2222', 2);
 INSERT INTO DEVICEACCESSLEVEL VALUES (1, 1), (1, 2), (2, 1);
 
-INSERT INTO FEATURE VALUES (1, 'ACTCOOL', NULL, 0), (2, 'CLO', NULL, 0);
+INSERT INTO FEATURE VALUES (1, 'ACTCOOL', NULL, 0), (2, 'CLO', NULL, 0), (3, 'AOCC', NULL, 0);
 INSERT INTO COMMANDSCRIPT VALUES (1, 'RESET');
-INSERT INTO SCRIPT VALUES (1, 'ActiveCooling', 0), (2, 'Clo', 0);
-INSERT INTO FEATURESCRIPT VALUES (1, 'ACTCOOL', 1, 1), (2, 'CLO', 1, 2);
+INSERT INTO SCRIPT VALUES (1, 'ActiveCooling', 0), (2, 'Clo', 0), (3, 'Lanralin', 0);
+INSERT INTO FEATURESCRIPT VALUES (1, 'ACTCOOL', 1, 1), (2, 'CLO', 1, 2), (3, 'AOCC', 1, 3);
 INSERT INTO ACCESSLEVELFEATURESCRIPT VALUES (1, 1), (1, 2);
 
 INSERT INTO DATACONTAINERFEATURETOOL VALUES
@@ -65,7 +68,8 @@ INSERT INTO DATACONTAINERFEATURETOOL VALUES
     (1, 'TRACEABILITY', 1, 1, NULL),
     (1, 'FIRMWARE_UPDATE', 1, 1, 2),
     (1, 'RESET', 1, 1, 2),
-    (2, 'CLO', 1, 1, 1);
+    (2, 'CLO', 1, 1, 1),
+    (4, 'AOCC', 1, 1, NULL);
 
 INSERT INTO DEVICEPARAMETERTYPE VALUES (1, 'ACTCOOL'), (2, 'CLO');
 INSERT INTO DEVICEPARAMETER VALUES (1, 1, 1, 'MaxPowerLevel', '254'), (2, 2, 2, 'MaxLumen', '1000');

@@ -63,6 +63,8 @@ class NfcMemoryBankManager : INfcMemoryManager
     }
 
 
+    public int? DeviceId => _nfcMemoryBankHandler?.DeviceId;
+
     public int? ReadMemoryBankLayout()
     {
         const int startAddress = 0;

@@ -74,6 +74,11 @@ internal abstract partial class ResponseProcessor
 
     #endregion
 
+    /// <summary>
+    /// The device id the tag's header carries; headers that carry none give null.
+    /// </summary>
+    internal int? DeviceId => (_nfcDataStructure as IdSource)?.DeviceId;
+
     #region Constructors and Destructors
 
     /// <summary>

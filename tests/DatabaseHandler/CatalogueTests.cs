@@ -58,12 +58,12 @@ namespace Tests.DatabaseHandler
         [Fact]
         public void ListsFeatureTypesScriptsAndSupportedDrivers()
         {
-            Assert.Equal(new[] { "ACTCOOL", "CLO" }, _handler.GetFeatureTypeByFeatures().Rows.Cast<DataRow>().Select(r => (string)r["NEW_FEATURE"]));
+            Assert.Equal(new[] { "ACTCOOL", "CLO", "AOCC" }, _handler.GetFeatureTypeByFeatures().Rows.Cast<DataRow>().Select(r => (string)r["NEW_FEATURE"]));
             Assert.Equal("ActiveCooling", _handler.GetFeatureScriptsAndAccess("ACTCOOL", 1).Rows[0]["NAME"]);
 
             var drivers = _handler.GetSupportedDriversByProtocol("NFC", ApplicationProfile.WorksDorbelia);
             Assert.Equal("NFC driver", Assert.Single(drivers.Rows.Cast<DataRow>())["NAME"]);
-            Assert.Equal(new[] { "ACTCOOL", "CLO", "RESET" },
+            Assert.Equal(new[] { "ACTCOOL", "AOCC", "CLO", "RESET" },
                 _handler.GetSupportedDriversAndItsSupportedFeatures(ApplicationProfile.WorksVenusPump).Rows.Cast<DataRow>().Select(r => (string)r["FEATURE_NAME"]).OrderBy(n => n));
         }
 

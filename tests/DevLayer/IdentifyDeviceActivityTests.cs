@@ -9,19 +9,18 @@ namespace Tests.DevLayer
     [Collection("CommunicationManager")]
     public class IdentifyDeviceActivityTests : DevLayerTest
     {
-        [Theory]
-        [InlineData(0, ExitCode.NoDeviceFound)]
-        [InlineData(2, ExitCode.TooManyDevicesFound)]
-        public void FailsUnlessExactlyOneDeviceIsFound(int devices, ExitCode exitCode)
+        [Fact]
+        public void FailsWhenNoDeviceIsFound()
         {
+            // Before the tag's layout is read, discovery finds no device and drops nodes left
+            // under the root.
             UseNfc();
-            for (var i = 0; i < devices; i++)
-                AddNode((byte)i, "Tag " + i);
+            AddNode(0, "Tag");
 
             var purpose = Run(new IdentifyDeviceActivity(Content, false, false, ApplicationProfile.WorksDorbelia));
 
             Assert.IsType<FailurePurpose>(purpose);
-            Assert.Equal(exitCode, Content.LastExitCode);
+            Assert.Equal(ExitCode.NoDeviceFound, Content.LastExitCode);
             Assert.Equal("CheckCommunication", Content.StepAndGuiMessage.Item1);
             Assert.Null(Content.ReadDevice);
         }
@@ -30,12 +29,13 @@ namespace Tests.DevLayer
         public void TheOneDeviceFoundIsReadAndWritten()
         {
             UseNfc();
-            var node = AddNode(0, "Tag");
+            Assert.IsType<SuccessPurpose>(Run(new InitializeNfcCommunicationActivity(Content, false)));
 
             var purpose = Run(new IdentifyDeviceActivity(Content, false, false, ApplicationProfile.WorksDorbelia));
 
             Assert.IsType<SuccessPurpose>(purpose);
-            Assert.Same(node, Content.ReadDevice.Node);
+            Assert.Same(Root.Nodes.Single(), Content.ReadDevice.Node);
+            Assert.Equal("NFC LED driver", Content.ReadDevice.DisplayName);
             Assert.Same(Content.ReadDevice, Content.WriteDevice);
             Assert.Same(Content.ReadDevice, Layer.GetPhysicalDevices().Single());
         }

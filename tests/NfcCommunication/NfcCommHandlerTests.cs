@@ -40,8 +40,9 @@ namespace Tests.NfcCommunication
             ReaderLibrary.TagUid = Uid;
 
             var adapter = new AddressSource();
-            _manager.InitProtocol(CommType.Nfc, new NfcCommHandler(MemoryBanksDatabaseHandler.Instance, adapter, new DiscoverService(),
-                new NfcMemoryBankManager(adapter), true, new CancellationToken()));
+            var memoryManager = new NfcMemoryBankManager(adapter);
+            _manager.InitProtocol(CommType.Nfc, new NfcCommHandler(MemoryBanksDatabaseHandler.Instance, adapter, new DiscoverService(memoryManager),
+                memoryManager, true, new CancellationToken()));
             var layer = _manager.SwitchToProtocol(CommType.Nfc);
             var settings = layer.Settings;
             settings.Groups[0].Values[0].ChosenValue = settings.Groups[0].Values[0].Items.Single(i => i.Name == NfcMessageStrings.CR95HF);

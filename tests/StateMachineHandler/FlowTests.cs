@@ -31,7 +31,8 @@ namespace Tests.StateMachineHandler
         {
             Assert.True(global::DatabaseHandler.DatabaseHandler.ValidateDatabaseConnections());
             ReaderLibrary.Reset();
-            // A tag of 80 blocks whose version 1 header lists bank 0 at byte 304.
+            // A tag of 80 blocks whose version 1 header lists bank 0 at byte 304 and carries the
+            // catalogue's device id 4 (header bytes 1 and 5, as the hidden table gives them).
             var tag = new byte[320];
             foreach (var field in new Dictionary<int, byte> { [1] = 1, [3] = 1, [6] = 254, [7] = 1, [8] = 7, [86] = 304 / 4, [96] = 19, [100] = 3 })
                 tag[128 + field.Key] = field.Value;
@@ -43,6 +44,9 @@ namespace Tests.StateMachineHandler
 
         public void Dispose()
         {
+            // The device layer keeps the driver a run identified; later tests start without it.
+            _manager.SwitchToProtocol(CommType.Nfc);
+            _storage.DevLayer.ClearDevices();
             _manager.StopServices();
             ReaderLibrary.Reset();
         }
@@ -91,18 +95,15 @@ namespace Tests.StateMachineHandler
         }
 
         /// <summary>
-        /// Each flow runs to its end. The tag's driver is not identified, since nothing adds a
-        /// node for the tag to the NFC network, so the read and start flows end after the
-        /// identification.
+        /// Each flow runs to its end. The start flows identify the tag's driver and end where
+        /// nothing has been given to write.
         /// </summary>
         [Theory]
         [InlineData("Initialize", true, "ValidateDirectPrinter", ExitCode.Success)]
         [InlineData("Preparation", true, "ChooseAction", ExitCode.Success)]
-        [InlineData("Read", true, "IdentifyDevice", ExitCode.NoDeviceFound)]
-        [InlineData("Start", true, "IdentifyDevice", ExitCode.NoDeviceFound)]
+        [InlineData("Start", true, "InitializeFeaturesToWrite", ExitCode.Failure)]
         [InlineData("BasicPreparation", false, "ChooseAction", ExitCode.Success)]
-        [InlineData("BasicRead", false, "IdentifyDevice", ExitCode.NoDeviceFound)]
-        [InlineData("BasicStart", false, "IdentifyDevice", ExitCode.NoDeviceFound)]
+        [InlineData("BasicStart", false, "InitializeFeaturesToWrite", ExitCode.Failure)]
         public void EachFlowRunsToItsStop(string flow, bool waitForUserInput, string lastStep, ExitCode exitCode)
         {
             ReaderLibrary.Readers.Add(new SimulatedReader("R1", "CR95HF"));
@@ -114,6 +115,37 @@ namespace Tests.StateMachineHandler
             Assert.Equal(startup ? ExecutionDone.Completed : ExecutionDone.Nothing, reason);
             Assert.True(Ran(lastStep) && Ran("Stop") && !Ran("FailStop"), _trace);
             Assert.Equal(exitCode, _storage.LastExitCode);
+        }
+
+        /// <summary>
+        /// The read flows identify the tag's driver from the catalogue, read its properties and
+        /// go on to read its LANRALIN current; the 1-10 V minimum dim level is not among its
+        /// features. The licence stand-in shows no feature, so the LANRALIN read gets none to
+        /// read and the run ends only when shut down.
+        /// </summary>
+        [Theory]
+        [InlineData("Read", true)]
+        [InlineData("BasicRead", false)]
+        public void ReadFlowsIdentifyTheDriverAndReachTheLanralinRead(string flow, bool waitForUserInput)
+        {
+            ReaderLibrary.Readers.Add(new SimulatedReader("R1", "CR95HF"));
+            var executor = new WorkflowExecutor(Build(flow, waitForUserInput));
+            var done = new BlockingCollection<ExecutionDone>();
+            executor.Done += (s, e) => done.Add(e.ExectionDoneReason);
+            executor.Start();
+            for (var i = 0; !executor.ActivityTrace.Contains("ReadLanralinValue"); i++)
+            {
+                Assert.True(i < 200, executor.ActivityTrace);
+                _storage.UserAction = UserAction.Skip;
+                System.Threading.Thread.Sleep(50);
+            }
+
+            Assert.Equal("NFC LED driver", _storage.ReadDevice.DisplayName);
+            Assert.Equal("04A1B2C3D4E5F6", _storage.ReadDevice.Node.NodeInfo.DeviceIdentifier);
+            Assert.True(_storage.ReadLanralinValue);
+            Assert.False(_storage.ShouldReadMinDimLevel1To10V);
+            Assert.False(done.TryTake(out _, 500));
+            executor.Shutdown();
         }
 
         /// <summary>

@@ -15,6 +15,8 @@ namespace NfcCommunication
 
         int? ReadMemoryBankLayout();
 
+        int? DeviceId { get; }
+
         CommunicationResult ReadMemoryBank(NetworkNode node, ushort memorybankId, byte addr, byte numberOfBytes);
 
         CommunicationResult WriteMemoryBank(NetworkNode node, ushort memorybankId, byte addr, byte[] data);

@@ -12,8 +12,9 @@ namespace NfcCommunication
         public static ICommHandler CreateNfcCommHandler()
         {
             var adapter = new AddressSource();
-            return new NfcCommHandler(MemoryBanksDatabaseHandler.Instance, adapter, new DiscoverService(),
-                new NfcMemoryBankManager(adapter), true, new CancellationToken());
+            var memoryManager = new NfcMemoryBankManager(adapter);
+            return new NfcCommHandler(MemoryBanksDatabaseHandler.Instance, adapter, new DiscoverService(memoryManager),
+                memoryManager, true, new CancellationToken());
         }
     }
 }
