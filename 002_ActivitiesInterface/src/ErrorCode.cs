@@ -2,10 +2,12 @@ namespace ActivitiesInterface
 {
     /// <summary>
     /// The error a step reports to the user of the Express program, as its number in GuiMessage.
+    /// The feature steps put the number of their ExitCode there, so an error that means the same
+    /// as an exit code has that number; the others follow after every exit code.
     /// </summary>
     public enum ErrorCode
     {
-        CommunicationLoggerError = 1,
+        CommunicationLoggerError = 100,
         DeviceLayerError,
         ErrorDaliDeviceContainsControlsInterfaceSelection,
         ErrorFailedLightLevel10VOnOffSupportedDoesNotExist,
@@ -14,7 +16,6 @@ namespace ActivitiesInterface
         FailedDatabaseError,
         FailedDetectionTimeOut,
         FailedFeatureDoesNotExist,
-        FailedFeatureInvalidValue,
         FailedFeatureIsReadOnly,
         FailedInconsistentIp,
         FailedMultipleDevicesDetected,
@@ -32,19 +33,20 @@ namespace ActivitiesInterface
         FailedWriteProfileUsed,
         FeatureWriteNotAllowedWithFactoryNew,
         ImportTaskFailed,
-        LanralinDimLevelReadingFailed,
         PrintingError,
         SpecificErrorDetectionTimeOut,
-        SpecificErrorDeviceDoesNotContainLanralinFeature,
         SpecificErrorIpNotFound,
         SpecificErrorMultipleDevicesFound,
         SpecificErrorMultipleIpsForIpSwitching,
         SpecificErrorNoDefaultPrinter,
         SpecificErrorNoInterfacesConnected,
         SpecificErrorNoMatchingIp,
-        SpecificErrorPostWriteVerificationFailed,
         SpecificErrorPrinterNotConnected,
         SpecificErrorProductNotWritten,
         SpecificErrorVirtualDeviceDoesNotContainLanralinFeature,
+        SpecificErrorDeviceDoesNotContainLanralinFeature = (int)ExitCode.LanralinFeatureNotIncluded,
+        LanralinDimLevelReadingFailed = (int)ExitCode.ReadingFromDeviceFailed,
+        SpecificErrorPostWriteVerificationFailed = (int)ExitCode.VerifyFailed,
+        FailedFeatureInvalidValue = (int)ExitCode.DataToWriteIsBad,
     }
 }

@@ -31,6 +31,18 @@ namespace Tests.MultiOneExpress
                 ErrorCodeToTextMapper.GetErrorTextForErrorCode(Code(ErrorCode.FailedToWriteDevice), new object[] { "X" }));
         }
 
+        /// <summary>
+        /// A feature step leaves the number of its exit code as the message.
+        /// </summary>
+        [Fact]
+        public void AFeatureStepsExitCodeGivesItsText()
+        {
+            string code = ((int)ExitCode.LanralinFeatureNotIncluded).ToString();
+
+            Assert.Equal(string.Format(MultiOneExpressStrings.ReadLanralinValueActivity_CreateLanralinFeatureActivity_DeviceDoesNotContainLanralinFeature, code),
+                ErrorCodeToTextMapper.GetErrorTextForErrorCode(code));
+        }
+
         [Theory]
         [InlineData("abc")]
         [InlineData("99999")]
