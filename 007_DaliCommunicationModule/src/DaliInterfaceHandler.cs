@@ -1,8 +1,10 @@
 using System;
 using System.Collections.Generic;
+using System.Data;
 using System.Linq;
 using CommLayerInterface;
 using DaliCommunicationModule;
+using DaliCommunicationModule.LunaTone;
 using IOLab.Dali;
 using IOLab.DaliBuster2;
 using IOLab.Generic;
@@ -160,9 +162,24 @@ internal abstract class DaliInterfaceHandler : IDaliCommunicator
         return PluggedInterfaces().Any();
     }
 
+    /// <summary>
+    /// One row a command code of the bus adapter that the router sends (DaliUtils.Convert takes
+    /// it), sorted by Cmd: a "Query" where the router sends it as a query, else a "Command".
+    /// </summary>
     public Commands GetCommands()
     {
-        return new DaliCommands();
+        var table = new DataTable();
+        table.Columns.Add("Cmd", typeof(int));
+        table.Columns.Add("CMD_ID", typeof(int));
+        table.Columns.Add("CMD_NAME", typeof(string));
+        table.Columns.Add("CMD_TYPE", typeof(string));
+        foreach (LunaToneDaliCommands command in Enum.GetValues(typeof(LunaToneDaliCommands)))
+        {
+            var cmd = DaliUtils.Convert((int)command);
+            if (cmd != null)
+                table.Rows.Add((int)command, (int)command, command.ToString(), cmd.Query ? "Query" : "Command");
+        }
+        return new DaliCommands(table);
     }
 
     private IEnumerable<DaliBuster> PluggedInterfaces()

@@ -4,8 +4,10 @@ using System.IO;
 using System.Linq;
 using ActivitiesInterface;
 using FileHandler;
+using NetworkLayout;
 using Scheduler;
 using Scheduler.Activity;
+using Traceability;
 using Xunit;
 using DcType = Scheduler.DcItem.DcItemType;
 
@@ -48,6 +50,40 @@ namespace Tests.Scheduler
             Assert.IsType<SuccessPurpose>(Run(new ExecuteScheduleActivity(_content, false)));
 
             Assert.Equal(new byte[] { 0xAA, 0xAA }, new[] { Gear.MemoryBanks[1][4], Gear.MemoryBanks[1][5] });
+        }
+
+        [Fact]
+        public void ACommandItemAddedOverDaliIsSavedLoadedAndRunAndAQueryAnswerIsLogged()
+        {
+            const int recallMaxLevel = 0x05, queryActualLevel = 0xA0;
+            Gear.ActualLevel = 10;
+            Gear.MaxLevel = 200;
+            var executor = new ScheduleExecutor(Manager, DevLayer, new NullTraceabilityController());
+            Assert.Equal(new[] { "Command", "Query" }, executor.GetTypeList);
+            var schedule = new Schedule(false, executor.CommandsDictionary());
+            foreach (var id in new[] { recallMaxLevel, queryActualLevel })
+            {
+                schedule.Add(global::Scheduler.Schedule.ScheduleItemType.Command);
+                var item = (CmdItem)schedule.ScheduleItems.Last.Value;
+                item.CmdId = id;
+                item.AddressType = AddressType.Unicast;
+                item.Address = "3";
+                item.TimeOut = 0;
+            }
+            _content.SchedulerFileLocation = Save("commands.xml", schedule);
+            _content.ScheduleOutputEnabled = true;
+            var run = new ExecuteScheduleActivity(_content, false);
+            var logged = new List<string>();
+            run.LoggableEvent += (s, e) => logged.Add(e.Message);
+
+            Assert.IsType<SuccessPurpose>(Run(new LoadScheduleFileActivity(_content, false)));
+            Assert.IsType<SuccessPurpose>(Run(run));
+
+            Assert.Equal(200, Gear.ActualLevel);
+            Assert.Equal(new[] { "CmdRecallMax", "CmdQueryActualLevel" }, _content.Schedules[ScheduleFileTypes.Scheduler].ScheduleItems.Cast<CmdItem>().Select(i => i.CmdName));
+            var answer = Assert.Single(logged);
+            Assert.Contains("CmdQueryActualLevel", answer);
+            Assert.Contains("C8", answer);
         }
 
         [Theory]
