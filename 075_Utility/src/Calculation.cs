@@ -216,5 +216,70 @@ namespace Utility
         {
             return number % 2 == 0;
         }
+
+        /// <summary>
+        /// Julian date of noon UTC on 1 January 2000 (J2000.0), the epoch of the sunrise equation.
+        /// </summary>
+        private const double J2000 = 2451545.0;
+
+        /// <summary>
+        /// The solar midpoint of the night from 1 to 2 January at a place (degrees, north and east
+        /// positive): halfway between that sunset and the next sunrise, in local time (the time
+        /// zone's hours, one more with daylight saving). It is worked out for 1-2 January 2000, the
+        /// sunrise equation's epoch; the calendar keeps the seasons on their days, so another year
+        /// moves it by seconds only. Schedules keep their times on the first days of the first month
+        /// there is, so the result lies there: on day 1 in the evening, on day 2 after midnight.
+        /// False where the sun does not set or does not rise that night.
+        /// </summary>
+        public static bool CalculateMidpoint(decimal latitude, decimal longitude, int timeZone, out DateTime midpoint, bool daylightSaving)
+        {
+            midpoint = default(DateTime);
+            if (!SunriseAndSunset(0, (double)latitude, (double)longitude, out _, out var sunset) ||
+                !SunriseAndSunset(1, (double)latitude, (double)longitude, out var sunrise, out _))
+            {
+                return false;
+            }
+
+            // Hours from midnight UTC at the start of 1 January, then from local midnight.
+            var hours = ((sunset + sunrise) / 2 - J2000) * 24 + 12 + timeZone + (daylightSaving ? 1 : 0);
+            midpoint = new DateTime(DateTime.MinValue.Year, DateTime.MinValue.Month, 1).AddHours(hours);
+            return true;
+        }
+
+        /// <summary>
+        /// The sunrise equation: Julian dates of sunrise and sunset on the given day after
+        /// 1 January 2000 (day 0). False where the sun stays above or below the horizon all day.
+        /// </summary>
+        private static bool SunriseAndSunset(int day, double latitude, double longitude, out double sunrise, out double sunset)
+        {
+            sunrise = sunset = 0;
+            var meanSolarTime = day - longitude / 360;
+            var meanAnomaly = (357.5291 + 0.98560028 * meanSolarTime) % 360;
+            var equationOfCentre = 1.9148 * SinDegrees(meanAnomaly) + 0.0200 * SinDegrees(2 * meanAnomaly) +
+                                   0.0003 * SinDegrees(3 * meanAnomaly);
+            // 102.9372 is the argument of the perihelion.
+            var eclipticLongitude = (meanAnomaly + equationOfCentre + 180 + 102.9372) % 360;
+            var solarTransit = J2000 + meanSolarTime + 0.0053 * SinDegrees(meanAnomaly) -
+                               0.0069 * SinDegrees(2 * eclipticLongitude);
+            var sinDeclination = SinDegrees(eclipticLongitude) * SinDegrees(23.4397);
+            var cosDeclination = Math.Cos(Math.Asin(sinDeclination));
+            // The sun's centre 0.833 degrees below the horizon: refraction and the sun's radius.
+            var cosHourAngle = (SinDegrees(-0.833) - SinDegrees(latitude) * sinDeclination) /
+                               (Math.Cos(latitude * Math.PI / 180) * cosDeclination);
+            if (cosHourAngle < -1 || cosHourAngle > 1)
+            {
+                return false;
+            }
+
+            var hourAngle = Math.Acos(cosHourAngle) * 180 / Math.PI;
+            sunrise = solarTransit - hourAngle / 360;
+            sunset = solarTransit + hourAngle / 360;
+            return true;
+        }
+
+        private static double SinDegrees(double degrees)
+        {
+            return Math.Sin(degrees * Math.PI / 180);
+        }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Text;
 using Utility;
@@ -40,6 +41,20 @@ namespace Tests.Utility
 
             double withSeries = Calculation.TemperatureToResistanceDouble(85, 3435, 10000, 1000);
             Assert.Equal(85.0, Calculation.ResistanceToTemperatureDouble(withSeries, 3435, 10000, 1000), 6);
+        }
+
+        [Fact]
+        public void MidpointOfTheNightLiesHalfwayBetweenSunsetAndSunrise()
+        {
+            // Sydney, 33°52'S 151°13'E, UTC+10 with daylight saving: sunset 20:09 on 1 January
+            // 2024, sunrise 05:48 on 2 January 2024 (published sunrise and sunset tables, e.g.
+            // timeanddate.com), so the middle of the night is at 00:58:30 on the second day.
+            Assert.True(Calculation.CalculateMidpoint(-33.8688m, 151.2093m, 10, out var midpoint, true));
+            var expected = new DateTime(DateTime.MinValue.Year, DateTime.MinValue.Month, 2, 0, 58, 30);
+            Assert.InRange((midpoint - expected).TotalMinutes, -2, 2);
+
+            // The polar night: the sun does not rise at 80°N in January.
+            Assert.False(Calculation.CalculateMidpoint(80m, 15m, 1, out _, false));
         }
 
         [Theory]

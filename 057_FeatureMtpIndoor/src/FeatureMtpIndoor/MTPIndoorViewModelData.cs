@@ -36,7 +36,11 @@ namespace FeatureMtpIndoor
             USER = Custom,
             Ntc1 = 1,
             Ntc2 = 2,
-            Ntc3 = 3
+            Ntc3 = 3,
+            NTC_2k_25C_KS = 4,
+            NTC_10k_25C = 5,
+            NTC_22k_25C = 6,
+            NTC_330k_25C = 7
         }
 
         public MTPIndoorViewModelData(string featureId, string readableName, ViewModelValidator.ValidateModel modelValidator, 
