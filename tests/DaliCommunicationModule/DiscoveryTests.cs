@@ -50,6 +50,24 @@ namespace Tests.DaliCommunicationModule
             Assert.Equal(new byte[] { 0, 1 }, new[] { first.ShortAddress, second.ShortAddress }.OrderBy(a => a));
         }
 
+        /// <summary>
+        /// Without a connection each run ends at once; repeated, so that a report lost to a run
+        /// ending before the proxy listens would show.
+        /// </summary>
+        [Fact]
+        public void ACommissionRunThatEndsAtOnceStillReportsDone()
+        {
+            var proxy = new CommissionProxy(Manager);
+            var done = new BlockingCollection<CommissioningResultEventArgs>();
+            proxy.CommissioningDone += (s, e) => done.Add(e);
+
+            for (var i = 0; i < 20; i++)
+            {
+                Assert.True(i % 2 == 0 ? proxy.CommissionSingleDevice() : proxy.CommissionAllDevices());
+                Assert.Empty(Next(done).CommissionedDevices);
+            }
+        }
+
         [Fact]
         public void ResettingAllAddressesLeavesNoDeviceWithAShortAddress()
         {

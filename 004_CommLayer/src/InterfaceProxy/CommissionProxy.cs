@@ -48,17 +48,14 @@ namespace CommLayer.InterfaceProxy
         {
             if (_commissioning != null)
             {
-                // The status handler is attached before the background run starts so early
-                // progress events are relayed.
+                // Both handlers are attached before the background run starts, so early progress
+                // events are relayed and a run that ends at once still reports Done.
                 _commissioning.CommissioningStatusEvent += _commissioning_CommissioningStatusEvent;
+                _commissioning.CommissioningDone += _commissioning_CommissioningDone;
                 DO.ThreadedExecution(() =>
                 {
                     _commissioning.CommissionSingleDevice();
                 }, "CommissionSelectedDevice");
-                // CommissioningDone is attached only after the background run is started, so a run
-                // that finishes before this line completes without raising Done here and leaves
-                // the status handler attached.
-                _commissioning.CommissioningDone += _commissioning_CommissioningDone;
                 // True means the run was started, not that commissioning succeeded; the outcome
                 // arrives through CommissioningDone.
                 return true;
@@ -72,11 +69,11 @@ namespace CommLayer.InterfaceProxy
             if (_commissioning != null)
             {
                 _commissioning.CommissioningStatusEvent += _commissioning_CommissioningStatusEvent;
+                _commissioning.CommissioningDone += _commissioning_CommissioningDone;
                 DO.ThreadedExecution(() =>
                 {
                     _commissioning.CommissionAllDevices();
                 }, "CommissionAllDevices");
-                _commissioning.CommissioningDone += _commissioning_CommissioningDone;
                 return true;
             }
 
@@ -88,11 +85,11 @@ namespace CommLayer.InterfaceProxy
             if (_commissioning != null)
             {
                 _commissioning.CommissioningStatusEvent += _commissioning_CommissioningStatusEvent;
+                _commissioning.CommissioningDone += _commissioning_CommissioningDone;
                 DO.ThreadedExecution(() =>
                 {
                     _commissioning.CommissionUncommissionedDevices();
                 }, "CommissionUncommissionedDevices");
-                _commissioning.CommissioningDone += _commissioning_CommissioningDone;
                 return true;
             }
 
@@ -104,11 +101,11 @@ namespace CommLayer.InterfaceProxy
             if (_commissioning != null)
             {
                 _commissioning.CommissioningStatusEvent += _commissioning_CommissioningStatusEvent;
+                _commissioning.CommissioningDone += _commissioning_CommissioningDone;
                 DO.ThreadedExecution(() =>
                 {
                     _commissioning.CommissionUncommissionedDevicesAndDevicesOnShortAddress(shortAddresses);
                 }, "CommissionUncommissionedDevices");
-                _commissioning.CommissioningDone += _commissioning_CommissioningDone;
                 return true;
             }
 
