@@ -77,12 +77,16 @@ internal abstract class DaliInterfaceHandler : IDaliCommunicator
         StopSniffing();
         _interface = PluggedInterfaces().FirstOrDefault(i => i.Port == SelectedPort);
         _interface?.Open();
+        // A sniffer that is on stays on across a connect.
+        if (_sniffing && _interface != null)
+            _interface.FrameMonitored += OnFrameMonitored;
         Log($"{_interfaceName} {SelectedPort} connected: {IsConnected}");
     }
 
     public void StopSniffing()
     {
-        ClearLog();
+        if (_interface != null)
+            _interface.FrameMonitored -= OnFrameMonitored;
         _interface?.Close();
         _interface = null;
     }
@@ -103,9 +107,9 @@ internal abstract class DaliInterfaceHandler : IDaliCommunicator
 
     public bool CheckStatus()
     {
-        if (!_canSniff || !IsConnected)
+        if (!_canSniff)
             return false;
-        if (!_sniffing)
+        if (!_sniffing && _interface != null)
             _interface.FrameMonitored += OnFrameMonitored;
         _sniffing = true;
         return true;
@@ -113,7 +117,7 @@ internal abstract class DaliInterfaceHandler : IDaliCommunicator
 
     public void ClearLog()
     {
-        if (_sniffing)
+        if (_interface != null)
             _interface.FrameMonitored -= OnFrameMonitored;
         _sniffing = false;
     }

@@ -30,6 +30,36 @@ namespace Tests.DaliCommunicationModule
         }
 
         [Fact]
+        public void ASnifferStoppedAndStartedAgainGivesEachFrameOnce()
+        {
+            Connect();
+            var proxy = new SniffingProxy(Manager);
+            var frames = new ConcurrentQueue<string>();
+            proxy.SniffingDataEvent += (s, e) => frames.Enqueue(e.Data);
+
+            proxy.StartSniffing(ProtocolType.Dali);
+            proxy.StopSniffing();
+            proxy.StartSniffing(ProtocolType.Dali);
+            Reply(h => Manager.CmdRead(Device(3), new[] { 0xA0 }, h, null));
+
+            Assert.Equal(new[] { "07-A0", "FE" }, frames);
+        }
+
+        [Fact]
+        public void ASnifferStartedBeforeConnectingSeesTheFrames()
+        {
+            var proxy = new SniffingProxy(Manager);
+            var frames = new ConcurrentQueue<string>();
+            proxy.SniffingDataEvent += (s, e) => frames.Enqueue(e.Data);
+
+            Assert.True(proxy.StartSniffing(ProtocolType.Dali));
+            Connect();
+            Reply(h => Manager.CmdRead(Device(3), new[] { 0xA0 }, h, null));
+
+            Assert.Equal(new[] { "07-A0", "FE" }, frames);
+        }
+
+        [Fact]
         public void SwitchesBusPowerOffAndOn()
         {
             Connect();

@@ -26,7 +26,7 @@ namespace CommLayer.InterfaceProxy
 
         /// <summary>
         /// Returns false without subscribing when the protocol cannot sniff. Each successful call
-        /// adds another subscription, and nothing here removes it.
+        /// adds a subscription, which StopSniffing removes.
         /// </summary>
         public bool StartSniffing(ProtocolType type)
         {
@@ -44,6 +44,7 @@ namespace CommLayer.InterfaceProxy
         /// </summary>
         public void StopSniffing()
         {
+            _sniffer.SniffingDataEvent -= _NotifySniffingData;
             _sniffer.StopSniffer();
         }
 
