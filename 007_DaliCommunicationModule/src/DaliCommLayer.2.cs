@@ -237,10 +237,11 @@ internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInte
 
   /// <summary>
   /// ConnectionChanged is raised even when connecting fails, so listeners always see the current
-  /// state.
+  /// state. The DTR values sent over an earlier connection are forgotten.
   /// </summary>
   public InterfaceConnectionStatus Connect()
   {
+    _comm.ResetDtr();
     _comm.Connect();
     RaiseConnectionChanged();
     if (_comm.IsConnected)

@@ -5,8 +5,8 @@ internal partial class DaliCommunicator
 {
     /// <summary>
     /// Selects a memory location the DALI way: DTR2:DTR1 hold the bank number, DTR0 the offset.
-    /// DTR1 and DTR2 are sent only when they differ from the last values sent, DTR0 always, as
-    /// every read and write moves it on. Returns the first failure, or OK.
+    /// DTR1 and DTR2 are sent only when they differ from the last values sent since the interface
+    /// connected, DTR0 always, as every read and write moves it on. Returns the first failure, or OK.
     /// </summary>
     private DaliResults EnableWriteMemory(byte shortAddress, ushort memoryBank, byte address)
     {

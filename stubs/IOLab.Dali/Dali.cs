@@ -117,7 +117,7 @@ namespace IOLab.Dali.BaseTypes
         public string Name => GetType() == typeof(DaliObject) ? "0x" + CommandId.ToString("X2") : GetType().Name;
 
         public bool Query => (Opcode >= 0x90 && Opcode <= 0xC5) || Opcode >= 0xF1
-            || CommandId == 0x104 || CommandId == 0x10C || CommandId == 0x10D;
+            || CommandId == 0x104 || CommandId == 0x10C || CommandId == 0x10D || CommandId == 0x113;
 
         /// <summary>
         /// Configuration commands, INITIALISE and RANDOMISE only take effect when sent twice.

@@ -44,6 +44,40 @@ namespace Tests.DaliCommunicationModule
         }
 
         [Fact]
+        public void AWriteNoGearTakesFails()
+        {
+            Gear.MemoryBanks[0] = new byte[] { 0x01, 0x02 };
+            Connect();
+
+            Assert.Equal(Result.NoDataAvail, Write(9, 1, 0xA0).Result);
+            Assert.Equal(Result.NoDataAvail, Write(3, 0, 0xA0).Result);
+            Assert.Equal(new byte[] { 0x01, 0x02 }, Gear.MemoryBanks[0]);
+        }
+
+        [Fact]
+        public void AfterASwitchOfInterfaceABankReadGivesTheNewBusBytes()
+        {
+            var other = new DaliBus();
+            var gear = other.Add(new ControlGear { ShortAddress = 3 });
+            gear.MemoryBanks[0] = new byte[] { 0x01, 0x02 };
+            gear.MemoryBanks[1] = new byte[] { 0xC0, 0xC1 };
+            DaliBuster.Plug("RS232", "COM1", other);
+            Connect();
+            Read(3, 1, 0, 2);
+
+            Assert.Equal(InterfaceConnectionStatus.Connected, Connect("COM1", "RS232"));
+            var read = Read(3, 1, 0, 2);
+
+            Assert.Equal(Result.Success, read.Result);
+            Assert.Equal(new byte[] { 0xC0, 0xC1 }, read.Data);
+        }
+
+        private CommunicationMessage Write(byte shortAddress, ushort bank, byte value)
+        {
+            return Reply(h => Manager.DataContainerWrite(Device(shortAddress), bank, 0, new[] { value }, h, null));
+        }
+
+        [Fact]
         public void AReadNobodyAnswersIsNoDataAndOneSeveralAnswerIsACollision()
         {
             Connect();

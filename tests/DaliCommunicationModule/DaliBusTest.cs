@@ -44,11 +44,11 @@ namespace Tests.DaliCommunicationModule
         /// <summary>
         /// Chooses interface and port in the settings, as the settings view does, and connects.
         /// </summary>
-        protected InterfaceConnectionStatus Connect(string port = Port)
+        protected InterfaceConnectionStatus Connect(string port = Port, string kind = Usb)
         {
             var settings = Layer.Settings;
             var interfaces = settings.Groups[0].Values[0];
-            interfaces.ChosenValue = interfaces.Items.Single(i => i.Value == Usb);
+            interfaces.ChosenValue = interfaces.Items.Single(i => i.Value == kind);
             var ports = interfaces.ChosenValue.Items[0];
             ports.ChosenValue = ports.Items.SingleOrDefault(p => p.Value == port);
             Layer.Settings = settings;
