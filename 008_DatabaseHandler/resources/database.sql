@@ -48,14 +48,14 @@ INSERT INTO DEVICE VALUES (1, 'DALI driver', '1.0', 'DALI', 'catalogue', 1, 1, C
 INSERT INTO DEVICE VALUES (2, 'NFC driver', '1.0', 'NFC', 'catalogue', 1, 1, CAST('' AS BLOB));
 INSERT INTO DEVICE VALUES (4, 'NFC LED driver', '1.0', '', 'catalogue', 1, 1, CAST('' AS BLOB));
 
-INSERT INTO DATACONTAINER VALUES (1, 1, 1, CAST('<?xml version="1.0" encoding="utf-8"?><MemoryDatabase><Settings><Endianness>Big Endian</Endianness></Settings><SectionList><DALIMemoryBankID>0</DALIMemoryBankID><MainEntry><Name>MB0</Name></MainEntry><EntryList><Name>LAMB</Name><LongName>LastAccessibleMemoryBank</LongName><Offset>2</Offset><Size>1</Size><Access>Read</Access></EntryList></SectionList></MemoryDatabase>' AS BLOB));
-INSERT INTO DATACONTAINER VALUES (2, 2, 1, CAST('<?xml version="1.0" encoding="utf-8"?><MemoryDatabase><Settings><Endianness>Big Endian</Endianness></Settings><SectionList><DALIMemoryBankID>0</DALIMemoryBankID><MainEntry><Name>MB0</Name></MainEntry><EntryList><Name>LAMB</Name><LongName>LastAccessibleMemoryBank</LongName><Offset>2</Offset><Size>1</Size><Access>Read</Access></EntryList></SectionList></MemoryDatabase>' AS BLOB));
-INSERT INTO DATACONTAINER VALUES (4, 4, 1, CAST('<?xml version="1.0" encoding="utf-8"?><MemoryDatabase><Settings><Endianness>Big Endian</Endianness></Settings><SectionList><DALIMemoryBankID>0</DALIMemoryBankID><MainEntry><Name>MB0</Name></MainEntry><EntryList><Name>LAMB</Name><LongName>LastAccessibleMemoryBank</LongName><Offset>2</Offset><Size>1</Size><Access>Read</Access></EntryList></SectionList></MemoryDatabase>' AS BLOB));
+INSERT INTO DATACONTAINER VALUES (1, 1, 1, CAST('<?xml version="1.0" encoding="utf-8"?><MemoryDatabase><Settings><Endianness>Big Endian</Endianness></Settings><SectionList><DALIMemoryBankID>0</DALIMemoryBankID><MainEntry><Name>MB0</Name></MainEntry><EntryList><Name>LAMB</Name><LongName>LastAccessibleMemoryBank</LongName><Offset>2</Offset><Size>1</Size><Count>1</Count><Access>Read</Access></EntryList></SectionList></MemoryDatabase>' AS BLOB));
+INSERT INTO DATACONTAINER VALUES (2, 2, 1, CAST('<?xml version="1.0" encoding="utf-8"?><MemoryDatabase><Settings><Endianness>Big Endian</Endianness></Settings><SectionList><DALIMemoryBankID>0</DALIMemoryBankID><MainEntry><Name>MB0</Name></MainEntry><EntryList><Name>LAMB</Name><LongName>LastAccessibleMemoryBank</LongName><Offset>2</Offset><Size>1</Size><Count>1</Count><Access>Read</Access></EntryList></SectionList></MemoryDatabase>' AS BLOB));
+INSERT INTO DATACONTAINER VALUES (4, 4, 1, CAST('<?xml version="1.0" encoding="utf-8"?><MemoryDatabase><Settings><Endianness>Big Endian</Endianness></Settings><SectionList><DALIMemoryBankID>0</DALIMemoryBankID><MainEntry><Name>MB0</Name></MainEntry><EntryList><Name>LAMB</Name><LongName>LastAccessibleMemoryBank</LongName><Offset>2</Offset><Size>1</Size><Count>1</Count><Access>Read</Access></EntryList></SectionList></MemoryDatabase>' AS BLOB));
 INSERT INTO VALUE VALUES (1, 1), (2, 2), (4, 4);
 INSERT INTO VALUEFIELD VALUES (1, 1), (2, 2), (4, 4);
 
-INSERT INTO ACCESSLEVEL VALUES (1, 'User', '1111', 1), (2, 'Service', '2222', 2);
-INSERT INTO DEVICEACCESSLEVEL VALUES (1, 1), (1, 2), (2, 1);
+INSERT INTO ACCESSLEVEL VALUES (1, 'User', '1111', 1), (2, 'Service', '2222', 2), (3, 'Engineering', '3333', 3);
+INSERT INTO DEVICEACCESSLEVEL VALUES (1, 1), (1, 2), (1, 3), (2, 1);
 
 INSERT INTO FEATURE VALUES (1, 'ACTCOOL', NULL, 0), (2, 'CLO', NULL, 0), (3, 'AOCC', NULL, 0);
 INSERT INTO COMMANDSCRIPT VALUES (1, 'RESET');

@@ -35,7 +35,7 @@ namespace Tests.DatabaseHandler
             Assert.Equal(new[] { "ACTCOOL", "RESET" }, _handler.GetFeaturesForDeviceExpert(1, "DALI").Rows.Cast<DataRow>().Select(r => (string)r["FEATURE_NAME"]));
 
             var levels = _handler.GetAccessLevelsForDevice(1).Rows.Cast<DataRow>();
-            Assert.Equal(new[] { "User", "Service" }, levels.Select(r => (string)r["NAME"]));
+            Assert.Equal(new[] { "User", "Service", "Engineering" }, levels.Select(r => (string)r["NAME"]));
 
             Assert.Equal("254", _handler.GetDeviceParameters(1)["MaxPowerLevel"]);
             Assert.Equal("254", _handler.GetFeatureParameters(1)["ACTCOOL"]["MaxPowerLevel"]);

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
 using ActivitiesInterface;
-using CapabilitiesModule;
 using DeviceLayerInterface;
 using DevLayer.Activity;
 using IOLab.DaliBuster2;
@@ -18,7 +17,6 @@ namespace Tests.DevLayer
         {
             AddNode(3, CatalogueName);
             Content.ReadDevice = LoadDevices().Single();
-            AccessControl.AddLevel(new AccessLevel(3, "Engineering", new SimpleAccessLevelPassword("3333"), false));
 
             Assert.IsType<SuccessPurpose>(Run(new SetAccessLevelActivity(Content, false)));
             Assert.Equal(3, Gear.MemoryBanks[0x9001][0]);

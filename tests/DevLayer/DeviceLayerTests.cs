@@ -46,5 +46,17 @@ namespace Tests.DevLayer
             Layer.SetSelectedDevice(known);
             Assert.Same(device, Layer.SelectedDevice);
         }
+
+        [Fact]
+        public void ReadsAFieldOfTheSelectedCatalogueDevice()
+        {
+            var node = AddNode(3, CatalogueName);
+            LoadDevices();
+            Layer.SetSelectedDevice(node);
+
+            var replies = new BlockingCollection<byte[]>();
+            Assert.True(Layer.MemBankLoader.DataContainerRead(node, "MB0", "LastAccessibleMemoryBank", (s, e) => replies.Add(e.CommunicationMessage.Data)));
+            Assert.Equal(new byte[] { 0x01 }, Next(replies));
+        }
     }
 }
