@@ -23,7 +23,7 @@ namespace Stuffs
         }
 
         // Text: revert encrypts plain text to Base64 text; otherwise Base64 text is decrypted to plain text.
-        // length is set to the number of characters handed back.
+        // length is set to the number of bytes of the text handed back (UTF-8, as Mono hands it), which the caller reads.
         public static IntPtr AESEncryptDecrypt(string input, bool revert, ref int length)
         {
             string output;
@@ -37,7 +37,7 @@ namespace Stuffs
                 var cipher = Convert.FromBase64String(input.Substring(0, length));
                 output = Encoding.UTF8.GetString(Transform(cipher, cipher.Length));
             }
-            length = output.Length;
+            length = Encoding.UTF8.GetByteCount(output);
             return Marshal.StringToHGlobalAnsi(output);
         }
 

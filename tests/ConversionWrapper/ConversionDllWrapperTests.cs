@@ -19,9 +19,9 @@ namespace Tests.ConversionWrapper
         [Fact]
         public void TextEncryptedToHexDecryptsBack()
         {
-            var encrypted = ConversionDllWrapper.Convert("<Project Name=\"x\" />", true);
+            var encrypted = ConversionDllWrapper.Convert("<Project Name=\"Température 25 °C\" />", true);
             Assert.Matches("^[0-9A-Fa-f]+$", encrypted);
-            Assert.Equal("<Project Name=\"x\" />", ConversionDllWrapper.Convert(encrypted, false));
+            Assert.Equal("<Project Name=\"Température 25 °C\" />", ConversionDllWrapper.Convert(encrypted, false));
         }
     }
 }
