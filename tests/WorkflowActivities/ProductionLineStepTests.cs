@@ -1,6 +1,11 @@
+using System;
 using System.Collections.Concurrent;
+using System.IO;
 using System.Threading.Tasks;
 using ActivitiesInterface;
+using FeaturesHandler.Activity;
+using FeaturesHandler.FileHandler;
+using FileHandler.XML;
 using Languages.Resources;
 using NetworkLayout;
 using Tests.FeaturesHandler;
@@ -96,6 +101,22 @@ namespace Tests.WorkflowActivities
 
             Assert.IsType<SuccessPurpose>(Run(new AssignConfigurationResultActivity(_storage, false), _storage));
             Assert.Equal(next, _storage.ConfigurationResult);
+        }
+
+        [Fact]
+        public void TheProjectFileIsLoadedIntoTheStorage()
+        {
+            _storage.FileLocation = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".prj");
+            File.WriteAllText(_storage.FileLocation, XMLHandler.SerializeObject(new ProjectFile { LanralinCurrent = 350 }, typeof(ProjectFile)).TrimStart('\uFEFF'));
+            try
+            {
+                Assert.IsType<SuccessPurpose>(Run(new LoadProjectFileActivity(_storage, false), _storage));
+                Assert.Equal(350, _storage.ProjectFile.LanralinCurrent);
+            }
+            finally
+            {
+                File.Delete(_storage.FileLocation);
+            }
         }
     }
 }

@@ -10,6 +10,7 @@ using FeatureGenerics.DataHandler;
 using FeatureGenerics.FileHandler;
 using FeaturesHandler;
 using FeaturesHandler.Activity;
+using FeaturesHandler.FileHandler;
 using FeaturesHandler.MasterFeatureHandler;
 using Scheduler;
 using Scheduler.Activity;
@@ -32,7 +33,7 @@ namespace WorkflowActivities.Storage
         ICheckIfDeviceMatchesFileActivityContent, IReadLanralinValueActivityContent, IReadMinDimLevel1To10VActivityContent,
         IInitializeFeaturesToWriteActivityContent, ICreateLanralinFeatureActivityContent,
         ICreateMinDimLevel1To10VFeatureActivityContent, ILoadScheduleFileActivityContent, IExecuteScheduleActivityContent,
-        ICheckScheduleFileActivityContent, IHandleOwpActivityContent, ITraceabilityActivityContent
+        ICheckScheduleFileActivityContent, IHandleOwpActivityContent, ITraceabilityActivityContent, ILoadProjectFileActivityContent
     {
         private UserAction _userAction;
         private Tuple<string, string> _stepAndGuiMessage;
@@ -98,6 +99,8 @@ namespace WorkflowActivities.Storage
         public string EncryptedProjectFile { get; set; }
 
         public bool SkipReloadingFile { get; set; }
+
+        public ProjectFile ProjectFile { get; set; }
 
         public bool FirstTimeOrBatchCanceled { get; set; }
 
