@@ -1,10 +1,12 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using ActivitiesExecutor;
 using ActivitiesInterface;
 using CommLayer;
 using CommLayerInterface;
 using MultiOneExpress.Factories;
+using MultiOneExpress.Services.Views;
 using MultiOneExpress.ViewModels;
 using NfcCommunication;
 using NfcReaderLibrary;
@@ -33,6 +35,9 @@ namespace Tests.MultiOneExpress
 
         public void Dispose()
         {
+            // The device layer keeps the driver a run identified; later tests start without it.
+            _manager.SwitchToProtocol(CommType.Nfc);
+            _storage.DevLayer.ClearDevices();
             _manager.StopServices();
             ReaderLibrary.Reset();
         }
@@ -108,6 +113,105 @@ namespace Tests.MultiOneExpress
             }));
             Assert.Equal(action, _storage.BasicUserAction);
             Assert.Equal(ExitCode.Success, _storage.LastExitCode);
+        }
+
+        /// <summary>
+        /// With no reader the preparation's error stays shown until the user answers Stop; once the
+        /// reader is plugged in, the next preparation waits for the user's choice and the window
+        /// offers it.
+        /// </summary>
+        [Fact]
+        public void AfterAFailedPreparationTheNextOneOffersTheChoice()
+        {
+            ReaderLibrary.Readers.Clear();
+            var window = new MainWindowViewModel(_storage);
+            _storage.BasicUserAction = BasicUserAction.ReadWrite;
+            var factory = new ExecutorFactory();
+
+            Run(factory.GetExecutor(_storage, true), trace =>
+            {
+                if (MainWindowViewModel.GetPageType(_storage) != typeof(WriteErrorView))
+                    return;
+                if (ReaderLibrary.Readers.Count == 0)
+                    ReaderLibrary.Readers.Add(new SimulatedReader("R1", "CR95HF"));
+                window.StopCommand.Execute(null);
+            });
+
+            Type page = null;
+            Run(factory.GetExecutor(_storage, false, ExecutionDone.Completed), trace =>
+            {
+                if (_storage.CurrentActivityStep != "ChooseAction")
+                    return;
+                page = MainWindowViewModel.GetPageType(_storage);
+                window.StartCommand.Execute(null);
+            });
+            Assert.Equal(typeof(ChooseActionView), page);
+            Assert.Equal(ExitCode.Success, _storage.LastExitCode);
+        }
+
+        /// <summary>
+        /// Each preparation finds whether the reader is plugged in, and the window is told.
+        /// </summary>
+        [Fact]
+        public void TheConnectionStatusFollowsTheReader()
+        {
+            var window = new MainWindowViewModel(_storage);
+            var told = new List<string>();
+            window.PropertyChanged += (s, e) => told.Add(e.PropertyName);
+            _storage.BasicUserAction = BasicUserAction.ReadWrite;
+            var factory = new ExecutorFactory();
+            Assert.Equal(global::MultiOneExpress.Resources.Strings.MainViewModel_NotConnected, window.ConnectionStatus);
+
+            string status = null;
+            Run(factory.GetExecutor(_storage, true), trace =>
+            {
+                if (_storage.CurrentActivityStep != "ChooseAction")
+                    return;
+                status = window.ConnectionStatus;
+                window.StartCommand.Execute(null);
+            });
+            Assert.Equal(global::MultiOneExpress.Resources.Strings.MainViewModel_Connected, status);
+            Assert.Contains(nameof(MainWindowViewModel.ConnectionStatus), told);
+
+            // Unplugged, the start flow's preparation fails.
+            ReaderLibrary.Readers.Clear();
+            told.Clear();
+            Run(factory.GetExecutor(_storage, false, ExecutionDone.Completed), trace => window.StopCommand.Execute(null));
+            Assert.Equal(global::MultiOneExpress.Resources.Strings.MainViewModel_NotConnected, window.ConnectionStatus);
+            Assert.Contains(nameof(MainWindowViewModel.ConnectionStatus), told);
+        }
+
+        /// <summary>
+        /// What the user enters reaches the storage, and Start with a tag in the field builds the
+        /// features to write instead of ending with nothing to write. (The run then stops at the
+        /// feature types' hidden column names, as the README says.)
+        /// </summary>
+        [Fact]
+        public void WhatTheFieldsTakeIsWhatStartWrites()
+        {
+            // A tag whose header carries the catalogue's device id 4, the NFC LED driver.
+            var tag = new byte[320];
+            foreach (var field in new Dictionary<int, byte> { [1] = 1, [3] = 1, [6] = 254, [7] = 1, [8] = 7, [86] = 304 / 4, [96] = 19, [100] = 3 })
+                tag[128 + field.Key] = field.Value;
+            ReaderLibrary.Tag = tag;
+            ReaderLibrary.TagUid = "04A1B2C3D4E5F6";
+            var window = new MainWindowViewModel(_storage) { LanralinCurrent = "350", MinDimLevel = "4" };
+            Assert.Equal(350, _storage.LanralinValueToWrite);
+            Assert.Equal(4, _storage.LightLevelToWrite);
+
+            _storage.BasicUserAction = BasicUserAction.Start;
+            var executor = new ExecutorFactory().GetExecutor(_storage, false, ExecutionDone.Completed);
+            executor.Start();
+            for (var i = 0; !executor.ActivityTrace.Contains("InitializeFeaturesToWrite"); i++)
+            {
+                Assert.True(i < 200, executor.ActivityTrace);
+                System.Threading.Thread.Sleep(50);
+            }
+            System.Threading.Thread.Sleep(500);
+
+            Assert.Equal("Initialize", _storage.CurrentActivityStep);
+            Assert.NotEqual(((int)ExitCode.DataToWriteIsBad).ToString(), _storage.GuiMessage);
+            executor.Shutdown();
         }
 
         [Fact]

@@ -18,8 +18,8 @@ namespace FeatureLanralin
         /// <summary>
         /// The current is written to the driver as one 16-bit word.
         /// </summary>
-        internal const int MIN_LANRALIN_VALUE = 0;
-        internal const int MAX_LANRALIN_VALUE = ushort.MaxValue;
+        public const int MIN_LANRALIN_VALUE = 0;
+        public const int MAX_LANRALIN_VALUE = ushort.MaxValue;
 
         /// <summary>
         /// The feature version whose driver sets the current through a PWM curve of up to four points.

@@ -77,6 +77,24 @@ namespace MultiOneExpress.Resources {
             }
         }
         
+        public static string MainWindow_LanralinCurrent {
+            get {
+                return ResourceManager.GetString("MainWindow_LanralinCurrent", resourceCulture);
+            }
+        }
+        
+        public static string MainWindow_MinDimLevel {
+            get {
+                return ResourceManager.GetString("MainWindow_MinDimLevel", resourceCulture);
+            }
+        }
+        
+        public static string MainWindow_ThirdPartyComponents {
+            get {
+                return ResourceManager.GetString("MainWindow_ThirdPartyComponents", resourceCulture);
+            }
+        }
+        
         public static string MultiOneExpressTitle {
             get {
                 return ResourceManager.GetString("MultiOneExpressTitle", resourceCulture);

@@ -28,5 +28,10 @@ namespace MultiOneExpress.Views
             Closing -= OnClosing;
             MainViewModel?.Shutdown();
         }
+
+        private void BtnThirdPartyComponentsClick(object sender, RoutedEventArgs e)
+        {
+            new ThirdPartyComponentsView { Owner = this }.ShowDialog();
+        }
     }
 }

@@ -10,8 +10,8 @@ namespace WorkflowActivities.MultiOneBasic
     /// <summary>
     /// Prepares a read or write run of the Basic and Express flows: the algorithm policy of the
     /// system and the catalogue databases are checked, then the one NFC reader connected is
-    /// selected and connected, and the run communicates over NFC. The user can retry after
-    /// plugging in a reader.
+    /// selected and connected, and the run communicates over NFC. Whether a reader is connected is
+    /// left in the storage for the user interface. The user can retry after plugging in a reader.
     /// </summary>
     public class PrepareBasicSystemActivity : Activity
     {
@@ -47,6 +47,7 @@ namespace WorkflowActivities.MultiOneBasic
             _storage.SetCurrentStep(Enum.GetName(typeof(PrepareSystemActivityStep), PrepareSystemActivityStep.ConnectInterface));
             var layer = _storage.CommunicationManager.SwitchToProtocol(CommType.Nfc);
             var ports = layer.GetCommunicationHandler().GetConnectedPorts();
+            _storage.DeviceConnected = ports.Length > 0;
             if (ports.Length == 0)
             {
                 FinishAsUnsuccessful(ExitCode.InitializeNfcFailure, ErrorCode.SpecificErrorNoInterfacesConnected);
@@ -70,6 +71,7 @@ namespace WorkflowActivities.MultiOneBasic
 
             if (layer.Connect() != InterfaceConnectionStatus.CONNECTED)
             {
+                _storage.DeviceConnected = false;
                 FinishAsUnsuccessful(ExitCode.InitializeNfcFailure, ErrorCode.SpecificErrorNoInterfacesConnected);
                 return;
             }

@@ -3,13 +3,11 @@ using WorkflowDataHandler;
 namespace WorkflowActivities.Storage
 {
     /// <summary>
-    /// The storage of the Express program: its step, the connection state and the label options.
+    /// The storage of the Express program: its step and the label options.
     /// </summary>
     public class MultiOneExpressStorage : MultiOneBasicStorage
     {
         public Step CurrentStep { get; set; }
-
-        public bool DeviceConnected { get; set; }
 
         public bool UseLocalPreferences { get; set; }
 

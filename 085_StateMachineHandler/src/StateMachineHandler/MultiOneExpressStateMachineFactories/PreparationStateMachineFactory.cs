@@ -24,6 +24,12 @@ namespace StateMachineHandler.MultiOneExpressStateMachineFactories
         {
             var stateMachine = new StateMachine();
 
+            // A run that failed before leaves its failure and its message behind; both are cleared
+            // so that its error page does not stay over this run's choice, and this run's stop
+            // reports this run's outcome.
+            workflowStorage.EarlierActivityFailed = false;
+            workflowStorage.StepAndGuiMessage = null;
+
             //Normal sequence.
             stateMachine.StartActivityId = PREPARE_SYSTEM;
             // A chosen action ends in Stop, while a failed choice goes to FailStop, which runs a
