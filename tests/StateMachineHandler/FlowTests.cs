@@ -120,8 +120,9 @@ namespace Tests.StateMachineHandler
         /// <summary>
         /// The read flows identify the tag's driver from the catalogue, read its properties and
         /// go on to read its LANRALIN current; the 1-10 V minimum dim level is not among its
-        /// features. The licence stand-in shows no feature, so the LANRALIN read gets none to
-        /// read and the run ends only when shut down.
+        /// features. The LANRALIN read then looks up the feature types in the catalogue by hidden
+        /// column names (066 AbstractFeatureFactory), which throws on the step's thread, so the
+        /// run ends only when shut down.
         /// </summary>
         [Theory]
         [InlineData("Read", true)]
