@@ -372,7 +372,6 @@ internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInte
     {
       CommissioningDone(this, new CommissioningResultEventArgs(commissionedDevices, success));
     }
-    RaiseCompleted();
     // The cancel flag is reset here so the next commissioning run starts without a pending abort.
     _cancellationToken.IsCancellationRequested = false;
   }

@@ -83,7 +83,13 @@ namespace IOLab.DaliBuster2Driver
         /// </summary>
         public byte? Receive(byte first, byte second, bool sentTwice)
         {
-            if ((first & 0x01) == 1 && first >= 0xA1 && first <= 0xCB)
+            var special = (first & 0x01) == 1 && first >= 0xA1 && first <= 0xCB;
+            // Write enable ends on any command but the DTR and memory writes and the DTR queries,
+            // whichever gear it addresses.
+            if (special ? first != 0xA3 && first != 0xC3 && first != 0xC5 && first != 0xC7
+                    : (first & 0x01) == 0 || second != 0x98 && second != 0x9C && second != 0x9D)
+                _writeEnabled = false;
+            if (special)
                 return Special(first, second, sentTwice);
             if (!IsAddressed(first))
                 return null;
@@ -93,8 +99,6 @@ namespace IOLab.DaliBuster2Driver
                     ActualLevel = second;
                 return null;
             }
-            if (second != 0x81 && second != 0xC5)
-                _writeEnabled = false;
             if (second >= 0x20 && second <= 0x81 && !sentTwice)
                 return null;
             return Command(second);

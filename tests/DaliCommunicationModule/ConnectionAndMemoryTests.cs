@@ -55,6 +55,23 @@ namespace Tests.DaliCommunicationModule
         }
 
         [Fact]
+        public void AWriteLandsOnlyInTheGearItAddresses()
+        {
+            var other = Bus.Add(new ControlGear { ShortAddress = 5 });
+            other.MemoryBanks[1] = new byte[] { 0x50, 0x51 };
+            Connect();
+
+            Write(3, 1, 0xA3);
+            Assert.Equal(Result.Success, Write(5, 1, 0xA5).Result);
+            Assert.Equal(new byte[] { 0xA3, 0x11 }, Gear.MemoryBanks[1].Take(2));
+            Write(3, 1, 0xA3);
+            Assert.Equal(Result.NoDataAvail, Write(9, 1, 0xA9).Result);
+
+            Assert.Equal(new byte[] { 0xA3, 0x11, 0x12, 0x13, 0x14, 0x15 }, Gear.MemoryBanks[1]);
+            Assert.Equal(new byte[] { 0xA5, 0x51 }, other.MemoryBanks[1]);
+        }
+
+        [Fact]
         public void AfterASwitchOfInterfaceABankReadGivesTheNewBusBytes()
         {
             var other = new DaliBus();

@@ -68,6 +68,29 @@ namespace Tests.DaliCommunicationModule
             }
         }
 
+        /// <summary>
+        /// A run ends by clearing the abort asked for during it, so the run after it is not
+        /// cancelled.
+        /// </summary>
+        [Fact]
+        public void ACommissionRunAbortedReportsItsAddressesAndTheNextRunWorks()
+        {
+            Bus.Add(new ControlGear { ShortAddress = 5 });
+            Connect();
+            var proxy = new CommissionProxy(Manager);
+            var done = new BlockingCollection<CommissioningResultEventArgs>();
+            proxy.CommissioningDone += (s, e) => done.Add(e);
+            proxy.AbortCommissioning();
+
+            foreach (var status in new[] { CommissioningStatus.Canceled, CommissioningStatus.OK })
+            {
+                Assert.True(proxy.CommissionAllDevices());
+                var result = Next(done);
+                Assert.Equal(status, result.ResultStatus);
+                Assert.Equal(new byte[] { 0, 1 }, result.CommissionedDevices.OrderBy(a => a));
+            }
+        }
+
         [Fact]
         public void ResettingAllAddressesLeavesNoDeviceWithAShortAddress()
         {
