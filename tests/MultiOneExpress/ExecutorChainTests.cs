@@ -1,10 +1,14 @@
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
 using ActivitiesExecutor;
 using ActivitiesInterface;
 using CommLayer;
 using CommLayerInterface;
+using MultiOneExpress;
 using MultiOneExpress.Factories;
 using MultiOneExpress.Services.Views;
 using MultiOneExpress.ViewModels;
@@ -182,6 +186,19 @@ namespace Tests.MultiOneExpress
         }
 
         /// <summary>
+        /// Puts a tag in the field whose header carries the catalogue's device id 4, the NFC LED
+        /// driver.
+        /// </summary>
+        private static void PutTagInField()
+        {
+            var tag = new byte[320];
+            foreach (var field in new Dictionary<int, byte> { [1] = 1, [3] = 1, [6] = 254, [7] = 1, [8] = 7, [86] = 304 / 4, [96] = 19, [100] = 3 })
+                tag[128 + field.Key] = field.Value;
+            ReaderLibrary.Tag = tag;
+            ReaderLibrary.TagUid = "04A1B2C3D4E5F6";
+        }
+
+        /// <summary>
         /// What the user enters reaches the storage, and Start with a tag in the field builds the
         /// features to write instead of ending with nothing to write. (The run then stops at the
         /// feature types' hidden column names, as the README says.)
@@ -189,12 +206,7 @@ namespace Tests.MultiOneExpress
         [Fact]
         public void WhatTheFieldsTakeIsWhatStartWrites()
         {
-            // A tag whose header carries the catalogue's device id 4, the NFC LED driver.
-            var tag = new byte[320];
-            foreach (var field in new Dictionary<int, byte> { [1] = 1, [3] = 1, [6] = 254, [7] = 1, [8] = 7, [86] = 304 / 4, [96] = 19, [100] = 3 })
-                tag[128 + field.Key] = field.Value;
-            ReaderLibrary.Tag = tag;
-            ReaderLibrary.TagUid = "04A1B2C3D4E5F6";
+            PutTagInField();
             var window = new MainWindowViewModel(_storage) { LanralinCurrent = "350", MinDimLevel = "4" };
             Assert.Equal(350, _storage.LanralinValueToWrite);
             Assert.Equal(4, _storage.LightLevelToWrite);
@@ -212,6 +224,80 @@ namespace Tests.MultiOneExpress
             Assert.Equal("Initialize", _storage.CurrentActivityStep);
             Assert.NotEqual(((int)ExitCode.DataToWriteIsBad).ToString(), _storage.GuiMessage);
             executor.Shutdown();
+        }
+
+        /// <summary>
+        /// Start with both fields empty shows that the value is not valid, and Stop leads back to
+        /// the choice.
+        /// </summary>
+        [Fact]
+        public void StartWithBothFieldsEmptyShowsTheErrorAndStopLeadsToTheChoice()
+        {
+            PutTagInField();
+            var window = new MainWindowViewModel(_storage);
+            _storage.BasicUserAction = BasicUserAction.Start;
+            var factory = new ExecutorFactory();
+
+            string error = null;
+            var reason = Run(factory.GetExecutor(_storage, false, ExecutionDone.Completed), trace =>
+            {
+                if (MainWindowViewModel.GetPageType(_storage) != typeof(WriteErrorView))
+                    return;
+                error = ErrorCodeToTextMapper.GetErrorTextForErrorCode(_storage.GuiMessage, _storage.GuiMessageParams);
+                window.StopCommand.Execute(null);
+            });
+            Assert.Equal("The value is not valid. (Error 26)", error);
+
+            Type page = null;
+            Run(factory.GetExecutor(_storage, false, reason), trace =>
+            {
+                if (_storage.CurrentActivityStep != "ChooseAction")
+                    return;
+                page = MainWindowViewModel.GetPageType(_storage);
+                window.StartCommand.Execute(null);
+            });
+            Assert.Equal(typeof(ChooseActionView), page);
+        }
+
+        /// <summary>
+        /// Closing the window (its view model, then the executor) while a Start run waits for a
+        /// product ends the run, and no thread of it or of the communication services is left.
+        /// </summary>
+        [Fact]
+        public void ClosingWhileAStartRunWaitsEndsTheRunAndItsThreads()
+        {
+            var window = new MainWindowViewModel(_storage);
+            _storage.BasicUserAction = BasicUserAction.Start;
+            var executor = new ExecutorFactory().GetExecutor(_storage, false, ExecutionDone.Completed);
+            var stops = Threads().Count(n => n == "MultiOneBasicSt");
+
+            var closed = false;
+            Assert.Equal(ExecutionDone.Shutdown, Run(executor, trace =>
+            {
+                if (closed || !trace.Contains("WaitForDeviceToStart"))
+                    return;
+                closed = true;
+                window.Shutdown();
+                executor.Shutdown();
+            }));
+            Thread.Sleep(200);
+            var left = Threads();
+            Assert.Equal(stops, left.Count(n => n == "MultiOneBasicSt"));
+            Assert.DoesNotContain("Send Messages E", left);
+            Assert.DoesNotContain("Receive Message", left);
+            // Dispose switches to the reader's layer.
+            _manager.InitProtocol(CommType.Nfc, NfcCommunicationFactory.CreateNfcCommHandler());
+        }
+
+        /// <summary>
+        /// The names of the process's threads as the system lists them, cut to 15 characters.
+        /// </summary>
+        private static List<string> Threads()
+        {
+            var names = new List<string>();
+            foreach (var task in Directory.GetDirectories("/proc/self/task"))
+                try { names.Add(File.ReadAllText(task + "/comm").Trim()); } catch (IOException) { }
+            return names;
         }
 
         [Fact]

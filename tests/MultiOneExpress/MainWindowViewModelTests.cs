@@ -56,6 +56,20 @@ namespace Tests.MultiOneExpress
         }
 
         /// <summary>
+        /// While a run that ended well waits for the user to go on, the choice page says it is done.
+        /// </summary>
+        [Fact]
+        public void ARunThatEndedWellSaysItIsDone()
+        {
+            var storage = new MultiOneExpressStorageFactory().GetMultiOneExpressStorage();
+            var window = new MainWindowViewModel(storage);
+            storage.LastExitCode = ExitCode.Success;
+            storage.SetCurrentStep("AwaitUserToAcknowledgeResult");
+
+            Assert.Equal("Done. Remove the product.", window.StatusDoneText);
+        }
+
+        /// <summary>
         /// An entry that is no whole number, or outside the range the feature's view model accepts,
         /// shows the range text and is not taken; an empty field writes nothing.
         /// </summary>

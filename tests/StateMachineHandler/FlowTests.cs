@@ -101,9 +101,9 @@ namespace Tests.StateMachineHandler
         [Theory]
         [InlineData("Initialize", true, "ValidateDirectPrinter", ExitCode.Success)]
         [InlineData("Preparation", true, "ChooseAction", ExitCode.Success)]
-        [InlineData("Start", true, "InitializeFeaturesToWrite", ExitCode.Failure)]
+        [InlineData("Start", true, "InitializeFeaturesToWrite", ExitCode.DataToWriteIsBad)]
         [InlineData("BasicPreparation", false, "ChooseAction", ExitCode.Success)]
-        [InlineData("BasicStart", false, "InitializeFeaturesToWrite", ExitCode.Failure)]
+        [InlineData("BasicStart", false, "InitializeFeaturesToWrite", ExitCode.DataToWriteIsBad)]
         public void EachFlowRunsToItsStop(string flow, bool waitForUserInput, string lastStep, ExitCode exitCode)
         {
             ReaderLibrary.Readers.Add(new SimulatedReader("R1", "CR95HF"));

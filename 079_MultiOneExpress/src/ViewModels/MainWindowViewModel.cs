@@ -78,7 +78,11 @@ namespace MultiOneExpress.ViewModels
 
     public string StatusText => Page.StatusText;
 
-    public string StatusDoneText => Page.StatusDoneText;
+    /// <summary>
+    /// After a run that ended well the choice page says so.
+    /// </summary>
+    public string StatusDoneText => _storage.LastExitCode == ExitCode.Success && _storage.CurrentActivityStep == nameof(StopActivityStep.AwaitUserToAcknowledgeResult)
+      ? Resources.Strings.DoneAndRemoveDeviceText : Page.StatusDoneText;
 
     public bool StartVisible => Page.StartVisible;
 
@@ -214,10 +218,12 @@ namespace MultiOneExpress.ViewModels
     }
 
     /// <summary>
-    /// Called once when the window closes; saves the settings.
+    /// Called once when the window closes, before the run is shut down; the run then ends without
+    /// waiting for the user, and the settings are saved.
     /// </summary>
     public void Shutdown()
     {
+      _storage.ShuttingDown = true;
       ExpressSettingsManager.Save();
     }
   }

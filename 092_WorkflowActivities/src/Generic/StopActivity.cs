@@ -6,7 +6,8 @@ namespace WorkflowActivities.Generic
 {
     /// <summary>
     /// Ends a run: the outcome of the run is left in LastExitCode for the user interface and the
-    /// interface the run talked through is disconnected.
+    /// interface the run talked through is disconnected. When the program closes, the
+    /// communication services end with the run.
     /// </summary>
     public class StopActivity : Activity
     {
@@ -27,6 +28,8 @@ namespace WorkflowActivities.Generic
         protected override void RunActivity()
         {
             EndRun();
+            if (_storage.ShuttingDown)
+                _storage.CommunicationManager.StopServices();
             InvokeDone(new SuccessPurpose());
         }
 

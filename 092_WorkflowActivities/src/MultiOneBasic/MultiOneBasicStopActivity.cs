@@ -8,7 +8,8 @@ namespace WorkflowActivities.MultiOneBasic
     /// <summary>
     /// Ends a read or write run of the Basic and Express flows. Waiting for user input, the result
     /// of the run stays shown until the user goes on, so the next run does not start on the same
-    /// device by itself.
+    /// device by itself; Stop, the answer to an error, goes back to the choice. When the program
+    /// closes it waits for no one.
     /// </summary>
     public class MultiOneBasicStopActivity : StopActivity
     {
@@ -25,11 +26,16 @@ namespace WorkflowActivities.MultiOneBasic
         {
             EndRun();
 
-            if (WaitForUserInput)
+            if (WaitForUserInput && !_storage.ShuttingDown)
             {
                 _storage.SetCurrentStep(Enum.GetName(typeof(StopActivityStep), StopActivityStep.AwaitUserToAcknowledgeResult));
                 WaitForUserToCompleteInteraction();
+                if (_storage.UserAction == UserAction.Cancel)
+                    _storage.BasicUserAction = BasicUserAction.ReadWrite;
             }
+
+            if (_storage.ShuttingDown)
+                _storage.CommunicationManager.StopServices();
 
             InvokeDone(new SuccessPurpose());
         }

@@ -56,6 +56,12 @@ namespace WorkflowActivities.Storage
 
         public bool EarlierActivityFailed { get; set; }
 
+        /// <summary>
+        /// Set when the program closes: the run's stop then waits for no answer and ends the
+        /// communication services.
+        /// </summary>
+        public bool ShuttingDown { get; set; }
+
         public ApplicationProfile ApplicationProfile { get; set; }
 
         public ICommunicationManager CommunicationManager { get; set; } = global::CommLayer.CommunicationManager.Instance;

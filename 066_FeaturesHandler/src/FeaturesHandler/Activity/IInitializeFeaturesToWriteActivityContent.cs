@@ -42,6 +42,11 @@ namespace FeaturesHandler.Activity
         IDevice WriteDevice { get; }
 
         /// <summary>
+        /// The outcome the activity leaves for the user interface.
+        /// </summary>
+        ExitCode LastExitCode { set; }
+
+        /// <summary>
         /// The step and the message for the user: Item1 is the step, Item2 the message.
         /// </summary>
         Tuple<string, string> StepAndGuiMessage { set; }

@@ -75,6 +75,7 @@ namespace FeaturesHandler.Activity
             }
             else
             {
+                _activityContent.LastExitCode = ExitCode.DataToWriteIsBad;
                 // The GUI message slot carries the exit code number rather than text.
                 _activityContent.StepAndGuiMessage = new Tuple<string, string>(
                     Enum.GetName(typeof(InitializeFeaturesToWriteStep), InitializeFeaturesToWriteStep.NoDataToWrite),
