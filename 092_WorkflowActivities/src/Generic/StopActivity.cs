@@ -28,8 +28,6 @@ namespace WorkflowActivities.Generic
         protected override void RunActivity()
         {
             EndRun();
-            if (_storage.ShuttingDown)
-                _storage.CommunicationManager.StopServices();
             InvokeDone(new SuccessPurpose());
         }
 
@@ -45,6 +43,8 @@ namespace WorkflowActivities.Generic
                 _storage.LastExitCode = ExitCode.Failure;
 
             _storage.CommunicationManager.GetCurrentCommunicationLayer?.Disconnect();
+            if (_storage.ShuttingDown)
+                _storage.CommunicationManager.StopServices();
         }
     }
 }

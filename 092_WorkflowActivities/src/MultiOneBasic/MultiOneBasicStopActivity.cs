@@ -34,9 +34,6 @@ namespace WorkflowActivities.MultiOneBasic
                     _storage.BasicUserAction = BasicUserAction.ReadWrite;
             }
 
-            if (_storage.ShuttingDown)
-                _storage.CommunicationManager.StopServices();
-
             InvokeDone(new SuccessPurpose());
         }
     }
