@@ -368,12 +368,12 @@ internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInte
 
   private void RaiseCommissioningResult(List<byte> commissionedDevices, CommissioningStatus success)
   {
+    // The cancel flag is reset here, before the report, so a run started on the report starts without a pending abort.
+    _cancellationToken.IsCancellationRequested = false;
     if (CommissioningDone != null)
     {
       CommissioningDone(this, new CommissioningResultEventArgs(commissionedDevices, success));
     }
-    // The cancel flag is reset here so the next commissioning run starts without a pending abort.
-    _cancellationToken.IsCancellationRequested = false;
   }
 
   private void RaiseCompleted()

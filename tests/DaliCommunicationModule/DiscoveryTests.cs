@@ -1,5 +1,6 @@
 using System.Collections.Concurrent;
 using System.Linq;
+using System.Threading;
 using CommLayer.InterfaceProxy;
 using CommLayerInterface;
 using IOLab.DaliBuster2Driver;
@@ -69,8 +70,8 @@ namespace Tests.DaliCommunicationModule
         }
 
         /// <summary>
-        /// A run ends by clearing the abort asked for during it, so the run after it is not
-        /// cancelled.
+        /// A run clears the abort asked for during it before it reports, so a run started as soon
+        /// as the report comes, while the reporting thread still waits, is not cancelled.
         /// </summary>
         [Fact]
         public void ACommissionRunAbortedReportsItsAddressesAndTheNextRunWorks()
@@ -79,12 +80,18 @@ namespace Tests.DaliCommunicationModule
             Connect();
             var proxy = new CommissionProxy(Manager);
             var done = new BlockingCollection<CommissioningResultEventArgs>();
-            proxy.CommissioningDone += (s, e) => done.Add(e);
+            var reports = 0;
+            proxy.CommissioningDone += (s, e) =>
+            {
+                done.Add(e);
+                if (Interlocked.Increment(ref reports) == 1 && proxy.CommissionAllDevices())
+                    SpinWait.SpinUntil(() => Volatile.Read(ref reports) == 2, 10000);
+            };
             proxy.AbortCommissioning();
+            Assert.True(proxy.CommissionAllDevices());
 
             foreach (var status in new[] { CommissioningStatus.Canceled, CommissioningStatus.OK })
             {
-                Assert.True(proxy.CommissionAllDevices());
                 var result = Next(done);
                 Assert.Equal(status, result.ResultStatus);
                 Assert.Equal(new byte[] { 0, 1 }, result.CommissionedDevices.OrderBy(a => a));
