@@ -48,9 +48,11 @@ namespace ActivitiesExecutor
 
         public void Start()
         {
-            // Only the trace is reset here; the terminating flag and current activity keep their
-            // state from the constructor or from an earlier run.
+            // The trace, the terminating flag and the current activity are reset here, so each run
+            // begins at the start activity.
             _activityTraceBuilder.Clear();
+            _terminating = false;
+            _currentActivityMetaData = _stateMachine.StartActivity;
 
             StartCurrentActivity();
         }
@@ -126,8 +128,8 @@ namespace ActivitiesExecutor
                 return;
             }
 
-            // The flag is never reset, so once set, every later completion goes to
-            // TerminateActivity instead of following the transition for its outcome.
+            // The flag stays set until the next Start, so every later completion of this run goes
+            // to TerminateActivity instead of following the transition for its outcome.
             _terminating = true;
             CurrentActivity.Terminate();
         }
