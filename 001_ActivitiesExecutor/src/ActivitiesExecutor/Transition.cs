@@ -141,10 +141,14 @@ namespace ActivitiesExecutor
         public bool Equals(Transition other)
         {
             if (other == null) return false;
-            // Order-sensitive comparison: two transitions with the same targets set in a different
-            // order can compare unequal, because Dictionary enumeration order depends on insertion
-            // history.
-            return _activityIds.SequenceEqual(other._activityIds);
+            // Order-insensitive comparison: two transitions with the same targets compare equal
+            // regardless of the order in which those targets were set.
+            return _activityIds.Count == other._activityIds.Count &&
+                   _activityIds.All(kv =>
+                   {
+                       string otherValue;
+                       return other._activityIds.TryGetValue(kv.Key, out otherValue) && otherValue == kv.Value;
+                   });
         }
     }
 }
