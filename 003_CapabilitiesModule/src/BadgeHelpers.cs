@@ -204,13 +204,13 @@ internal static class BadgeHelpers
                 x.MemoryBank.Version.Equals(versioned.Version) &&
                 x.MemoryBank.MemoryBankId.Id == versioned.MemoryBankId);
 
-            if (record != null)
+            if (record != null && !found.Contains(record))
             {
                 found.Add(record);
             }
         }
 
-        // The tally counts every reported entry that matches some layout row, not distinct rows.
+        // The tally counts the distinct layout rows that some reported entry matches.
         // The layout counts as present when that tally equals the layout's length. With an empty
         // reported list the tally is 0, so any non-empty layout is absent.
         return found.Count == layout.Count;
