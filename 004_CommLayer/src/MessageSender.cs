@@ -36,7 +36,17 @@ namespace CommLayer
                 _waitPulse.Pulse();
             }
         }
-        public bool Pause { get; set; }
+        private bool _pause;
+        public bool Pause
+        {
+            get => _pause;
+            set
+            {
+                _pause = value;
+                if (!value)
+                    _waitPulse.Pulse();
+            }
+        }
 
         public int MessageCount()
         {
