@@ -34,6 +34,16 @@ namespace CommLayer
         /// Setting this property also rebuilds the Commands dictionary.
         /// </summary>
         [XmlArray("Commands")]
+        public Command[] CommandsArray
+        {
+            get { return mCommandsList == null ? null : mCommandsList.ToArray(); }
+            set { CommandsList = new List<Command>(value); }
+        }
+
+        /// <summary>
+        /// The sequential list of commands; setting it rebuilds the Commands dictionary.
+        /// </summary>
+        [XmlIgnore]
         public List<Command> CommandsList
         {
             // Returns the same list instance, so changes made through it do not reach the Commands
