@@ -140,8 +140,8 @@ namespace CommLayerInterface
     {
         /// <summary>
         /// Copies values from s into the existing Groups by walking both in order; a group in s
-        /// whose name does not match the next expected group is skipped without advancing j, so a
-        /// mismatched group blocks every later group from loading.
+        /// whose name does not match the next expected group is looked up further on in Groups,
+        /// and is skipped without advancing j if no later base group has that name.
         /// </summary>
         public bool LoadSettings(CommunicationSetting s)
         {
@@ -150,7 +150,7 @@ namespace CommLayerInterface
             // those values are then loaded to base settings - if they exist there
             try
             {
-                // j is the index into this instance's Groups and only advances after a group has
+                // j is the index into this instance's Groups and only advances to a group that has
                 // been matched and loaded.
                 int j = 0;
                 SettingsGroup[] sg2 = s.Groups;
@@ -163,7 +163,13 @@ namespace CommLayerInterface
                     // out-of-range error.
                     if (Groups.Count() <= j || sg1.Name != Groups[j].Name)
                     {
-                        continue;
+                        int k = Array.FindIndex(Groups, j, g => g.Name == sg1.Name);
+                        if (k < 0)
+                        {
+                            continue;
+                        }
+
+                        j = k;
                     }
 
                     int n = 0;
