@@ -69,12 +69,12 @@ internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInte
         byte shortAddress = (byte)((newShortAddress << Constants.BIT_SHIFT) + Constants.ADDRESS_BIT);
 
         CommunicationData com = _comm.CommandSend(addressToSendTo, Constants.SET_SHORT_ADDRESS, shortAddress);
-        // A missing reply does not end the attempt: a second command is sent, and its result alone
-        // decides the return value.
+        // A missing reply does not end the attempt: a second command is sent, but only the reply to
+        // the set-short-address command decides the return value.
         if (com.Result != CommunicationResult.Success)
         {
             //Communicate again and ignore the reply
-            com = _comm.CommandSend(addressToSendTo, Constants.APPLICATION_CONTROLLER_ENABLE, Constants.DALI_DEVICE_TYPE);
+            _comm.CommandSend(addressToSendTo, Constants.APPLICATION_CONTROLLER_ENABLE, Constants.DALI_DEVICE_TYPE);
         }
         return com.Result == CommunicationResult.Success;
     }
