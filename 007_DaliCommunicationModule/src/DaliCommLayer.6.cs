@@ -220,8 +220,11 @@ internal sealed partial class DaliCommLayer:IGrouping
 
         // Removal runs on a separate thread, so the return value covers only the membership check;
         // the bus outcome arrives later through GroupRemoved.
-        Thread thread = new Thread(() => SyncGroupMembership(group, devices));
-        thread.Start();
+        if (result)
+        {
+            Thread thread = new Thread(() => SyncGroupMembership(group, devices));
+            thread.Start();
+        }
 
         return result;
     }        
@@ -295,13 +298,19 @@ internal sealed partial class DaliCommLayer:IGrouping
         // Events stay suspended while groups are cleared and rebuilt, so listeners see one change;
         // ResumeEvents must run on every path out of this method.
         rootNode.SuspendEvents();
+        try
+        {
 
         var allGroups = BuildNodeMap();
         bool result = true;
 
         foreach (NetworkNode node in rootNode.Nodes)
         {
-            if (node is DeviceNode)
+            if (node is DeviceNode && !(node.Address is DaliAddress))
+            {
+                result = false;
+            }
+            else if (node is DeviceNode)
             {
                 var type = (byte)0; //Query Groups of Dali Devices
 
@@ -353,9 +362,12 @@ internal sealed partial class DaliCommLayer:IGrouping
             rootNode.AddGroup(group);
         }
 
-        rootNode.ResumeEvents();            
-
         return result;
+        }
+        finally
+        {
+            rootNode.ResumeEvents();
+        }
     }
 
     #endregion
