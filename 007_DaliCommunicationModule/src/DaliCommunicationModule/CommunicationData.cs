@@ -21,7 +21,11 @@ namespace DaliCommunicationModule
 
         public override bool Equals(Object obj)
         {
-            CommunicationData EditedObject = (CommunicationData)obj;
+            CommunicationData EditedObject = obj as CommunicationData;
+            if (EditedObject == null)
+            {
+                return false;
+            }
             // Payload bytes must match element by element and results must be equal. A null Data
             // on either side makes the objects unequal, even to themselves.
             return Data != null && EditedObject.Data != null && Data.SequenceEqual(EditedObject.Data)
