@@ -47,12 +47,12 @@ internal static class DeviceDetailsLoader
     {
         if (familyType == 1 && subFamilyType == 3)
             return "DALI Tunable White";
-        // "DALI HIGH" needs major at least 2 and minor at least 1, so 2.0 and 1.x fall through to
+        // "DALI HIGH" needs version 2.1 or later, so 2.0 and 1.x fall through to
         // "DALI High OLD".
         if (
             (familyType != 0 && subFamilyType == 1) 
             && 
-            (versionMaj > 1 && versionMin > 0))
+            (versionMaj > 2 || (versionMaj == 2 && versionMin > 0)))
             return "DALI HIGH";
         if ((familyType != 0 && subFamilyType == 1))
             return "DALI High OLD";
