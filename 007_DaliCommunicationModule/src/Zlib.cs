@@ -215,9 +215,15 @@ internal sealed class Inflater
 				{
 					// Read remaining bytes from block.
 					int length = Math.Min(count, storedRemaining);
-					// The byte count returned by the stream is not checked, so a short read still
-					// lowers storedRemaining by the full length.
+					// The byte count actually returned by the stream is taken from the bit position,
+					// so a short read lowers storedRemaining only by what arrived.
+					long before = reader.bitPosition;
 					reader.ReadBytes(buffer, offset, length);
+					length = (int)((reader.bitPosition - before) >> 3);
+					if (length <= 0)
+					{
+						throw new InvalidDataException("Unexpected end of stream.");
+					}
 					// Stored bytes go into the window as well, so later matches can refer back to
 					// them.
 					window.WriteBytes(buffer, offset, length);
