@@ -85,9 +85,10 @@ namespace DatabaseHandler.CalmeVio {
                 connectionString = string.Format(CultureInfo.InvariantCulture, "Data Source={0};Version=3;", dbPath);
                 SQLiteConnection.CreateFile(dbPath);
                 using (var connection = OpenDbConnection(connectionString)) {
-                    // On failure the new file stays on disk, so the next call finds it and skips
-                    // building the schema.
+                    // On failure the new file is removed, so the next call builds the schema again.
                     if (!CreateDatabaseScheme(connection)) {
+                        connection.Close();
+                        File.Delete(dbPath);
                         return false;
                     }
                     connection.Close();
