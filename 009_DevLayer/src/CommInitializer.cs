@@ -58,6 +58,7 @@ class CommInitializer
     internal void InitializeDevice(bool setAccessLevel, ReadWriteStatus status, List<ushort> membanksToWrite, List<ushort> writableMemoryBanks = default(List<ushort>))
     {
         _setAccessLevel = setAccessLevel;
+        _initializationEventArgs = null;
         _initializeWritableMemoryBanks = writableMemoryBanks;
         _initializeMemoryBanksToWrite = membanksToWrite;
 
@@ -159,9 +160,9 @@ class CommInitializer
     {
         if (!RequiresInitialization())
         {
-            // No finalization is needed, so the event is raised at once with a false result and
+            // No finalization is needed, so the event is raised at once with a successful result and
             // the proxy is not called.
-            OnDeviceFinalizeDone(new StatusEventArgs(false, true));
+            OnDeviceFinalizeDone(new StatusEventArgs(true, true));
             return;
         }
         _proxy.CommFinalizationDone += _proxy_CommFinalizationDone;
