@@ -33,7 +33,7 @@ namespace DevLayer.Activity
                 // that status.
                 if (iFSEventArgs.StatusResult == StatusResultValue.TagNotInvalid || (memoryBankIds != null && memoryBankIds.Any()))
                 {
-                    if (iFSEventArgs.MemoryBankIds.Any())
+                    if (memoryBankIds != null && memoryBankIds.Any())
                     {
                         var memoryIds = string.Join(", ", iFSEventArgs.MemoryBankIds);
                         InvokeLoggableEvent(string.Format(Strings.CommLayer_Activity_FinalizeNfcCommunicationActivity_MultipleMemoryBanksFound, memoryIds),
