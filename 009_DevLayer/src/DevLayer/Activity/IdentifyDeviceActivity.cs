@@ -94,7 +94,7 @@ namespace DevLayer.Activity {
                 // and a later retry must not find it still attached.
                 _activityContent.DevLayer.DevicesLoaded -= OnDevicesLoaded;
                 InvokeLoggableEvent(Resources.LogMsgCommError, LoggableEventArgs.Levels.Error);
-                InvokeCancel(IdentifyDeviceActivityStep.Prepare, ExitCode.Ok, "Target.DatabaseLoadAndConvertError");
+                InvokeCancel(IdentifyDeviceActivityStep.Prepare, ExitCode.CommunicationError, "Target.DatabaseLoadAndConvertError");
             }
         }
 
