@@ -181,6 +181,7 @@ namespace DevLayer
         private Device(Device device)
         {
             _databaseHandler = device._databaseHandler;
+            _deviceNode = device._deviceNode;
             _featureAccessLevels = device._featureAccessLevels;
             DisplayName = device.DisplayName;
             _diagnosticsLegacyReader = device._diagnosticsLegacyReader;
@@ -252,10 +253,8 @@ namespace DevLayer
             if (!HasFeature(featureId, featureIdExtension))
                 throw new IOException(string.Format(Languages.Resources.ComponentStrings.DeviceHasNoFeature, featureId));
 
-            // Only the feature id is matched here, not the extension; when several rows share an
-            // id, the first script in list order is returned even if HasFeature matched a
-            // different extension.
-            return _features.First(f => f.FeatureSettings.FeatureId == featureId).FeatureScript;
+            // Both the feature id and the extension are matched, as in HasFeature.
+            return _features.First(f => f.FeatureSettings.FeatureId == featureId && f.FeatureSettings.FeatureIdExtension == featureIdExtension).FeatureScript;
         }
 
         /// <summary>Gets the diagnostics structure from <see cref="DiagnosticsFileContent"/>.</summary>
@@ -580,14 +579,14 @@ namespace DevLayer
                 }
 
                 // A feature level is stored only if that level exists in the shared access
-                // control, so the levels must be loaded before this call. Add throws on a
-                // duplicate key, which means calling this twice on one device throws.
+                // control, so the levels must be loaded before this call. A duplicate key
+                // overwrites the stored level, so calling this twice on one device is safe.
                 if (CapabilitiesModule.AccessControl.Levels.ContainsKey((int) feature[DatabaseFieldNames.FeatureAccessLevel]))
                 {
-                    _featureAccessLevels.Add(
+                    _featureAccessLevels[
                         string.Format(DatabaseFieldNames.FeatureAccessLevelKeyFormat,
-                            feature[DatabaseFieldNames.FeatureClass], feature[DatabaseFieldNames.FeatureIdExtension]),
-                        (int) feature[DatabaseFieldNames.FeatureAccessLevel]);
+                            feature[DatabaseFieldNames.FeatureClass], feature[DatabaseFieldNames.FeatureIdExtension])] =
+                        (int) feature[DatabaseFieldNames.FeatureAccessLevel];
                 }
             }
         }
@@ -602,10 +601,10 @@ namespace DevLayer
         {
             _capabilitiesFacade.InitializationDone -= OnCapabilitiesInitializationDone;
 
-            // Unlike the database path, these are the shared access control's own dictionaries and
-            // not copies, so clearing them later also empties this device's levels.
-            _levelsByName = CapabilitiesModule.AccessControl.LevelsByName;
-            _levels = CapabilitiesModule.AccessControl.Levels;
+            // As in the database path, copies are taken, so clearing the shared access control
+            // later leaves this device's levels intact.
+            _levelsByName = new Dictionary<string, AccessLevel>(CapabilitiesModule.AccessControl.LevelsByName);
+            _levels = new Dictionary<int, AccessLevel>(CapabilitiesModule.AccessControl.Levels);
 
             _features = _capabilitiesFacade.Features;
             DiagnosticsFileContent = GetDiagnosticsFileFromDatabase();
