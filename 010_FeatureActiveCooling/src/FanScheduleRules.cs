@@ -115,16 +115,17 @@ internal static class FanScheduleRules
 
         // Set when any value is corrected, so the clone is copied back into the model.
         bool flag = false;
-        // Each check compares the original values in obj, not values already corrected above. For
-        // example, with min 8, start 9 and max 6, start becomes 6 but min stays 8, because 8 is
-        // not greater than the original 9.
+        // The start level in obj is updated when corrected, so the minimum check below compares
+        // against the corrected start. For example, with min 8, start 9 and max 6, start becomes 6
+        // and min becomes 6.
         if (obj[3] > obj[4])
         {
             activeCoolingViewModelData.Schedule.FanStartLevel.Value = obj[4];
+            obj[3] = obj[4];
             flag = true;
         }
 
-        // A minimum level above the start level is lowered to the original start level.
+        // A minimum level above the start level is lowered to the start level.
         if (obj[2] > obj[3])
         {
             activeCoolingViewModelData.Schedule.FanMinLevel.Value = obj[3];
