@@ -217,7 +217,7 @@ namespace FeatureLanralin
             int indexOfBelowLanralinValue = LanralinValues.FindIndex(x => x == closeBelowLanralinValue) > 0
                 ? LanralinValues.FindIndex(x => x == closeBelowLanralinValue): 0;
             // When no point lies above the value, the last entry of the whole list is used.
-            int indexOfAboveLanralinValue = LanralinValues.FindIndex(x => x == closeAboveLanralinValue) > 0
+            int indexOfAboveLanralinValue = LanralinValues.FindIndex(x => x == closeAboveLanralinValue) >= 0
                 ? LanralinValues.FindIndex(x => x == closeAboveLanralinValue): LanralinValues.Count - 1;
 
             int closeBelowPwmWidthValue = PwmWidthValues[indexOfBelowLanralinValue];
