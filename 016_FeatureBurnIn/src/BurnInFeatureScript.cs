@@ -116,7 +116,7 @@ internal abstract class BurnInFeatureScript : FeatureGenerics.Scripts.FeatureScr
 
     internal void RequestSetBurnInLevel(int burnInLevel, NetworkNode node)
     {
-        if (burnInLevel < BURNIN_ABSOLUTE_MIN_LEVEL || burnInLevel > 7)
+        if (burnInLevel < BURNIN_ABSOLUTE_MIN_LEVEL && burnInLevel > 7)
             throw new ArgumentException(String.Format(FeatureGenerics.FeatureGenericStrings.Script_FeatureValueNotWithinRange, "BurnInLevel", "7"));
 
         // The table is emptied only after the argument check passes, so a rejected value keeps the
