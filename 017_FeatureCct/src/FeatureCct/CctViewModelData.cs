@@ -25,17 +25,18 @@ namespace FeatureCct
         }
 
         /// <summary>
-        /// Copy constructor used by Clone; it skips SetDefaultRange and leaves CctList unset, so a
-        /// clone has whatever base.Copy supplies.
+        /// Copy constructor used by Clone; it skips SetDefaultRange, so a clone has whatever
+        /// base.Copy supplies.
         /// </summary>
         private CctViewModelData(CctViewModelData model)
             : base(model.FeatureId, model.ReadableName, model.FeatureVersion, model.FeatureIdExtension)
         {
             InitializeParameterDictionary();
             base.Copy(model);
-            // The mode is a plain property, not a parameter, so base.Copy does not carry it and it
-            // is set here.
+            // The mode and the list are plain properties, not parameters, so base.Copy does not
+            // carry them and they are set here.
             CctModeValue = model.CctModeValue;
+            CctList = model.CctList is null ? null : new List<int>(model.CctList);
         }
 
         public CctMode CctModeValue { get; set; }
@@ -55,6 +56,12 @@ namespace FeatureCct
         public override void Copy(FeatureViewModel model)
         {
             base.Copy(model);
+
+            if (model is CctViewModelData cctModel)
+            {
+                CctModeValue = cctModel.CctModeValue;
+                CctList = cctModel.CctList is null ? null : new List<int>(cctModel.CctList);
+            }
 
             InvokeViewModelChanged(false);
         }
