@@ -26,7 +26,7 @@ internal static class CctMultiChannelValidator
         // The target must lie within [min, max], bounds included.
         if (concreteViewModel.CctValue.Value < concreteViewModel.MinCctValue.Value || concreteViewModel.CctValue.Value > concreteViewModel.MaxCctValue.Value)
         {
-            concreteViewModel.CctCurves.StatusMessage = Strings.ResourceLabelN;
+            concreteViewModel.CctValue.StatusMessage = Strings.ResourceLabelN;
             concreteViewModel.CctValue.Status = ParameterStatus.Invalid;
         }
         ValidateCurves(concreteViewModel);
