@@ -234,7 +234,7 @@ namespace FeatureClo {
 			// Force Working hours to be a multiple of step size
 			if (this._workingHours.Status == ParameterStatus.Valid) {
 				if (((this._workingHours.Value % this._stepSize) != 0)) {
-					double hours = (double)this._workingHours.Value / (this._stepSize * 60);
+					double hours = (double)this._workingHours.Value / this._stepSize;
 					int roundedHours = (int)Math.Round(hours);
 					this._workingHours.Value = roundedHours * this._stepSize;
 
