@@ -59,10 +59,10 @@ namespace FeatureClo
             {
                 // All scenes are range-checked inside the loop before the bank is unlocked, so an
                 // out-of-range scene throws and nothing is written to the device.
-                if (scene.Time > 65535 || scene.Time < 0)
+                if (scene.Time > 255 || scene.Time < 0)
                 {
                     throw new ArgumentException(string.Format(
-                        FeatureGenericStrings.Script_FeatureValueNotWithinRange, FeatureCloStrings.Script_the_time, "0-65535"));
+                        FeatureGenericStrings.Script_FeatureValueNotWithinRange, FeatureCloStrings.Script_the_time, "0-255"));
                 }
                 // This generation takes dim levels from 0 to 100.
                 if (scene.DimLevel > 100 || scene.DimLevel < 0)
