@@ -59,11 +59,11 @@ namespace FeatureClo
             {
                 // Validation for every scene finishes before the bank is unlocked, so one bad
                 // scene leaves the device unchanged.
-                if (scene.Time > 65535 || scene.Time < 0)
+                if (scene.Time > 255 || scene.Time < 0)
                 {
                     throw new ArgumentException(string.Format(
                         FeatureGenericStrings.Script_FeatureValueNotWithinRange,
-                        FeatureCloStrings.Script_the_time, "0-65535"));
+                        FeatureCloStrings.Script_the_time, "0-255"));
                 }
                 // This generation accepts dim levels only from 0 to 10.
                 if (scene.DimLevel > 10 || scene.DimLevel < 0)
