@@ -95,17 +95,25 @@ namespace FeatureCloMultiChannel
 
                 newTime.WorkingHours.Value = (model.StepValue) * currentScoopTime;
                 newTime.DimLevel.Value = FeatureScoopConfigurationOffchannelScheduler.MAXPOWERLEVEL;
-                // The same scene instance is added to all six channels, so a change to one
-                // channel's entry also shows in the other five.
+                // Each channel receives its own scene instance, so a change to one
+                // channel's entry does not show in the other five.
                 model.ChannelOneSchedule.Parameters.Add(newTime);
-                model.ChannelTwoSchedule.Parameters.Add(newTime);
-                model.ChannelThreeSchedule.Parameters.Add(newTime);
-                model.ChannelFourSchedule.Parameters.Add(newTime);
-                model.ChannelFiveSchedule.Parameters.Add(newTime);
-                model.ChannelSixSchedule.Parameters.Add(newTime);
+                model.ChannelTwoSchedule.Parameters.Add(CreateScene(model, currentMaxDimLevel, currentScoopTime));
+                model.ChannelThreeSchedule.Parameters.Add(CreateScene(model, currentMaxDimLevel, currentScoopTime));
+                model.ChannelFourSchedule.Parameters.Add(CreateScene(model, currentMaxDimLevel, currentScoopTime));
+                model.ChannelFiveSchedule.Parameters.Add(CreateScene(model, currentMaxDimLevel, currentScoopTime));
+                model.ChannelSixSchedule.Parameters.Add(CreateScene(model, currentMaxDimLevel, currentScoopTime));
 
                 currentScoopTime += 1;
             }
+        }
+
+        private static CLOScene CreateScene(CloMultiChannelViewModelData model, int currentMaxDimLevel, int currentScoopTime)
+        {
+            var scene = new CLOScene(model.StepValue, model.MaxBurningHours, currentMaxDimLevel);
+            scene.WorkingHours.Value = (model.StepValue) * currentScoopTime;
+            scene.DimLevel.Value = FeatureScoopConfigurationOffchannelScheduler.MAXPOWERLEVEL;
+            return scene;
         }
     }
 }
