@@ -202,10 +202,10 @@ internal class CodedLightInjectorHandler : FeatureDataHandlerBase, IFileDataHand
 			InvokeErrorMessage(string.Format(FeatureGenericStrings.DataHandler_Error_WhileLoadingFeatureValues, data.FeatureId, data.FeatureVersion), null);
 			return null;
 		}
-		// All eleven items must be present, even when only the enabled flag or only the
-		// configuration is loaded. This keeps the dictionary lookups below from throwing on a
-		// missing key.
-		if (!HasAllItems(data))
+		// All ten configuration items must be present, and the enabled item too when the model
+		// supports enabling, even when only the enabled flag or only the configuration is loaded.
+		// This keeps the dictionary lookups below from throwing on a missing key.
+		if (!HasAllItems(data) || (base.Model.HasEnabled && !data.ItemData.ContainsKey(FeatureSet.CodedLightInjector.Enabled)))
 		{
 			InvokeErrorMessage(string.Format(FeatureGenericStrings.DataHandler_Error_LoadedDataIsNotValid, FeatureId), null);
 			return null;
@@ -214,7 +214,7 @@ internal class CodedLightInjectorHandler : FeatureDataHandlerBase, IFileDataHand
 		// takes the returned view model. A failure part way through leaves the live model
 		// untouched.
 		CodedLightInjectorViewModelData codedLightInjectorViewModelData = (CodedLightInjectorViewModelData)ModelData.Clone();
-		if (allowLoadingEnabled)
+		if (allowLoadingEnabled && data.ItemData.ContainsKey(FeatureSet.CodedLightInjector.Enabled))
 		{
 			FeatureItemData FeatureItemData = data.ItemData[FeatureSet.CodedLightInjector.Enabled];
 			// Each table is read from row 0 with a direct cast, so the stored column type must
@@ -378,8 +378,8 @@ internal class CodedLightInjectorHandler : FeatureDataHandlerBase, IFileDataHand
 	}
 
 	/// <summary>
-	/// This is the full set of required item names. Order does not matter, because All only checks
-	/// each one with ContainsKey.
+	/// This is the full set of item names. The enabled item is skipped here and checked by the
+	/// caller. Order does not matter, because All only checks each one with ContainsKey.
 	/// </summary>
 	private static bool HasAllItems(FeatureData data)
 	{
@@ -399,7 +399,7 @@ internal class CodedLightInjectorHandler : FeatureDataHandlerBase, IFileDataHand
 		};
 		// Returns true only when every name is a key. An extra item in the data does not cause a
 		// failure.
-		return array.All(data.ItemData.ContainsKey);
+		return array.All(name => name == FeatureSet.CodedLightInjector.Enabled || data.ItemData.ContainsKey(name));
 	}
 
 	private void ReadEnabledValue()
