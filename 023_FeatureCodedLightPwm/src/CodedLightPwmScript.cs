@@ -156,10 +156,10 @@ internal abstract class CodedLightPwmScript : FeatureGenerics.Scripts.FeatureScr
         // The lambda captures the list itself, not a copy, so changes made to it after queueing
         // are what the write sends.
         Action action = () => WriteDutyCycles(dutyCycles, node);
-        // Every entry is checked before anything is queued, so one RawValue above 100 rejects the
-        // whole list and nothing is written. An empty list passes and queues a write with no
-        // values.
-        if (dutyCycles.Any(dutyCycle => dutyCycle.RawValue > 100))
+        // Every entry is checked before anything is queued, so one Percent above the duty cycle
+        // limit rejects the whole list and nothing is written. An empty list passes and queues a
+        // write with no values.
+        if (dutyCycles.Any(dutyCycle => dutyCycle.Percent > DataCritical.dutyCycleReadLimit))
             throw new ArgumentException(string.Format(FeatureGenerics.FeatureGenericStrings.Script_FeatureValueNotWithinRange, DataLabels.dutyCycle, DataCritical.dutyCycleReadLimit));
         // Writes are queued with ReadLed status, and reads use ReadSingle.
         QueueAction(action, FeatureSet.CodedLightPwm.PwmDutyCycleValues, ReadWriteStatus.ReadLed, node);
