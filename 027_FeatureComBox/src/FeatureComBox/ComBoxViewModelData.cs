@@ -168,10 +168,10 @@ namespace FeatureComBox
 			Switching.Value = 0;
 			PhotocellOnLevel.Max = 29;
 			PhotocellOnLevel.Min = 0;
-			PhotocellOnLevel.Value = 30;
+			PhotocellOnLevel.Value = 0;
 			PhotocellOffLevel.Max = 29;
 			PhotocellOffLevel.Min = 0;
-			PhotocellOffLevel.Value = 31;
+			PhotocellOffLevel.Value = 0;
 			LampLifeTime.Max = 32;
 			LampLifeTime.Min = 0;
 			LampLifeTime.Value = 0;
@@ -189,7 +189,7 @@ namespace FeatureComBox
 			LampTechnology.Value = 0;
 			LuxLumGain.Max = 33;
 			LuxLumGain.Min = 0;
-			LuxLumGain.Value = 34;
+			LuxLumGain.Value = 0;
 		}
 
 		/// <summary>
