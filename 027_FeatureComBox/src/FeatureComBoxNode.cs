@@ -71,12 +71,12 @@ class FeatureComBoxNode : ComBoxScriptBase
         byte[] multBytes = new byte[0x03];
 
         var word = values[3];
-        wordBytes[0] = (byte)(word >> 14);
-        wordBytes[1] = (byte)(word >> 9);
+        wordBytes[0] = (byte)(word >> 16);
+        wordBytes[1] = (byte)(word >> 8);
         wordBytes[3] = (byte)word;
 
         var mult = values[5];
-        multBytes[0] = (byte)(mult >> 9);
+        multBytes[0] = (byte)(mult >> 8);
         multBytes[1] = (byte)mult;
 
         // unlock the key
@@ -117,8 +117,8 @@ class FeatureComBoxNode : ComBoxScriptBase
                 _values[8] = message.Data[0];
                 break;
             case 0x17:
-                _values[3] = message.Data[0] << 14 |
-                             message.Data[1] << 9 |
+                _values[3] = message.Data[0] << 16 |
+                             message.Data[1] << 8 |
                              message.Data[3];
                 break;
             case 0x18:
@@ -134,7 +134,7 @@ class FeatureComBoxNode : ComBoxScriptBase
                 _values[4] = message.Data[0];
                 break;
             case 0x1c:
-                _values[5] = message.Data[0] << 9 |
+                _values[5] = message.Data[0] << 8 |
                              message.Data[1];
                 // The row is added only on the 0x1c reply. Slots whose replies have not yet
                 // arrived keep -1 or their previous value.
