@@ -32,6 +32,8 @@ internal class ControlsInterfaceSelectionLogic : InterfaceSelectionFeature
 
     private List<Interfaces> _enabledInterfaces;
 
+    private ushort _lastReadBank;
+
     internal ControlsInterfaceSelectionLogic(CommLayer.ICommunicationManager commManager)
         : base(commManager)
     {
@@ -122,6 +124,8 @@ internal class ControlsInterfaceSelectionLogic : InterfaceSelectionFeature
         var ff = FeatureData[FeatureSet.ControlsInterfaceSelection.SelectedInterface];
 
         ff.Clear();
+
+        _lastReadBank = BuildAddressList(availableInterfaces).LastOrDefault();
 
         if (availableInterfaces.Contains(Interfaces._0_10V))
         {
@@ -235,13 +239,19 @@ internal class ControlsInterfaceSelectionLogic : InterfaceSelectionFeature
 
         else if (message.DC == (int)CODEDMAINS_MB && message.Addr == CODEDMAINS_ENABLED_ADDR)
         {
-            // Rows are reported only when the coded-mains reply arrives. If coded mains is not
-            // read, NotifyEnabledInterfaces is not called from this handler.
             if (message.Data[0] == 0x01)
             {
                 _enabledInterfaces.Add(Interfaces.CodedMains);
             }
+        }
+        else
+        {
+            return;
+        }
 
+        // Rows are reported when the reply for the last bank read arrives.
+        if (message.DC == (int)_lastReadBank)
+        {
             NotifyEnabledInterfaces();
         }
     }
