@@ -94,6 +94,7 @@ internal class CorridorFeatureConverter : IFeatureConversion
     private void TransformV2ToV1(FeatureData data)
     {
         data.FeatureVersion = ConstantTable.GetRangeValue(3);
+        data.ItemData.Remove(CorridorMode.FadeDelayTime);
     }
 
     private void TransformV3ToV4(FeatureData data)
