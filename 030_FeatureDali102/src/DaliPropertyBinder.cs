@@ -53,11 +53,11 @@ static class DaliPropertyBinder
         if (properties.MinimumDimLevel != null)
         {
             // The lower bound of MinLevel is the device minimum converted through
-            // LightLevelToArcPower, while Value below takes the raw minimum cast to byte.
+            // LightLevelToArcPower, and Value below takes the same converted minimum.
             model.MinLevel.Min = (byte)Utility.Dali.LightLevelToArcPower(properties.MinimumDimLevel.Value);
             // MinLevel may not exceed the current maximum level in either branch.
             model.MinLevel.Max = model.MaxLevel.Value;
-            model.MinLevel.Value = (byte)properties.MinimumDimLevel.Value;
+            model.MinLevel.Value = (byte)Utility.Dali.LightLevelToArcPower(properties.MinimumDimLevel.Value);
         }
         else
         {
