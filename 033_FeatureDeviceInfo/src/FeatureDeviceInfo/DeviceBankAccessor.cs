@@ -202,10 +202,12 @@ namespace FeatureDeviceInfo
         private string PadToLength(string inputStr, int length, char paddingChar)
         {
             var result = inputStr;
-            // Only pads; a value longer than the field is returned unchanged, so the write carries
-            // more bytes than the field size.
+            // Pads a shorter value and cuts a longer one, so the write carries exactly the field
+            // size.
             if (result.Length < length)
                 result = result.PadRight(length, paddingChar);
+            else if (result.Length > length)
+                result = result.Substring(0, length);
             return result;
         }
     }
