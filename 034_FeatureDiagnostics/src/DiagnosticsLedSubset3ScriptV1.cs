@@ -82,10 +82,10 @@ namespace FeatureDiagnostics
             // A node that is not a DeviceNode gets no histogram reads at all.
             if (device != null)
             {
+                _isOutdoor = false;
                 if (DiagnosticsUtility.IsCompatibleDevice(device.DeviceType, device.FamilyType))
                 {
-                    // Set only, never cleared here, so once a compatible device is seen this
-                    // instance keeps using the outdoor presets for later nodes too.
+                    // Set for each node, so only a compatible device uses the outdoor presets.
                     _isOutdoor = true;
                 }
 
