@@ -152,6 +152,11 @@ namespace FeatureDiagnostics
                 this._deviceLayer.MemBankLoader.CurrentMemoryLayout = MemoryLayoutSwitch.Standard;
             }
             this.ReadDeviceDiagnostics();
+            if (this._deviceLayer.SelectedDevice == null)
+            {
+                this.ReadDiagnosticsIfPossible();
+                return;
+            }
             // The handler is subscribed before InitializeCommunication. Otherwise a completion
             // raised synchronously would be missed.
             this._deviceLayer.SelectedDevice.CommInitializationDone += this.OnCommInitializationDone;
