@@ -129,7 +129,7 @@ internal static class TemperatureProtectionValidator
 		{
 			return;
 		}
-		// The order matters. ValidateShutDown may move StopDim, ValidateStopDim clamps StopDim
+		// The order matters. ValidateShutDown may move ShutDown, ValidateStopDim clamps StopDim
 		// against ShutDown, and ValidateStartDim then clamps StartDim against the resulting
 		// StopDim.
 		ValidateShutDown(tempModel);
@@ -147,11 +147,11 @@ internal static class TemperatureProtectionValidator
 			!tempModel.ShutDown.Value.Equals(tempModel.ShutDownDisabledValue) &&
 			tempModel.ShutDown.Value > tempModel.ShutDownMaxValue)
 		{
-			// StopDim is set to ShutDownMaxValue with a warning, and ShutDown itself is left
-			// unchanged.
-			tempModel.StopDim.Value = tempModel.ShutDownMaxValue;
-			tempModel.StopDim.Status = ParameterStatus.Warning;
-			tempModel.StopDim.StatusMessage = string.Empty;
+			// ShutDown is set to ShutDownMaxValue with a warning; StopDim is then clamped
+			// against it by ValidateStopDim.
+			tempModel.ShutDown.Value = tempModel.ShutDownMaxValue;
+			tempModel.ShutDown.Status = ParameterStatus.Warning;
+			tempModel.ShutDown.StatusMessage = string.Empty;
 		}
 	}
 
