@@ -50,6 +50,7 @@ internal class DynadimSceneFeature : DynadimFeatureScript
     public override void ConfigureScenes(List<DynadimScriptScene> scenes, NetworkNode node, int maxNumberOfScenes)
     {
         var actions = new List<Action>();
+        var writtenScenes = new List<DynadimScriptScene>();
         // Sorting by time keeps slot order chronological, so the last entry is the latest scene.
         var orderedScenes = scenes.OrderBy(x => x.Hour).ThenBy(x => x.Minute).ToList();
 
@@ -80,6 +81,7 @@ internal class DynadimSceneFeature : DynadimFeatureScript
                 // The device stores the level on a 0-65 scale; e.g. 100 becomes 65 and 50 becomes
                 // 33 (32.5 rounded to even).
                 sceneToWrite.DimLevel = (int)Math.Round(scene.DimLevel * .65);
+                writtenScenes.Add(sceneToWrite);
 
                 // Copied so each queued action keeps its own slot number instead of the final
                 // counter value.
@@ -97,9 +99,9 @@ internal class DynadimSceneFeature : DynadimFeatureScript
         // Last() throws.
         while (sceneNumber < maxNumberOfScenes)
         {
-            // The padding uses the unscaled scene from orderedScenes, so its dim level is written
-            // without the 0.65 factor.
-            var lastScene = orderedScenes.Last();
+            // The padding uses the last validated and scaled scene, so its dim level is written
+            // with the 0.65 factor.
+            var lastScene = writtenScenes.Last();
 
             var localSceneNumber = sceneNumber;
 
