@@ -49,6 +49,8 @@ namespace FeatureDynadimmer
             : base(model.FeatureId, model.ReadableName, model.FeatureVersion, model.FeatureIdExtension)
         {
             FillStartOfGraph = model.FillStartOfGraph;
+            HasFadeTime = model.HasFadeTime;
+            ClipToMinDimLevel = model.ClipToMinDimLevel;
             ValidateModelDelegate = SceneScheduleHelper.ValidateSchedule;
             CorrectModelDelegate = SceneScheduleHelper.SortAndValidateSchedule;
             // The private copy constructor carries over NumberOfScenes, which Copy does not do.
@@ -293,6 +295,7 @@ namespace FeatureDynadimmer
             base.Copy(otherModel);
             HasOverride = otherModel.HasOverride;
             TimeBasedType = otherModel.TimeBasedType;
+            HasFadeTime = otherModel.HasFadeTime;
             InvokeViewModelChanged(false);
         }
 
