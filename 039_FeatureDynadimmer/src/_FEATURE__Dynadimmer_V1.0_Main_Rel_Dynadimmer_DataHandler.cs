@@ -331,7 +331,7 @@ internal class DynadimmerFileDataHandler : FeatureDataHandlerBase, IFileDataHand
             catch
             {
                 // hardcode because the time is 24 hour with hour value == 0
-                scene.Time.Value = new DateTime(2008, 1, 0, 0, 0, 0);
+                scene.Time.Value = new DateTime(2008, 1, 1, 0, 0, 0);
             }
 
             // Every loaded scene gets a fade time of zero. No fade value is saved by
