@@ -296,9 +296,9 @@ internal abstract class FccFeatureScript : FeatureScript
                     "LowestZigbeeChannelAndHighestZigbeeChannel=" + BitConverter.ToString(data)));
         }
 
-        // This clears the Enabled table, not ZigBeeChannel, so a channel write leaves the old
-        // channel rows in place and removes the enabled rows.
-        base.FeatureData[FeatureSet.Fcc.Enabled].Clear();
+        // This clears the ZigBeeChannel table before queuing, so an old channel value is never
+        // shown as the result of this write.
+        base.FeatureData[FeatureSet.Fcc.ZigBeeChannel].Clear();
         base.QueueAction(() => WriteZigbeeChannel(zigbeeChannelByte, node), FeatureSet.Fcc.ZigBeeChannel, ReadWriteStatus.Write, node);
     }
 
