@@ -67,21 +67,35 @@ namespace FeatureGenerics.DataHandler
             {
                 if (_script != null)
                 {
-                    _script.FeatureReceived -= FeatureDataReceived;
-                    _script.FeatureReset -= FeatureDataReset;
-                    _script.FeatureWritten -= FeatureDataWritten;
+                    _script.FeatureReceived -= OnScriptFeatureReceived;
+                    _script.FeatureReset -= OnScriptFeatureReset;
+                    _script.FeatureWritten -= OnScriptFeatureWritten;
                 }
 
                 _script = value;
-                // These lines copy the handler's subscriber lists as they stand now, so subscribe
-                // to the handler's events before assigning Script; later subscribers are not
-                // forwarded. Removal likewise only matches lists unchanged since assignment. The
+                // These lines forward the script's events to the handler's events as they stand
+                // when raised, so subscribers added after assignment are reached too. The
                 // value must not be null, since it is dereferenced here.
-                _script.FeatureReceived += FeatureDataReceived;
-                _script.FeatureReset += FeatureDataReset;
-                _script.FeatureWritten += FeatureDataWritten;
+                _script.FeatureReceived += OnScriptFeatureReceived;
+                _script.FeatureReset += OnScriptFeatureReset;
+                _script.FeatureWritten += OnScriptFeatureWritten;
                 SetAdditionalScriptRequirements();
             }
+        }
+
+        private void OnScriptFeatureReceived(object sender, FeatureEventArgs e)
+        {
+            FeatureDataReceived?.Invoke(sender, e);
+        }
+
+        private void OnScriptFeatureReset(object sender, FeatureEventArgs e)
+        {
+            FeatureDataReset?.Invoke(sender, e);
+        }
+
+        private void OnScriptFeatureWritten(object sender, FeatureEventArgs e)
+        {
+            FeatureDataWritten?.Invoke(sender, e);
         }
 
         public ReadWriteStatus State { get; set; }
