@@ -34,7 +34,10 @@ namespace FeatureGenerics.DataHandler
 		{
 			ItemName = featureItemData.ItemName;
 			// Copies through the serializable form, so the new item gets its own DataTable.
-			Data = new SerializableDataTable(featureItemData.Data);
+			if (featureItemData.FeatureData != null)
+			{
+				Data = new SerializableDataTable(featureItemData.Data);
+			}
 		}
 		#endregion // Constructors
 
