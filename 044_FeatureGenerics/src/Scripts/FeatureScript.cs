@@ -42,10 +42,10 @@ namespace FeatureGenerics.Scripts
         private Action _currentAction;
 
         /// <summary>
-        /// Cumulative result for the current feature; it is reset to true when the next action is
-        /// taken from the queue and ANDed with each response.
+        /// Cumulative result for the current feature; it is reset to true once the feature's result
+        /// has been reported and ANDed with each response.
         /// </summary>
-        private bool _readWriteResult;
+        private bool _readWriteResult = true;
 
         /// <summary>
         /// Script ids that the device's feature description names.
@@ -339,9 +339,6 @@ namespace FeatureGenerics.Scripts
             lock (_actionQueue)
             {
                 _currentAction = null;
-                // Each action begins with a true result, so an action that starts no transaction
-                // counts as successful.
-                _readWriteResult = true;
                 if (!_actionQueue.IsEmpty)
                     _currentAction = _actionQueue.Peek();
             }
@@ -389,7 +386,9 @@ namespace FeatureGenerics.Scripts
             else
                 throw new InvalidOperationException();
 
-            InvokeSubQueueBecameEmptyHandler(featureName, _readWriteResult, node, handler);
+            var result = _readWriteResult;
+            _readWriteResult = true;
+            InvokeSubQueueBecameEmptyHandler(featureName, result, node, handler);
         }
 
         /// <summary>
