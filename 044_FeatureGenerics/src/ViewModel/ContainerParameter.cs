@@ -86,9 +86,9 @@ namespace FeatureGenerics.ViewModel
             }
             
             _status = containerParameter.Status;
-            // Takes the other's combined StatusMessage, which already includes its children's
-            // messages.
-            _message = containerParameter.StatusMessage;
+            // Takes only the other's own message; the children's messages come from the cloned
+            // children.
+            _message = containerParameter._message;
             Unit = other.Unit;
             Name = other.Name;
             ReadableName = other.ReadableName;
