@@ -46,10 +46,14 @@ namespace FeatureLampSelection
                 concreteViewModel.SelectedLampIndex.Status = ParameterStatus.OutOfRange;
                 concreteViewModel.SelectedLampIndex.StatusMessage = "No lamp is selected.";
             }
+            else if (concreteViewModel.SelectedLampIndex.Value < 0 || concreteViewModel.SelectedLampIndex.Value > concreteViewModel.SelectedLampIndex.Max)
+            {
+                concreteViewModel.SelectedLampIndex.Status = ParameterStatus.OutOfRange;
+                concreteViewModel.SelectedLampIndex.StatusMessage = "The selected lamp index is out of range.";
+            }
             else
             {
-                // Any value other than -1 is marked valid here; the check against Max is left to
-                // whatever reads it.
+                // A value within 0..Max is marked valid here.
                 concreteViewModel.SelectedLampIndex.Status = ParameterStatus.InitializedAndValid;
             }
         }
