@@ -135,7 +135,10 @@ internal class LampSelectionFeature : LampSelectionScriptBase
         if(message.Result == Result.OK)
         {
             _numberOfLampTables = message.Data[0];
-            ReadAvailableLampsParseLamp(node);
+            if (_numberOfLampTables > 0)
+            {
+                ReadAvailableLampsParseLamp(node);
+            }
         }
     }
 
@@ -147,19 +150,19 @@ internal class LampSelectionFeature : LampSelectionScriptBase
 
     private void ReadAvailableLampsLampTypeMessageReceived(CommunicationMessage message, NetworkNode node)
     {
-        int typeId = message.Data[0];
-        // An id missing from _lampTypes still produces a row, with the not-available text as its
-        // name.
-        string lampType = _lampTypes.ContainsKey(typeId) ? _lampTypes[typeId] : CommonStrings.NotAvailable;
-        int version = message.Data[1];
         if (message.Result == Result.OK)
         {
+            int typeId = message.Data[0];
+            // An id missing from _lampTypes still produces a row, with the not-available text as its
+            // name.
+            string lampType = _lampTypes.ContainsKey(typeId) ? _lampTypes[typeId] : CommonStrings.NotAvailable;
+            int version = message.Data[1];
             AddAvailableLamp(typeId, lampType, version);
-            // Each successful reply adds a row and, while the counter is above zero, decrements it
-            // and issues the next read. A failed reply ends the chain.
+            // Each successful reply adds a row, decrements the counter and, while it is still above
+            // zero, issues the next read. A failed reply ends the chain.
+            _numberOfLampTables -= 1;
             if (_numberOfLampTables > 0)
             {
-                _numberOfLampTables -= 1;
                 ReadAvailableLampsParseLamp(node);
             }
         }
@@ -185,6 +188,10 @@ internal class LampSelectionFeature : LampSelectionScriptBase
     {
         // Byte 0 is the lamp id and byte 1 is the version, matching the layout read from
         // LAMP_SELECTED_ADDR.
+        if (message.Result != Result.OK)
+        {
+            return;
+        }
         int selectedLampId = message.Data[0];
         int selectedLampVersion = message.Data[1];
         AddSelectedLamp(selectedLampId, selectedLampVersion);
