@@ -52,7 +52,7 @@ namespace FeatureLcu2070 {
         /// </summary>
         internal static string GreenGroupLabel {
             get {
-                return LocalizedResources.GetString("PBU_Green_Settings_Option_Ped_Clear_Control", resourceCulture);
+                return LocalizedResources.GetString("PBU_Green_Settings_Label", resourceCulture);
             }
         }
         
