@@ -27,9 +27,9 @@ namespace FeatureLumenSelection
             // not overwritten.
             if (m.IsValid)
             {
-                // The level must lie on a step counted from Min: with Min 100 and step 50, 250
+                // The level must be Max or lie on a step counted from Min: with Min 100 and step 50, 250
                 // passes and 260 is marked invalid. A step size of zero or less skips this check.
-                if (m.StepSize > 0 && (m.LumenLevel.Value - m.LumenLevel.Min) % m.StepSize != 0)
+                if (m.StepSize > 0 && m.LumenLevel.Value != m.LumenLevel.Max && (m.LumenLevel.Value - m.LumenLevel.Min) % m.StepSize != 0)
                 {
                     ((Parameter)m.LumenLevel).Status = ParameterStatus.InvalidConfiguration;
                     ((Parameter)m.LumenLevel).StatusMessage = String.Format(Strings.PrimaryText, m.StepSize);
@@ -59,7 +59,7 @@ namespace FeatureLumenSelection
                     // The level is rounded to the nearest step: Min 100, step 50 and value 260
                     // give round(3.2) = 3, so 3 * 50 + 100 = 250. Math.Round uses banker's
                     // rounding, so a value exactly halfway goes to the even step.
-                    n.LumenLevel.Value = (int)Math.Round(((double)m.LumenLevel.Value - m.LumenLevel.Min) / m.StepSize) * m.StepSize + m.LumenLevel.Min;
+                    n.LumenLevel.Value = Math.Min((int)Math.Round(((double)m.LumenLevel.Value - m.LumenLevel.Min) / m.StepSize) * m.StepSize + m.LumenLevel.Min, m.LumenLevel.Max);
                     ((Parameter)n.LumenLevel).Validate();
 
                     // The change is made on a clone and copied back, so the model is updated in
