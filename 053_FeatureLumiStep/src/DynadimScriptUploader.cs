@@ -212,7 +212,7 @@ internal class DynadimScriptUploader : DynadimScheduler
 
         // The fade is written as a big-endian unsigned value, unlike the single-byte hour, minute
         // and level fields.
-        WriteMemoryBank((ushort)DataTables.GetIntEntry(26), (byte)(address + DataTables.GetIntEntry(7)), Conversion.ToBigEndianByteArray((uint)scene.Fade), node);
+        WriteMemoryBank((ushort)DataTables.GetIntEntry(26), (byte)(address + DataTables.GetIntEntry(7)), Conversion.ToBigEndianByteArray((ushort)scene.Fade), node);
     }
 
     /// <summary>
