@@ -142,12 +142,12 @@ class LumiStepDataHandler : FeatureDataHandlerBase, IFileDataHandler
     public FeatureViewModel SetFeatureData(FeatureData data, bool allowLoadingEnabled, bool allowLoadingConfiguration)
     {
         //Check if the required parameter items are present
-        if (!(data.ItemData.ContainsKey(FeatureSet.LumiStep.Enabled) &&
+        if (!((!CurrentModel.HasEnabled || data.ItemData.ContainsKey(FeatureSet.LumiStep.Enabled)) &&
                 data.ItemData.ContainsKey(FeatureSet.LumiStep.DimPeriod) &&
                 data.ItemData.ContainsKey(FeatureSet.LumiStep.DimLevel)))
         {
-            // All three items are required, even when only one part is being loaded, so a file
-            // saved from a model without HasEnabled is rejected here.
+            // The period and level items are required, and the enabled item too when the model
+            // has HasEnabled, even when only one part is being loaded.
             string strErr = string.Format(FeatureGenericStrings.DataHandler_Error_WhileLoadingFeatureValues, FeatureId);
             InvokeErrorMessage(strErr, null);
             // Null signals that loading failed, and the current model is left unchanged.
@@ -157,7 +157,7 @@ class LumiStepDataHandler : FeatureDataHandlerBase, IFileDataHandler
         // Changes are made on a clone, so the live model stays as it was until the caller accepts
         // the returned one.
         LumiStepViewModelData newModel = (LumiStepViewModelData)Model.Clone();
-        if (allowLoadingEnabled)
+        if (allowLoadingEnabled && data.ItemData.ContainsKey(FeatureSet.LumiStep.Enabled))
         {
             DataTable enabledTable = data.ItemData[FeatureSet.LumiStep.Enabled].FeatureData;
             ReadEnabledDataTable(enabledTable, newModel);
