@@ -130,11 +130,14 @@ internal class MinDimLevelConverter : IFeatureConversion
     private static void ConvertFromVersion2To3(FeatureData data)
     {
         data.FeatureVersion = 3;
-        // Data that came up from version 1 already has the Enabled item from the 1→2 step. In that
-        // case neither table is added here, which also avoids a duplicate-key exception from Add.
+        // Data that came up from version 1 already has the Enabled item from the 1→2 step. Each
+        // table is added only when missing, which also avoids a duplicate-key exception from Add.
         if (!data.ItemData.ContainsKey(FeatureSet.MinDimLevelOneToTenVolt.Enabled))
         {
             AddTableForEnabled(data);
+        }
+        if (!data.ItemData.ContainsKey(FeatureSet.MinDimLevelOneToTenVolt.CurveSelection))
+        {
             AddTableForCurveSelection(data);
         }
     }
