@@ -116,6 +116,8 @@ internal sealed class Inflater
                 tables = DeflateTables.BuildTables(literalCodes, distanceCodes);
                 endOfBlock = false;
             }
+            else
+                throw new InvalidDataException();
             blockEnd = bits.Position;
             return true;
         }
@@ -128,7 +130,10 @@ internal sealed class Inflater
                 if (storedRemaining > 0)
                 {
                     int n = Math.Min(count, storedRemaining);
+                    long before = bits.Position;
                     bits.ReadBytes(buffer, offset, n);
+                    if (bits.Position - before != ((long)n << 3))
+                        throw new InvalidDataException();
                     window.Write(buffer, offset, n);
                     storedRemaining -= n;
                     offset += n;
