@@ -199,7 +199,7 @@ class MinDimLevelDataHandler : FeatureDataHandlerBase, IFileDataHandler
 
         if (data.ItemData.ContainsKey(FeatureSet.MinDimLevelOneToTenVolt.Enabled))
         {
-            if (Model.HasEnabled)
+            if (Model.HasEnabled && allowLoadingEnabled)
             {
                 FeatureItemData enableData = data.ItemData[FeatureSet.MinDimLevelOneToTenVolt.Enabled];
                 model.FeatureEnabled = (bool)enableData.FeatureData.Rows[0][FeatureSet.MinDimLevelOneToTenVolt.Enabled];
