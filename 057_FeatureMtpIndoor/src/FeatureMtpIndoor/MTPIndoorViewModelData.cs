@@ -65,9 +65,8 @@ namespace FeatureMtpIndoor
             InitializeParameterDictionary();
             CorrectModelDelegate = MtpIndoorScheduleValidator.ValidateAndApplyViewModel;
 
-            // Copies the list reference from the source model, so the clone and the source share
-            // one resistance list and a later assignment to either clears both.
-            _availableResistances = model.AvailableResistances;
+            // Copies the entries of the source model's resistance list into a separate list.
+            _availableResistances = new List<MtpIndoorResistance>(model.AvailableResistances);
             HasLedLightEngines = model.HasLedLightEngines;
             // Runs after the parameter dictionary exists so base.Copy has parameters to copy into;
             // range limits are not set here and come only from whatever base.Copy carries over.
