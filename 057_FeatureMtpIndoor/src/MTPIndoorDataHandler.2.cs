@@ -127,9 +127,9 @@ internal class MtpIndoorDataHandler : FeatureDataHandlerBase, IFileDataHandler
                 model.BetaValue.Value = (int)configTable.Rows[0]["BetaValue"];
                 model.ResistanceValue.Value = (int)configTable.Rows[0]["ResistanceValue"];
 
-                // Older files may lack the FeatureEnabled column, so it is read only when it is
-                // present and the model supports enabling.
-                if (model.HasEnabled && configTable.Columns.Contains("FeatureEnabled"))
+                // Older files may lack the FeatureEnabled column, so it is read only when loading
+                // it is allowed, it is present and the model supports enabling.
+                if (allowLoadingEnabled && model.HasEnabled && configTable.Columns.Contains("FeatureEnabled"))
                 {
                     model.FeatureEnabled = (bool)configTable.Rows[0]["FeatureEnabled"];
                 }
