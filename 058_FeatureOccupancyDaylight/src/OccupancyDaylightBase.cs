@@ -99,8 +99,8 @@ internal class OccupancyDaylightBase : OccupancyDaylightScript
         WriteMemoryBank(Constants.MemoryBankAddress.DevConfig, (byte)Constants.MemoryAddress.HoldTime, holdData, node);
         LockMemoryBank(Constants.MemoryBankAddress.DevConfig, node);
 
-        // Offsets 3 to 5 of the SysConfig block are written as zero.
-        byte[] data = new byte[6];
+        // Only offsets 0 to 2 of the SysConfig block are written; offsets 3 to 5 are left as they are.
+        byte[] data = new byte[3];
 
         data[2] = (byte)((daylightBasedControl == true) ? 1 : 0);
         data[1] = (byte)((occupancy == true) ? 1 : 0);
