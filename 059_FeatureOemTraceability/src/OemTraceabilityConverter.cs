@@ -54,7 +54,7 @@ class OemTraceabilityConverter : IFeatureConversion
     {
         // This field conversion runs before the version steps, while the version still reads as
         // the label version, because the upgrade steps change that number.
-        if (data.FeatureVersion == (int)OemTraceabilityVersion.OemLabelVersion)
+        if (data.FeatureVersion == (int)OemTraceabilityVersion.OemLabelVersion && targetVersion > (int)OemTraceabilityVersion.OemLabelVersion)
             UpgradeVersionStubTo_OemTraceability_Version(data);
 
         // If we are upgrading the version of the feature then make sure we do all intermediate upgrades
