@@ -97,10 +97,9 @@ class OemTraceabilityDataHandler : FeatureDataHandlerBase, IFileDataHandler
             // it to 0 whatever the file held.
             converter.SetFromText((string)itemData.FeatureData.Rows[0][FeatureSet.OemTraceability.AdditionalInfo], returnValue);
 
-            // The UseDeviceUid item is only read when the current model supports it. A file that
-            // lacks the item then throws on the dictionary lookup instead of being rejected by the
-            // check above.
-            if (ModelData.HasUseDeviceUid)
+            // The UseDeviceUid item is only read when the current model supports it and the file
+            // contains it. A file that lacks the item keeps the current value.
+            if (ModelData.HasUseDeviceUid && data.ItemData.ContainsKey(FeatureSet.OemTraceability.UseDeviceUid))
             {
                 itemData = data.ItemData[FeatureSet.OemTraceability.UseDeviceUid];
                 returnValue.UseDeviceUid.Value = (bool)itemData.FeatureData.Rows[0][FeatureSet.OemTraceability.UseDeviceUid];
@@ -207,9 +206,9 @@ class OemTraceabilityDataHandler : FeatureDataHandlerBase, IFileDataHandler
         ExecuteReadWriteFunction(() => script.SetGtin(ModelData.Gtin.Value, WriteNode), FeatureSet.OemTraceability.OemGtin);
         ExecuteReadWriteFunction(() => script.SetIdentificationNumber(ModelData.IdentificationNumber.Value, WriteNode), FeatureSet.OemTraceability.OemIdentificationNumber);
         ExecuteReadWriteFunction(() => script.SetFormatIdentifier(ModelData.FormatIdentifier.Value, WriteNode), FeatureSet.OemTraceability.FormatIdentifier);
-        // The byte converter is chosen from the format last read from the device, not from the
-        // edited one.
-        ExecuteReadWriteFunction(() => script.SetAdditionalInfo(ConverterFactory.CreateConverter(SavedModelData.FormatIdentifier.Value).GetAsBytes(ModelData), WriteNode), FeatureSet.OemTraceability.AdditionalInfo);
+        // The byte converter is chosen from the edited format, the same one that is written
+        // above.
+        ExecuteReadWriteFunction(() => script.SetAdditionalInfo(ConverterFactory.CreateConverter(ModelData.FormatIdentifier.Value).GetAsBytes(ModelData), WriteNode), FeatureSet.OemTraceability.AdditionalInfo);
         if (ModelData.HasUseDeviceUid)
         {
             ExecuteReadWriteFunction(() => ((UseDeviceUidMemory)script).WriteUseDeviceUid(ModelData.UseDeviceUid.Value, WriteNode), FeatureSet.OemTraceability.UseDeviceUid);
