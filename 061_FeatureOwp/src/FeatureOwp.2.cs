@@ -94,9 +94,9 @@ namespace FeatureOwp
 
                 // Runs after the Owp entry's own Selected was set from the id list, so the Owp
                 // entry ends up selected whenever any entry in Features is selected, even if its
-                // id was absent; entries later in the list have not been updated yet when this
-                // check runs.
-                if (Features.Any(x => x.Selected))
+                // id was absent; the check reads the id list, so entries later in the list count
+                // before their own Selected is set.
+                if (Features.Any(x => enabledFeatureIds.Contains(x.FeatureId)))
                     feature.Selected = true;
             }
 
