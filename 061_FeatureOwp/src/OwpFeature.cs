@@ -62,7 +62,7 @@ namespace FeatureOwp
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return (FeatureId == null ? 0 : FeatureId.GetHashCode()) ^ Selected.GetHashCode();
         }
     }
 }
