@@ -96,9 +96,8 @@ internal static class ViewModelValidator
     private static bool AreAllFeaturesSet(int value, OwpViewModelData concreteViewModel)
     {
         // A field that is null or empty makes the all-equal test false, so a blank field never
-        // triggers the reserved-value messages; any non-empty text that is not an integer makes
-        // int.Parse throw FormatException, and a value outside the Int32 range throws
-        // OverflowException.
+        // triggers the reserved-value messages; any non-empty text that is not an integer, or a
+        // value outside the Int32 range, also makes the test false.
         var passwords = new List<string>
         {
             concreteViewModel.Password0.Value,
@@ -106,7 +105,7 @@ internal static class ViewModelValidator
             concreteViewModel.Password2.Value,
             concreteViewModel.Password3.Value
         };
-        return passwords.All(x => string.IsNullOrEmpty(x) == false && int.Parse(x) == value);
+        return passwords.All(x => string.IsNullOrEmpty(x) == false && ParsesTo(x, value));
     }
 
     /// <summary>
@@ -124,7 +123,25 @@ internal static class ViewModelValidator
             concreteViewModel.Verify2.Value,
             concreteViewModel.Verify3.Value
         };
-        return verifyFields.All(x => string.IsNullOrEmpty(x) == false && int.Parse(x) == value);
+        return verifyFields.All(x => string.IsNullOrEmpty(x) == false && ParsesTo(x, value));
+    }
+
+    /// <summary>
+    /// Determines if the text is an integer equal to the specified value.
+    /// </summary>
+    private static bool ParsesTo(string text, int value)
+    {
+        int parsed;
+        return int.TryParse(text, out parsed) && parsed == value;
+    }
+
+    /// <summary>
+    /// Determines if the text is not an integer or is an integer above seven.
+    /// </summary>
+    private static bool IsAboveSeven(string text)
+    {
+        int parsed;
+        return int.TryParse(text, out parsed) == false || parsed > 7;
     }
 
     /// <summary>
@@ -223,27 +240,28 @@ internal static class ViewModelValidator
     private static void CheckPasswordDigits(OwpViewModelData model)
     {
         // Values above 7 are rejected; negative numbers such as "-1" pass this check, because only
-        // the upper bound is tested, and the short-circuit skips int.Parse for blank fields.
+        // the upper bound is tested, and the short-circuit skips parsing for blank fields. Text that
+        // is not an integer or lies outside the Int32 range is rejected as well.
         if (string.IsNullOrEmpty(model.Password0.Value) == false
-            && int.Parse(model.Password0.Value) > 7)
+            && IsAboveSeven(model.Password0.Value))
         {
             model.Password0.Status = ParameterStatus.Invalid;
             model.Password0.StatusMessage = Strings.LocalizedText6;
         }
         if (string.IsNullOrEmpty(model.Password1.Value) == false
-            && int.Parse(model.Password1.Value) > 7)
+            && IsAboveSeven(model.Password1.Value))
         {
             model.Password1.Status = ParameterStatus.Invalid;
             model.Password1.StatusMessage = Strings.LocalizedText6;
         }
         if (string.IsNullOrEmpty(model.Password2.Value) == false
-            && int.Parse(model.Password2.Value) > 7)
+            && IsAboveSeven(model.Password2.Value))
         {
             model.Password2.Status = ParameterStatus.Invalid;
             model.Password2.StatusMessage = Strings.LocalizedText6;
         }
         if (string.IsNullOrEmpty(model.Password3.Value) == false
-            && int.Parse(model.Password3.Value) > 7)
+            && IsAboveSeven(model.Password3.Value))
         {
             model.Password3.Status = ParameterStatus.Invalid;
             model.Password3.StatusMessage = Strings.LocalizedText6;
@@ -259,25 +277,25 @@ internal static class ViewModelValidator
         // Same upper bound of 7 as the password fields, applied to the verify fields on their own
         // so each field shows its own range message.
         if (string.IsNullOrEmpty(model.Verify0.Value) == false
-            && int.Parse(model.Verify0.Value) > 7)
+            && IsAboveSeven(model.Verify0.Value))
         {
             model.Verify0.Status = ParameterStatus.Invalid;
             model.Verify0.StatusMessage = Strings.LocalizedText6;
         }
         if (string.IsNullOrEmpty(model.Verify1.Value) == false
-            && int.Parse(model.Verify1.Value) > 7)
+            && IsAboveSeven(model.Verify1.Value))
         {
             model.Verify1.Status = ParameterStatus.Invalid;
             model.Verify1.StatusMessage = Strings.LocalizedText6;
         }
         if (string.IsNullOrEmpty(model.Verify2.Value) == false
-            && int.Parse(model.Verify2.Value) > 7)
+            && IsAboveSeven(model.Verify2.Value))
         {
             model.Verify2.Status = ParameterStatus.Invalid;
             model.Verify2.StatusMessage = Strings.LocalizedText6;
         }
         if (string.IsNullOrEmpty(model.Verify3.Value) == false
-            && int.Parse(model.Verify3.Value) > 7)
+            && IsAboveSeven(model.Verify3.Value))
         {
             model.Verify3.Status = ParameterStatus.Invalid;
             model.Verify3.StatusMessage = Strings.LocalizedText6;
