@@ -145,7 +145,7 @@ internal class ActiLumeSceneFeature : FeatureScript
         // Row order follows the column order added in the constructor: daylight enable, daylight
         // override, then dim level.
         var rows = FeatureData[ActiLumeScene.Values].Rows;
-        rows.Add(new object[] { actiLumeSceneData.Level, actiLumeSceneData.HasTimer, actiLumeSceneData.IsLocked });
+        rows.Add(new object[] { actiLumeSceneData.HasTimer, actiLumeSceneData.IsLocked, actiLumeSceneData.Level });
     }
 
     private void ReadLevelDataComplete(NetworkNode node)
