@@ -282,7 +282,7 @@ namespace FeaturesHandler.Activity
 
                     // Update feature info and data handlers with info from file.
                     var infoFromFile = new List<string>();
-                    var featureUsage = new Dictionary<string, int>();
+                    var featureUsage = new Dictionary<Tuple<IDevice, string>, int>();
 
                     // Each file entry is applied to every device; infoAdded keeps the log line for
                     // an entry to one, even when several devices take its data.
@@ -304,19 +304,20 @@ namespace FeaturesHandler.Activity
                             {
                                 // No handler matched the file entry directly, so the entry may
                                 // belong to a sub view model of a master feature; each such hit is
-                                // counted per master feature id so validation can wait until all
-                                // parts are filled.
+                                // counted per device and master feature id so validation can wait
+                                // until all parts are filled.
                                 featureInfoAndDataHandler = FindFeatureInfoAndDataHandler(df.Value, featureFromFile);
 
                                 if (featureInfoAndDataHandler != null)
                                 {
-                                    if (featureUsage.ContainsKey(featureInfoAndDataHandler.Feature.FeatureId))
+                                    var usageKey = Tuple.Create(df.Key, featureInfoAndDataHandler.Feature.FeatureId);
+                                    if (featureUsage.ContainsKey(usageKey))
                                     {
-                                        featureUsage[featureInfoAndDataHandler.Feature.FeatureId]++;
+                                        featureUsage[usageKey]++;
                                     }
                                     else
                                     {
-                                        featureUsage.Add(featureInfoAndDataHandler.Feature.FeatureId, 1);
+                                        featureUsage.Add(usageKey, 1);
                                     }
                                 }
                             }
@@ -356,7 +357,7 @@ namespace FeaturesHandler.Activity
                             // view model has received file data; the count in featureUsage reaches
                             // the number of sub view models after the last matching file entry, so
                             // validating earlier would judge a partly filled master feature.
-                            if ((featureUsage.ContainsKey(featureInfoAndDataHandler.Feature.FeatureId)) && (featureUsage[featureInfoAndDataHandler.Feature.FeatureId] == ((MasterViewModel)featureInfoAndDataHandler.ViewModel).ViewModels.Count))
+                            if ((featureUsage.ContainsKey(Tuple.Create(df.Key, featureInfoAndDataHandler.Feature.FeatureId))) && (featureUsage[Tuple.Create(df.Key, featureInfoAndDataHandler.Feature.FeatureId)] == ((MasterViewModel)featureInfoAndDataHandler.ViewModel).ViewModels.Count))
                             {
                                 featureInfoAndDataHandler.ViewModel.Validate();
 
