@@ -45,7 +45,7 @@ namespace FeaturesHandler.ViewModel
         /// Clones each child so the copy shares no parameter instances or event handlers with the
         /// source; ranges travel with the clones.
         /// </summary>
-        public ActiLumeModeGroupData(ActiLumeModeGroupData data) : base(data.Name, "")
+        public ActiLumeModeGroupData(ActiLumeModeGroupData data) : base(data.Name, data.ReadableName)
         {
             _occupancyMode = (Parameter<int>)data.OccupancyMode.Clone();
             _daylightOffset = (Parameter<int>)data.DaylightOffset.Clone();
