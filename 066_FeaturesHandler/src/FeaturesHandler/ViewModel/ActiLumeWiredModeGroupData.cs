@@ -51,7 +51,7 @@ namespace FeaturesHandler.ViewModel
         /// raise events on the source. The map is filled only after the fields are assigned, since
         /// AddParameters reads them.
         /// </summary>
-        public ActiLumeWiredModeGroupData(ActiLumeWiredModeGroupData data) : base(data.Name)
+        public ActiLumeWiredModeGroupData(ActiLumeWiredModeGroupData data) : base(data.Name, data.ReadableName)
         {
             _occupancyMode = (Parameter<int>)data.OccupancyMode.Clone();
             _daylightOverride = (Parameter<bool>)data.DaylightOverride.Clone();
