@@ -322,9 +322,9 @@ namespace FeaturesHandler.ViewModel
                 return false;
 
             // Only HasEnabled and FeatureVersion are compared. Parameter values, units and
-            // HasActualPowerConsumption never affect the result, and the compareEnable and
-            // compareConfiguration arguments are not read.
-            bool res = HasEnabled == o.HasEnabled;
+            // HasActualPowerConsumption never affect the result, HasEnabled is only compared when
+            // compareEnable is true, and the compareConfiguration argument is not read.
+            bool res = !compareEnable || HasEnabled == o.HasEnabled;
             res = res && FeatureVersion == o.FeatureVersion;
 
             return res;
