@@ -116,10 +116,14 @@ namespace FeaturesHandler.ViewModel
                     ((Parameter<int>)Parameters[MTPOutdoorParameters.SelectedResistance]).Max = _hasMTPExtend ? (int)MTPOutdoorResistanceOption.ModelProtectionExtended_528 : (int)MTPOutdoorResistanceOption.PresenceDetector_480;
                     ((Parameter<int>)Parameters[MTPOutdoorParameters.SelectedResistance]).Min = (int)MTPOutdoorResistanceOption.Off;
                     // When extend is turned on, the extended resistance is selected. When it is
-                    // turned off, the value is left as it is and the new Max is the only check.
+                    // turned off, a value above the new Max is lowered to that Max.
                     if (_hasMTPExtend)
                     {
                         ((Parameter<int>)Parameters[MTPOutdoorParameters.SelectedResistance]).Value = (int)MTPOutdoorResistanceOption.ModelProtectionExtended_528;
+                    }
+                    else if (((Parameter<int>)Parameters[MTPOutdoorParameters.SelectedResistance]).Value > (int)MTPOutdoorResistanceOption.PresenceDetector_480)
+                    {
+                        ((Parameter<int>)Parameters[MTPOutdoorParameters.SelectedResistance]).Value = (int)MTPOutdoorResistanceOption.PresenceDetector_480;
                     }
                 }
             }
