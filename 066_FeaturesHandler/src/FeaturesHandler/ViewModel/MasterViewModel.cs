@@ -63,7 +63,7 @@ public abstract class MasterViewModel : FeatureViewModel
 
             if (viewModel.HasEnabled)
                 serializedItem.ItemValues.Add(new SerializedFeatureItemData(
-                    StringsViewModel.EnabledKey, FeatureEnabled.ToString()));
+                    StringsViewModel.EnabledKey, viewModel.FeatureEnabled.ToString()));
 
             serializedFeatures.Add(serializedItem);
         }
