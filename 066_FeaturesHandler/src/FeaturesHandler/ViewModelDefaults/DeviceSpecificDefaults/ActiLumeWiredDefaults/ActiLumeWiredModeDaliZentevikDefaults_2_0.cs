@@ -473,8 +473,8 @@ namespace FeaturesHandler.ViewModelDefaults.DeviceSpecificDefaults.ActiLumeWired
             daylightRegulationOffset.Add(ResourceReader.GetInt(79), values);
 
             values = new int[ResourceReader.GetInt(52)];
-            // Unlike the other explicit rows, this one leaves the first written slot at its
-            // default of 0.
+            // Like the other explicit rows, this one sets the first written slot as well.
+            values[ResourceReader.GetInt(4)] = ResourceReader.GetInt(21);
             values[ResourceReader.GetInt(3)] = ResourceReader.GetInt(32);
             daylightRegulationOffset.Add(ResourceReader.GetInt(60), values);
 
