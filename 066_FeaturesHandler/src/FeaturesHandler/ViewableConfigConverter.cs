@@ -435,7 +435,7 @@ namespace FeaturesHandler
                 }
                 // An empty string leaves the curve unchanged. A curve name not in AvailableCurves
                 // fails instead of being ignored.
-                if (curve != string.Empty)
+                if (!string.IsNullOrEmpty(curve))
                 {
                     if (concreteModel.AvailableCurves.ContainsValue(curve))
                     {
@@ -562,7 +562,7 @@ namespace FeaturesHandler
                 }
                 // An empty string skips this. Other text is matched by substring in a fixed order,
                 // and only the first resistance entry is renamed. Unknown text fails.
-                if (ntc != string.Empty)
+                if (!string.IsNullOrEmpty(ntc))
                 {
                     if (ntc.Contains(Properties.Resources.NTC_2k_25C_KS) == true)
                     {
