@@ -10,7 +10,7 @@ internal static class ViewModelPropertyMapper
         {
             throw (new System.ArgumentException(FeatureGenerics.FeatureGenericStrings.Validator_ViewModelIsNull));
         }
-        if (!(model is SrBridgeLoadSpecificationViewModel))
+        if (!(model is SrBridgeLoadSpecificationViewModelData))
         {
             throw (new System.InvalidCastException(string.Format(FeatureGenerics.FeatureGenericStrings.Validator_ViewModelTypeIncorrect, model.FeatureId)));
         }
