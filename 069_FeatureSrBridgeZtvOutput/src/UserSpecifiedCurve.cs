@@ -98,9 +98,7 @@ namespace FeatureSrBridgeZtvOutput
         }
 
         /// <summary>
-        /// Orders by dim level first, then by voltage, but a higher value on the other point in
-        /// either field gives -1 before the reverse checks run, so two points can each compare as
-        /// smaller than the other.
+        /// Orders by dim level first, then by voltage when the dim levels are equal.
         /// </summary>
         public int CompareTo(object obj)
         {
@@ -110,7 +108,7 @@ namespace FeatureSrBridgeZtvOutput
                 return -1;
             }
 
-            if (cmp.OutputVoltage.Value >  _outputVoltage.Value)
+            if (cmp.DimLevel.Value == _dimLevel.Value && cmp.OutputVoltage.Value > _outputVoltage.Value)
             {
                 return -1;
             }
