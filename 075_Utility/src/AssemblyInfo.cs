@@ -281,11 +281,11 @@ namespace Utility
       // up there and not in this utility assembly.
       using (Stream s = Assembly.GetCallingAssembly().GetManifestResourceStream(resourceName))
       {
+        if (s == null)
+          return;
+
         using (FileStream fs = new FileStream(filename, FileMode.Create)) 
         {
-          if (s == null)
-            return;
-
           // The whole resource is read into memory in one call, sized by the stream length.
           byte[] b = new byte[s.Length];
 
