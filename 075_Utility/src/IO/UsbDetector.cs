@@ -50,8 +50,8 @@ namespace Utility.IO
             {
                 switch (e.EventType)
                 {
-                    // Removal is reported on the query-remove event, not on a completed removal.
-                    case (EventType.DeviceQueryRemove):
+                    // Removal is reported on the completed-removal event.
+                    case (EventType.DeviceRemoveComplete):
                         OnUsbDeviceRemoved();
                         break;
                     case (EventType.DeviceArrival):
@@ -129,7 +129,7 @@ namespace Utility.IO
                 var devicePorts = GetThisUsbDeviceComPorts();
                 // Compares against the list built by GetThisUsbDeviceComPorts, whose entries have
                 // had the "COM" prefix removed.
-                return devicePorts.Contains(port);
+                return devicePorts.Any(p => "COM" + p == port);
             }
             return false;
         }
