@@ -80,9 +80,9 @@ namespace Utility.IO
 
             lock (_listOfConnectedUsbDevices)
             {
-                // Uses reference comparison, not UsbDevice.Equals, so only the same instance
-                // counts as connected.
-                return _listOfConnectedUsbDevices.Any(connectedUsbDevice => connectedUsbDevice == usbDevice);
+                // Uses UsbDevice.Equals, so an equal device counts as connected, not only the
+                // same instance.
+                return _listOfConnectedUsbDevices.Any(connectedUsbDevice => connectedUsbDevice.Equals(usbDevice));
             }
         }
 
