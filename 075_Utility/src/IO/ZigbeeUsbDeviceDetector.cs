@@ -222,9 +222,9 @@ namespace Utility.IO
 					// rest are skipped.
 					if(comPort.Contains(@"COM"))
 						{
-						// Skips one character past the last "COM", then strips quotes; the exact
+						// Keeps the text from the last "COM", then strips quotes; the exact
 						// text left depends on the WMI value.
-						comPort = comPort.Substring(comPort.LastIndexOf(@"COM", StringComparison.InvariantCulture) + 1);
+						comPort = comPort.Substring(comPort.LastIndexOf(@"COM", StringComparison.InvariantCulture));
 						comPort = comPort.Replace("\"", string.Empty);
 						listOfComPorts.Add(comPort);
 						}
