@@ -39,9 +39,8 @@ namespace Utility
             using (var memoryStream = new MemoryStream())
             {
                 serializer.WriteObject(memoryStream, obj);
-                // The bytes are UTF-8, so decoding them with Encoding.Default can change
-                // characters outside ASCII.
-                var retVal = Encoding.Default.GetString(memoryStream.ToArray());
+                // The bytes are UTF-8, so they are decoded as UTF-8.
+                var retVal = Encoding.UTF8.GetString(memoryStream.ToArray());
                 memoryStream.Dispose();
                 return retVal;
             }
