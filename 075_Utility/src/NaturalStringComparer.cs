@@ -26,14 +26,14 @@ namespace Utility
 
             // The strings are split into runs of digits and runs of non-digits, so "a10" becomes
             // "a" and "10".
-            var xParts = _re.Split(x);
-            var yParts = _re.Split(y);
+            var xParts = _re.Matches(x);
+            var yParts = _re.Matches(y);
 
             // The loop has no bound check and relies on the parts being different before either
             // array runs out.
             for (int i = 0;; i += 1)
             {
-                var result = Cmp(xParts[i], yParts[i]);
+                var result = Cmp(xParts[i].Value, yParts[i].Value);
                 if (result != 0)
                     return result;
             }
@@ -42,9 +42,9 @@ namespace Utility
         private static int Cmp(string x, string y)
         {
             int a, b;
-            // Runs are compared as integers only when both parse. A run too long for an int falls
-            // back to text order.
-            if (!int.TryParse(x, out a) || !int.TryParse(y, out b))
+            // Runs are compared as integers only when both parse. A run too long for an int, or
+            // equal numbers such as "1" and "01", fall back to text order.
+            if (!int.TryParse(x, out a) || !int.TryParse(y, out b) || a == b)
                 return string.Compare(x, y, StringComparison.InvariantCulture);
             return a.CompareTo(b);
         }
