@@ -35,7 +35,7 @@ namespace Utility
             if (appName.Length <= 0) return commonAppFolder;
 
             // Gives the common app data folder plus the title folder and the fixed subpath.
-            return Path.Combine(Path.Combine(commonAppFolder, appName), fileExt);
+            return Path.Combine(Path.Combine(commonAppFolder, appName), fileExt.TrimStart('\\'));
         }
     }
 }
