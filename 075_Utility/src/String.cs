@@ -68,12 +68,23 @@ namespace Utility
                 var directoryInfo = RetrieveRootDirectory(info.Directory);
 
                 var accessControl = directoryInfo.GetAccessControl(AccessControlSections.Access);
-                var accessRules = accessControl.GetAccessRules(true, true, typeof(NTAccount));
+                var accessRules = accessControl.GetAccessRules(true, true, typeof(SecurityIdentifier));
 
-                // Any single rule granting the needed right is enough; deny rules and the current
-                // user's identity are not taken into account.
-                return accessRules.Cast<AuthorizationRule>().Any(rule =>
-                    CheckAccessRight(rule, directoryInfo, info));
+                // Only rules for the current user or one of the user's groups count; a matching
+                // deny rule wins, otherwise any single allow rule granting the needed right is enough.
+                using (var identity = WindowsIdentity.GetCurrent())
+                {
+                    var userRules = accessRules.Cast<AuthorizationRule>().Where(rule =>
+                        (identity.User != null && identity.User.Equals(rule.IdentityReference)) ||
+                        (identity.Groups != null && identity.Groups.Contains(rule.IdentityReference))).ToList();
+
+                    if (userRules.Any(rule => (rule as AccessRule)?.AccessControlType == AccessControlType.Deny &&
+                                              CheckAccessRight(rule, directoryInfo, info)))
+                        return false;
+
+                    return userRules.Any(rule => (rule as AccessRule)?.AccessControlType == AccessControlType.Allow &&
+                                                 CheckAccessRight(rule, directoryInfo, info));
+                }
             }
             catch (ArgumentNullException)
             {
@@ -161,8 +172,8 @@ namespace Utility
 
             var directoryInfo1 = subDirectoryInfo.Parent;
             if (directoryInfo1 == null)
-                throw new NullReferenceException(string.Format("Not a valid DirectoryInfo reference: {0}",
-                    subDirectoryInfo.FullName));
+                throw new ArgumentException(string.Format("Not a valid DirectoryInfo reference: {0}",
+                    subDirectoryInfo.FullName), nameof(subDirectoryInfo));
 
             var num = 0;
             while (!directoryInfo1.Exists)
@@ -172,8 +183,8 @@ namespace Utility
                     throw new ArgumentException("Not a valid DirectoryInfo reference", nameof(subDirectoryInfo));
                 directoryInfo1 = directoryInfo1.Parent;
                 if (directoryInfo1 == null)
-                    throw new NullReferenceException(string.Format("Not a valid DirectoryInfo reference: {0}",
-                        subDirectoryInfo.FullName));
+                    throw new ArgumentException(string.Format("Not a valid DirectoryInfo reference: {0}",
+                        subDirectoryInfo.FullName), nameof(subDirectoryInfo));
             }
 
             return directoryInfo1;
