@@ -22,7 +22,7 @@ namespace Utility
             // The check and the Wait happen under the same lock, so a Pulse cannot slip in between
             // them.
             Monitor.Enter(_waitObject);
-            if (!_eventRaised)
+            while (!_eventRaised)
             {
                 Monitor.Wait(_waitObject);
             }
