@@ -49,7 +49,7 @@ namespace NetworkLayout
                 return -1;
             if (RoomId > rt.RoomId)
                 return 2;
-            return 1;
+            return 0;
         }
     }
 }
