@@ -59,7 +59,7 @@ namespace NetworkLayout
                 return -1;
             if (ZoneId > rt.ZoneId)
                 return 2;
-            return 1;
+            return 0;
         }
     }
 }
