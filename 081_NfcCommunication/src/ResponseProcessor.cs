@@ -187,7 +187,7 @@ internal abstract partial class ResponseProcessor
         // field are refused because header values are answered from cached data, not the device.
         if (memoryBankId == SPECIAL_MB)
         {
-            if ((addr == MEMORYBANK_LENGTH_ADDRESS || addr == LOCKBYTE_ADDRESS) && numberOfBytes > 1)
+            if ((addr == MEMORYBANK_LENGTH_ADDRESS || addr == DALI_MB_VERSION_ADDRESS || addr == LOCKBYTE_ADDRESS) && numberOfBytes > 1)
             {
                 return new CommunicationResult(ResultValue.Failure, new byte[numberOfBytes]);
             }
