@@ -25,11 +25,13 @@ namespace CalleNia
         {
             // The font size set before load becomes the ceiling; fitsInCell rejects any size at or
             // above it.
-            _maxFontSize = this.FontSize;
+            if (_maxFontSize == 0)
+                _maxFontSize = this.FontSize;
             
             FontSize = downsize(ActualWidth, ActualHeight);
             // Hooked only after the first fit so that resizing never runs before _maxFontSize is
             // captured.
+            SizeChanged -= new SizeChangedEventHandler(OnResize);
             SizeChanged += new SizeChangedEventHandler(OnResize);
         }
 
