@@ -44,9 +44,11 @@ namespace CalleNia
         {
             // Captured once at load; later calls start from the last computed size but never reach
             // this ceiling.
-            _maxFontSize = this.FontSize;
+            if (_maxFontSize == 0)
+                _maxFontSize = this.FontSize;
             
             FontSize = downsize(ActualWidth, ActualHeight);
+            SizeChanged -= new SizeChangedEventHandler(OnResize);
             SizeChanged += new SizeChangedEventHandler(OnResize);
         }
 
