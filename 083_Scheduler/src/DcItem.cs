@@ -240,14 +240,14 @@ namespace Scheduler
 
 
         /// <summary>
-        /// Passes only when no bit from position DataSize*8 up to bit 31 is set. For example, with
-        /// DataSize 2 the mask is 0xFFFF0000, so 300 passes and 70000 fails.
+        /// Passes only when no bit from position DataSize*8 upward is set. For example, with
+        /// DataSize 2 the mask is 0xFFFFFFFFFFFF0000, so 300 passes and 70000 fails.
         /// </summary>
         private bool CheckValue(ulong value, out ulong maxValue)
         {
-            ulong mask = 0xFFFFFFFFuL;
+            ulong mask = ulong.MaxValue;
 
-            mask = mask << (_dataSize * 8);
+            mask = _dataSize >= 8 ? 0uL : mask << (_dataSize * 8);
 
             maxValue = ~mask;
 
