@@ -128,7 +128,7 @@ internal partial class DeviceWorkflowStateMachineFactory : IAbstractStateMachine
             OnSuccess = "EnterBatchSize",
             OnFailure = "Stop",
             OnCancel = CancelActivityId,
-            OnSkip = "EnterBatchSize",
+            OnSkip = workflowStorage.ConfigurationMode == DeviceConfigurationMode.Data_Logging ? "EnterBatchSize" : "WaitForDevicePresent",
             OnRetry = "ValidateDirectPrinterAfterOpenFile"
         });
         // Batch entry has no failure target; ModifyStateMachine removes it outside Data_Logging
