@@ -94,7 +94,7 @@ internal partial class WorkflowStateMachineFactory2 : IAbstractStateMachineFacto
             OnSuccess = LOAD_SCHEDULE,
             OnFailure= STOP,
             OnCancel = DefaultNextActivityId,
-            OnSkip = DATA_LOGGING_WAIT_FOR_DEVICE,
+            OnSkip = LOAD_SCHEDULE,
             OnRetry = VALIDATE_DIRECT_PRINTER_AFTER_OPEN_FILE
         });
 
