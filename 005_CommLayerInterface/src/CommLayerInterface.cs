@@ -38,10 +38,13 @@ namespace CommLayerInterface
 
         public override bool Equals(object obj)
         {
-            // Equals casts obj directly, so comparing against a non-CommunicationMessage throws
-            // InvalidCastException rather than returning false, and a null argument or a null Node
-            // on either side throws NullReferenceException at the address check.
-            CommunicationMessage comparer = (CommunicationMessage)obj;
+            // A null argument or one that is not a CommunicationMessage is unequal; a null Node on
+            // either side throws NullReferenceException at the address check.
+            CommunicationMessage comparer = obj as CommunicationMessage;
+            if (comparer == null)
+            {
+                return false;
+            }
 
             // Two messages match only when they go to the same node address and agree on Type,
             // Cmd, DC and Addr; Data, timestamps, Result and TransactionId play no part in the
