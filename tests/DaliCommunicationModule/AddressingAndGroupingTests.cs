@@ -52,6 +52,33 @@ namespace Tests.DaliCommunicationModule
             Assert.DoesNotContain(device, groups[2].Nodes);
         }
 
+        /// <summary>
+        /// A device node without a bus address fails the group query and the removal of a group
+        /// holding it, and the removal takes no other device out of the group.
+        /// </summary>
+        [Fact]
+        public void ADeviceWithoutABusAddressFailsTheGroupQueryAndRemovesNoDeviceFromTheGroup()
+        {
+            Gear.Groups = 1 << 5;
+            Connect();
+            var root = Manager.GetNetworkLayout(CommType.DaliUsb).Root;
+            var device = Device(3);
+            root.AddNode(device);
+            root.AddNode(new DeviceNode(ProtocolType.Dali));
+            var proxy = new GroupingProxy(Manager);
+            var removed = new BlockingCollection<bool>();
+            proxy.GroupRemoved += (s, e) => removed.Add(e.Result);
+
+            Assert.False(proxy.QueryGroups(root));
+            var group = root.Groups.ToList()[5];
+            Assert.Equal(new NetworkNode[] { device }, group.Nodes);
+            group.AddNode(new DeviceNode(ProtocolType.Dali));
+
+            Assert.False(proxy.RemoveGroup(root, group));
+            Assert.False(removed.TryTake(out _, 1000));
+            Assert.Equal(1 << 5, Gear.Groups);
+        }
+
         [Fact]
         public void RevealingADeviceBlinksItsLamp()
         {
