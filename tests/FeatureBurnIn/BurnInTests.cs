@@ -95,5 +95,17 @@ namespace Tests.FeatureBurnIn
 
             Assert.Throws<ArgumentException>(() => handler.WriteConfiguration());
         }
+
+        [Fact]
+        public void WritesTheBurnInLevelAsACommandEntry()
+        {
+            var handler = SwitchableHandler();
+            Data(handler.Model).BurnInLevel.Value = 7;
+            Data(handler.Model).DefaultTime.Value = true;
+
+            Run(handler, handler.WriteConfiguration);
+
+            Assert.Equal(new byte[] { 7, 5 }, new ArraySegment<byte>(Gear.MemoryBanks[CommandBank], 9, 2));
+        }
     }
 }

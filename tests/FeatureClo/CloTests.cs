@@ -122,5 +122,15 @@ namespace Tests.FeatureClo
             Assert.Equal(0, model.Schedule.Parameters[0].WorkingHours.Value);
             Assert.True(Scenes(model).Select(s => s.Item1).SequenceEqual(Scenes(model).Select(s => s.Item1).OrderBy(h => h)));
         }
+
+        [Fact]
+        public void CorrectsWorkingHoursToTheNearestStep()
+        {
+            var model = Model((0, 5), (27, 5), (41, 5));
+
+            model.ValidateAndCorrect();
+
+            Assert.Equal(new[] { 0, 30, 40 }, Scenes(model).Select(s => s.Item1).Take(3));
+        }
     }
 }
