@@ -51,6 +51,18 @@ namespace Tests.FeatureControlsInterfaceSelection
         }
 
         [Fact]
+        public void ReadsTheSelectionOfADeviceWithoutCodedMains()
+        {
+            var handler = Handler(_plugin, ControlsInterfaceSelectionScripts.ControlsInterfaceSelection, 3);
+            _plugin.InitializeViewModel(new DeviceProperties { AvailableInterfaces = new List<string> { "DALI", FeatureSet.LineSwitch.FeatureId } }, handler.Model);
+            Gear.MemoryBanks[LineSwitchBank][13] = 0x01;
+
+            var read = (ControlsInterfaceSelectionViewModelData)Read(handler);
+
+            Assert.Equal(1, read.SelectedInterface.Value);
+        }
+
+        [Fact]
         public void WritesTheSelectionAsEnableFlagsAndReadsItBack()
         {
             Gear.MemoryBanks[CodedMainsBank][4] = 0x01;

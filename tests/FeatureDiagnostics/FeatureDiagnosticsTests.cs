@@ -57,6 +57,20 @@ namespace Tests.FeatureDiagnostics
             Assert.Equal(new[] { 0x1415, 0x1617 }, viewModel.ListDiagnosticsValues.Single().ListItems.Select(i => i.DriverValue));
         }
 
+        [Fact]
+        public void TheLegacyReadEndsAsFailedWhileNoDeviceIsSelected()
+        {
+            Layer.ClearDevices();
+            var viewModel = new DiagnosticsViewModel("DIAG", "Diagnostics");
+            var handler = new DiagnosticsLegacyDataHandler(viewModel, Layer, Manager.GetCurrentCommunicationLayer) { TempModel = viewModel };
+            var done = new BlockingCollection<ResultEventArgs>();
+            handler.ReadDone += (s, e) => done.Add(e);
+
+            handler.ReadConfiguration();
+
+            Assert.Equal(Success.No, Next(done).Success);
+        }
+
         /// <summary>
         /// Seven big-endian counters: lamp on time, tilt moves, tilt on time, pan moves, pan on time,
         /// zoom moves, zoom on time.

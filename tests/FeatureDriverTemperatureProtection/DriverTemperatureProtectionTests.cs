@@ -83,5 +83,15 @@ namespace Tests.FeatureDriverTemperatureProtection
             Assert.Equal(90, model.DimDistance);
             Assert.Equal(new byte[] { 98, 8 }, new[] { model.StopDim.Value, model.StartDim.Value });
         }
+
+        [Fact]
+        public void BringsAShutdownAboveTheDevicesMaximumDownToItAndStopDimBelowIt()
+        {
+            var model = Model(new DeviceProperties { MaxShutDown = 120 });
+
+            model.ShutDown.Value = 130;
+
+            Assert.Equal(new byte[] { 120, 118 }, new[] { model.ShutDown.Value, model.StopDim.Value });
+        }
     }
 }

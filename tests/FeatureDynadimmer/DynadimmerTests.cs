@@ -171,6 +171,22 @@ namespace Tests.FeatureDynadimmer
         }
 
         [Fact]
+        public void TheLedFeatureLoadsASceneAtHour24AsMidnight()
+        {
+            var handler = LedHandler();
+            var file = (IFileDataHandler)handler;
+            SetScenes(Data(handler.Model), (2, 0, 30, 1), (20, 30, 70, 1));
+            handler.Model.Validate();
+            var saved = file.GetFeatureData(true);
+            saved.ItemData[FeatureSet.DynadimLed.Scenes].FeatureData.Rows[1]["Hours"] = 24;
+            saved.ItemData[FeatureSet.DynadimLed.Scenes].FeatureData.Rows[1]["Minutes"] = 0;
+
+            var loaded = Data(file.SetFeatureData(saved, true, true));
+
+            Assert.Equal("00:00/70/0 02:00/30/0", Scenes(loaded));
+        }
+
+        [Fact]
         public void RefusesALedSceneAboveFullLevelAndAMidnightLineOutsideItsRange()
         {
             var handler = LedHandler();
