@@ -173,6 +173,8 @@ internal class LampSelectionScript : LampSelectionScriptBase
 
     private void HandleSelectedLampRetrievedMessage(CommunicationMessage message)
     {
+        if (message.Result != Result.Ok)
+            return;
         // Big-endian id, e.g. bytes 0x01, 0x02 give 258.
         int lampNumber = (message.Data[0] << 8) + message.Data[1];
         int len = message.Data[2];
@@ -181,6 +183,8 @@ internal class LampSelectionScript : LampSelectionScriptBase
 
     private void HandleGenericCommandRetrieveMessage(CommunicationMessage message, NetworkNode node)
     {
+        if (message.Result != Result.Ok)
+            return;
         int lampNumber = (message.Data[0] << 8) + message.Data[1];
         var lampType = _lampTypes.ContainsKey(lampNumber) ? _lampTypes[lampNumber] : Strings.Generic_EEPROM_Lamp;
         var length = message.Data[2];
