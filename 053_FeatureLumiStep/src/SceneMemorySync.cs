@@ -102,7 +102,7 @@ class SceneMemorySync: DynadimScriptUploader
     WriteMemoryBank(
       (ushort)DataTables.GetIntEntry(26), 
       (byte)(firmwareScenesOffset + DataTables.GetIntEntry(7)), 
-      Conversion.ToBigEndianByteArray((uint)scene.Fade), node);
+      Conversion.ToBigEndianByteArray((ushort)scene.Fade), node);
   }
 
   protected override void ReadTimingReferenceAndScenes(NetworkNode node)
