@@ -86,17 +86,17 @@ internal class OccupancyDaylightBase : OccupancyDaylightScript
     protected override void ApplyOccupancySettings(int holdTime, int prolongTime, int graceFading,
         int backgroundLightLevel, bool ledIndicator, bool occupancy, bool daylightBasedControl, NetworkNode node)
     {
-        // Offsets 3 to 5 are written as zero, since the whole seven-byte block is sent.
-        byte[] holdData = new byte[7];
+        // Offsets 0 to 2 and offset 6 are written; offsets 3 to 5 are left as they are.
+        byte[] holdData = new byte[3];
         // The cast keeps the low byte only, so 300 is written as 44.
         holdData[0] = (byte)holdTime;
         holdData[1] = (byte)prolongTime;
         holdData[2] = (byte)graceFading;
-        holdData[6] = (byte)backgroundLightLevel;
 
         // Each bank is unlocked before its write and locked again after it.
         UnlockMemoryBank(Constants.MemoryBankAddress.DevConfig, node);
         WriteMemoryBank(Constants.MemoryBankAddress.DevConfig, (byte)Constants.MemoryAddress.HoldTime, holdData, node);
+        WriteMemoryBank(Constants.MemoryBankAddress.DevConfig, (byte)(Constants.MemoryAddress.HoldTime + 6), new[] { (byte)backgroundLightLevel }, node);
         LockMemoryBank(Constants.MemoryBankAddress.DevConfig, node);
 
         // Only offsets 0 to 2 of the SysConfig block are written; offsets 3 to 5 are left as they are.
