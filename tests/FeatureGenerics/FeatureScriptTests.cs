@@ -47,6 +47,12 @@ namespace Tests.FeatureGenerics
 
             public void QueueReset(NetworkNode node) =>
                 QueueAction(() => WriteMemoryBank(Bank, 11, new byte[] { 0 }, node), "Level", ReadWriteStatus.Reset, node);
+
+            public void QueueResets(NetworkNode first, NetworkNode second) => QueueActions(new List<Action>
+            {
+                () => WriteMemoryBank(Bank, 11, new byte[] { 0 }, first),
+                () => WriteMemoryBank(Bank, 11, new byte[] { 0 }, second)
+            }, "Level", ReadWriteStatus.Reset, second);
         }
 
         /// <summary>
@@ -132,6 +138,14 @@ namespace Tests.FeatureGenerics
         {
             _handler.WriteNode = new NetworkNode(ProtocolType.DMX);
             _handler.ResetConfiguration();
+
+            WaitFor("Reset Level False");
+        }
+
+        [Fact]
+        public void AFailedActionKeepsTheFeatureResultFalseWhenALaterOneSucceeds()
+        {
+            ((LevelScript)_handler.Script).QueueResets(new NetworkNode(ProtocolType.DMX), _node);
 
             WaitFor("Reset Level False");
         }
