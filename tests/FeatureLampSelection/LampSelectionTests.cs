@@ -73,10 +73,21 @@ namespace Tests.FeatureLampSelection
         }
 
         [Fact]
-        public void WritesTheSelectedLampInTheVersionTheDriverOffers()
+        public void ReadsNoLampFromADriverThatCountsNoLampTables()
         {
             var bank = Gear.MemoryBanks[GenericBank];
             (bank[6], bank[9], bank[10]) = (0, 5, 3);
+
+            var read = Data(Read(Handler(_plugin, WriteScript)));
+
+            Assert.Empty(read.SelectableLamps.Parameters);
+        }
+
+        [Fact]
+        public void WritesTheSelectedLampInTheVersionTheDriverOffers()
+        {
+            var bank = Gear.MemoryBanks[GenericBank];
+            (bank[6], bank[9], bank[10]) = (1, 5, 3);
             var handler = Writing(Lamp(5, 2));
 
             Run(handler, handler.WriteConfiguration);
