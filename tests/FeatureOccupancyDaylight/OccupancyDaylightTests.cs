@@ -81,6 +81,19 @@ namespace Tests.FeatureOccupancyDaylight
         }
 
         [Fact]
+        public void WritingLeavesTheBytesBetweenTheSettingsAsTheyAre()
+        {
+            new byte[] { 21, 22, 23 }.CopyTo(Gear.MemoryBanks[DevConfig], 6);
+            new byte[] { 31, 32, 33 }.CopyTo(Gear.MemoryBanks[SysConfig], 6);
+            SetValues(Model, 4, 3, 6, 8, 1, 9);
+
+            Write(_handler);
+
+            Assert.Equal(new byte[] { 4, 3, 6, 21, 22, 23, 8 }, Gear.MemoryBanks[DevConfig].Skip(3).Take(7));
+            Assert.Equal(new byte[] { 1, 0, 1, 31, 32, 33 }, Gear.MemoryBanks[SysConfig].Skip(3).Take(6));
+        }
+
+        [Fact]
         public void RefusesAHoldTimeBelowOneBeforeWriting()
         {
             SetValues(Model, 4, 3, 6, 8, 1, 9);
