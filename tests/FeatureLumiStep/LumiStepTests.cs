@@ -89,5 +89,19 @@ namespace Tests.FeatureLumiStep
             Assert.Null(file.SetFeatureData(saved, true, true));
             Assert.Single(errors);
         }
+
+        [Fact]
+        public void LoadsDataSavedFromAModelWithoutTheEnabledFlag()
+        {
+            var file = (IFileDataHandler)_handler;
+            Model.HasEnabled = false;
+            Model.DimPeriod.Value = 6;
+            Model.DimLevel.Value = 40;
+            Model.Validate();
+
+            var loaded = file.SetFeatureData(file.GetFeatureData(true), true, true);
+
+            Assert.True(loaded.EqualsViewModelFromDevice(Model, false, true));
+        }
     }
 }
