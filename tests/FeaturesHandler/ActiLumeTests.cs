@@ -60,5 +60,22 @@ namespace Tests.FeaturesHandler
 
             Assert.Equal(0xFF, Gear.MemoryBanks[0x6410][2]);
         }
+
+        [Fact]
+        public void ReadsTheLevelAndDaylightFlagsOfAScene()
+        {
+            Gear.MemoryBanks[0x6402] = new byte[32];
+            Gear.MemoryBanks[0x6410] = new byte[16];
+            Gear.MemoryBanks[0x6410][4] = (40 << 1) | 1; // level 40, daylight enabled
+            Gear.MemoryBanks[0x6410][5] = 0; // daylight not overridden
+            var model = new ActiLumeSceneViewModel(FeatureSet.ActiLumeScene.FeatureId, "Scene", 1, true, 1, 1);
+            var handler = new ActiLumeSceneDataHandler(model);
+            var master = Alone(handler, new ActiLumeSceneFeature(Manager, true), FeatureSet.ActiLumeScene, handler, 1);
+
+            Assert.Equal(Success.OK, Handle(master, ReadWriteStatus.Read).ResultEventArgs.Single().Success);
+
+            var group = model.GroupData.Parameters[0];
+            Assert.Equal((40, true, false), (group.DimLevel.Value, group.EnableDaylight.Value, group.OverrideDaylight.Value));
+        }
     }
 }

@@ -40,6 +40,16 @@ namespace Tests.FeaturesHandler
         }
 
         [Fact]
+        public void LeavesTheCurveAndTheNtcAsTheyAreWhenNoneIsGiven()
+        {
+            var device = new TestDevice(new DeviceNode(ProtocolType.Dali),
+                new FeatureSettings(FeatureSet.MinDimLevelOneToTenVolt.FeatureId, 3, null), new FeatureSettings(FeatureSet.MtpIndoor.FeatureId, 3, null));
+
+            Assert.True(ViewableConfigConverter.GetZeroToTenVViewModel(device, true, null, null).Succeeded);
+            Assert.True(ViewableConfigConverter.GetMtpIndoorViewModel(device, true, null, null, null, null, null, null, null).Succeeded);
+        }
+
+        [Fact]
         public void WorksOutTheDynadimmerMidnightOffsetFromThePlace()
         {
             var device = new TestDevice(new DeviceNode(ProtocolType.Dali), new FeatureSettings(FeatureSet.Dynadim.FeatureId, 4, null));
