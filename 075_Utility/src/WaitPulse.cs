@@ -41,9 +41,11 @@ namespace Utility
             Monitor.Enter(_waitObject);
             if (!_eventRaised)
             {
-                // A timeout of zero or less waits with no limit and returns true.
+                // A timeout of zero or less waits with no limit.
                 r = timeout > 0 ? Monitor.Wait(_waitObject, timeout) : Monitor.Wait(_waitObject);
             }
+            // A pulse that another waiter took first counts as none.
+            r = r && _eventRaised;
             _eventRaised = false;
             Monitor.Exit(_waitObject);
             return r;
