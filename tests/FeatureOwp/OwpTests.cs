@@ -157,6 +157,18 @@ namespace Tests.FeatureOwp
         }
 
         [Fact]
+        public void MarksAPasswordFieldThatIsNotANumber()
+        {
+            var model = Data(HandlerFor("OwpEnumerationScript", 6, Protected[0]).Model);
+            model.FeatureEnabled = true;
+
+            SetPassword(model, "a", "1", "2", "3");
+
+            Assert.Equal(ParameterStatus.Invalid, model.Password0.Status);
+            Assert.False(model.IsValid);
+        }
+
+        [Fact]
         public void MarksAVerifyFieldThatDoesNotMatch()
         {
             var model = Data(HandlerFor("OwpEnumerationScript", 6, Protected[0]).Model);
