@@ -36,6 +36,7 @@ namespace CalleNia
         private void OnLoaded(object sender, RoutedEventArgs e)
         {
             // SizeChanged is only subscribed once the label has loaded.
+            this.SizeChanged -= OnSizeChanged;
             this.SizeChanged += OnSizeChanged;
             this.Content = GetTrimmedPath(this.ActualWidth);
         }
