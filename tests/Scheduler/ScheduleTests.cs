@@ -76,6 +76,7 @@ namespace Tests.Scheduler
         [Theory]
         [InlineData(2, "258", new byte[] { 1, 2 })]
         [InlineData(3, "1,FF", new byte[] { 1, 255, 0 })]
+        [InlineData(8, "258", new byte[] { 0, 0, 0, 0, 0, 0, 1, 2 })]
         public void DataContainerTextBecomesBytesOfItsSize(int size, string text, byte[] bytes)
         {
             var item = new DcItem { DataSize = size, Data = text };
@@ -85,6 +86,7 @@ namespace Tests.Scheduler
         [Theory]
         [InlineData("1,2,3")]
         [InlineData("70000")]
+        [InlineData("281474976710656")]
         [InlineData("1,XY")]
         [InlineData("abc")]
         public void DataContainerTextThatDoesNotFitIsReportedAndKeepsTheOldBytes(string text)
