@@ -111,6 +111,24 @@ namespace Tests.StateMachineHandler
             Assert.Equal(otherNext, Next(machine, otherStep));
         }
 
+        /// <summary>
+        /// A printer check the operator goes on from without a printer leads where its success
+        /// does: the DALI line still loads its schedule, and the NFC line without batches waits
+        /// for a device.
+        /// </summary>
+        [Theory]
+        [InlineData("Dali", "LoadSchedule")]
+        [InlineData("Nfc", "WaitForDevicePresent")]
+        public void ASkippedPrinterCheckGoesOnToTheNextStep(string line, string next)
+        {
+            _storage.ConfigurationMode = DeviceConfigurationMode.Normal;
+            IAbstractStateMachineFactory factory = line == "Dali" ? new global::WorkflowStateMachineFactory2() : (IAbstractStateMachineFactory)new global::DeviceWorkflowStateMachineFactory();
+            var machine = factory.GetStateMachine(_storage, false, false);
+            factory.ModifyStateMachine(machine, _storage, false);
+
+            Assert.Equal(next, Next(machine, "ValidateDirectPrinterAfterOpenFile", TransitionType.OnSkip));
+        }
+
         [Theory]
         [InlineData(false, false, "schedule.xml", "ExecuteSchedule", "InitializeCommunicationAfterFirstTime")]
         [InlineData(false, true, null, "ResetShortAddress", "CheckDevicePresent")]
