@@ -29,11 +29,14 @@ internal class ActivityTraceBuilder
         get
         {
             var expanded = new List<string>();
-            if (_clipped)
+            lock (_activityTrace)
             {
-                expanded.Add(Strings.DefaultMessage03);
+                if (_clipped)
+                {
+                    expanded.Add(Strings.DefaultMessage03);
+                }
+                expanded.AddRange(_activityTrace);
             }
-            expanded.AddRange(_activityTrace);
             return expanded;
         }
     }
@@ -51,8 +54,11 @@ internal class ActivityTraceBuilder
 
     public void Clear()
     {
-        _activityTrace.Clear();
-        _clipped = false;
+        lock (_activityTrace)
+        {
+            _activityTrace.Clear();
+            _clipped = false;
+        }
     }
 
     public void RecordResult(IActivity activity, ActivityResult result, string activityId)
@@ -86,13 +92,16 @@ internal class ActivityTraceBuilder
 
     private void Enqueue(string message)
     {
-        _activityTrace.Enqueue(message);
-        // After entry 101 is added, the oldest one is removed and the clipped flag stays set until
-        // Clear.
-        while (_activityTrace.Count > MAX_TRACE_LENGTH)
+        lock (_activityTrace)
         {
-            _clipped = true;
-            _activityTrace.Dequeue();
+            _activityTrace.Enqueue(message);
+            // After entry 101 is added, the oldest one is removed and the clipped flag stays set
+            // until Clear.
+            while (_activityTrace.Count > MAX_TRACE_LENGTH)
+            {
+                _clipped = true;
+                _activityTrace.Dequeue();
+            }
         }
     }
 
