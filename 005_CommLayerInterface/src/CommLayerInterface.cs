@@ -38,10 +38,13 @@ namespace CommLayerInterface
 
         public override bool Equals(object obj)
         {
-            // Equals casts obj directly, so comparing against a non-CommunicationMessage throws
-            // InvalidCastException rather than returning false, and a null argument or a null Node
-            // on either side throws NullReferenceException at the address check.
-            CommunicationMessage comparer = (CommunicationMessage)obj;
+            // A null argument or one that is not a CommunicationMessage is unequal; a null Node on
+            // either side throws NullReferenceException at the address check.
+            CommunicationMessage comparer = obj as CommunicationMessage;
+            if (comparer == null)
+            {
+                return false;
+            }
 
             // Two messages match only when they go to the same node address and agree on Type,
             // Cmd, DC and Addr; Data, timestamps, Result and TransactionId play no part in the
@@ -140,8 +143,8 @@ namespace CommLayerInterface
     {
         /// <summary>
         /// Copies values from s into the existing Groups by walking both in order; a group in s
-        /// whose name does not match the next expected group is skipped without advancing j, so a
-        /// mismatched group blocks every later group from loading.
+        /// whose name does not match the next expected group is looked up further on in Groups,
+        /// and is skipped without advancing j if no later base group has that name.
         /// </summary>
         public bool LoadSettings(CommunicationSetting s)
         {
@@ -150,7 +153,7 @@ namespace CommLayerInterface
             // those values are then loaded to base settings - if they exist there
             try
             {
-                // j is the index into this instance's Groups and only advances after a group has
+                // j is the index into this instance's Groups and only advances to a group that has
                 // been matched and loaded.
                 int j = 0;
                 SettingsGroup[] sg2 = s.Groups;
@@ -163,7 +166,13 @@ namespace CommLayerInterface
                     // out-of-range error.
                     if (Groups.Count() <= j || sg1.Name != Groups[j].Name)
                     {
-                        continue;
+                        int k = Array.FindIndex(Groups, j, g => g.Name == sg1.Name);
+                        if (k < 0)
+                        {
+                            continue;
+                        }
+
+                        j = k;
                     }
 
                     int n = 0;

@@ -22,7 +22,7 @@ namespace Utility
             // The check and the Wait happen under the same lock, so a Pulse cannot slip in between
             // them.
             Monitor.Enter(_waitObject);
-            if (!_eventRaised)
+            while (!_eventRaised)
             {
                 Monitor.Wait(_waitObject);
             }
@@ -41,9 +41,11 @@ namespace Utility
             Monitor.Enter(_waitObject);
             if (!_eventRaised)
             {
-                // A timeout of zero or less waits with no limit and returns true.
+                // A timeout of zero or less waits with no limit.
                 r = timeout > 0 ? Monitor.Wait(_waitObject, timeout) : Monitor.Wait(_waitObject);
             }
+            // A pulse that another waiter took first counts as none.
+            r = r && _eventRaised;
             _eventRaised = false;
             Monitor.Exit(_waitObject);
             return r;
