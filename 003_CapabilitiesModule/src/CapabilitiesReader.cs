@@ -8,7 +8,7 @@ using Utility.Types;
 /// <summary>
 /// Reads the capability bytes of every bank whose version has a capability layout, one byte after
 /// the other, and keeps the capability of each bit that is set (only the filtered ones when a
-/// filter is given). Raises <see cref="ti"/> once all are read or the read is cancelled.
+/// filter is given). Raises <see cref="CapabilitiesRead"/> once all are read or the read is cancelled.
 /// </summary>
 internal class CapabilitiesReader
 {
@@ -30,13 +30,13 @@ internal class CapabilitiesReader
         _capabilitiesToFilter = capabilitiesToFilter;
     }
 
-    internal event EventHandler<EventArgs> ti;
+    internal event EventHandler<EventArgs> CapabilitiesRead;
 
-    internal List<Capability> th { get; private set; }
+    internal List<Capability> Capabilities { get; private set; }
 
-    internal void hx()
+    internal void BeginRead()
     {
-        th = new List<Capability>();
+        Capabilities = new List<Capability>();
         _entriesToRead.Clear();
         foreach (var bankVersion in _memoryBankVersions)
         {
@@ -58,7 +58,7 @@ internal class CapabilitiesReader
         if (_cancellationToken.IsCancellationRequested || _entriesToRead.Count == 0)
         {
             _entriesToRead.Clear();
-            ti?.Invoke(this, EventArgs.Empty);
+            CapabilitiesRead?.Invoke(this, EventArgs.Empty);
             return;
         }
 
@@ -77,7 +77,7 @@ internal class CapabilitiesReader
                 if ((message.Data[0] & (1 << bit)) != 0 &&
                     (_capabilitiesToFilter == null || _capabilitiesToFilter.Contains(capability)))
                 {
-                    th.Add(capability);
+                    Capabilities.Add(capability);
                 }
             }
         }

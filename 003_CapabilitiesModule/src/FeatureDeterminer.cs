@@ -81,8 +81,8 @@ internal class FeatureDeterminer
             RaiseFeaturesChanged();
             return;
         }
-        _capabilitiesReader.ti += OnCapabilitiesRead;
-        _capabilitiesReader.hx();
+        _capabilitiesReader.CapabilitiesRead += OnCapabilitiesRead;
+        _capabilitiesReader.BeginRead();
     }
     private static Dictionary<CapabilityKey, int> CopyMemoryBankVersions(Dictionary<CapabilityKey, int> memoryBankVersions)
     {
@@ -97,13 +97,13 @@ internal class FeatureDeterminer
     {
         // Each handler unsubscribes itself before anything else, so a reader that raises again
         // cannot re-enter this step.
-        _capabilitiesReader.ti -= OnCapabilitiesRead;
+        _capabilitiesReader.CapabilitiesRead -= OnCapabilitiesRead;
         if (_cancellationToken.IsCancellationRequested)
         {
             RaiseFeaturesChanged();
             return;
         }
-        List<Capability> possibleCapabilities = _capabilitiesReader.th;
+        List<Capability> possibleCapabilities = _capabilitiesReader.Capabilities;
         List<SubCapability> scs = CapabilityMapper.ExpandCapabilities(possibleCapabilities);
         _subCapabilitiesVersionReader.vy += OnSubCapabilityVersionsRead;
         _subCapabilitiesVersionReader.my(scs);
