@@ -105,18 +105,18 @@ internal class FeatureDeterminer
         }
         List<Capability> possibleCapabilities = _capabilitiesReader.Capabilities;
         List<SubCapability> scs = CapabilityMapper.ExpandCapabilities(possibleCapabilities);
-        _subCapabilitiesVersionReader.vy += OnSubCapabilityVersionsRead;
-        _subCapabilitiesVersionReader.my(scs);
+        _subCapabilitiesVersionReader.VersionsRead += OnSubCapabilityVersionsRead;
+        _subCapabilitiesVersionReader.BeginRead(scs);
     }
     private void OnSubCapabilityVersionsRead(object sender, EventArgs eventArgs)
     {
-        _subCapabilitiesVersionReader.vy -= OnSubCapabilityVersionsRead;
+        _subCapabilitiesVersionReader.VersionsRead -= OnSubCapabilityVersionsRead;
         if (_cancellationToken.IsCancellationRequested)
         {
             RaiseFeaturesChanged();
             return;
         }
-        List<VersionedSubCapability> versionedSubCapabilities = _subCapabilitiesVersionReader.vx;
+        List<VersionedSubCapability> versionedSubCapabilities = _subCapabilitiesVersionReader.VersionedSubCapabilities;
         // The exposed list holds clones, while the originals go on to feature mapping, so callers
         // who change VersionedSubCapabilities don't affect the results.
         VersionedSubCapabilities = versionedSubCapabilities.Select(cap => (VersionedSubCapability)cap.Clone()).ToList();

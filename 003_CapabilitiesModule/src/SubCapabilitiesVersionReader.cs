@@ -10,7 +10,7 @@ using Utility.Types;
 /// <summary>
 /// Reads the header of each memory bank the feature table keeps a wanted sub-capability in: the
 /// last location at address 0 and the bank version at address 3. A bank that does not answer
-/// gives no entry. Raises <see cref="vy"/> once all are read or the read is cancelled.
+/// gives no entry. Raises <see cref="VersionsRead"/> once all are read or the read is cancelled.
 /// </summary>
 internal class SubCapabilitiesVersionReader
 {
@@ -30,13 +30,13 @@ internal class SubCapabilitiesVersionReader
         _cancellationToken = cancellationToken;
     }
 
-    internal event EventHandler<EventArgs> vy;
+    internal event EventHandler<EventArgs> VersionsRead;
 
-    internal List<VersionedSubCapability> vx { get; private set; }
+    internal List<VersionedSubCapability> VersionedSubCapabilities { get; private set; }
 
-    internal void my(List<SubCapability> subCapabilities)
+    internal void BeginRead(List<SubCapability> subCapabilities)
     {
-        vx = new List<VersionedSubCapability>();
+        VersionedSubCapabilities = new List<VersionedSubCapability>();
         _banksToRead.Clear();
         var banks = BadgeHelpers.LoadVersionedSubCapabilities()
             .Where(entry => subCapabilities.Contains(entry.SubCapability))
@@ -53,7 +53,7 @@ internal class SubCapabilitiesVersionReader
         if (_cancellationToken.IsCancellationRequested || _banksToRead.Count == 0)
         {
             _banksToRead.Clear();
-            vy?.Invoke(this, EventArgs.Empty);
+            VersionsRead?.Invoke(this, EventArgs.Empty);
             return;
         }
 
@@ -67,7 +67,7 @@ internal class SubCapabilitiesVersionReader
         {
             foreach (var subCapability in _bankInRead.Value)
             {
-                vx.Add(new VersionedSubCapability
+                VersionedSubCapabilities.Add(new VersionedSubCapability
                 {
                     SubCapability = subCapability,
                     MemoryBankId = _bankInRead.Key,
