@@ -8,7 +8,7 @@ internal static class AccessLevelKeys
 {
     /// <summary>
     /// Each getter builds a new CapabilityKey on every read, so no two callers ever hold the same
-    /// instance. Profiles set uy, uz or both as shown; a member left unset keeps the CapabilityKey
+    /// instance. Profiles set Protocols, DeviceTypes or both as shown; a member left unset keeps the CapabilityKey
     /// default.
     /// </summary>
     internal static CapabilityKey CommandProfile01 =>
@@ -17,7 +17,7 @@ internal static class AccessLevelKeys
                 ValueTable.qb(19),
                 ValueTable.qb(5)))
         {
-            uy = (ProtocolKinds)ValueTable.qb(44)
+            Protocols = (ProtocolKinds)ValueTable.qb(44)
         };
 
     internal static CapabilityKey CommandProfile02 =>
@@ -26,7 +26,7 @@ internal static class AccessLevelKeys
                 ValueTable.qb(19),
                 ValueTable.qb(72)))
         {
-            uy = (ProtocolKinds)ValueTable.qb(4)
+            Protocols = (ProtocolKinds)ValueTable.qb(4)
         };
 
     internal static CapabilityKey CommandProfile03 =>
@@ -35,7 +35,7 @@ internal static class AccessLevelKeys
                 ValueTable.qb(19),
                 ValueTable.qb(68)))
         {
-            uy = (ProtocolKinds)ValueTable.qb(44)
+            Protocols = (ProtocolKinds)ValueTable.qb(44)
         };
 
     internal static CapabilityKey CommandProfile04 =>
@@ -44,8 +44,8 @@ internal static class AccessLevelKeys
                 ValueTable.qb(19),
                 ValueTable.qb(20)))
         {
-            uy = (ProtocolKinds)ValueTable.qb(4),
-            uz = (FixtureFeatures)ValueTable.qb(6)
+            Protocols = (ProtocolKinds)ValueTable.qb(4),
+            DeviceTypes = (FixtureFeatures)ValueTable.qb(6)
         };
 
     internal static CapabilityKey CommandProfile05 =>
@@ -54,7 +54,7 @@ internal static class AccessLevelKeys
                 ValueTable.qb(19),
                 ValueTable.qb(21)))
         {
-            uy = (ProtocolKinds)ValueTable.qb(4)
+            Protocols = (ProtocolKinds)ValueTable.qb(4)
         };
 
     /// <summary>
@@ -66,7 +66,7 @@ internal static class AccessLevelKeys
                 ValueTable.qb(119),
                 ValueTable.qb(5)))
         {
-            uy = (ProtocolKinds)ValueTable.qb(44)
+            Protocols = (ProtocolKinds)ValueTable.qb(44)
         };
 
     internal static CapabilityKey CommandProfile07 =>
@@ -75,8 +75,8 @@ internal static class AccessLevelKeys
                 ValueTable.qb(120),
                 ValueTable.qb(5)))
         {
-            uy = (ProtocolKinds)ValueTable.qb(4),
-            uz = (FixtureFeatures)ValueTable.qb(10)
+            Protocols = (ProtocolKinds)ValueTable.qb(4),
+            DeviceTypes = (FixtureFeatures)ValueTable.qb(10)
         };
 
     internal static CapabilityKey CommandProfile08 =>
@@ -85,7 +85,7 @@ internal static class AccessLevelKeys
                 ValueTable.qb(121),
                 ValueTable.qb(5)))
         {
-            uz = (FixtureFeatures)ValueTable.qb(43)
+            DeviceTypes = (FixtureFeatures)ValueTable.qb(43)
         };
 
     internal static CapabilityKey CommandProfile09 =>
@@ -94,7 +94,7 @@ internal static class AccessLevelKeys
                 ValueTable.qb(121),
                 ValueTable.qb(72)))
         {
-            uz = (FixtureFeatures)ValueTable.qb(5)
+            DeviceTypes = (FixtureFeatures)ValueTable.qb(5)
         };
 
     internal static CapabilityKey CommandProfile10 =>
@@ -103,7 +103,7 @@ internal static class AccessLevelKeys
                 ValueTable.qb(122),
                 ValueTable.qb(2)))
         {
-            uz = (FixtureFeatures)ValueTable.qb(5)
+            DeviceTypes = (FixtureFeatures)ValueTable.qb(5)
         };
 
     internal static CapabilityKey CommandProfile11 =>
@@ -112,7 +112,7 @@ internal static class AccessLevelKeys
                 ValueTable.qb(82),
                 ValueTable.qb(2)))
         {
-            uz = (FixtureFeatures)ValueTable.qb(6)
+            DeviceTypes = (FixtureFeatures)ValueTable.qb(6)
         };
 
     internal static CapabilityKey CommandProfile12 =>
@@ -121,7 +121,7 @@ internal static class AccessLevelKeys
                 ValueTable.qb(123),
                 ValueTable.qb(2)))
         {
-            uz = (FixtureFeatures)ValueTable.qb(6)
+            DeviceTypes = (FixtureFeatures)ValueTable.qb(6)
         };
 
     internal static CapabilityKey CommandProfile13 =>
@@ -130,7 +130,7 @@ internal static class AccessLevelKeys
                 ValueTable.qb(124),
                 ValueTable.qb(2)))
         {
-            uz = (FixtureFeatures)ValueTable.qb(44)
+            DeviceTypes = (FixtureFeatures)ValueTable.qb(44)
         };
 
     internal static CapabilityKey CommandProfile14 =>
@@ -139,7 +139,7 @@ internal static class AccessLevelKeys
                 ValueTable.qb(125),
                 ValueTable.qb(2)))
         {
-            uz = (FixtureFeatures)ValueTable.qb(6)
+            DeviceTypes = (FixtureFeatures)ValueTable.qb(6)
         };
 
     internal static CapabilityKey CommandProfile15 =>
@@ -148,7 +148,7 @@ internal static class AccessLevelKeys
                 ValueTable.qb(126),
                 ValueTable.qb(2)))
         {
-            uz = (FixtureFeatures)ValueTable.qb(6)
+            DeviceTypes = (FixtureFeatures)ValueTable.qb(6)
         };
 
     internal static CapabilityKey CommandProfile16 =>
@@ -157,7 +157,7 @@ internal static class AccessLevelKeys
                 ValueTable.qb(127),
                 ValueTable.qb(5)))
         {
-            uz = (FixtureFeatures)ValueTable.qb(44)
+            DeviceTypes = (FixtureFeatures)ValueTable.qb(44)
         };
 
     internal static CapabilityKey CommandProfile17 =>
@@ -166,7 +166,7 @@ internal static class AccessLevelKeys
                 ValueTable.qb(127),
                 ValueTable.qb(0)))
         {
-            uz = (FixtureFeatures)ValueTable.qb(44)
+            DeviceTypes = (FixtureFeatures)ValueTable.qb(44)
         };
 
     internal static CapabilityKey CommandProfile18 =>
@@ -175,7 +175,7 @@ internal static class AccessLevelKeys
                 ValueTable.qb(128),
                 ValueTable.qb(5)))
         {
-            uz = (FixtureFeatures)ValueTable.qb(44)
+            DeviceTypes = (FixtureFeatures)ValueTable.qb(44)
         };
 
     internal static CapabilityKey CommandProfile19 =>
@@ -184,7 +184,7 @@ internal static class AccessLevelKeys
                 ValueTable.qb(129),
                 ValueTable.qb(5)))
         {
-            uz = (FixtureFeatures)ValueTable.qb(6)
+            DeviceTypes = (FixtureFeatures)ValueTable.qb(6)
         };
 
     internal static CapabilityKey CommandProfile20 =>
@@ -193,7 +193,7 @@ internal static class AccessLevelKeys
                 ValueTable.qb(130),
                 ValueTable.qb(5)))
         {
-            uz = (FixtureFeatures)ValueTable.qb(44)
+            DeviceTypes = (FixtureFeatures)ValueTable.qb(44)
         };
 
     internal static CapabilityKey CommandProfile21 =>
@@ -202,7 +202,7 @@ internal static class AccessLevelKeys
                 ValueTable.qb(130),
                 ValueTable.qb(0)))
         {
-            uz = (FixtureFeatures)ValueTable.qb(44)
+            DeviceTypes = (FixtureFeatures)ValueTable.qb(44)
         };
 
     internal static CapabilityKey CommandProfile22 =>
@@ -211,7 +211,7 @@ internal static class AccessLevelKeys
                 ValueTable.qb(131),
                 ValueTable.qb(5)))
         {
-            uz = (FixtureFeatures)ValueTable.qb(44)
+            DeviceTypes = (FixtureFeatures)ValueTable.qb(44)
         };
 
     internal static CapabilityKey CommandProfile23 =>
@@ -220,7 +220,7 @@ internal static class AccessLevelKeys
                 ValueTable.qb(131),
                 ValueTable.qb(0)))
         {
-            uz = (FixtureFeatures)ValueTable.qb(44)
+            DeviceTypes = (FixtureFeatures)ValueTable.qb(44)
         };
 
     #region "Collections"

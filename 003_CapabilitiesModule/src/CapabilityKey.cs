@@ -11,27 +11,27 @@ internal class CapabilityKey : IEquatable<CapabilityKey>
     internal CapabilityKey(ushort address)
     {
         Address = address;
-        uy = ProtocolKinds.All;
-        uz = FixtureFeatures.All;
+        Protocols = ProtocolKinds.All;
+        DeviceTypes = FixtureFeatures.All;
     }
 
     internal ushort Address { get; private set; }
 
-    internal ProtocolKinds uy { get; set; }
+    internal ProtocolKinds Protocols { get; set; }
 
-    internal FixtureFeatures uz { get; set; }
+    internal FixtureFeatures DeviceTypes { get; set; }
 
     /// <summary>
     /// A bank of every kind of device is found on any device, even one of no known kind.
     /// </summary>
     internal bool Supports(List<FixtureFeatures> deviceTypes)
     {
-        return uz == FixtureFeatures.All || deviceTypes.Any(type => (uz & type) != 0);
+        return DeviceTypes == FixtureFeatures.All || deviceTypes.Any(type => (DeviceTypes & type) != 0);
     }
 
     internal bool Supports(ProtocolKinds protocol)
     {
-        return (uy & protocol) != 0;
+        return (Protocols & protocol) != 0;
     }
 
     public bool Equals(CapabilityKey other)
