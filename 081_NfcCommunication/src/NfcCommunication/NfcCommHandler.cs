@@ -39,14 +39,10 @@ namespace NfcCommunication
     internal NfcCommHandler(IMemoryBanksDatabaseHandler memoryBanksDatabaseHandler, NfcAdapter adapter, DiscoverService discover, INfcMemoryManager memoryManager, bool useSupportedReadersOnly, CancellationToken cancellationToken, NfcReader selectedReader = null)
     {
       this._messageQueue = new Queue<CommunicationMessage>();
-      EventHandler<LogEventArgs> eventHandler1 = (EventHandler<LogEventArgs>) ((sender, args) => { });
-      this.LogMessageEvent = eventHandler1;
-      EventHandler<StringEventArgs> eventHandler2 = (EventHandler<StringEventArgs>) ((sender, args) => { });
-      this.UpdateProgress = eventHandler2;
-      EventHandler<DiscoverStatusEventArgs> eventHandler3 = (EventHandler<DiscoverStatusEventArgs>) ((sender, args) => { });
-      this.DiscoverStatusEvent = eventHandler3;
-      EventHandler<IdentifyStatusEventArgs> eventHandler4 = (EventHandler<IdentifyStatusEventArgs>) ((sender, args) => { });
-      this.IdentifyStatusEvent = eventHandler4;
+      this.LogMessageEvent = (sender, args) => { };
+      this.UpdateProgress = (sender, args) => { };
+      this.DiscoverStatusEvent = (sender, args) => { };
+      this.IdentifyStatusEvent = (sender, args) => { };
       this._memoryBanksDatabaseHandler = memoryBanksDatabaseHandler;
       if (selectedReader != null)
         this._selectedReader = selectedReader;
@@ -98,7 +94,7 @@ namespace NfcCommunication
       // Each pair is a USB vendor and product id taken from resources. The result is true as soon
       // as any one of them is connected.
       ushort[] numArray1 = new ushort[2]{ (ushort) ResourceLoader.GetInt(24), (ushort) ResourceLoader.GetInt(25) };
-      ushort[] numArray2 = new ushort[2]{ (ushort) ResourceLoader.GetInt(26), (ushort) 2 };
+      ushort[] numArray2 = new ushort[2]{ (ushort) ResourceLoader.GetInt(26), 2 };
       ushort[] numArray3 = new ushort[2]{ (ushort) ResourceLoader.GetInt(26), (ushort) ResourceLoader.GetInt(1) };
       List<ushort[]> numArrayList = new List<ushort[]>()
       {
@@ -127,32 +123,32 @@ namespace NfcCommunication
         // An interface with no children is itself the port, as with CR95HF. Otherwise the ports
         // come from its first child item.
         ItemValue[] itemValueArray3 = itemValue.Items == null ? new ItemValue[1]{ itemValue } : itemValue.Items[0].Items;
-        itemValueArray2 = ((IEnumerable<ItemValue>) itemValueArray2).Concat<ItemValue>((IEnumerable<ItemValue>) itemValueArray3).ToArray<ItemValue>();
+        itemValueArray2 = itemValueArray2.Concat<ItemValue>(itemValueArray3).ToArray<ItemValue>();
       }
       return itemValueArray2;
     }
 
     public bool FindSelectedPort(string selectedPort, string selectedInterface)
     {
-      if (!((IEnumerable<ItemValue>) this.Settings.Groups[0].Values[0].Items).Any<ItemValue>((Func<ItemValue, bool>) (itemValue => itemValue.Name.Equals(selectedInterface))))
+      if (!this.Settings.Groups[0].Values[0].Items.Any<ItemValue>(itemValue => itemValue.Name.Equals(selectedInterface)))
         return false;
       // An empty port is accepted as long as the interface exists.
       if (string.IsNullOrEmpty(selectedPort))
         return true;
-      return ((IEnumerable<ItemValue>) this.GetConnectedPorts()).Any<ItemValue>((Func<ItemValue, bool>) (itemValue => itemValue.Name.Equals(selectedPort)));
+      return this.GetConnectedPorts().Any<ItemValue>(itemValue => itemValue.Name.Equals(selectedPort));
     }
 
     public ItemValue GetFirstConnectedInterface()
     {
-      return ((IEnumerable<ItemValue>) this.Settings.Groups[0].Values[0].Items).FirstOrDefault<ItemValue>();
+      return this.Settings.Groups[0].Values[0].Items.FirstOrDefault<ItemValue>();
     }
 
     public ItemValue GetPortOfFirstConnectedInterface()
     {
       ItemValue[] connectedPorts = this.GetConnectedPorts();
-      if (((IEnumerable<ItemValue>) connectedPorts).Any<ItemValue>())
+      if (connectedPorts.Any<ItemValue>())
         return connectedPorts[0];
-      return (ItemValue) null;
+      return null;
     }
 
     public bool CanCommunicateWithNetworkNode(NetworkNode node)
@@ -175,7 +171,7 @@ namespace NfcCommunication
       {
         // The second big-endian byte of DC being non-zero marks a sub-bank number; only then is DC
         // converted back after the exchange, so callers see the number they passed in.
-        if ((int) Conversion.ToBigEndianByteArray(message.DC)[1] != 0)
+        if (Conversion.ToBigEndianByteArray(message.DC)[1] != 0)
           flag = true;
         // DC is rewritten in place for NTAG_I2C_PLUS nodes, so the memory manager gets the
         // converted bank number on every retry.
@@ -235,7 +231,7 @@ namespace NfcCommunication
     public string GetApplication()
     {
       if (!this._adapter.IsApplicationRunning())
-        return (string) null;
+        return null;
       string application = this._adapter.GetApplicationName();
       // The debug alias is mapped to the debug application name before the suffix is added. Only
       // the three known applications get the suffix.
@@ -250,7 +246,7 @@ namespace NfcCommunication
     {
       if (this._adapter.IsApplicationRunning() && this._selectedReader != null)
         return this._selectedReader.UniqueId;
-      return (string) null;
+      return null;
     }
 
     public string GetVersion()
@@ -363,8 +359,8 @@ namespace NfcCommunication
       List<ushort> writableDirtyBytes;
       // Dirty bytes are checked only for READ sessions that read a layout. A failed check replaces
       // the result with FAILED and lists the bytes that are writable.
-      if (layoutRead && status.Equals((object) ReadWriteStatus.READ) && !this._memoryManager.ValidateMultiOneDirtyBytes(node, out writableDirtyBytes))
-        eventArgs = (StatusEventArgs) new InitializeFinalizeStatusEventArgs(StatusResultValue.FAILED, writableDirtyBytes, false);
+      if (layoutRead && status.Equals(ReadWriteStatus.READ) && !this._memoryManager.ValidateMultiOneDirtyBytes(node, out writableDirtyBytes))
+        eventArgs = new InitializeFinalizeStatusEventArgs(StatusResultValue.FAILED, writableDirtyBytes, false);
       this.InitializeDone(node, eventArgs, status);
     }
 
@@ -376,14 +372,14 @@ namespace NfcCommunication
       ResultValue result = dirtyBits.Result;
       // If writing the dirty bits fails, the plain StatusEventArgs is reported and the multi-one
       // bits are left untouched.
-      StatusEventArgs eventArgs = new StatusEventArgs(result.Equals((object) ResultValue.SUCCESS), false);
+      StatusEventArgs eventArgs = new StatusEventArgs(result.Equals(ResultValue.SUCCESS), false);
       if (dirtyBits.Result == ResultValue.SUCCESS)
       {
         CommunicationResult communicationResult = this._memoryManager.UnsetMultiOneDirtyBits(node);
         List<ushort> dirtyBytesList;
         bool flag = this._memoryManager.ValidateMultiOneDirtyBytes(node, out dirtyBytesList);
         result = communicationResult.Result;
-        eventArgs = (StatusEventArgs) new InitializeFinalizeStatusEventArgs(result == ResultValue.SUCCESS & flag ? StatusResultValue.SUCCESS : StatusResultValue.FAILED, dirtyBytesList, false);
+        eventArgs = new InitializeFinalizeStatusEventArgs(result == ResultValue.SUCCESS & flag ? StatusResultValue.SUCCESS : StatusResultValue.FAILED, dirtyBytesList, false);
       }
       this.FinalizeDone(eventArgs);
     }
@@ -395,7 +391,7 @@ namespace NfcCommunication
 
     public CommunicationSetting ChangeInterfaceAndPortInSettings(string interfaceStr, string port)
     {
-      ItemValue interfaceSetting = (ItemValue) null;
+      ItemValue interfaceSetting = null;
       // Within each value the search stops at the first match, but a later value in the group can
       // still overwrite it, so the last match wins.
       foreach (ItemValue itemValue1 in this.Settings.Groups[0].Values)
@@ -481,21 +477,21 @@ namespace NfcCommunication
         this._memoryManager.ReadOwpCapabilities(node, status);
       }
       else
-        this.OnConnectionInit((object) this, eventArgs);
+        this.OnConnectionInit(this, eventArgs);
     }
 
     private void OnConnectionInit(object sender, StatusEventArgs eventArgs)
     {
       if (this.CommInitializationDone == null)
         return;
-      this.CommInitializationDone((object) this, eventArgs);
+      this.CommInitializationDone(this, eventArgs);
     }
 
     private void FinalizeDone(StatusEventArgs eventArgs)
     {
       if (this.CommFinalizationDone == null)
         return;
-      this.CommFinalizationDone((object) this, eventArgs);
+      this.CommFinalizationDone(this, eventArgs);
     }
 
     private void RegisterEvents()
@@ -514,14 +510,14 @@ namespace NfcCommunication
     {
       if (this.MessageReceivedEvent == null)
         return;
-      this.MessageReceivedEvent((object) this, new EventArgs());
+      this.MessageReceivedEvent(this, new EventArgs());
     }
 
     private void OnConnectionChanged()
     {
       if (this.ConnectionStatusChanged == null)
         return;
-      this.ConnectionStatusChanged((object) this, new ConnectionEventArgs(this.GetConnectionStatus().InterfaceConnectionStatus));
+      this.ConnectionStatusChanged(this, new ConnectionEventArgs(this.GetConnectionStatus().InterfaceConnectionStatus));
     }
 
     private void ChangeSettings(CommunicationSetting settings)
@@ -530,15 +526,15 @@ namespace NfcCommunication
       // cleared first, so an unmatched choice leaves no reader selected.
       if (!settings.Groups.Any<SettingsGroup>())
         return;
-      this._selectedReader = (NfcReader) null;
+      this._selectedReader = null;
       if (settings.Groups[0].Values[0].ChosenValue == null)
         return;
       // The value "1" is the CR95HF entry that GetSettings creates.
-      if (settings.Groups[0].Values[0].ChosenValue.Value == 1.ToString((IFormatProvider) CultureInfo.InvariantCulture))
+      if (settings.Groups[0].Values[0].ChosenValue.Value == 1.ToString(CultureInfo.InvariantCulture))
       {
         // _readers is filled only by GetSettings. Reading Settings first fills it and is needed
         // before a new setting is assigned.
-        this._selectedReader = this._readers.FirstOrDefault<NfcReader>((Func<NfcReader, bool>) (x => x.Type == NfcReader.ReaderType.CR95HF));
+        this._selectedReader = this._readers.FirstOrDefault<NfcReader>(x => x.Type == NfcReader.ReaderType.CR95HF);
         return;
       }
       if (settings.Groups[0].Values[0].ChosenValue.Value == NfcMessageStrings.ZentevikLCN9610HardwareName || (settings.Groups[0].Values[0].ChosenValue.Value == NfcMessageStrings.ZentevikLCN9620HardwareName || settings.Groups[0].Values[0].ChosenValue.Value == NfcMessageStrings.ZentevikLCN9630HardwareName))
@@ -546,18 +542,18 @@ namespace NfcCommunication
         // When a port has been chosen under the interface, the reader is matched by UniqueId.
         // Otherwise it is matched by reader name, which finds the first reader of that model.
         if (settings.Groups[0].Values[0].ChosenValue.Items[0].ChosenValue != null)
-          this._selectedReader = this._readers.FirstOrDefault<NfcReader>((Func<NfcReader, bool>) (x => x.UniqueId.ToString((IFormatProvider) CultureInfo.InvariantCulture) == settings.Groups[0].Values[0].ChosenValue.Items[0].ChosenValue.Value));
+          this._selectedReader = this._readers.FirstOrDefault<NfcReader>(x => x.UniqueId.ToString(CultureInfo.InvariantCulture) == settings.Groups[0].Values[0].ChosenValue.Items[0].ChosenValue.Value);
         else
-          this._selectedReader = this._readers.FirstOrDefault<NfcReader>((Func<NfcReader, bool>) (x => x.ReaderName == settings.Groups[0].Values[0].ChosenValue.Value));
+          this._selectedReader = this._readers.FirstOrDefault<NfcReader>(x => x.ReaderName == settings.Groups[0].Values[0].ChosenValue.Value);
       }
       else
       {
         if (string.IsNullOrEmpty(settings.Groups[0].Values[0].ChosenValue.Value))
           return;
         if (settings.Groups[0].Values[0].ChosenValue.Items[0].ChosenValue != null)
-          this._selectedReader = this._readers.FirstOrDefault<NfcReader>((Func<NfcReader, bool>) (x => x.UniqueId.ToString((IFormatProvider) CultureInfo.InvariantCulture) == settings.Groups[0].Values[0].ChosenValue.Items[0].ChosenValue.Value));
+          this._selectedReader = this._readers.FirstOrDefault<NfcReader>(x => x.UniqueId.ToString(CultureInfo.InvariantCulture) == settings.Groups[0].Values[0].ChosenValue.Items[0].ChosenValue.Value);
         else
-          this._selectedReader = this._readers.FirstOrDefault<NfcReader>((Func<NfcReader, bool>) (x => x.ReaderName == settings.Groups[0].Values[0].ChosenValue.Value));
+          this._selectedReader = this._readers.FirstOrDefault<NfcReader>(x => x.ReaderName == settings.Groups[0].Values[0].ChosenValue.Value);
       }
     }
 
@@ -567,20 +563,20 @@ namespace NfcCommunication
       List<ItemValue> interfaceValues = new List<ItemValue>();
       // Each read of Settings detects the connected readers again and replaces _readers.
       this._readers = NfcReaderDetection.GetConnectedReaders(this._useSupportedReadersOnly);
-      if (this._readers.Any<NfcReader>((Func<NfcReader, bool>) (x => x.Type == NfcReader.ReaderType.CR95HF)))
+      if (this._readers.Any<NfcReader>(x => x.Type == NfcReader.ReaderType.CR95HF))
       {
         ItemValue itemValue = new ItemValue()
         {
           ItemType = SettingsType.COMBOBOX,
           Name = NfcMessageStrings.CR95HF,
-          Value = 1.ToString((IFormatProvider) CultureInfo.InvariantCulture),
-          ChosenValue = (ItemValue) null
+          Value = 1.ToString(CultureInfo.InvariantCulture),
+          ChosenValue = null
         };
         interfaceValues.Add(itemValue);
       }
-      if (this._readers.Any<NfcReader>((Func<NfcReader, bool>) (x => x.Type == NfcReader.ReaderType.ZENTEVIK_LCN9600)))
+      if (this._readers.Any<NfcReader>(x => x.Type == NfcReader.ReaderType.ZENTEVIK_LCN9600))
       {
-        foreach (NfcReader reader in this._readers.Where<NfcReader>((Func<NfcReader, bool>) (x => x.Type == NfcReader.ReaderType.ZENTEVIK_LCN9600)))
+        foreach (NfcReader reader in this._readers.Where<NfcReader>(x => x.Type == NfcReader.ReaderType.ZENTEVIK_LCN9600))
         {
           ItemValue readerValue = new ItemValue()
           {
@@ -589,14 +585,14 @@ namespace NfcCommunication
           };
           // Readers of the same model share one interface entry. Each reader's UniqueId is added
           // as a port under that entry's single placeholder child item.
-          if (interfaceValues.All<ItemValue>((Func<ItemValue, bool>) (item => item.Name != reader.ReaderName)))
+          if (interfaceValues.All<ItemValue>(item => item.Name != reader.ReaderName))
           {
             ItemValue interfaceValue = new ItemValue()
             {
               ItemType = SettingsType.COMBOBOX,
               Name = reader.ReaderName,
               Value = reader.ReaderName,
-              ChosenValue = (ItemValue) null
+              ChosenValue = null
             };
             interfaceValue.Items = new ItemValue[1]
             {
@@ -609,8 +605,8 @@ namespace NfcCommunication
             };
             interfaceValues.Add(interfaceValue);
           }
-          ItemValue portValue = ((IEnumerable<ItemValue>) interfaceValues.First<ItemValue>((Func<ItemValue, bool>) (item => item.Name == reader.ReaderName)).Items).First<ItemValue>();
-          List<ItemValue> itemValueList = portValue.Items != null ? ((IEnumerable<ItemValue>) portValue.Items).ToList<ItemValue>() : new List<ItemValue>();
+          ItemValue portValue = interfaceValues.First<ItemValue>(item => item.Name == reader.ReaderName).Items.First<ItemValue>();
+          List<ItemValue> itemValueList = portValue.Items != null ? portValue.Items.ToList<ItemValue>() : new List<ItemValue>();
           itemValueList.Add(readerValue);
           // The port array is rebuilt for each reader because arrays cannot grow. With three
           // readers of one model, the entry ends up holding three ports.
@@ -677,7 +673,7 @@ namespace NfcCommunication
     {
       if (this.DiscoveryDone == null)
         return;
-      this.DiscoveryDone((object) this, new DiscoverResultEventArgs(Status.SUCCESS));
+      this.DiscoveryDone(this, new DiscoverResultEventArgs(Status.SUCCESS));
     }
 
     private void OnIdentify(object sender, EventArgs e)
@@ -689,7 +685,7 @@ namespace NfcCommunication
     {
       if (this.IdentifyDone == null)
         return;
-      this.IdentifyDone((object) this, new IdentifyResultEventArgs(Status.SUCCESS));
+      this.IdentifyDone(this, new IdentifyResultEventArgs(Status.SUCCESS));
     }
 
     public event EventHandler<EventArgs> NodePropertiesChanged;
@@ -699,7 +695,7 @@ namespace NfcCommunication
       NfcNodeInfo nodeInfo = node.NodeInfo as NfcNodeInfo;
       if (nodeInfo == null)
         return;
-      nodeInfo.TwelveNumberedCode = (byte[]) null;
+      nodeInfo.TwelveNumberedCode = null;
       nodeInfo.FirmwareRevision = new int?();
       byte majorVersion;
       byte minorVersion;
@@ -709,24 +705,24 @@ namespace NfcCommunication
       {
         // If the device reports a version the database does not support, the known initial version
         // is used to find parameter offsets.
-        if (!this._memoryBanksDatabaseHandler.CheckIfMemoryBankIsSupported(MB_CONTROLS_PRODUCT_IDENTIFICATION, (int) majorVersion, (int) minorVersion))
+        if (!this._memoryBanksDatabaseHandler.CheckIfMemoryBankIsSupported(MB_CONTROLS_PRODUCT_IDENTIFICATION, majorVersion, minorVersion))
         {
           majorVersion = MB_CONTROLS_PRODUCT_IDENTIFICATION_INITIAL_MAJOR_VERSION;
           minorVersion = MB_CONTROLS_PRODUCT_IDENTIFICATION_INITIAL_MINOR_VERSION;
         }
-        MemoryBanksDatabaseHandler.ParameterValues parameterValues = this._memoryBanksDatabaseHandler.GetParameterValues(MB_CONTROLS_PRODUCT_IDENTIFICATION, (int) majorVersion, (int) minorVersion, ResourceStrings.LookupString(34759));
+        MemoryBanksDatabaseHandler.ParameterValues parameterValues = this._memoryBanksDatabaseHandler.GetParameterValues(MB_CONTROLS_PRODUCT_IDENTIFICATION, majorVersion, minorVersion, ResourceStrings.LookupString(34759));
         if (parameterValues != null)
         {
           communicationResult = this._memoryManager.ReadMemoryBank(node, MB_CONTROLS_PRODUCT_IDENTIFICATION, Convert.ToByte(parameterValues.Offset), Convert.ToByte(parameterValues.BytesToRead));
           if (communicationResult.Result == ResultValue.SUCCESS)
             nodeInfo.TwelveNumberedCode = communicationResult.Data;
         }
-        parameterValues = this._memoryBanksDatabaseHandler.GetParameterValues(MB_CONTROLS_PRODUCT_IDENTIFICATION, (int) majorVersion, (int) minorVersion, ResourceStrings.LookupString(34754));
+        parameterValues = this._memoryBanksDatabaseHandler.GetParameterValues(MB_CONTROLS_PRODUCT_IDENTIFICATION, majorVersion, minorVersion, ResourceStrings.LookupString(34754));
         if (parameterValues != null)
         {
           communicationResult = this._memoryManager.ReadMemoryBank(node, MB_CONTROLS_PRODUCT_IDENTIFICATION, Convert.ToByte(parameterValues.Offset), Convert.ToByte(parameterValues.BytesToRead));
           if (communicationResult.Result == ResultValue.SUCCESS)
-            nodeInfo.FirmwareRevision = new int?((int) communicationResult.Data[0] << 8 | (int) communicationResult.Data[1]);
+            nodeInfo.FirmwareRevision = new int?(communicationResult.Data[0] << 8 | communicationResult.Data[1]);
         }
       }
       communicationResult = this._memoryManager.ReadMemoryBank(node, MB_PRODUCT_IDENTIFICATION_MAC_ADDRESS, MAC_ADDRESS_ADDRESS, MAC_ADDRESS_LENGTH);
@@ -752,7 +748,7 @@ namespace NfcCommunication
     {
       if (this.NodePropertiesChanged == null)
         return;
-      this.NodePropertiesChanged((object) this, new EventArgs());
+      this.NodePropertiesChanged(this, new EventArgs());
     }
   }
 }
