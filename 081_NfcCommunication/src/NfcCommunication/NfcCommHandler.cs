@@ -93,18 +93,15 @@ namespace NfcCommunication
     {
       // Each pair is a USB vendor and product id taken from resources. The result is true as soon
       // as any one of them is connected.
-      ushort[] numArray1 = new ushort[2]{ (ushort) ResourceLoader.GetInt(24), (ushort) ResourceLoader.GetInt(25) };
-      ushort[] numArray2 = new ushort[2]{ (ushort) ResourceLoader.GetInt(26), 2 };
-      ushort[] numArray3 = new ushort[2]{ (ushort) ResourceLoader.GetInt(26), (ushort) ResourceLoader.GetInt(1) };
-      List<ushort[]> numArrayList = new List<ushort[]>()
+      List<ushort[]> usbIds = new List<ushort[]>()
       {
-        numArray1,
-        numArray2,
-        numArray3
+        new ushort[2]{ (ushort) ResourceLoader.GetInt(24), (ushort) ResourceLoader.GetInt(25) },
+        new ushort[2]{ (ushort) ResourceLoader.GetInt(26), 2 },
+        new ushort[2]{ (ushort) ResourceLoader.GetInt(26), (ushort) ResourceLoader.GetInt(1) }
       };
-      foreach (ushort[] numArray4 in numArrayList)
+      foreach (ushort[] vendorAndProductId in usbIds)
       {
-        UsbDetector usbDetector = new UsbDetector(numArray4[0], numArray4[1]);
+        UsbDetector usbDetector = new UsbDetector(vendorAndProductId[0], vendorAndProductId[1]);
         if (usbDetector.IsConnected())
           return true;
       }
@@ -115,17 +112,17 @@ namespace NfcCommunication
     {
       // The first value of the first group is assumed to exist. GetSettings always builds exactly
       // one such value, and reading Settings detects the readers again.
-      ItemValue[] itemValueArray1 = this.Settings.Groups[0].Values[0].Items;
-      ItemValue[] itemValueArray2 = new ItemValue[0];
-      for (int index = 0; index < itemValueArray1.Length; ++index)
+      ItemValue[] interfaces = this.Settings.Groups[0].Values[0].Items;
+      ItemValue[] ports = new ItemValue[0];
+      for (int index = 0; index < interfaces.Length; ++index)
       {
-        ItemValue itemValue = itemValueArray1[index];
+        ItemValue itemValue = interfaces[index];
         // An interface with no children is itself the port, as with CR95HF. Otherwise the ports
         // come from its first child item.
-        ItemValue[] itemValueArray3 = itemValue.Items == null ? new ItemValue[1]{ itemValue } : itemValue.Items[0].Items;
-        itemValueArray2 = itemValueArray2.Concat<ItemValue>(itemValueArray3).ToArray<ItemValue>();
+        ItemValue[] interfacePorts = itemValue.Items == null ? new ItemValue[1]{ itemValue } : itemValue.Items[0].Items;
+        ports = ports.Concat<ItemValue>(interfacePorts).ToArray<ItemValue>();
       }
-      return itemValueArray2;
+      return ports;
     }
 
     public bool FindSelectedPort(string selectedPort, string selectedInterface)
@@ -394,13 +391,13 @@ namespace NfcCommunication
       ItemValue interfaceSetting = null;
       // Within each value the search stops at the first match, but a later value in the group can
       // still overwrite it, so the last match wins.
-      foreach (ItemValue itemValue1 in this.Settings.Groups[0].Values)
+      foreach (ItemValue value in this.Settings.Groups[0].Values)
       {
-        foreach (ItemValue itemValue2 in itemValue1.XmlItems)
+        foreach (ItemValue item in value.XmlItems)
         {
-          if (itemValue2.Name == interfaceStr)
+          if (item.Name == interfaceStr)
           {
-            interfaceSetting = itemValue2;
+            interfaceSetting = item;
             break;
           }
         }
