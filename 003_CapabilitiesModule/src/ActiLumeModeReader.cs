@@ -11,9 +11,9 @@ internal class ActiLumeModeReader
 	{
 		private ushort _dataContainer;
 
-		private List<int> _modeGroupKeys;
+		private List<int> _modes;
 
-		private List<int> _modePasswordKeys;
+		private List<int> _addresses;
 
 		internal ushort DataContainer
 		{
@@ -31,11 +31,11 @@ internal class ActiLumeModeReader
 		{
 			get
 			{
-				return _modeGroupKeys;
+				return _modes;
 			}
 			set
 			{
-				_modeGroupKeys = value;
+				_modes = value;
 			}
 		}
 
@@ -43,11 +43,11 @@ internal class ActiLumeModeReader
 		{
 			get
 			{
-				return _modePasswordKeys;
+				return _addresses;
 			}
 			set
 			{
-				_modePasswordKeys = value;
+				_addresses = value;
 			}
 		}
 	}
@@ -163,16 +163,16 @@ internal class ActiLumeModeReader
 		{
 			case Result.SUCCESS:
 			{
-				int num = message.Data[0];
+				int mode = message.Data[0];
 				// A mode number of zero or less marks the end of the configured list. The slots
 				// still queued are discarded when the queue is cleared for the flag reads.
-				if (num <= 0)
+				if (mode <= 0)
 				{
 					ReadModePasswords();
 				}
 				else
 				{
-					_temporaryModes.Add(num);
+					_temporaryModes.Add(mode);
 					ReadKeyData();
 				}
 				break;
@@ -226,11 +226,9 @@ internal class ActiLumeModeReader
 
 	private void CheckModes()
 	{
-		int count = _temporaryModes.Count;
-		int count2 = _modesAvailability.Count;
 		// Flags pair with modes by index, so they are only applied when every flag read succeeded.
 		// Otherwise no mode is enabled, yet the event is still raised.
-		if (count == count2)
+		if (_temporaryModes.Count == _modesAvailability.Count)
 		{
 			for (int i = 0; i < _temporaryModes.Count; i++)
 			{
@@ -248,21 +246,21 @@ internal class ActiLumeModeReader
 
 	private ModeLayout CreateLayout()
 	{
-		List<int> list = new List<int>();
-		List<int> list2 = new List<int>();
+		List<int> modeAddresses = new List<int>();
+		List<int> flagAddresses = new List<int>();
 		for (int i = 1; i <= 50; i++)
 		{
-			list.Add(i);
+			modeAddresses.Add(i);
 		}
 		for (int num = 153; num <= 777; num++)
 		{
-			list2.Add(num);
+			flagAddresses.Add(num);
 		}
 		return new ModeLayout
 		{
 			DataContainer = 36864,
-			Modes = list,
-			Addresses = list2
+			Modes = modeAddresses,
+			Addresses = flagAddresses
 		};
 	}
 }
