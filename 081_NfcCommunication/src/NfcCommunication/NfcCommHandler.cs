@@ -160,7 +160,7 @@ namespace NfcCommunication
 
     public void Send(CommunicationMessage message)
     {
-      bool flag = false;
+      bool isSubBank = false;
       Stopwatch stopwatch = new Stopwatch();
       stopwatch.Start();
       message.Result = Result.COMM_SIO_ERROR;
@@ -169,7 +169,7 @@ namespace NfcCommunication
         // The second big-endian byte of DC being non-zero marks a sub-bank number; only then is DC
         // converted back after the exchange, so callers see the number they passed in.
         if (Conversion.ToBigEndianByteArray(message.DC)[1] != 0)
-          flag = true;
+          isSubBank = true;
         // DC is rewritten in place for NTAG_I2C_PLUS nodes, so the memory manager gets the
         // converted bank number on every retry.
         message.DC = MemoryBankConverter.ConvertMemorybankNumber(message.DC, true, message.Node.SupportsSubMemoryBanks);
@@ -195,9 +195,9 @@ namespace NfcCommunication
           message.Result = MemoryBankIo.ConvertResult(communicationResult.Result);
         }
       }
-      // If the flag is false, an NTAG_I2C_PLUS message keeps the converted DC value after Send
+      // If isSubBank is false, an NTAG_I2C_PLUS message keeps the converted DC value after Send
       // returns.
-      if (flag)
+      if (isSubBank)
         message.DC = MemoryBankConverter.ConvertMemorybankNumber(message.DC, false, message.Node.SupportsSubMemoryBanks);
       message.TimeStamp = DateTime.Now;
       // Every sent message is queued before MessageReceivedEvent fires, so a handler can take it
@@ -281,9 +281,9 @@ namespace NfcCommunication
 
     public bool Disconnect()
     {
-      bool flag = this._adapter.Disconnect();
+      bool disconnected = this._adapter.Disconnect();
       this.OnConnectionChanged();
-      return flag;
+      return disconnected;
     }
 
     public void AbortCommunication(bool abort)
@@ -374,9 +374,9 @@ namespace NfcCommunication
       {
         CommunicationResult communicationResult = this._memoryManager.UnsetMultiOneDirtyBits(node);
         List<ushort> dirtyBytesList;
-        bool flag = this._memoryManager.ValidateMultiOneDirtyBytes(node, out dirtyBytesList);
+        bool dirtyBytesValid = this._memoryManager.ValidateMultiOneDirtyBytes(node, out dirtyBytesList);
         result = communicationResult.Result;
-        eventArgs = new InitializeFinalizeStatusEventArgs(result == ResultValue.SUCCESS & flag ? StatusResultValue.SUCCESS : StatusResultValue.FAILED, dirtyBytesList, false);
+        eventArgs = new InitializeFinalizeStatusEventArgs(result == ResultValue.SUCCESS & dirtyBytesValid ? StatusResultValue.SUCCESS : StatusResultValue.FAILED, dirtyBytesList, false);
       }
       this.FinalizeDone(eventArgs);
     }
