@@ -50,10 +50,10 @@ namespace DevLayer
                 0x03, new[] { STORE_TO_EEPROM_COMMAND }, null, null);
 
             commDevice.DataContainerWrite(node, (ushort)DaliDataContainer.REGISTER,
-                LOCK_ADDR, new[] { UNLOCK_BYTE }, DoActualDaliCmd2, null);
+                LOCK_ADDR, new[] { UNLOCK_BYTE }, OnUnlockWritten, null);
         }
 
-        private void DoActualDaliCmd2(CommunicationMessage message)
+        private void OnUnlockWritten(CommunicationMessage message)
         {
             if (message == null)
                 return;
@@ -105,11 +105,11 @@ namespace DevLayer
                 CHECKSUM_ADDR, new[] { storeDataCommandChecksumValue }, null, null);
 
             commDevice.DataContainerWrite(node, (ushort)DaliDataContainer.REGISTER,
-                LOCK_ADDR, new[] {UNLOCK_BYTE}, DoActualDaliCmd2, null);
+                LOCK_ADDR, new[] {UNLOCK_BYTE}, OnUnlockWritten, null);
         }
 
 
-        private void DoActualDaliCmd2(CommunicationMessage message)
+        private void OnUnlockWritten(CommunicationMessage message)
         {
             if (message == null)
                 return;
