@@ -199,11 +199,11 @@ namespace CapabilitiesModule
         /// </summary>
         private static CctMode? GetCctCapabilities(Dictionary<ConfigParameter, List<byte>> propertiesAsBytes, ConfigParameter property)
         {
-            if (ParseBoolProperty(propertiesAsBytes, property, out List<byte> te) == false)
+            if (ParseBoolProperty(propertiesAsBytes, property, out List<byte> byteList) == false)
                 return null;
-            if (te.Count != 1) throw new ArgumentException(Strings.ResourceText07);
+            if (byteList.Count != 1) throw new ArgumentException(Strings.ResourceText07);
 
-            byte result = te[0];
+            byte result = byteList[0];
 
             switch (result)
             {
@@ -218,35 +218,35 @@ namespace CapabilitiesModule
 
         private static bool? GetBoolProperty(Dictionary<ConfigParameter, List<byte>> propertiesAsBytes, ConfigParameter property)
         {
-            if (ParseBoolProperty(propertiesAsBytes, property, out List<byte> te) == false)
+            if (ParseBoolProperty(propertiesAsBytes, property, out List<byte> byteList) == false)
                 return null;
             // Exactly one byte is allowed; any other length throws instead of returning null.
-            if (te.Count != 1) throw new ArgumentException(Strings.ResourceText07);
+            if (byteList.Count != 1) throw new ArgumentException(Strings.ResourceText07);
 
             // Only 0x01 counts as true; 0x00 and any other byte value give false. Absent codes
             // give null, so callers can tell "not reported" from "off".
-            return te[0] == 0x01;
+            return byteList[0] == 0x01;
         }
 
         private static StoreSubmbToNvram? GetStoreSubmbToNvram(Dictionary<ConfigParameter, List<byte>> propertiesAsBytes, ConfigParameter storeToNvramViaCommandEntry, ConfigParameter storeToNvramSpecificCommand)
         {
-            if (ParseBoolProperty(propertiesAsBytes, new List<ConfigParameter>() { storeToNvramViaCommandEntry, storeToNvramSpecificCommand }, out List<byte> te) == false)
+            if (ParseBoolProperty(propertiesAsBytes, new List<ConfigParameter>() { storeToNvramViaCommandEntry, storeToNvramSpecificCommand }, out List<byte> byteList) == false)
                 return null;
 
             // A count of 1 can come from either code, so the code that is present decides the
             // meaning. A count of 2 is read as via-command byte then specific-command byte; other
             // counts give null instead of throwing.
-            switch (te.Count)
+            switch (byteList.Count)
             {
                 case 1:
-                    if (propertiesAsBytes.ContainsKey(ConfigParameter.SUBMODULE_PROPERTY_STORE_SUB_MODULE_TO_NVRAM_VIA_COMMAND_P_3F)) return te[0] == 0x01 ? StoreSubmbToNvram.ExplicitCommand : StoreSubmbToNvram.Immediately;
-                    return te[0] == 0x01 ? StoreSubmbToNvram.SpecificCommand : StoreSubmbToNvram.Immediately;
+                    if (propertiesAsBytes.ContainsKey(ConfigParameter.SUBMODULE_PROPERTY_STORE_SUB_MODULE_TO_NVRAM_VIA_COMMAND_P_3F)) return byteList[0] == 0x01 ? StoreSubmbToNvram.ExplicitCommand : StoreSubmbToNvram.Immediately;
+                    return byteList[0] == 0x01 ? StoreSubmbToNvram.SpecificCommand : StoreSubmbToNvram.Immediately;
                 case 2:
                     // A specific-command byte of 0x01 wins over the via-command byte. With 0x01
                     // then 0x00 the result is ExplicitCommand; with 0x01 then any value other than
                     // 0x00 or 0x01 it is Immediately.
-                    if (te[1] == 0x01) return StoreSubmbToNvram.SpecificCommand;
-                    if (te[0] == 0x01) return te[1] == 0x00 ? StoreSubmbToNvram.ExplicitCommand : StoreSubmbToNvram.Immediately;
+                    if (byteList[1] == 0x01) return StoreSubmbToNvram.SpecificCommand;
+                    if (byteList[0] == 0x01) return byteList[1] == 0x00 ? StoreSubmbToNvram.ExplicitCommand : StoreSubmbToNvram.Immediately;
                     return StoreSubmbToNvram.Immediately;
                 default:
                     return null;
@@ -258,11 +258,11 @@ namespace CapabilitiesModule
         /// </summary>
         private static LanralinEnablingMode? GetLanralinEnablingModeCapabilities(Dictionary<ConfigParameter, List<byte>> propertiesAsBytes, ConfigParameter property)
         {
-            if (ParseBoolProperty(propertiesAsBytes, property, out List<byte> te) == false)
+            if (ParseBoolProperty(propertiesAsBytes, property, out List<byte> byteList) == false)
                 return null;
-            if (te.Count != 1) throw new ArgumentException(Strings.ResourceText07);
+            if (byteList.Count != 1) throw new ArgumentException(Strings.ResourceText07);
 
-            var result = te[0];
+            var result = byteList[0];
             switch (result)
             {
                 case 0x00: //Lanralin Always On
@@ -278,16 +278,16 @@ namespace CapabilitiesModule
 
         private static DynadimTimeBased? GetDynadimTimeBasedCapabilities(Dictionary<ConfigParameter, List<byte>> propertiesAsBytes, ConfigParameter timeBasedBit1, ConfigParameter timeBasedBit2)
         {
-            if (ParseBoolProperty(propertiesAsBytes, new List<ConfigParameter>() { timeBasedBit1, timeBasedBit2 }, out List<byte> te) == false)
+            if (ParseBoolProperty(propertiesAsBytes, new List<ConfigParameter>() { timeBasedBit1, timeBasedBit2 }, out List<byte> byteList) == false)
                 return null;
             // If only one of the two codes is present the concatenated list holds one byte, and
             // this throws rather than returning null.
-            if (te.Count != 2) throw new ArgumentException(Strings.ResourceText09);
+            if (byteList.Count != 2) throw new ArgumentException(Strings.ResourceText09);
 
             // The first code is weighted 1 and the second 2, e.g. bit 1 = 0x00 and bit 2 = 0x01
             // gives 2, TwoStagesPer24H. Bytes are not limited to 0 or 1, and a total of 3 or more
             // gives null.
-            var timeBasedResult = te[0] + te[1] * 2;
+            var timeBasedResult = byteList[0] + byteList[1] * 2;
             switch (timeBasedResult)
             {
                 case 0:
@@ -303,14 +303,14 @@ namespace CapabilitiesModule
 
         private static int? GetIntProperty(Dictionary<ConfigParameter, List<byte>> propertiesAsBytes, ConfigParameter property)
         {
-            if (ParseBoolProperty(propertiesAsBytes, property, out List<byte> te) == false)
+            if (ParseBoolProperty(propertiesAsBytes, property, out List<byte> byteList) == false)
                 return null;
             // Zero bytes or more than four throw, since more than four bytes cannot fit in an int.
-            if (te.Count < 1 || te.Count > 4) throw new ArgumentException(Strings.ResourceText06);
+            if (byteList.Count < 1 || byteList.Count > 4) throw new ArgumentException(Strings.ResourceText06);
 
             int result = 0;
 
-            foreach (var value in te)
+            foreach (var value in byteList)
             {
                 // Bytes are read most significant first: [0x01, 0x2C] gives 300. With four bytes
                 // and a first byte of 0x80 or more the result is negative, e.g. [0xFF, 0xFF, 0xFF,
@@ -323,12 +323,12 @@ namespace CapabilitiesModule
 
         private static byte? GetDmxPersonalities(Dictionary<ConfigParameter, List<byte>> propertiesAsBytes, ConfigParameter property)
         {
-            if (ParseBoolProperty(propertiesAsBytes, property, out List<byte> te) == false)
+            if (ParseBoolProperty(propertiesAsBytes, property, out List<byte> byteList) == false)
                 return null;
 
             // No length check here: extra bytes are ignored, and an empty list makes First throw
             // InvalidOperationException.
-            return te.First();
+            return byteList.First();
         }
 
         /// <summary>
