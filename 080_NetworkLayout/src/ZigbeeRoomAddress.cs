@@ -38,16 +38,16 @@ namespace NetworkLayout
         {
             // A null argument or an object of any other type yields 1, so this instance sorts
             // after it.
-            var rt = obj as ZigbeeRoomAddress;
-            if (rt== null || rt==null)
+            var otherAddress = obj as ZigbeeRoomAddress;
+            if (otherAddress== null || otherAddress==null)
                 return 1;
 
             // Ordering uses RoomId alone. HeartBeatId and ConfigurationId have no effect on the
             // result, so two addresses with the same room but different configurations fall in the
             // same position.
-            if (RoomId < rt.RoomId)
+            if (RoomId < otherAddress.RoomId)
                 return -1;
-            if (RoomId > rt.RoomId)
+            if (RoomId > otherAddress.RoomId)
                 return 2;
             return 0;
         }

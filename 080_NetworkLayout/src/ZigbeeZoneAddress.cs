@@ -49,15 +49,15 @@ namespace NetworkLayout
         public override int CompareTo(object obj)
         {
             // A null argument or a non-zone object yields 1, placing this instance after it.
-            var rt = obj as ZigbeeZoneAddress;
-            if (rt == null || rt == null)
+            var otherAddress = obj as ZigbeeZoneAddress;
+            if (otherAddress == null || otherAddress == null)
                 return 1;
 
             // Only ZoneId decides the order. Type and the network address are not compared, so
             // zones from different PANs with equal ZoneId sort together.
-            if (ZoneId < rt.ZoneId)
+            if (ZoneId < otherAddress.ZoneId)
                 return -1;
-            if (ZoneId > rt.ZoneId)
+            if (ZoneId > otherAddress.ZoneId)
                 return 2;
             return 0;
         }
