@@ -156,17 +156,17 @@ namespace CommLayerInterface
                 // j is the index into this instance's Groups and only advances to a group that has
                 // been matched and loaded.
                 int j = 0;
-                SettingsGroup[] sg2 = s.Groups;
+                SettingsGroup[] sourceGroups = s.Groups;
 
-                for (int i = 0; i < sg2.Length; i++)
+                for (int i = 0; i < sourceGroups.Length; i++)
                 {
-                    SettingsGroup sg1 = sg2[i];
+                    SettingsGroup sourceGroup = sourceGroups[i];
                     // Once every base group has been matched, the Count check stops further
                     // indexing; the remaining groups in s are skipped rather than raising an
                     // out-of-range error.
-                    if (Groups.Count() <= j || sg1.Name != Groups[j].Name)
+                    if (Groups.Count() <= j || sourceGroup.Name != Groups[j].Name)
                     {
-                        int k = Array.FindIndex(Groups, j, g => g.Name == sg1.Name);
+                        int k = Array.FindIndex(Groups, j, g => g.Name == sourceGroup.Name);
                         if (k < 0)
                         {
                             continue;
@@ -176,7 +176,7 @@ namespace CommLayerInterface
                     }
 
                     int n = 0;
-                    ItemValue[] items = sg1.Values;
+                    ItemValue[] items = sourceGroup.Values;
                     // Items are applied by position: the m-th value in s goes to the m-th value of
                     // the base group, and ItemValue.LoadValue then ignores it if the names differ.
                     // A source group with more values than the base group raises
