@@ -310,18 +310,18 @@ class NfcMemoryBankManager : INfcMemoryManager
 
     private List<ushort> HandleMemorybankId(NetworkNode node, List<ushort> memorybankIds)
     {
-        var memorybankIds1 = new List<ushort>();
+        var convertedIds = new List<ushort>();
         // Null or empty input gives a new empty list, never null.
         if (memorybankIds == null || !memorybankIds.Any())
-            return memorybankIds1;
+            return convertedIds;
         if ((int)node.MemorybankType != -1)
         {
             foreach (var memorybankId in memorybankIds)
-                memorybankIds1.Add(MemoryBankConverter.ConvertMemorybankNumber(memorybankId, true, node.SupportsSubMemoryBanks));
+                convertedIds.Add(MemoryBankConverter.ConvertMemorybankNumber(memorybankId, true, node.SupportsSubMemoryBanks));
         }
         else
-            memorybankIds1.AddRange(memorybankIds);
-        return memorybankIds1;
+            convertedIds.AddRange(memorybankIds);
+        return convertedIds;
     }
 
     private bool HandleCapBufferContent(ref byte[] buffer, int indirectionAddr, int indirectionBytesToReadAddr, int maxHeaderLengthSector1, int headerMemorybankLength)
