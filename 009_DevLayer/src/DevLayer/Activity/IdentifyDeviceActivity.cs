@@ -286,7 +286,7 @@ namespace DevLayer.Activity {
         /// writes go to the root address rather than to the address the device was found at.
         /// </summary>
         private void ResetInterfaceAddr() {
-            IDevice wd;
+            IDevice writeDevice;
             IDevice firstTargetDevice = _activityContent.DevLayer.GetPhysicalDevices().First();
 
             IDevice actualDevice = firstTargetDevice;
@@ -300,9 +300,9 @@ namespace DevLayer.Activity {
                     Address = _rootNode.Address
                 };
                 // if there are multiple devices, clone the first one found for source device
-                wd = (IDevice)actualDevice.Clone();
-                wd.SetDeviceNode(node);
-                _activityContent.WriteDevice = wd;
+                writeDevice = (IDevice)actualDevice.Clone();
+                writeDevice.SetDeviceNode(node);
+                _activityContent.WriteDevice = writeDevice;
             } else {
                 _activityContent.WriteDevice = actualDevice;
             }
