@@ -65,7 +65,7 @@ namespace DevLayer.Activity
                 return;
             }
 
-            AcceptDone(CheckIfDevicePresentActivityStep.CheckIfDevicePresent, ExitCode.CommunicationError,
+            NotifyFailure(CheckIfDevicePresentActivityStep.CheckIfDevicePresent, ExitCode.CommunicationError,
                 Languages.Languages.PrefixWithErrorNumber(Languages.Resources.ComponentStrings.DeviceLayer_Activity_CheckIfDevicePresentActivity_NoDeviceFound));
         }
 
@@ -78,10 +78,10 @@ namespace DevLayer.Activity
         /// The exit code and GUI message are set before FinishAsUnsuccessful so that they are
         /// already in place when it runs.
         /// </summary>
-        private void AcceptDone(CheckIfDevicePresentActivityStep step, ExitCode code, string plan)
+        private void NotifyFailure(CheckIfDevicePresentActivityStep step, ExitCode code, string guiMessage)
         {
             _activityContent.LastExitCode = code;
-            _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(CheckIfDevicePresentActivityStep), step), plan);
+            _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(CheckIfDevicePresentActivityStep), step), guiMessage);
 
             FinishAsUnsuccessful();
         }
