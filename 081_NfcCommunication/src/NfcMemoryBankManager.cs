@@ -95,7 +95,7 @@ class NfcMemoryBankManager : INfcMemoryManager
 
         // This runs before the version check, so the field-usage setting is applied even for a
         // header that is then rejected.
-        HandleHeaderVersion3(headerVersion, rawData);
+        ApplyOdmId(headerVersion, rawData);
 
         if (headerVersion > MAX_HEADER_VERSION)
             return null;
@@ -365,16 +365,16 @@ class NfcMemoryBankManager : INfcMemoryManager
         return true;
     }
 
-    private void HandleHeaderVersion3(int headerVersion, byte[] bufferedDataStructure)
+    private void ApplyOdmId(int headerVersion, byte[] bufferedDataStructure)
     {
-        var maxNumberOfMemorybanks = 0;
+        var odmId = 0;
         if (headerVersion > 3 && bufferedDataStructure.Length >= ODM_ID_ADDRESS_V4_V5)
         {
             // The low 5 bits of byte 8 are passed on for version 4 and above; earlier versions
             // pass 0.
-            maxNumberOfMemorybanks = bufferedDataStructure[ODM_ID_ADDRESS_V4_V5] & 0x1f;
+            odmId = bufferedDataStructure[ODM_ID_ADDRESS_V4_V5] & 0x1f;
         }
 
-        _adapter.ToggleMultioneFieldUsage(maxNumberOfMemorybanks);
+        _adapter.ToggleMultioneFieldUsage(odmId);
     }
 }
