@@ -137,7 +137,7 @@ namespace DevLayer
 			};
 		  _commManager.DataContainerRead(node, (ushort) dataContainerItem.DC,
 				(byte) dataContainerItem.Addr, (byte) (dataContainerItem.Count * dataContainerItem.Size),
-				CommolDataChanged, callback);
+				OnCommLayerDataChanged, callback);
 
 			return true;
 		}
@@ -168,7 +168,7 @@ namespace DevLayer
               }
 			};
 			_commManager.DataContainerWrite(node, (ushort) dataContainerItem.DC,
-				(byte) dataContainerItem.Addr, data, CommolDataChanged, callback);
+				(byte) dataContainerItem.Addr, data, OnCommLayerDataChanged, callback);
 
 			return true;
 		}
@@ -219,7 +219,7 @@ namespace DevLayer
 		  };
 
 		  _commManager.DataContainerWrite(node, (ushort) dataContainerItem.DC,
-				(byte) dataContainerItem.Addr, data, CommolDataChanged, callback);
+				(byte) dataContainerItem.Addr, data, OnCommLayerDataChanged, callback);
 			return true;
 		}
 
@@ -227,7 +227,7 @@ namespace DevLayer
 
 		#region [CommLayer communication DataChanged callback]
 
-		private void CommolDataChanged(CommunicationMessage message)
+		private void OnCommLayerDataChanged(CommunicationMessage message)
 		{
 			// Replies whose transaction id has no registered handler are ignored, including
 			// replies to calls made without a handler.
