@@ -147,7 +147,7 @@ internal abstract class TagMemoryParser
             throw new ArgumentException(String.Format(NfcCommunication.Strings.NfcHeaderMoLengthExceedsLocalMaximum));
         }
 
-        AssignHeaderIntoHeader1(receivedData);
+        CopyHeaderBytes(receivedData);
 
         // Stale bytes must be dropped before PrepareFrame and the checksum copy, because both work
         // on the bank layout without the gap.
@@ -187,7 +187,7 @@ internal abstract class TagMemoryParser
         return CreateProcessor(adapter);
     }
 
-    private void AssignHeaderIntoHeader1(byte[] receivedData)
+    private void CopyHeaderBytes(byte[] receivedData)
     {
         // The Header array is replaced on every parse, so no bytes from an earlier tag carry over.
         Header.Header = new Byte[ResourceLoader.GetInt(5)];
