@@ -81,8 +81,8 @@ internal class FeatureDeterminer
             RaiseFeaturesChanged();
             return;
         }
-        _capabilitiesReader.ti += OnCapabilitiesRead;
-        _capabilitiesReader.hx();
+        _capabilitiesReader.CapabilitiesRead += OnCapabilitiesRead;
+        _capabilitiesReader.BeginRead();
     }
     private static Dictionary<CapabilityKey, int> CopyMemoryBankVersions(Dictionary<CapabilityKey, int> memoryBankVersions)
     {
@@ -97,26 +97,26 @@ internal class FeatureDeterminer
     {
         // Each handler unsubscribes itself before anything else, so a reader that raises again
         // cannot re-enter this step.
-        _capabilitiesReader.ti -= OnCapabilitiesRead;
+        _capabilitiesReader.CapabilitiesRead -= OnCapabilitiesRead;
         if (_cancellationToken.IsCancellationRequested)
         {
             RaiseFeaturesChanged();
             return;
         }
-        List<Capability> possibleCapabilities = _capabilitiesReader.th;
+        List<Capability> possibleCapabilities = _capabilitiesReader.Capabilities;
         List<SubCapability> scs = CapabilityMapper.ExpandCapabilities(possibleCapabilities);
-        _subCapabilitiesVersionReader.vy += OnSubCapabilityVersionsRead;
-        _subCapabilitiesVersionReader.my(scs);
+        _subCapabilitiesVersionReader.VersionsRead += OnSubCapabilityVersionsRead;
+        _subCapabilitiesVersionReader.BeginRead(scs);
     }
     private void OnSubCapabilityVersionsRead(object sender, EventArgs eventArgs)
     {
-        _subCapabilitiesVersionReader.vy -= OnSubCapabilityVersionsRead;
+        _subCapabilitiesVersionReader.VersionsRead -= OnSubCapabilityVersionsRead;
         if (_cancellationToken.IsCancellationRequested)
         {
             RaiseFeaturesChanged();
             return;
         }
-        List<VersionedSubCapability> versionedSubCapabilities = _subCapabilitiesVersionReader.vx;
+        List<VersionedSubCapability> versionedSubCapabilities = _subCapabilitiesVersionReader.VersionedSubCapabilities;
         // The exposed list holds clones, while the originals go on to feature mapping, so callers
         // who change VersionedSubCapabilities don't affect the results.
         VersionedSubCapabilities = versionedSubCapabilities.Select(cap => (VersionedSubCapability)cap.Clone()).ToList();

@@ -95,7 +95,7 @@ class NfcMemoryBankManager : INfcMemoryManager
 
         // This runs before the version check, so the field-usage setting is applied even for a
         // header that is then rejected.
-        HandleHeaderVersion3(headerVersion, rawData);
+        ApplyOdmId(headerVersion, rawData);
 
         if (headerVersion > MAX_HEADER_VERSION)
             return null;
@@ -310,18 +310,18 @@ class NfcMemoryBankManager : INfcMemoryManager
 
     private List<ushort> HandleMemorybankId(NetworkNode node, List<ushort> memorybankIds)
     {
-        var memorybankIds1 = new List<ushort>();
+        var convertedIds = new List<ushort>();
         // Null or empty input gives a new empty list, never null.
         if (memorybankIds == null || !memorybankIds.Any())
-            return memorybankIds1;
+            return convertedIds;
         if ((int)node.MemorybankType != -1)
         {
             foreach (var memorybankId in memorybankIds)
-                memorybankIds1.Add(MemoryBankConverter.ConvertMemorybankNumber(memorybankId, true, node.SupportsSubMemoryBanks));
+                convertedIds.Add(MemoryBankConverter.ConvertMemorybankNumber(memorybankId, true, node.SupportsSubMemoryBanks));
         }
         else
-            memorybankIds1.AddRange(memorybankIds);
-        return memorybankIds1;
+            convertedIds.AddRange(memorybankIds);
+        return convertedIds;
     }
 
     private bool HandleCapBufferContent(ref byte[] buffer, int indirectionAddr, int indirectionBytesToReadAddr, int maxHeaderLengthSector1, int headerMemorybankLength)
@@ -365,16 +365,16 @@ class NfcMemoryBankManager : INfcMemoryManager
         return true;
     }
 
-    private void HandleHeaderVersion3(int headerVersion, byte[] bufferedDataStructure)
+    private void ApplyOdmId(int headerVersion, byte[] bufferedDataStructure)
     {
-        var maxNumberOfMemorybanks = 0;
+        var odmId = 0;
         if (headerVersion > 3 && bufferedDataStructure.Length >= ODM_ID_ADDRESS_V4_V5)
         {
             // The low 5 bits of byte 8 are passed on for version 4 and above; earlier versions
             // pass 0.
-            maxNumberOfMemorybanks = bufferedDataStructure[ODM_ID_ADDRESS_V4_V5] & 0x1f;
+            odmId = bufferedDataStructure[ODM_ID_ADDRESS_V4_V5] & 0x1f;
         }
 
-        _adapter.ToggleMultioneFieldUsage(maxNumberOfMemorybanks);
+        _adapter.ToggleMultioneFieldUsage(odmId);
     }
 }
