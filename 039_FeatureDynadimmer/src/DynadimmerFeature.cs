@@ -275,10 +275,10 @@ internal class DynadimmerFeature : OverrideFeature
                 {
                     switch (j)
                     {
-                        // Each scene occupies 11 bytes starting at i * 11. The layout is minute,
-                        // hour, dim level, fade low byte, fade high byte.
-                        case 0:minute = message.Data[j + i * 11]; break;
-                        case 1:hour = message.Data[j + i * 11]; break;
+                        // Each scene occupies 11 bytes starting at i * 11. The layout is hour,
+                        // minute, dim level, fade low byte, fade high byte.
+                        case 0:hour = message.Data[j + i * 11]; break;
+                        case 1:minute = message.Data[j + i * 11]; break;
                         case 2:dimLevel = message.Data[j + i * 11]; break;
                         case 3: fade = message.Data[j + i * 11]; break;
                         // This overwrites the low byte taken at offset 3 with the full
@@ -289,7 +289,7 @@ internal class DynadimmerFeature : OverrideFeature
                 // Slots marked EmptyScene in minute or hour are padding and are skipped, so
                 // sceneId can have gaps.
                 if (minute == DynadimmerMemoryBankAddress.EmptyScene || hour == DynadimmerMemoryBankAddress.EmptyScene) continue;
-                _scenes.Add(new DynadimScriptScene(fade,dimLevel, minute, hour, sceneId));
+                _scenes.Add(new DynadimScriptScene(fade,dimLevel, hour, minute, sceneId));
             }
         }
         AddScenes(_scenes, doRead);
