@@ -80,7 +80,7 @@ internal class DynadimmerFeature : OverrideFeature
         // Each scene's start offset is Scene1 plus the scene number times the length of one scene
         // line.
         var order = (byte)(DynadimmerMemoryBankAddress.Scene1 + sceneNumber * DynadimmerMemoryBankAddress.SceneLine);
-        var data = new byte[11];
+        var data = new byte[DynadimmerMemoryBankAddress.SceneLine];
         data[0] = (byte)(scene.Hour & 0xff);
         data[1] = (byte)(scene.Minute & 0xff);
         data[2] = (byte)(scene.DimLevel & 0xff);
@@ -277,13 +277,13 @@ internal class DynadimmerFeature : OverrideFeature
                     {
                         // Each scene occupies 11 bytes starting at i * 11. The layout is hour,
                         // minute, dim level, fade low byte, fade high byte.
-                        case 0:hour = message.Data[j + i * 11]; break;
-                        case 1:minute = message.Data[j + i * 11]; break;
-                        case 2:dimLevel = message.Data[j + i * 11]; break;
-                        case 3: fade = message.Data[j + i * 11]; break;
+                        case 0:hour = message.Data[j + i * DynadimmerMemoryBankAddress.SceneLine]; break;
+                        case 1:minute = message.Data[j + i * DynadimmerMemoryBankAddress.SceneLine]; break;
+                        case 2:dimLevel = message.Data[j + i * DynadimmerMemoryBankAddress.SceneLine]; break;
+                        case 3: fade = message.Data[j + i * DynadimmerMemoryBankAddress.SceneLine]; break;
                         // This overwrites the low byte taken at offset 3 with the full
                         // little-endian fade. For example, 0x2C then 0x01 gives 300.
-                        case 4:fade = (message.Data[j + i * 11] << 8) + message.Data[j - 1 + i * 11]; break;
+                        case 4:fade = (message.Data[j + i * DynadimmerMemoryBankAddress.SceneLine] << 8) + message.Data[j - 1 + i * DynadimmerMemoryBankAddress.SceneLine]; break;
                     }
                 }
                 // Slots marked EmptyScene in minute or hour are padding and are skipped, so
