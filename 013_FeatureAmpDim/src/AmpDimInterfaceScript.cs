@@ -58,8 +58,7 @@ internal class AmpDimScript : AmpDimScriptBase
     #region UsedMBs
     public override List<ushort> UsedMemoryBanks()
     {
-        // This must list the same bank as FEATURE_MB.
-        return new List<ushort> { 0xCB72 };
+        return new List<ushort> { FEATURE_MB };
     }
     #endregion
 
