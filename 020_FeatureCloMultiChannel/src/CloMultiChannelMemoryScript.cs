@@ -35,8 +35,7 @@ internal class CloMultiChannelMemoryScript : CloMultiChannelScript
     /// <returns>A generic list of memory bank values used by this feature</returns>
     public override List<ushort> UsedMemoryBanks()
     {
-        List<ushort> banks = new List<ushort> { FeatureMB };
-        return banks;
+        return new List<ushort> { FeatureMB };
     }
     #endregion inquiry methods
     #region Base class overrides - data reads
