@@ -117,8 +117,8 @@ internal class AmpDimScript : AmpDimScriptBase
     {
         // A percentage becomes a byte step by multiplying by 2.55, so 50 gives Math.Round(127.5),
         // which is 128 under the default round-half-to-even rule.
-        int curIntBackValue = (int)Math.Round(startlevel * 2.55);
-        int maxIntBackValue = (int)Math.Round(stopLevel * 2.55);
+        int startLevelStep = (int)Math.Round(startlevel * 2.55);
+        int stopLevelStep = (int)Math.Round(stopLevel * 2.55);
 
         // convert voltage values
         byte[] newValuesVoltageStart = BitConverter.GetBytes(Convert.ToInt16(startVoltage));
@@ -130,10 +130,10 @@ internal class AmpDimScript : AmpDimScriptBase
         byte[] bytes = new byte[6];
         bytes[0] = newValuesVoltageStart[0];
         bytes[1] = newValuesVoltageStart[1];
-        bytes[2] = (byte)curIntBackValue;
+        bytes[2] = (byte)startLevelStep;
         bytes[3] = newValuesVoltageStop[0];
         bytes[4] = newValuesVoltageStop[1];
-        bytes[5] = (byte)maxIntBackValue;
+        bytes[5] = (byte)stopLevelStep;
         // The bank is unlocked only for this one write and locked again right after, so the
         // unlock, write and lock calls have to stay in this order.
         UnlockMemoryBank(FEATURE_MB, node);
@@ -148,11 +148,11 @@ internal class AmpDimScript : AmpDimScriptBase
         var valStart = (message.Data[0] << 8) + message.Data[1];
         // This reverses the 2.55 scaling, so 128 reads back as 50. Byte values between steps are
         // rounded to the nearest percent.
-        int curIntBackValue = (int)Math.Round(message.Data[2] / 2.55);
+        int startLevel = (int)Math.Round(message.Data[2] / 2.55);
         var valStop = (message.Data[3] << 8) + message.Data[4];
-        int maxIntBackValue = (int)Math.Round(message.Data[5] / 2.55);
+        int stopLevel = (int)Math.Round(message.Data[5] / 2.55);
 
-        AddValueRow(valStart, valStop, curIntBackValue, maxIntBackValue);
+        AddValueRow(valStart, valStop, startLevel, stopLevel);
     }
     #endregion
 }
