@@ -88,39 +88,39 @@ internal class ActiveCoolingDataHandler : FeatureDataHandlerBase, IFileDataHandl
         if (Model.IsValid)
         {
             // Fill out the data table with values
-            var atc = CreateValuesTable();
-            FillValuesTable(atc);
+            var valuesTable = CreateValuesTable();
+            FillValuesTable(valuesTable);
 
-            var btc = CreateBetaTable();
-            FillBetaTable(btc);
+            var betaTable = CreateBetaTable();
+            FillBetaTable(betaTable);
 
-            var ctc = CreateResistanceTable();
-            FillResistanceTable(ctc);
+            var resistanceTable = CreateResistanceTable();
+            FillResistanceTable(resistanceTable);
 
             // Each table is stored under its FeatureSet key, and SetFeatureData looks items up by
             // the same keys, so those keys must not change without keeping older files loadable.
-            var i1 = new FeatureItemData
+            var valuesItem = new FeatureItemData
             {
                 ItemName = FeatureSet.ActiveCooling.Values,
-                FeatureData = atc
+                FeatureData = valuesTable
             };
             // Dictionary Add throws on a duplicate key, so the three ItemName values must stay
             // distinct.
-            featuredata.ItemData.Add(i1.ItemName, i1);
+            featuredata.ItemData.Add(valuesItem.ItemName, valuesItem);
 
-            var i2 = new FeatureItemData
+            var betaItem = new FeatureItemData
             {
                 ItemName = FeatureSet.ActiveCooling.Beta,
-                FeatureData = btc
+                FeatureData = betaTable
             };
-            featuredata.ItemData.Add(i2.ItemName, i2);
+            featuredata.ItemData.Add(betaItem.ItemName, betaItem);
 
-            var i3 = new FeatureItemData
+            var resistanceItem = new FeatureItemData
             {
                 ItemName = FeatureSet.ActiveCooling.Resistance,
-                FeatureData = ctc
+                FeatureData = resistanceTable
             };
-            featuredata.ItemData.Add(i3.ItemName, i3);
+            featuredata.ItemData.Add(resistanceItem.ItemName, resistanceItem);
         }
         else
         {
@@ -150,26 +150,26 @@ internal class ActiveCoolingDataHandler : FeatureDataHandlerBase, IFileDataHandl
         // IMPORTANT: Clone() the model data before writing to it
         var model = (ActiveCoolingViewModelData)ModelData.Clone();
 
-        var atc = data.ItemData[FeatureSet.ActiveCooling.Values];
+        var valuesItem = data.ItemData[FeatureSet.ActiveCooling.Values];
         // Only the first row is read and each cell is cast straight to int, so a file with an
         // empty table or a column of another type throws here instead of returning null like the
         // missing-item checks above.
-        model.Schedule.FanStartLevel.Value = (int)atc.FeatureData.Rows[0][FAN_START_LEVEL];
-        model.Schedule.FanMinLevel.Value = (int)atc.FeatureData.Rows[0][FAN_MIN_LEVEL];
-        model.Schedule.FanMaxLevel.Value = (int)atc.FeatureData.Rows[0][FAN_MAX_LEVEL];
+        model.Schedule.FanStartLevel.Value = (int)valuesItem.FeatureData.Rows[0][FAN_START_LEVEL];
+        model.Schedule.FanMinLevel.Value = (int)valuesItem.FeatureData.Rows[0][FAN_MIN_LEVEL];
+        model.Schedule.FanMaxLevel.Value = (int)valuesItem.FeatureData.Rows[0][FAN_MAX_LEVEL];
 
         // Temperatures are stored in the file columns named without the R prefix but go back into
         // the R-prefixed schedule fields, matching what FillValuesTable reads.
-        model.Schedule.RFanStartTemperature.Value = (int)atc.FeatureData.Rows[0][FAN_START_TEMPERATURE];
-        model.Schedule.RFanMaxTemperature.Value = (int)atc.FeatureData.Rows[0][FAN_MAX_TEMPERATURE];
+        model.Schedule.RFanStartTemperature.Value = (int)valuesItem.FeatureData.Rows[0][FAN_START_TEMPERATURE];
+        model.Schedule.RFanMaxTemperature.Value = (int)valuesItem.FeatureData.Rows[0][FAN_MAX_TEMPERATURE];
 
-        var btc = data.ItemData[FeatureSet.ActiveCooling.Beta];
+        var betaItem = data.ItemData[FeatureSet.ActiveCooling.Beta];
         // The beta and resistance tables use their FeatureSet key as both item name and column
         // name, as set up in CreateBetaTable and CreateResistanceTable.
-        model.BetaValue.Value = (int)btc.FeatureData.Rows[0][FeatureSet.ActiveCooling.Beta];
+        model.BetaValue.Value = (int)betaItem.FeatureData.Rows[0][FeatureSet.ActiveCooling.Beta];
 
-        var ctc = data.ItemData[FeatureSet.ActiveCooling.Resistance];
-        model.ResistanceValue.Value = (int)ctc.FeatureData.Rows[0][FeatureSet.ActiveCooling.Resistance];
+        var resistanceItem = data.ItemData[FeatureSet.ActiveCooling.Resistance];
+        model.ResistanceValue.Value = (int)resistanceItem.FeatureData.Rows[0][FeatureSet.ActiveCooling.Resistance];
 
         // Send the result back
         model.Validate();
@@ -338,16 +338,16 @@ internal class ActiveCoolingDataHandler : FeatureDataHandlerBase, IFileDataHandl
 
     private DataTable CreateBetaTable()
     {
-        var btc = new DataTable();
-        btc.Columns.Add(FeatureSet.ActiveCooling.Beta, typeof(Int32));
-        return btc;
+        var table = new DataTable();
+        table.Columns.Add(FeatureSet.ActiveCooling.Beta, typeof(Int32));
+        return table;
     }
 
     private DataTable CreateResistanceTable()
     {
-        var ctc = new DataTable();
-        ctc.Columns.Add(FeatureSet.ActiveCooling.Resistance, typeof(Int32));
-        return ctc;
+        var table = new DataTable();
+        table.Columns.Add(FeatureSet.ActiveCooling.Resistance, typeof(Int32));
+        return table;
     }
 
     // Fill the data of feature Active Cooling, to be written to the file
