@@ -131,8 +131,8 @@ class LanralinMultiChannelDataHandler : FeatureDataHandlerBase, IFileDataHandler
     else if (featureName == FeatureSet.LanralinMultiChannel.Values)
     {
       // One Values read also brings the active channel count in a separate table.
-      DataTable nuCHs = Script.GetData(FeatureSet.LanralinMultiChannel.NumberOfActiveChannels);
-      TempViewModelData.NumberOfActiveChannels.Value = nuCHs.Rows[0].Field<int>(FeatureSet.LanralinMultiChannel.NumberOfActiveChannels);
+      DataTable activeChannels = Script.GetData(FeatureSet.LanralinMultiChannel.NumberOfActiveChannels);
+      TempViewModelData.NumberOfActiveChannels.Value = activeChannels.Rows[0].Field<int>(FeatureSet.LanralinMultiChannel.NumberOfActiveChannels);
       DataTable channels = Script.GetData(FeatureSet.LanralinMultiChannel.Channels);
       int id = 0;
       // This reads one row per channel up to MaxNumberOfChannels, so the table must hold at least

@@ -101,7 +101,7 @@ namespace FeatureLanralinMultiChannel
 
         public override List<SerializedFeatureItemData> Serialize()
         {
-            List<SerializedFeatureItemData> ofeaturesData = new List<SerializedFeatureItemData>();
+            List<SerializedFeatureItemData> featuresData = new List<SerializedFeatureItemData>();
 
             SerializedFeatureItemData featureData = new SerializedFeatureItemData(ReadableName, "");
 
@@ -112,9 +112,9 @@ namespace FeatureLanralinMultiChannel
                 featureData.ItemValues.Add(pair.Value.Serialize());
             }
 
-            ofeaturesData.Add(featureData);
+            featuresData.Add(featureData);
 
-            return ofeaturesData;
+            return featuresData;
         }
 
         public override object Clone()
