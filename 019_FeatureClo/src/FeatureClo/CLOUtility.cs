@@ -18,9 +18,9 @@ namespace FeatureClo
             var cloSchedule = new ContainerParameter<CLOScene>(FeatureCloStrings.Schedule, "");
 
             //get time steps
-            float clowStep = cloMaxWorkingHours / 14f;
+            float stepWorkingHours = cloMaxWorkingHours / 14f;
 
-            float clowValue = 0;
+            float currentWorkingHours = 0;
             // The step divides by 14, not 15, so that the fifteenth scene lands on the maximum.
             for (int i = 0; i < 15; i++)
             {
@@ -28,11 +28,11 @@ namespace FeatureClo
                 // scene 14 gives 10.
                 var scene = new CLOScene(stepValue, cloMaxWorkingHours, cloMaxDimLevel)
                 {
-                    WorkingHours = { Value = (int)clowValue },
+                    WorkingHours = { Value = (int)currentWorkingHours },
                     DimLevel = { Value = (int)(1d + i * i / 20d) }
                 };
 
-                clowValue += clowStep;
+                currentWorkingHours += stepWorkingHours;
 
                 cloSchedule.Parameters.Add(scene);
             }
@@ -51,17 +51,17 @@ namespace FeatureClo
             // 300, 400 and levels 2, 4, 6, 8, 10.
             float stepDimLevel = (float)(stopLevel - startLevel) / (float)(numberOfScenes - 1);
 
-            float clowValue = 0;
+            float currentWorkingHours = 0;
             float currentDimLevel = startLevel;
             for (int i = 0; i < numberOfScenes; i++)
             {
                 var scene = new CLOScene(stepValue, cloMaxWorkingHours, cloMaxDimLevel)
                 {
                     DimLevel = { Value = i == numberOfScenes - 1 ? stopLevel : (int)currentDimLevel },
-                    WorkingHours = { Value = (int)clowValue }
+                    WorkingHours = { Value = (int)currentWorkingHours }
                 };
 
-                clowValue += stepWorkingHours;
+                currentWorkingHours += stepWorkingHours;
                 currentDimLevel += stepDimLevel;
 
                 cloSchedule.Parameters.Add(scene);
