@@ -240,21 +240,21 @@ namespace FeatureDynadimmer
 
         public override bool EqualsViewModelFromDevice(FeatureViewModel other, bool compareEnable, bool compareConfiguration)
         {
-            var otherDyndadimmer = other as DynadimmerViewModelData;
+            var otherModel = other as DynadimmerViewModelData;
 
             // Null and any other model type both compare as unequal.
-            if (ReferenceEquals(otherDyndadimmer, null))
+            if (ReferenceEquals(otherModel, null))
             {
                 return false;
             }
 
             var isEqual =
-                HasEnabled == otherDyndadimmer.HasEnabled &&
-                FeatureVersion == otherDyndadimmer.FeatureVersion;
+                HasEnabled == otherModel.HasEnabled &&
+                FeatureVersion == otherModel.FeatureVersion;
 
             if (compareEnable)
             {
-                isEqual = isEqual && FeatureEnabled == otherDyndadimmer.FeatureEnabled;
+                isEqual = isEqual && FeatureEnabled == otherModel.FeatureEnabled;
             }
 
             // Without a configuration comparison, only the enable capability, the feature version
@@ -267,13 +267,13 @@ namespace FeatureDynadimmer
             // The minimum dim level is left out of the parameter comparison, so a device value
             // that differs only in MinDimLevel still counts as equal.
             isEqual = isEqual
-                && HasFadeTime == otherDyndadimmer.HasFadeTime
-                && TimeBasedType == otherDyndadimmer.TimeBasedType
-                && StartHour == otherDyndadimmer.StartHour
-                && FillStartOfGraph == otherDyndadimmer.FillStartOfGraph
-                && EndHour == otherDyndadimmer.EndHour
-                && HasOverride == otherDyndadimmer.HasOverride
-                && ParametersAreEqualExcept(new List<string> { DynadimParameters.MinDimLevel }, otherDyndadimmer);
+                && HasFadeTime == otherModel.HasFadeTime
+                && TimeBasedType == otherModel.TimeBasedType
+                && StartHour == otherModel.StartHour
+                && FillStartOfGraph == otherModel.FillStartOfGraph
+                && EndHour == otherModel.EndHour
+                && HasOverride == otherModel.HasOverride
+                && ParametersAreEqualExcept(new List<string> { DynadimParameters.MinDimLevel }, otherModel);
 
             return isEqual;
         }
@@ -303,19 +303,19 @@ namespace FeatureDynadimmer
 
         public override bool ExtendedEquals(FeatureViewModel other)
         {
-            var otherDynMdl = other as DynadimmerViewModelData;
-            if (ReferenceEquals(otherDynMdl, null))
+            var otherModel = other as DynadimmerViewModelData;
+            if (ReferenceEquals(otherModel, null))
             {
                 return false;
             }
 
             var compEq =
-                HasFadeTime == otherDynMdl.HasFadeTime &&
-                TimeBasedType == otherDynMdl.TimeBasedType &&
-                (HasOverride == otherDynMdl.HasOverride)
-                && FillStartOfGraph == otherDynMdl.FillStartOfGraph
-                && StartHour == otherDynMdl.StartHour
-                && EndHour == otherDynMdl.EndHour;
+                HasFadeTime == otherModel.HasFadeTime &&
+                TimeBasedType == otherModel.TimeBasedType &&
+                (HasOverride == otherModel.HasOverride)
+                && FillStartOfGraph == otherModel.FillStartOfGraph
+                && StartHour == otherModel.StartHour
+                && EndHour == otherModel.EndHour;
 
             return compEq;
         }
