@@ -309,15 +309,13 @@ namespace FeatureDynadimmer
                 return false;
             }
 
-            var compEq =
+            return
                 HasFadeTime == otherModel.HasFadeTime &&
                 TimeBasedType == otherModel.TimeBasedType &&
                 (HasOverride == otherModel.HasOverride)
                 && FillStartOfGraph == otherModel.FillStartOfGraph
                 && StartHour == otherModel.StartHour
                 && EndHour == otherModel.EndHour;
-
-            return compEq;
         }
         #endregion
         /// <summary>
