@@ -25,20 +25,18 @@ internal class BurnInSettingsCommand : BurnInFeatureScript
 
     protected override void ClearBurnInEnabled(NetworkNode node)
     {
-        // Despite its name, this handler records the burn-in enabled row from the first byte read.
-        ReadMemoryBank((ushort)ConstantSource.cu(9), (byte)ConstantSource.cu(5), (byte)ConstantSource.cu(1), ReadBurnInLevelResponseHandler, node);
+        ReadMemoryBank((ushort)ConstantSource.cu(9), (byte)ConstantSource.cu(5), (byte)ConstantSource.cu(1), ReadBurnInEnabledResponseHandler, node);
     }
 
     protected override void ClearBurnInLevel(NetworkNode node)
     {
-        // Despite its name, this handler records the burn-in level row from the first byte read.
-        ReadMemoryBank((ushort)ConstantSource.cu(9), (byte)ConstantSource.cu(2), (byte)ConstantSource.cu(1), ReadBurnInTimeResponseHandler, node);
+        ReadMemoryBank((ushort)ConstantSource.cu(9), (byte)ConstantSource.cu(2), (byte)ConstantSource.cu(1), ReadBurnInLevelResponseHandler, node);
     }
 
     protected override void ClearBurnInTime(NetworkNode node)
     {
         // Reads the two bytes that make up the burn-in time.
-        ReadMemoryBank((ushort)ConstantSource.cu(9), (byte)ConstantSource.cu(10), (byte)ConstantSource.cu(3), _ReadBurnInLevelResponseHandler, node);
+        ReadMemoryBank((ushort)ConstantSource.cu(9), (byte)ConstantSource.cu(10), (byte)ConstantSource.cu(3), ReadBurnInTimeResponseHandler, node);
     }
 
     protected override void ClearDefaultBurnInTime(NetworkNode node)
@@ -100,20 +98,20 @@ internal class BurnInSettingsCommand : BurnInFeatureScript
         WriteCommandEntry((ushort)ConstantSource.cu(11), (byte)ConstantSource.cu(12), data, node, ConstantSource.cu(1) != 0);
     }
 
-    private void ReadBurnInLevelResponseHandler(CommunicationMessage message)
+    private void ReadBurnInEnabledResponseHandler(CommunicationMessage message)
     {
         var enable = message.Data[ConstantSource.cu(0)];
         // Only a value equal to cu(1) counts as enabled; any other byte is reported as disabled.
         AddBurnInEnabledRow(enable == ConstantSource.cu(1));
     }
 
-    private void ReadBurnInTimeResponseHandler(CommunicationMessage message)
+    private void ReadBurnInLevelResponseHandler(CommunicationMessage message)
     {
-        var time1 = message.Data[ConstantSource.cu(0)];
-        AddBurnInLevelRow(time1);
+        var level = message.Data[ConstantSource.cu(0)];
+        AddBurnInLevelRow(level);
     }
 
-    private void _ReadBurnInLevelResponseHandler(CommunicationMessage message)
+    private void ReadBurnInTimeResponseHandler(CommunicationMessage message)
     {
         // Rebuilds the time from two bytes as first * cu(13) + second, the inverse of the split in
         // WriteBurnInTime, so both must use the same divisor.
