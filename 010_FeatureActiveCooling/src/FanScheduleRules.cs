@@ -31,13 +31,13 @@ internal static class FanScheduleRules
 
         int betaValue = modelData.BetaValue.Value;
         int resistanceValue = modelData.ResistanceValue.Value;
-        int resistanceToTemperature = Calculation.ResistanceToTemperature(modelData.Schedule.RFanStartTemperature.Value, betaValue, resistanceValue, 0);
-        int resistanceToTemperature2 = Calculation.ResistanceToTemperature(modelData.Schedule.RFanMaxTemperature.Value, betaValue, resistanceValue, 0);
-        int value = modelData.Schedule.FanMinLevel.Value;
-        int value2 = modelData.Schedule.FanStartLevel.Value;
-        int value3 = modelData.Schedule.FanMaxLevel.Value;
+        int startTemperature = Calculation.ResistanceToTemperature(modelData.Schedule.RFanStartTemperature.Value, betaValue, resistanceValue, 0);
+        int maxTemperature = Calculation.ResistanceToTemperature(modelData.Schedule.RFanMaxTemperature.Value, betaValue, resistanceValue, 0);
+        int minLevel = modelData.Schedule.FanMinLevel.Value;
+        int startLevel = modelData.Schedule.FanStartLevel.Value;
+        int maxLevel = modelData.Schedule.FanMaxLevel.Value;
         // The order is checked on the converted temperatures, not on the raw resistance values.
-        if (resistanceToTemperature > resistanceToTemperature2)
+        if (startTemperature > maxTemperature)
         {
             modelData.Schedule.RFanStartTemperature.Status = ParameterStatus.Warning;
             modelData.Schedule.RFanMaxTemperature.Status = ParameterStatus.Warning;
@@ -47,7 +47,7 @@ internal static class FanScheduleRules
 
         // This early return means a start level above the max level is not flagged while min is
         // above start.
-        if (value > value2)
+        if (minLevel > startLevel)
         {
             modelData.Schedule.FanMinLevel.Status = ParameterStatus.Warning;
             modelData.Schedule.FanStartLevel.Status = ParameterStatus.Warning;
@@ -57,7 +57,7 @@ internal static class FanScheduleRules
         }
 
         // Equal start and max levels are accepted.
-        if (value2 <= value3)
+        if (startLevel <= maxLevel)
         {
             return;
         }
