@@ -66,12 +66,12 @@ internal class DriverAddressingDataHandler : FeatureDataHandlerBase, IFileDataHa
         // in the shape of version 1 data.
         if (this.Data.HasPersonality)
         {
-            DataTable table2 = new DataTable(FeatureSet.DriverAddressing.Personality);
-            table2.Columns.Add(FeatureSet.DriverAddressing.Personality, typeof(byte));
-            table2.Rows.Add(new object[] { this.Data.Personality.Value });
+            DataTable personalityTable = new DataTable(FeatureSet.DriverAddressing.Personality);
+            personalityTable.Columns.Add(FeatureSet.DriverAddressing.Personality, typeof(byte));
+            personalityTable.Rows.Add(new object[] { this.Data.Personality.Value });
             FeatureItemData personalityItem = new FeatureItemData {
                 ItemName = FeatureSet.DriverAddressing.Personality,
-                FeatureData = table2
+                FeatureData = personalityTable
             };
             data.ItemData.Add(personalityItem.ItemName, personalityItem);
         }
@@ -121,29 +121,29 @@ internal class DriverAddressingDataHandler : FeatureDataHandlerBase, IFileDataHa
 
         // The values go into a clone, so the live model stays unchanged if reading a row or
         // casting a value throws.
-        DriverAddressingViewModelData data2 = (DriverAddressingViewModelData) base.Model.Clone();
+        DriverAddressingViewModelData model = (DriverAddressingViewModelData) base.Model.Clone();
         // When loading configuration is not allowed, the clone keeps the current values but is
         // still validated and returned.
         if (allowLoadingConfiguration)
         {
             FeatureItemData dmxItem = data.ItemData[FeatureSet.DriverAddressing.DmxAddress];
-            data2.DmxAddress.Value = (int) dmxItem.FeatureData.Rows[0][FeatureSet.DriverAddressing.DmxAddress];
+            model.DmxAddress.Value = (int) dmxItem.FeatureData.Rows[0][FeatureSet.DriverAddressing.DmxAddress];
 
             FeatureItemData groupingItem = data.ItemData[FeatureSet.DriverAddressing.Grouping];
-            data2.GroupSize.Value = (int) groupingItem.FeatureData.Rows[0][FeatureSet.DriverAddressing.GroupSize];
-            data2.GroupAddress.Value = (int) groupingItem.FeatureData.Rows[0][FeatureSet.DriverAddressing.GroupAddress];
+            model.GroupSize.Value = (int) groupingItem.FeatureData.Rows[0][FeatureSet.DriverAddressing.GroupSize];
+            model.GroupAddress.Value = (int) groupingItem.FeatureData.Rows[0][FeatureSet.DriverAddressing.GroupAddress];
 
             // When the data has no personality, the clone keeps its current personality value.
             if (data.ItemData.ContainsKey(FeatureSet.DriverAddressing.Personality))
             {
                 FeatureItemData personalityItem = data.ItemData[FeatureSet.DriverAddressing.Personality];
-                data2.Personality.Value = (byte) personalityItem.FeatureData.Rows[0][FeatureSet.DriverAddressing.Personality];
+                model.Personality.Value = (byte) personalityItem.FeatureData.Rows[0][FeatureSet.DriverAddressing.Personality];
             }
         }
         // Loaded values are applied without range checks, so validation on the clone is where they
         // get flagged.
-        data2.Validate();
-        return data2;
+        model.Validate();
+        return model;
     }
 
     /// <summary>
