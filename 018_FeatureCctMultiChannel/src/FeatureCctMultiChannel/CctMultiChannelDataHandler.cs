@@ -65,24 +65,24 @@ namespace FeatureCctMultiChannel
 					this.ViewModelData.WarmEfficacy.Value,
 					this.ViewModelData.ColdEfficacy.Value
 				});
-				FeatureItemData featureItemData = new FeatureItemData
+				FeatureItemData defaultValuesItem = new FeatureItemData
 				{
 					ItemName = FeatureSet.CctMultiChannel.DefaultValues,
 					FeatureData = dataTable
 				};
-				featureData.ItemData.Add(featureItemData.ItemName, featureItemData);
-				DataTable dataTable2 = new DataTable(FeatureSet.CctMultiChannel.NumberOfCctCurves);
-				dataTable2.Columns.Add(FeatureSet.CctMultiChannel.NumberOfCctCurves, typeof(int));
-				dataTable2.Rows.Add(new object[]
+				featureData.ItemData.Add(defaultValuesItem.ItemName, defaultValuesItem);
+				DataTable numberOfCurvesTable = new DataTable(FeatureSet.CctMultiChannel.NumberOfCctCurves);
+				numberOfCurvesTable.Columns.Add(FeatureSet.CctMultiChannel.NumberOfCctCurves, typeof(int));
+				numberOfCurvesTable.Rows.Add(new object[]
 				{
 					this.ViewModelData.NumberOfActiveCurves.Value
 				});
-				FeatureItemData featureItemData2 = new FeatureItemData
+				FeatureItemData numberOfCurvesItem = new FeatureItemData
 				{
 					ItemName = FeatureSet.CctMultiChannel.NumberOfCctCurves,
-					FeatureData = dataTable2
+					FeatureData = numberOfCurvesTable
 				};
-				featureData.ItemData.Add(featureItemData2.ItemName, featureItemData2);
+				featureData.ItemData.Add(numberOfCurvesItem.ItemName, numberOfCurvesItem);
 				DataTable curvesRecords = new DataTable(FeatureSet.CctMultiChannel.CurveRecords);
 				curvesRecords.Columns.Add(FeatureSet.CctMultiChannel.CurveValue, typeof(int));
 				curvesRecords.Columns.Add(FeatureSet.CctMultiChannel.WarmPercentage, typeof(byte));
@@ -93,12 +93,12 @@ namespace FeatureCctMultiChannel
 				{
 					curvesRecords.Rows.Add(new object[] { x.CctCurveValueParameter.Value, x.WarmPercentageParameter.Value, x.ColdPercentageParameter.Value });
 				});
-				FeatureItemData featureItemData3 = new FeatureItemData
+				FeatureItemData curveRecordsItem = new FeatureItemData
 				{
 					ItemName = FeatureSet.CctMultiChannel.CurveRecords,
 					FeatureData = curvesRecords
 				};
-				featureData.ItemData.Add(featureItemData3.ItemName, featureItemData3);
+				featureData.ItemData.Add(curveRecordsItem.ItemName, curveRecordsItem);
 			}
 			return featureData;
 		}
@@ -126,18 +126,18 @@ namespace FeatureCctMultiChannel
 				this.TempViewModelData.CctValue.Value = data.Rows[0].Field<int>(FeatureSet.CctMultiChannel.CctValue);
 				this.TempViewModelData.WarmEfficacy.Value = data.Rows[0].Field<byte>(FeatureSet.CctMultiChannel.WarmEfficacy);
 				this.TempViewModelData.ColdEfficacy.Value = data.Rows[0].Field<byte>(FeatureSet.CctMultiChannel.ColdEfficacy);
-				DataTable data2 = base.Script.GetData(FeatureSet.CctMultiChannel.NumberOfCctCurves);
-				this.TempViewModelData.NumberOfActiveCurves.Value = data2.Rows[0].Field<int>(FeatureSet.CctMultiChannel.NumberOfCctCurves);
-				DataTable data3 = base.Script.GetData(FeatureSet.CctMultiChannel.CurveRecords);
+				DataTable numberOfCurvesTable = base.Script.GetData(FeatureSet.CctMultiChannel.NumberOfCctCurves);
+				this.TempViewModelData.NumberOfActiveCurves.Value = numberOfCurvesTable.Rows[0].Field<int>(FeatureSet.CctMultiChannel.NumberOfCctCurves);
+				DataTable curveRecordsTable = base.Script.GetData(FeatureSet.CctMultiChannel.CurveRecords);
 				// The loop runs over the received row count. More rows than CctCurves.Parameters
 				// holds will throw on the index.
-				for (int i = 0; i < data3.Rows.Count; i++)
+				for (int i = 0; i < curveRecordsTable.Rows.Count; i++)
 				{
 					// Direct casts require the script table's cells to be boxed as int and byte
 					// exactly.
-					this.TempViewModelData.CctCurves.Parameters[i].CctCurveValueParameter.Value = (int)data3.Rows[i][0];
-					this.TempViewModelData.CctCurves.Parameters[i].WarmPercentageParameter.Value = (byte)data3.Rows[i][1];
-					this.TempViewModelData.CctCurves.Parameters[i].ColdPercentageParameter.Value = (byte)data3.Rows[i][2];
+					this.TempViewModelData.CctCurves.Parameters[i].CctCurveValueParameter.Value = (int)curveRecordsTable.Rows[i][0];
+					this.TempViewModelData.CctCurves.Parameters[i].WarmPercentageParameter.Value = (byte)curveRecordsTable.Rows[i][1];
+					this.TempViewModelData.CctCurves.Parameters[i].ColdPercentageParameter.Value = (byte)curveRecordsTable.Rows[i][2];
 				}
 			}
 		}
@@ -153,10 +153,10 @@ namespace FeatureCctMultiChannel
 			// Loading works on a clone, so a failed load leaves the current ViewModelData
 			// unchanged; the clone is returned only on success.
 			CctMultiChannelViewModelData cctMultiChannelViewModelData = (CctMultiChannelViewModelData)this.ViewModelData.Clone();
-			FeatureItemData featureItemData = data.ItemData[FeatureSet.CctMultiChannel.NumberOfCctCurves];
+			FeatureItemData numberOfCurvesItem = data.ItemData[FeatureSet.CctMultiChannel.NumberOfCctCurves];
 			// This cast needs the stored cell to be boxed as int; any other boxed type throws
 			// InvalidCastException.
-			int maximumNumberOfCurves = (int)featureItemData.FeatureData.Rows[0][FeatureSet.CctMultiChannel.NumberOfCctCurves];
+			int maximumNumberOfCurves = (int)numberOfCurvesItem.FeatureData.Rows[0][FeatureSet.CctMultiChannel.NumberOfCctCurves];
 			// A file holding more curves than the model allows is rejected before any conversion
 			// or copying touches the clone.
 			if (maximumNumberOfCurves > cctMultiChannelViewModelData.NumberOfActiveCurves.Max)
@@ -196,17 +196,17 @@ namespace FeatureCctMultiChannel
 			// returned.
 			if (allowLoadingConfiguration)
 			{
-				FeatureItemData featureItemData2 = data.ItemData[FeatureSet.CctMultiChannel.DefaultValues];
-				cctMultiChannelViewModelData.MinCctValue.Value = (int)featureItemData2.FeatureData.Rows[0][FeatureSet.CctMultiChannel.MinCctValue];
-				cctMultiChannelViewModelData.MaxCctValue.Value = (int)featureItemData2.FeatureData.Rows[0][FeatureSet.CctMultiChannel.MaxCctValue];
-				cctMultiChannelViewModelData.CctValue.Value = (int)featureItemData2.FeatureData.Rows[0][FeatureSet.CctMultiChannel.CctValue];
-				cctMultiChannelViewModelData.WarmEfficacy.Value = (byte)featureItemData2.FeatureData.Rows[0][FeatureSet.CctMultiChannel.WarmEfficacy];
-				cctMultiChannelViewModelData.ColdEfficacy.Value = (byte)featureItemData2.FeatureData.Rows[0][FeatureSet.CctMultiChannel.ColdEfficacy];
-				cctMultiChannelViewModelData.NumberOfActiveCurves.Value = (int)featureItemData.FeatureData.Rows[0][FeatureSet.CctMultiChannel.NumberOfCctCurves];
-				FeatureItemData featureItemData3 = data.ItemData[FeatureSet.CctMultiChannel.CurveRecords];
+				FeatureItemData defaultValuesItem = data.ItemData[FeatureSet.CctMultiChannel.DefaultValues];
+				cctMultiChannelViewModelData.MinCctValue.Value = (int)defaultValuesItem.FeatureData.Rows[0][FeatureSet.CctMultiChannel.MinCctValue];
+				cctMultiChannelViewModelData.MaxCctValue.Value = (int)defaultValuesItem.FeatureData.Rows[0][FeatureSet.CctMultiChannel.MaxCctValue];
+				cctMultiChannelViewModelData.CctValue.Value = (int)defaultValuesItem.FeatureData.Rows[0][FeatureSet.CctMultiChannel.CctValue];
+				cctMultiChannelViewModelData.WarmEfficacy.Value = (byte)defaultValuesItem.FeatureData.Rows[0][FeatureSet.CctMultiChannel.WarmEfficacy];
+				cctMultiChannelViewModelData.ColdEfficacy.Value = (byte)defaultValuesItem.FeatureData.Rows[0][FeatureSet.CctMultiChannel.ColdEfficacy];
+				cctMultiChannelViewModelData.NumberOfActiveCurves.Value = (int)numberOfCurvesItem.FeatureData.Rows[0][FeatureSet.CctMultiChannel.NumberOfCctCurves];
+				FeatureItemData curveRecordsItem = data.ItemData[FeatureSet.CctMultiChannel.CurveRecords];
 				// Curves are read by column position (value, warm, cold), matching the column
 				// order written in GetFeatureData.
-				cctMultiChannelViewModelData.CctCurves.Copy(this.LoadCurves(featureItemData3.FeatureData));
+				cctMultiChannelViewModelData.CctCurves.Copy(this.LoadCurves(curveRecordsItem.FeatureData));
 			}
 
 			cctMultiChannelViewModelData.Validate();
