@@ -53,13 +53,13 @@ internal class EolDataHandler : FeatureDataHandlerBase, IFileDataHandler
         // with no items.
         if (!allowSaving)
             return featureData;
-        DataTable table = this.ap();
+        DataTable table = this.GetEnabledData();
         FeatureItemData featureItemData2 = new FeatureItemData();
         featureItemData2.ItemName = FeatureSet.Eol.Enabled;
         featureItemData2.FeatureData = table;
         featureData.ItemData.Add(featureItemData2.ItemName, featureItemData2);
         FeatureItemData featureItemData1 = new FeatureItemData();
-        DataTable valueTable = this.aq();
+        DataTable valueTable = this.GetEolValueData();
         featureItemData1.ItemName = FeatureSet.Eol.Value;
         featureItemData1.FeatureData = valueTable;
         featureData.ItemData.Add(featureItemData1.ItemName, featureItemData1);
@@ -81,12 +81,12 @@ internal class EolDataHandler : FeatureDataHandlerBase, IFileDataHandler
         if (allowLoadingEnabled)
         {
             DataTable table = data.ItemData[FeatureSet.Eol.Enabled].FeatureData;
-            this.ap(table, featureEolViewModelData);
+            this.SetEnabledData(table, featureEolViewModelData);
         }
         if (allowLoadingConfiguration)
         {
             DataTable table = data.ItemData[FeatureSet.Eol.Value].FeatureData;
-            this.aq(table, featureEolViewModelData);
+            this.SetEolValueData(table, featureEolViewModelData);
         }
         // Runs after both optional loads, so the status reflects the combined result. This
         // includes the case where nothing was loaded.
@@ -146,12 +146,12 @@ internal class EolDataHandler : FeatureDataHandlerBase, IFileDataHandler
         DataTable data = Script.GetData(featureName);
         // Names other than the two EOL items are ignored.
         if (featureName == FeatureSet.Eol.Enabled)
-            this.ap(data, this.TempEolModel);
+            this.SetEnabledData(data, this.TempEolModel);
         else if (featureName == FeatureSet.Eol.Value)
-            this.aq(data, this.TempEolModel);
+            this.SetEolValueData(data, this.TempEolModel);
     }
 
-    private DataTable ap()
+    private DataTable GetEnabledData()
     {
         DataTable dataTable = new DataTable(FeatureSet.Eol.Enabled);
         dataTable.Columns.Add(FeatureSet.Eol.Enabled, typeof (bool));
@@ -159,7 +159,7 @@ internal class EolDataHandler : FeatureDataHandlerBase, IFileDataHandler
         return dataTable;
     }
 
-    private DataTable aq()
+    private DataTable GetEolValueData()
     {
         DataTable dataTable = new DataTable(FeatureSet.Eol.Value);
         dataTable.Columns.Add(FeatureSet.Eol.Value, typeof (int));
@@ -168,7 +168,7 @@ internal class EolDataHandler : FeatureDataHandlerBase, IFileDataHandler
         return dataTable;
     }
 
-    private void ap(DataTable table, FeatureEol.EOLViewModelData model)
+    private void SetEnabledData(DataTable table, FeatureEol.EOLViewModelData model)
     {
         // A table without the expected column, or with anything other than exactly one row, is
         // ignored and the model keeps its current value.
@@ -177,7 +177,7 @@ internal class EolDataHandler : FeatureDataHandlerBase, IFileDataHandler
         model.FeatureEnabled = (bool) table.Rows[0][FeatureSet.Eol.Enabled];
     }
 
-    private void aq(DataTable table, FeatureEol.EOLViewModelData model)
+    private void SetEolValueData(DataTable table, FeatureEol.EOLViewModelData model)
     {
         // Same one-row rule as the flag loader. The cell must hold a boxed int, or the cast
         // throws.
