@@ -98,7 +98,7 @@ internal class LampSelectionFeature : LampSelectionScriptBase
         QueueAction(readAvailableLampsAction, FeatureSet.GenericLampSelection.AvailableLamps, ReadWriteStatus.Fetch, node);
     }
 
-    internal override void ClearSelectedLamps(NetworkNode node)
+    internal override void RetrieveSelectedLamp(NetworkNode node)
     {
         FeatureData[FeatureSet.GenericLampSelection.SelectedLamp].Clear();
         Action readSelectedLampAction = () => ReadSelectedLampBank(node);

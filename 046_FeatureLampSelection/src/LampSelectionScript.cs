@@ -82,7 +82,7 @@ internal class LampSelectionScript : LampSelectionScriptBase
         l.Columns.Add(FeatureSet.LampSelection.LampVersionColumn, typeof(int));
         FeatureData.Add(FeatureSet.LampSelection.AvailableLamps, l);
 
-        // Holds the selected lamp's number and version; ClearSelectedLamps and SelectLamp empty it
+        // Holds the selected lamp's number and version; RetrieveSelectedLamp and SelectLamp empty it
         // before queuing their work.
         DataTable x = new DataTable(FeatureSet.LampSelection.SelectedLamp);
         x.Columns.Add(FeatureSet.LampSelection.LampNumberColumn, typeof(int));
@@ -101,7 +101,7 @@ internal class LampSelectionScript : LampSelectionScriptBase
         QueueAction(() => ReloadLampTypes(node), FeatureSet.LampSelection.AvailableLamps, ReadWriteStatus.Read, node);
     }
 
-    internal override void ClearSelectedLamps(NetworkNode node)
+    internal override void RetrieveSelectedLamp(NetworkNode node)
     {
         FeatureData[FeatureSet.LampSelection.SelectedLamp].Clear();
         QueueAction(() => ReadSelectedLampBank(node), FeatureSet.LampSelection.SelectedLamp, ReadWriteStatus.Read, node);

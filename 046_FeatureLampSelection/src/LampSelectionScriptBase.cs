@@ -18,7 +18,7 @@ internal abstract class LampSelectionScriptBase : FeatureScript
 
     internal abstract void _retreiveAvailableLamps(NetworkNode node);
 
-    internal abstract void ClearSelectedLamps(NetworkNode node);
+    internal abstract void RetrieveSelectedLamp(NetworkNode node);
 
     internal abstract void SelectLamp(int selectedLampId, int selectedLampVersion, NetworkNode node);
 

@@ -133,7 +133,7 @@ namespace FeatureLampSelection
             // The available lamps are requested before the selected-lamp item, so the selection
             // lookup indexes a filled list.
             ExecuteReadWriteFunction(() => lampScript._retreiveAvailableLamps(ReadNode), FeatureSet.LampSelection.AvailableLamps);
-            ExecuteReadWriteFunction(() => lampScript.ClearSelectedLamps(ReadNode), FeatureSet.LampSelection.SelectedLamp);
+            ExecuteReadWriteFunction(() => lampScript.RetrieveSelectedLamp(ReadNode), FeatureSet.LampSelection.SelectedLamp);
         }
 
         public override void WriteConfiguration()
