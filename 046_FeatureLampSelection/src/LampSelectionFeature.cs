@@ -89,7 +89,7 @@ internal class LampSelectionFeature : LampSelectionScriptBase
         return new List<ushort>{0xC80D};
     }
 
-    internal override void _retreiveAvailableLamps(NetworkNode node)
+    internal override void RetrieveAvailableLamps(NetworkNode node)
     {
         // The table is emptied before the fetch is queued, so it stays empty until the device
         // replies.

@@ -95,7 +95,7 @@ internal class LampSelectionScript : LampSelectionScriptBase
         return new List<ushort> { FEATURE_MB };
     }
 
-    internal override void _retreiveAvailableLamps(NetworkNode node)
+    internal override void RetrieveAvailableLamps(NetworkNode node)
     {
         FeatureData[FeatureSet.LampSelection.AvailableLamps].Clear();
         QueueAction(() => ReloadLampTypes(node), FeatureSet.LampSelection.AvailableLamps, ReadWriteStatus.Read, node);

@@ -16,7 +16,7 @@ internal abstract class LampSelectionScriptBase : FeatureScript
     {
     }
 
-    internal abstract void _retreiveAvailableLamps(NetworkNode node);
+    internal abstract void RetrieveAvailableLamps(NetworkNode node);
 
     internal abstract void RetrieveSelectedLamp(NetworkNode node);
 

@@ -132,14 +132,14 @@ namespace FeatureLampSelection
             LampSelectionScriptBase lampScript = (LampSelectionScriptBase)Script;
             // The available lamps are requested before the selected-lamp item, so the selection
             // lookup indexes a filled list.
-            ExecuteReadWriteFunction(() => lampScript._retreiveAvailableLamps(ReadNode), FeatureSet.LampSelection.AvailableLamps);
+            ExecuteReadWriteFunction(() => lampScript.RetrieveAvailableLamps(ReadNode), FeatureSet.LampSelection.AvailableLamps);
             ExecuteReadWriteFunction(() => lampScript.RetrieveSelectedLamp(ReadNode), FeatureSet.LampSelection.SelectedLamp);
         }
 
         public override void WriteConfiguration()
         {
             LampSelectionScriptBase lampScript = (LampSelectionScriptBase)Script;
-            ExecuteReadWriteFunction(() => lampScript._retreiveAvailableLamps(ReadNode), FeatureSet.LampSelection.AvailableLamps);
+            ExecuteReadWriteFunction(() => lampScript.RetrieveAvailableLamps(ReadNode), FeatureSet.LampSelection.AvailableLamps);
         }
 
         public override void HandleFeatureDataReceived(string featureName)
