@@ -19,7 +19,7 @@ internal class OemTraceabilityCodec2 : OemTraceabilityCodec
 
 	public override string GetAsText(OemTraceabilityViewModelData model)
 	{
-		return Conversion.ParseByteArrayToHexString(Map8(model));
+		return Conversion.ParseByteArrayToHexString(BuildBytes(model));
 	}
 
 	/// <summary>
@@ -34,7 +34,7 @@ internal class OemTraceabilityCodec2 : OemTraceabilityCodec
 
 	public override byte[] GetAsBytes(OemTraceabilityViewModelData model)
 	{
-		return Map8(model);
+		return BuildBytes(model);
 	}
 
 	/// <summary>
@@ -123,7 +123,7 @@ internal class OemTraceabilityCodec2 : OemTraceabilityCodec
 	/// Maps the OEM data to a new data block.
 	/// </summary>
 	/// <param name="model">The model that hold the data.</param>
-	private byte[] Map8(OemTraceabilityViewModelData model)
+	private byte[] BuildBytes(OemTraceabilityViewModelData model)
 	{
 		// The block is sized from AdditionalInfoLength, and every fixed field is written into it
 		// before the additional info.
