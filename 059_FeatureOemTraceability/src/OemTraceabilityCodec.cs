@@ -26,22 +26,18 @@ internal class OemTraceabilityCodec : OemFieldConverter {
     /// </summary>
     internal static void CopyBytesToOffset(byte[] input, int location, ref byte[] output, bool reverse = true)
     {
-        byte[] bytes = input;
-
         // Reversing only on little-endian hosts means a value from BitConverter is stored most
         // significant byte first, whatever the host.
-        var waitTime = BitConverter.IsLittleEndian && reverse;
-
-        if (waitTime)
+        if (BitConverter.IsLittleEndian && reverse)
         {
-            Array.Reverse(bytes);
+            Array.Reverse(input);
         }
 
         // The start index and step come from DataTables, so which source bytes are copied depends
         // on those table values.
-        for (int i = DataTables.GetInt(2); i < bytes.Length; i += DataTables.GetInt(3))
+        for (int i = DataTables.GetInt(2); i < input.Length; i += DataTables.GetInt(3))
         {
-            output[location + i] = bytes[i]; // Add the byte to the output array
+            output[location + i] = input[i]; // Add the byte to the output array
         }
     }
 
@@ -300,8 +296,7 @@ internal class ExtendedOemTraceabilityCodec : OemTraceabilityCodec {
         WriteDeviceFields(ref outputBytes, model);
         CopyBytesToOffset(Encoding.ASCII.GetBytes(model.ServiceTag.Value), DataTables.GetInt(19), ref outputBytes, DataTables.GetInt(2) != 0);
         CopyBytesToOffset(Encoding.ASCII.GetBytes(model.LuminaireDesignation.Value), DataTables.GetInt(23), ref outputBytes, DataTables.GetInt(2) != 0);
-        int CGI = Convert.ToInt32(model.AdditionalInfo.Max);
-        if (CGI > DataTables.GetInt(2))
+        if (Convert.ToInt32(model.AdditionalInfo.Max) > DataTables.GetInt(2))
         {
             CopyBytesToOffset(Encoding.ASCII.GetBytes(model.AdditionalInfo.Value), DataTables.GetInt(25), ref outputBytes, DataTables.GetInt(2) != 0);
         }
