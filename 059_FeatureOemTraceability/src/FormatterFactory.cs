@@ -14,11 +14,11 @@ internal static class FormatterFactory
             case (int) Constants.FeatureOemTraceability.OemTraceabilityFormatType.GENERAL_FIELDS:
                 return new ContentFormatValidator();
             case (int) Constants.FeatureOemTraceability.OemTraceabilityFormatType.SMART_SURGICAL:
-                return new IdentificationFieldWriter();
+                return new IdentificationFieldsValidator();
             case (int) Constants.FeatureOemTraceability.OemTraceabilityFormatType.TALVAVEL:
                 return new OemTraceabilityValidator();
             case (int) Constants.FeatureOemTraceability.OemTraceabilityFormatType.TELVANEX:
-                return new AdditionalInfoFieldWriter();
+                return new ExtendedFieldsValidator();
             default:
                 return new AdditionalInfoValidator();
         }

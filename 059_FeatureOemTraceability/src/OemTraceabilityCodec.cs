@@ -307,27 +307,27 @@ internal class ExtendedOemTraceabilityCodec : OemTraceabilityCodec {
 /// Validates only the text fields that belong to the extended layout, plus AdditionalInfo. Nothing
 /// is written here.
 /// </summary>
-internal class AdditionalInfoFieldWriter : ValidatorBase, Formatter {
+internal class ExtendedFieldsValidator : ValidatorBase, Formatter {
     public void ExecuteValidation(FeatureOemTraceability.OemTraceabilityViewModelData model) {
         ValidateParameterText(model.AdditionalInfo);
         ValidateParameterText(model.ServiceTag);
         ValidateParameterText(model.LuminaireDesignation);
     }
 
-    public AdditionalInfoFieldWriter() {
+    public ExtendedFieldsValidator() {
     }
 }
 /// <summary>
 /// Validates the standard identification fields. The date check depends on the model's
 /// FormatIdentifier, so that must be set first.
 /// </summary>
-internal class IdentificationFieldWriter : ValidatorBase, Formatter {
+internal class IdentificationFieldsValidator : ValidatorBase, Formatter {
     public void ExecuteValidation(FeatureOemTraceability.OemTraceabilityViewModelData model) {
         ValidateParameterText(model.LuminaireIdentification);
         ValidateParameterText(model.LuminaireManufacturerName);
         ValidateParameterText(model.LuminaireStyle);
         ValidateDateOfManufacture(model.LuminaireDateOfManufacture, (int)model.FormatIdentifier.Value);
     }
-    public IdentificationFieldWriter() {
+    public IdentificationFieldsValidator() {
     }
 }
