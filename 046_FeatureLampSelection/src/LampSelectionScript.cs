@@ -76,18 +76,18 @@ internal class LampSelectionScript : LampSelectionScriptBase
 
         // Rows hold lamp number, display name and version, in the column order AddAvailableLamp
         // passes them.
-        DataTable l = new DataTable(FeatureSet.LampSelection.AvailableLamps);
-        l.Columns.Add(FeatureSet.LampSelection.LampNumberColumn, typeof(int));
-        l.Columns.Add(FeatureSet.LampSelection.LampTypeColumn, typeof(string));
-        l.Columns.Add(FeatureSet.LampSelection.LampVersionColumn, typeof(int));
-        FeatureData.Add(FeatureSet.LampSelection.AvailableLamps, l);
+        DataTable availableLampsTable = new DataTable(FeatureSet.LampSelection.AvailableLamps);
+        availableLampsTable.Columns.Add(FeatureSet.LampSelection.LampNumberColumn, typeof(int));
+        availableLampsTable.Columns.Add(FeatureSet.LampSelection.LampTypeColumn, typeof(string));
+        availableLampsTable.Columns.Add(FeatureSet.LampSelection.LampVersionColumn, typeof(int));
+        FeatureData.Add(FeatureSet.LampSelection.AvailableLamps, availableLampsTable);
 
         // Holds the selected lamp's number and version; RetrieveSelectedLamp and SelectLamp empty it
         // before queuing their work.
-        DataTable x = new DataTable(FeatureSet.LampSelection.SelectedLamp);
-        x.Columns.Add(FeatureSet.LampSelection.LampNumberColumn, typeof(int));
-        x.Columns.Add(FeatureSet.LampSelection.LampVersionColumn, typeof(int));
-        FeatureData.Add(FeatureSet.LampSelection.SelectedLamp, x);
+        DataTable selectedLampTable = new DataTable(FeatureSet.LampSelection.SelectedLamp);
+        selectedLampTable.Columns.Add(FeatureSet.LampSelection.LampNumberColumn, typeof(int));
+        selectedLampTable.Columns.Add(FeatureSet.LampSelection.LampVersionColumn, typeof(int));
+        FeatureData.Add(FeatureSet.LampSelection.SelectedLamp, selectedLampTable);
     }
 
     public override List<ushort> UsedMemoryBanks()
