@@ -46,7 +46,7 @@ internal class EolDataHandler : FeatureDataHandlerBase, IFileDataHandler
         // are never written out.
         if (!Model.IsValid)
         {
-            InvokeErrorMessage(string.Format(FeatureGenerics.FeatureGenericStrings.DataHandler_Error_FeatureDataIsInvalid, (object)this.FeatureId), (string) null);
+            InvokeErrorMessage(string.Format(FeatureGenerics.FeatureGenericStrings.DataHandler_Error_FeatureDataIsInvalid, this.FeatureId), null);
             return featureData;
         }
         // With allowSaving false, the result holds only the feature id, extension and version,
@@ -72,8 +72,8 @@ internal class EolDataHandler : FeatureDataHandlerBase, IFileDataHandler
         // missing, the whole load fails and returns null.
         if (!data.ItemData.ContainsKey(FeatureSet.Eol.Enabled) || !data.ItemData.ContainsKey(FeatureSet.Eol.Value))
         {
-            InvokeErrorMessage(string.Format(FeatureGenerics.FeatureGenericStrings.DataHandler_Error_WhileLoadingFeatureValues, (object)this.FeatureId), (string) null);
-            return (FeatureViewModel) null;
+            InvokeErrorMessage(string.Format(FeatureGenerics.FeatureGenericStrings.DataHandler_Error_WhileLoadingFeatureValues, this.FeatureId), null);
+            return null;
         }
         // All changes go into a clone, so the live model is untouched even if loading stops
         // partway. The caller gets the clone back.
@@ -91,7 +91,7 @@ internal class EolDataHandler : FeatureDataHandlerBase, IFileDataHandler
         // Runs after both optional loads, so the status reflects the combined result. This
         // includes the case where nothing was loaded.
         featureEolViewModelData.Validate();
-        return (FeatureViewModel) featureEolViewModelData;
+        return featureEolViewModelData;
     }
 
     #endregion
@@ -155,7 +155,7 @@ internal class EolDataHandler : FeatureDataHandlerBase, IFileDataHandler
     {
         DataTable dataTable = new DataTable(FeatureSet.Eol.Enabled);
         dataTable.Columns.Add(FeatureSet.Eol.Enabled, typeof (bool));
-        dataTable.Rows.Add((object) Model.FeatureEnabled);
+        dataTable.Rows.Add(Model.FeatureEnabled);
         return dataTable;
     }
 
@@ -164,7 +164,7 @@ internal class EolDataHandler : FeatureDataHandlerBase, IFileDataHandler
         DataTable dataTable = new DataTable(FeatureSet.Eol.Value);
         dataTable.Columns.Add(FeatureSet.Eol.Value, typeof (int));
         // The column is typed int to match the cast in the matching loader.
-        dataTable.Rows.Add((object) this.EolModel.EOLValue.Value);
+        dataTable.Rows.Add(this.EolModel.EOLValue.Value);
         return dataTable;
     }
 

@@ -41,7 +41,7 @@ internal class TouchAndDimDataHandler : FeatureDataHandlerBase, IFileDataHandler
         {
             var message = String.Format(FeatureGenericStrings.DataHandler_Error_FeatureDataIsInvalid,
                 base.FeatureId);
-            base.InvokeErrorMessage(message, (string)null);
+            base.InvokeErrorMessage(message, null);
             return data;
         }
 
@@ -121,7 +121,7 @@ internal class TouchAndDimDataHandler : FeatureDataHandlerBase, IFileDataHandler
         {
             var message = String.Format(FeatureGenericStrings.DataHandler_Error_WhileLoadingFeatureValues,
                 base.FeatureId);
-            base.InvokeErrorMessage(message, (string)null);
+            base.InvokeErrorMessage(message, null);
             return null;
         }
 
@@ -281,7 +281,7 @@ internal class TouchAndDimDataHandler : FeatureDataHandlerBase, IFileDataHandler
             {
                 base.InvokeErrorMessage(
                     String.Format(FeatureGenerics.FeatureGenericStrings.DataHandler_Error_LoadedDataIsNotValid,
-                        data.FeatureId), (string)null);
+                        data.FeatureId), null);
                 return false;
             }
         }
@@ -289,7 +289,7 @@ internal class TouchAndDimDataHandler : FeatureDataHandlerBase, IFileDataHandler
         {
             base.InvokeErrorMessage(
                 String.Format(FeatureGenericStrings.DataHandler_Error_WhileLoadingFeatureValues,
-                    data.FeatureId, data.FeatureVersion), (string)null);
+                    data.FeatureId, data.FeatureVersion), null);
             return false;
         }
 
@@ -310,7 +310,7 @@ internal class TouchAndDimDataHandler : FeatureDataHandlerBase, IFileDataHandler
             {
                 var message = String.Format(FeatureGenericStrings.DataHandler_Error_WhileLoadingFeatureValues,
                     base.FeatureId);
-                base.InvokeErrorMessage(message, (string)null);
+                base.InvokeErrorMessage(message, null);
                 return false;
             }
         }
@@ -322,7 +322,7 @@ internal class TouchAndDimDataHandler : FeatureDataHandlerBase, IFileDataHandler
             {
                 base.InvokeErrorMessage(
                     String.Format(FeatureGenericStrings.DataHandler_Error_WhileLoadingFeatureValues,
-                        base.FeatureId), (string)null);
+                        base.FeatureId), null);
                 return false;
             }
         }

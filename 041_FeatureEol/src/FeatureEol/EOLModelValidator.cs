@@ -18,7 +18,7 @@ namespace FeatureEol
     {
         EOLViewModelData eolViewModelData = viewModel as EOLViewModelData;
         if (eolViewModelData == null)
-            throw new ArgumentException(string.Format(FeatureGenerics.FeatureGenericStrings.Validator_IncorrectModelProvided, (object)"viewModel"));
+            throw new ArgumentException(string.Format(FeatureGenerics.FeatureGenericStrings.Validator_IncorrectModelProvided, "viewModel"));
         // Models that are already invalid are skipped, so the step check never overwrites an
         // earlier status or message.
         if (!eolViewModelData.IsValid)
@@ -30,14 +30,14 @@ namespace FeatureEol
         // Marks only EOLValue as out of range and leaves the value unchanged. The message shows
         // the step size so the user can see the allowed multiple.
         eolViewModelData.EOLValue.Status = ParameterStatus.Oor;
-        eolViewModelData.EOLValue.StatusMessage = string.Format(Strings.FallbackText, (object)eolViewModelData.StepSize);
+        eolViewModelData.EOLValue.StatusMessage = string.Format(Strings.FallbackText, eolViewModelData.StepSize);
     }
 
     internal static void CoerceToStep(FeatureViewModel viewModel)
     {
         EOLViewModelData eolViewModelData = viewModel as EOLViewModelData;
         if (eolViewModelData == null)
-            throw new ArgumentException(string.Format(FeatureGenerics.FeatureGenericStrings.Validator_IncorrectModelProvided, (object)"viewModel"));
+            throw new ArgumentException(string.Format(FeatureGenerics.FeatureGenericStrings.Validator_IncorrectModelProvided, "viewModel"));
         if (!eolViewModelData.IsValid)
             return;
         // Values already on a step are left alone, so no clone or copy happens.
@@ -50,7 +50,7 @@ namespace FeatureEol
         // With StepSize 5, 37 becomes 35 and -37 becomes -35. A StepSize of 0 throws
         // DivideByZeroException here and in ValidateStep.
         eolViewModelData2.EOLValue.Value = eolViewModelData.EOLValue.Value / eolViewModelData.StepSize * eolViewModelData.StepSize;
-        eolViewModelData.Copy((FeatureViewModel) eolViewModelData2);
+        eolViewModelData.Copy(eolViewModelData2);
     }
   }
 }
