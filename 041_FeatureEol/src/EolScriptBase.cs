@@ -13,8 +13,7 @@ using Utility;
 internal abstract class EolScriptBase : FeatureGenerics.Scripts.FeatureScript
 {
     /// <summary>
-    /// Step size of the EOL value; the range check in SetEolValue multiplies the literal 500 by 255
-    /// instead, so a different step means changing both this and MultiplyFactor.
+    /// Step size of the EOL value, given by MultiplyFactor and used by the range check in SetEolValue.
     /// </summary>
     private const int VALUE_MULTIPLY_FACTOR = 500;
 
@@ -73,7 +72,7 @@ internal abstract class EolScriptBase : FeatureGenerics.Scripts.FeatureScript
     /// <summary>
     /// Gets the EOL step size value
     /// </summary>
-    protected int MultiplyFactor { get { return 500; } }
+    protected int MultiplyFactor { get { return VALUE_MULTIPLY_FACTOR; } }
 
     /// <summary>
     /// Initiate read action of feature
@@ -123,19 +122,19 @@ internal abstract class EolScriptBase : FeatureGenerics.Scripts.FeatureScript
     internal void SetEolValue(int eolValue, NetworkNode node)
     {
         // validate the value prior to writing it
-        if (eolValue < 0 || eolValue > 500 * 255)
+        if (eolValue < 0 || eolValue > VALUE_MULTIPLY_FACTOR * 255)
         {
             // Upper bound is 500 * 255 = 127,500, the same as MAX_EOL_VALUE in the view model.
             // Negative and too-large values throw here, before the table is cleared, so a rejected
             // write leaves earlier data in place.
-            throw new ArgumentException(string.Format(FeatureGenerics.FeatureGenericStrings.Script_FeatureValueNotWithinRange, EncodedStringTable.GetString(5996), "Max: " + 500 * 255));
+            throw new ArgumentException(string.Format(FeatureGenerics.FeatureGenericStrings.Script_FeatureValueNotWithinRange, EncodedStringTable.GetString(5996), "Max: " + VALUE_MULTIPLY_FACTOR * 255));
         }
 
         // Checked after the range test, so 127,400 passes the range test but fails here (127,400 %
         // 500 = 400), while 0 and 127,500 pass both.
         if (eolValue % this.MultiplyFactor != 0)
         {
-            throw new ArgumentException(string.Format(FeatureEol.Strings.EolMultipleError, 500));
+            throw new ArgumentException(string.Format(FeatureEol.Strings.EolMultipleError, VALUE_MULTIPLY_FACTOR));
         }
 
         // then clear the DataTables containing the feature data
