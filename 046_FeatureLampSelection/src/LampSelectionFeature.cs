@@ -86,7 +86,7 @@ internal class LampSelectionFeature : LampSelectionScriptBase
 
     public override List<ushort> UsedMemoryBanks()
     {
-        return new List<ushort>{0xC80D};
+        return new List<ushort>{FEATURE_MB};
     }
 
     internal override void RetrieveAvailableLamps(NetworkNode node)
