@@ -270,8 +270,8 @@ namespace FeatureMtpIndoor
             ((MTPIndoorSchedule) Parameters[MTPIndoorParameters.Schedule]).RTurnOff.Value = 25;
             ((Parameter<bool>) Parameters[MTPIndoorParameters.HasTurnOffPoint]).Value = true;
             ((Parameter<int>) Parameters[MTPIndoorParameters.MinValueDistance]).Value = 10;
-            ((Parameter<int>) Parameters[MTPIndoorParameters.Resistancevalue]).Value = 12343;
-            ((Parameter<int>) Parameters[MTPIndoorParameters.Betavalue]).Value = 3577;
+            ((Parameter<int>) Parameters[MTPIndoorParameters.Resistancevalue]).Value = DefaultViewModelResistanceValue;
+            ((Parameter<int>) Parameters[MTPIndoorParameters.Betavalue]).Value = DefaultViewModelBetaValue;
             ((Parameter<bool>) Parameters[MTPIndoorParameters.LedLightEnginesEnabled]).Value = false;
             // Assigning an empty list still leaves one entry, the custom option built from the
             // beta and resistance values set just above, so those must be assigned first and
