@@ -31,17 +31,16 @@ internal abstract class BrownOutFeatureBase : FeatureGenerics.Scripts.FeatureScr
 
     internal void QueueWriteBrownOutLevel(int brownOutLevel, NetworkNode node)
     {
-        // The message always reports 0 to 100 whatever FeatureConstants.BROWN_OUT_LEVEL_MAX holds;
-        // the two bounds fail separately but with the same text.
+        // The two bounds fail separately but with the same text.
         if (brownOutLevel < 0)
         {
             throw new ArgumentException(
-                String.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange, 0, 100));
+                String.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange, 0, FeatureConstants.BROWN_OUT_LEVEL_MAX));
         }
         else if(brownOutLevel > FeatureConstants.BROWN_OUT_LEVEL_MAX)
         {
             throw new ArgumentException(
-                String.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange, 0, 100));
+                String.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange, 0, FeatureConstants.BROWN_OUT_LEVEL_MAX));
         }
 
         FeatureData[TouchAndDim.BrownOutLevel].Clear();

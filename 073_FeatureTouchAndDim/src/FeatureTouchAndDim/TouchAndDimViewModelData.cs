@@ -27,7 +27,7 @@ namespace FeatureTouchAndDim
             InitializeParameterDictionary();
 
             ((Parameter<int>)Parameters[ParameterKeys.BrownOutLevelKey]).Min = 0;
-            ((Parameter<int>)Parameters[ParameterKeys.BrownOutLevelKey]).Max = 100;
+            ((Parameter<int>)Parameters[ParameterKeys.BrownOutLevelKey]).Max = FeatureConstants.BROWN_OUT_LEVEL_MAX;
             ((Parameter<int>)Parameters[ParameterKeys.BrownOutLevelKey]).Value = 0;
             ((Parameter<bool>)Parameters[ParameterKeys.UseLastKnownLevelKey]).Value = true;
             ((Parameter<bool>)Parameters[ParameterKeys.IgnoreToggleLimitsKey]).Value = false;
