@@ -47,27 +47,23 @@ internal class StepDimmingDataHandler : FeatureDataHandlerBase, IFileDataHandler
 	{
 		// The Enabled item is required only when the model has an enabled state; the four value
 		// items are always required.
-		bool flag = !StepDimmingDataHandler.HasRequiredItems(data, base.Model.HasEnabled);
 		FeatureViewModel result;
-		if (flag)
+		if (!StepDimmingDataHandler.HasRequiredItems(data, base.Model.HasEnabled))
 		{
 			string message = string.Format(FeatureGenericStrings.DataHandler_Error_WhileLoadingFeatureValues, base.FeatureId);
-			string details = null;
-			base.InvokeErrorMessage(message, details);
+			base.InvokeErrorMessage(message, null);
 			result = null;
 		}
 		else
 		{
 			// Loaded values go into a clone; the caller decides whether to adopt it.
 			StepDimmingViewModelData viewModelData = (StepDimmingViewModelData)this.Model.Clone();
-			bool flag2 = allowLoadingEnabled && base.Model.HasEnabled;
-			if (flag2)
+			if (allowLoadingEnabled && base.Model.HasEnabled)
 			{
 				FeatureItemData enabledItem = data.ItemData[FeatureSet.StepDimming.Enabled];
 				viewModelData.FeatureEnabled = (bool)enabledItem.FeatureData.Rows[ResourceTables.GetIntValue(0)][FeatureSet.StepDimming.Enabled];
 			}
-			bool flag3 = !allowLoadingConfiguration;
-			if (!flag3)
+			if (allowLoadingConfiguration)
 			{
 				// Events are suspended while the four values are set so handlers never see a
 				// half-loaded combination.
@@ -99,23 +95,19 @@ internal class StepDimmingDataHandler : FeatureDataHandlerBase, IFileDataHandler
 	public FeatureData GetFeatureData(bool allowSaving)
 	{
 		FeatureData featureData = new FeatureData(base.FeatureId, base.Model.FeatureIdExtension, base.Model.FeatureVersion);
-		bool flag = !this.Model.IsValid;
 		FeatureData result;
-		if (flag)
+		if (!this.Model.IsValid)
 		{
 			string message = string.Format(FeatureGenericStrings.DataHandler_Error_FeatureDataIsInvalid, base.FeatureId);
-			string details = null;
-			base.InvokeErrorMessage(message, details);
+			base.InvokeErrorMessage(message, null);
 			result = featureData;
 		}
 		else
 		{
 			// When saving is not allowed the result keeps its header but has no items.
-			bool flag2 = allowSaving;
-			if (flag2)
+			if (allowSaving)
 			{
-				bool hasEnabled = base.Model.HasEnabled;
-				if (hasEnabled)
+				if (base.Model.HasEnabled)
 				{
 					// Table, column and item names match the keys SetFeatureData and
 					// HasRequiredItems look up, so saved data loads back.
@@ -192,17 +184,13 @@ internal class StepDimmingDataHandler : FeatureDataHandlerBase, IFileDataHandler
 	/// </summary>
 	public override void HandleFeatureDataReceived(string featureName)
 	{
-		bool flag = featureName == FeatureSet.StepDimming.Values;
-		if (flag)
+		if (featureName == FeatureSet.StepDimming.Values)
 		{
 			DataTable data;
-			bool flag2 = base.Model.HasEnabled;
-			if (flag2)
+			if (base.Model.HasEnabled)
 			{
 				data = base.Script.GetData(FeatureSet.StepDimming.Enabled);
-				StepDimmingViewModelData tempModel = this.TempModel;
-				bool featureEnabled = data.Rows[ResourceTables.GetIntValue(0)].Field<bool>(FeatureSet.StepDimming.Enabled);
-				tempModel.FeatureEnabled = featureEnabled;
+				this.TempModel.FeatureEnabled = data.Rows[ResourceTables.GetIntValue(0)].Field<bool>(FeatureSet.StepDimming.Enabled);
 			}
 			data = base.Script.GetData(FeatureSet.StepDimming.Mode);
 			// Values land in TempModel, not Model, so a read does not overwrite the edited model
@@ -222,8 +210,7 @@ internal class StepDimmingDataHandler : FeatureDataHandlerBase, IFileDataHandler
 	/// </summary>
 	public override void ReadEnabled()
 	{
-		bool modelHasEnabled = base.Model.HasEnabled;
-		if (modelHasEnabled)
+		if (base.Model.HasEnabled)
 		{
 			StepDimmingDataHandler.ReadEnabledContext context = new StepDimmingDataHandler.ReadEnabledContext();
 			context.script = (StepDimmingFeature)base.Script;
@@ -236,8 +223,7 @@ internal class StepDimmingDataHandler : FeatureDataHandlerBase, IFileDataHandler
 
 	public override void WriteEnabled()
 	{
-		bool modelHasEnabled = base.Model.HasEnabled;
-		if (modelHasEnabled)
+		if (base.Model.HasEnabled)
 		{
 			StepDimmingDataHandler.WriteEnabledContext context = new StepDimmingDataHandler.WriteEnabledContext();
 			context.script = (StepDimmingFeature)base.Script;
@@ -296,8 +282,7 @@ internal class StepDimmingDataHandler : FeatureDataHandlerBase, IFileDataHandler
 		list.Add(FeatureSet.StepDimming.Mode);
 		list.Add(FeatureSet.StepDimming.TriLevelLine1ActiveDimLevel);
 		list.Add(FeatureSet.StepDimming.TriLevelLine2ActiveDimLevel);
-		bool flag = modelHasEnabled;
-		if (flag)
+		if (modelHasEnabled)
 		{
 			list.Add(FeatureSet.StepDimming.Enabled);
 		}
