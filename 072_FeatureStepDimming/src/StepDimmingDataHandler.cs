@@ -124,52 +124,52 @@ internal class StepDimmingDataHandler : FeatureDataHandlerBase, IFileDataHandler
 					};
 					featureData.ItemData.Add(enabledItem.ItemName, enabledItem);
 				}
-				DataTable dataTable5 = new DataTable(FeatureSet.StepDimming.Mode);
-				dataTable5.Columns.Add(FeatureSet.StepDimming.Mode, typeof(byte));
-				dataTable5.Rows.Add(new object[]
+				DataTable modeTable = new DataTable(FeatureSet.StepDimming.Mode);
+				modeTable.Columns.Add(FeatureSet.StepDimming.Mode, typeof(byte));
+				modeTable.Rows.Add(new object[]
 				{
 					this.Model.Mode.Value
 				});
 				FeatureItemData modeItem = new FeatureItemData
 				{
 					ItemName = FeatureSet.StepDimming.Mode,
-					FeatureData = dataTable5
+					FeatureData = modeTable
 				};
 				featureData.ItemData.Add(modeItem.ItemName, modeItem);
-				DataTable dataTable2 = new DataTable(FeatureSet.StepDimming.BiLevelActiveDimLevel);
-				dataTable2.Columns.Add(FeatureSet.StepDimming.BiLevelActiveDimLevel, typeof(byte));
-				dataTable2.Rows.Add(new object[]
+				DataTable biLevelTable = new DataTable(FeatureSet.StepDimming.BiLevelActiveDimLevel);
+				biLevelTable.Columns.Add(FeatureSet.StepDimming.BiLevelActiveDimLevel, typeof(byte));
+				biLevelTable.Rows.Add(new object[]
 				{
 					this.Model.BiLevelActiveDimLevel.Value
 				});
 				FeatureItemData biLevelItem = new FeatureItemData
 				{
 					ItemName = FeatureSet.StepDimming.BiLevelActiveDimLevel,
-					FeatureData = dataTable2
+					FeatureData = biLevelTable
 				};
 				featureData.ItemData.Add(biLevelItem.ItemName, biLevelItem);
-				DataTable dataTable3 = new DataTable(FeatureSet.StepDimming.TriLevelLine1ActiveDimLevel);
-				dataTable3.Columns.Add(FeatureSet.StepDimming.TriLevelLine1ActiveDimLevel, typeof(byte));
-				dataTable3.Rows.Add(new object[]
+				DataTable triLevel1Table = new DataTable(FeatureSet.StepDimming.TriLevelLine1ActiveDimLevel);
+				triLevel1Table.Columns.Add(FeatureSet.StepDimming.TriLevelLine1ActiveDimLevel, typeof(byte));
+				triLevel1Table.Rows.Add(new object[]
 				{
 					this.Model.TriLevelLine1ActiveDimLevel.Value
 				});
 				FeatureItemData triLevel1Item = new FeatureItemData
 				{
 					ItemName = FeatureSet.StepDimming.TriLevelLine1ActiveDimLevel,
-					FeatureData = dataTable3
+					FeatureData = triLevel1Table
 				};
 				featureData.ItemData.Add(triLevel1Item.ItemName, triLevel1Item);
-				DataTable dataTable4 = new DataTable(FeatureSet.StepDimming.TriLevelLine2ActiveDimLevel);
-				dataTable4.Columns.Add(FeatureSet.StepDimming.TriLevelLine2ActiveDimLevel, typeof(byte));
-				dataTable4.Rows.Add(new object[]
+				DataTable triLevel2Table = new DataTable(FeatureSet.StepDimming.TriLevelLine2ActiveDimLevel);
+				triLevel2Table.Columns.Add(FeatureSet.StepDimming.TriLevelLine2ActiveDimLevel, typeof(byte));
+				triLevel2Table.Rows.Add(new object[]
 				{
 					this.Model.TriLevelLine2ActiveDimLevel.Value
 				});
 				FeatureItemData triLevel2Item = new FeatureItemData
 				{
 					ItemName = FeatureSet.StepDimming.TriLevelLine2ActiveDimLevel,
-					FeatureData = dataTable4
+					FeatureData = triLevel2Table
 				};
 				featureData.ItemData.Add(triLevel2Item.ItemName, triLevel2Item);
 			}
