@@ -54,15 +54,15 @@ internal class EolDataHandler : FeatureDataHandlerBase, IFileDataHandler
         if (!allowSaving)
             return featureData;
         DataTable table = this.GetEnabledData();
-        FeatureItemData featureItemData2 = new FeatureItemData();
-        featureItemData2.ItemName = FeatureSet.Eol.Enabled;
-        featureItemData2.FeatureData = table;
-        featureData.ItemData.Add(featureItemData2.ItemName, featureItemData2);
-        FeatureItemData featureItemData1 = new FeatureItemData();
+        FeatureItemData enabledItem = new FeatureItemData();
+        enabledItem.ItemName = FeatureSet.Eol.Enabled;
+        enabledItem.FeatureData = table;
+        featureData.ItemData.Add(enabledItem.ItemName, enabledItem);
+        FeatureItemData valueItem = new FeatureItemData();
         DataTable valueTable = this.GetEolValueData();
-        featureItemData1.ItemName = FeatureSet.Eol.Value;
-        featureItemData1.FeatureData = valueTable;
-        featureData.ItemData.Add(featureItemData1.ItemName, featureItemData1);
+        valueItem.ItemName = FeatureSet.Eol.Value;
+        valueItem.FeatureData = valueTable;
+        featureData.ItemData.Add(valueItem.ItemName, valueItem);
         return featureData;
     }
 
