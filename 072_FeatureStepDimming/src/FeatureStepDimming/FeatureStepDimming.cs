@@ -27,9 +27,8 @@ namespace FeatureStepDimming
 		public FeatureScript GetScript(string scriptId, ICommunicationManager commManager)
 		{
 			// Any other script id yields null, so callers must check the result.
-			bool flag = scriptId == MessageStrings.GetString(39278);
 			FeatureScript result;
-			if (flag)
+			if (scriptId == MessageStrings.GetString(39278))
 			{
 				result = new StepDimmingFeature(commManager);
 			}
