@@ -31,9 +31,8 @@ internal class QuickLampStartDataHandler : FeatureDataHandlerBase, IFileDataHand
         // is rejected as a whole.
         if (!data.ItemData.ContainsKey(FeatureSet.QuickLampStart.QuickLampStartEnabled))
         {
-            string utext1 = String.Format(FeatureGenericStrings.DataHandler_Error_WhileLoadingFeatureValues, FeatureId);
-            string utext2 = null;
-            InvokeErrorMessage(utext1, utext2);
+            string message = String.Format(FeatureGenericStrings.DataHandler_Error_WhileLoadingFeatureValues, FeatureId);
+            InvokeErrorMessage(message, null);
 
             return null;
         }
@@ -62,9 +61,8 @@ internal class QuickLampStartDataHandler : FeatureDataHandlerBase, IFileDataHand
         // feature header without items.
         if (!Model.IsValid)
         {
-            string utext1 = String.Format(FeatureGenericStrings.DataHandler_Error_FeatureDataIsInvalid, FeatureId);
-            string utext2 = null;
-            InvokeErrorMessage(utext1, utext2);
+            string message = String.Format(FeatureGenericStrings.DataHandler_Error_FeatureDataIsInvalid, FeatureId);
+            InvokeErrorMessage(message, null);
 
             return data;
         }
