@@ -100,8 +100,7 @@ internal class InterfaceSelectionDataHandler : FeatureDataHandlerBase, IFileData
         if (!model.IsValid)
         {
             string errorMessage = string.Format(FeatureGenericStrings.DataHandler_Error_FeatureDataIsInvalid, FeatureId);
-            string errorDetails = null;
-            InvokeErrorMessage(errorMessage, errorDetails);
+            InvokeErrorMessage(errorMessage, null);
             return result;
         }
 
@@ -128,8 +127,7 @@ internal class InterfaceSelectionDataHandler : FeatureDataHandlerBase, IFileData
             || !data.ItemData.ContainsKey(FeatureSet.InterfaceSelection.SelectedInterface))
         {
             string errorMessage = string.Format(FeatureGenericStrings.DataHandler_Error_WhileLoadingFeatureValues, FeatureId);
-            string errorDetails = null;
-            InvokeErrorMessage(errorMessage, errorDetails);
+            InvokeErrorMessage(errorMessage, null);
             return null;
         }
 

@@ -49,8 +49,7 @@ class SrBridgeLoadSpecificationDataHandler : FeatureDataHandlerBase, IFileDataHa
         if (!data.IsValid)
         {
             string message = string.Format(FeatureGenericStrings.DataHandler_Error_FeatureDataIsInvalid, FeatureId);
-            string caption = null;
-            InvokeErrorMessage(message, caption);
+            InvokeErrorMessage(message, null);
             return featureData;
         }
 

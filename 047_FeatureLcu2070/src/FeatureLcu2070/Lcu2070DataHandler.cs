@@ -109,8 +109,7 @@ namespace FeatureLcu2070
                 // On failure the error is reported and null is returned, so callers must not
                 // assume a view model comes back.
                 string errMsg = string.Format(FeatureGenericStrings.DataHandler_Error_WhileLoadingFeatureValues, FeatureId);
-                string errMsgExtra = null;
-                InvokeErrorMessage(errMsg, errMsgExtra);
+                InvokeErrorMessage(errMsg, null);
                 return null;
             }
         }
@@ -172,8 +171,7 @@ namespace FeatureLcu2070
             else
             {
                 string errMsg = string.Format(FeatureGenericStrings.DataHandler_Error_FeatureDataIsInvalid, FeatureId);
-                string errMsgExtra = null;
-                InvokeErrorMessage(errMsg, errMsgExtra);
+                InvokeErrorMessage(errMsg, null);
             }
 
             return data;

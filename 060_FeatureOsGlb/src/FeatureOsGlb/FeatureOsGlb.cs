@@ -87,9 +87,8 @@ internal class OsGlbDataHandler : FeatureDataHandlerBase, IFileDataHandler
         if (!IsDataValid(data))
         {
             string message = string.Format(FeatureGenerics.FeatureGenericStrings.DataHandler_Error_WhileLoadingFeatureValues, base.FeatureId);
-            string description = null;
 
-            base.InvokeErrorMessage(message, description);
+            base.InvokeErrorMessage(message, null);
             return null;
         }
 
@@ -139,9 +138,8 @@ internal class OsGlbDataHandler : FeatureDataHandlerBase, IFileDataHandler
         if (this.Model.IsValid == false)
         {
             string message = string.Format(FeatureGenerics.FeatureGenericStrings.DataHandler_Error_FeatureDataIsInvalid, base.FeatureId);
-            string description = null;
 
-            base.InvokeErrorMessage(message, description);
+            base.InvokeErrorMessage(message, null);
             return featureData;
         }
 
