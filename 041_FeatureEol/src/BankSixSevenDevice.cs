@@ -16,21 +16,21 @@ class BankSixSevenDevice : EolScriptBase
         return new List<ushort>() { (ushort)IndexCodes.cb(6), (ushort)IndexCodes.cb(7) };
     }
 
-    protected override void OnNodeReset(NetworkNode node)
+    protected override void RequestEnabled(NetworkNode node)
     {
         ReadMemoryBank((ushort)IndexCodes.cb(6),
             (byte)IndexCodes.cb(8),
             0x1,
-            OnMessageReceived,
+            HandleEnabledReply,
             node);
     }
 
-    protected override void OnNodeRefresh(NetworkNode node)
+    protected override void RequestEolValue(NetworkNode node)
     {
         ReadMemoryBank((ushort)IndexCodes.cb(7),
             (byte)IndexCodes.cb(9),
             0x1,
-            OnCommandMessage,
+            HandleEolValueReply,
             node);
     }
 
@@ -62,14 +62,14 @@ class BankSixSevenDevice : EolScriptBase
         LockMemoryBank((ushort)IndexCodes.cb(7), node);
     }
 
-    protected override void OnMessageReceived(CommunicationMessage message)
+    protected override void HandleEnabledReply(CommunicationMessage message)
     {
         // Any byte other than exactly 1 reads as disabled.
         bool word = message.Data[0] == 1;
         AddEnabledRow(word);
     }
 
-    protected override void OnCommandMessage(CommunicationMessage message)
+    protected override void HandleEolValueReply(CommunicationMessage message)
     {
         int word = message.Data[0] * MultiplyFactor;
         AddEolValueRow(word);

@@ -13,21 +13,21 @@ class BankTenDevice : EolScriptBase
         return new List<ushort>() { (ushort)IndexCodes.cb(10), (ushort)IndexCodes.cb(11) };
     }
 
-    protected override void OnNodeReset(NetworkNode node)
+    protected override void RequestEnabled(NetworkNode node)
     {
         ReadMemoryBank((ushort)IndexCodes.cb(11),
             (byte)IndexCodes.cb(12),
             0x1,
-            OnMessageReceived,
+            HandleEnabledReply,
             node);
     }
 
-    protected override void OnNodeRefresh(NetworkNode node)
+    protected override void RequestEolValue(NetworkNode node)
     {
         ReadMemoryBank((ushort)IndexCodes.cb(10),
             (byte)IndexCodes.cb(4),
             0x1,
-            OnCommandMessage,
+            HandleEolValueReply,
             node);
     }
 
@@ -64,7 +64,7 @@ class BankTenDevice : EolScriptBase
             true);
     }
 
-    protected override void OnMessageReceived(CommunicationMessage message)
+    protected override void HandleEnabledReply(CommunicationMessage message)
     {
         // Only the lowest bit counts here, so 3 reads as enabled, unlike the exact match in
         // BankSixSevenDevice.
@@ -72,7 +72,7 @@ class BankTenDevice : EolScriptBase
         AddEnabledRow(word);
     }
 
-    protected override void OnCommandMessage(CommunicationMessage message)
+    protected override void HandleEolValueReply(CommunicationMessage message)
     {
         int word = message.Data[0] * MultiplyFactor;
         AddEolValueRow(word);

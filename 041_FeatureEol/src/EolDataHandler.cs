@@ -103,7 +103,7 @@ internal class EolDataHandler : FeatureDataHandlerBase, IFileDataHandler
     public override void ReadEnabled()
     {
         EolScriptBase eolScript = (EolScriptBase)Script;
-        this.ExecuteReadWriteFunction(() => eolScript.ResetEnabledState(this.ReadNode), FeatureSet.Eol.Enabled);
+        this.ExecuteReadWriteFunction(() => eolScript.ReadEnabled(this.ReadNode), FeatureSet.Eol.Enabled);
     }
 
     /// <summary>

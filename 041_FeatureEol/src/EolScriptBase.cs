@@ -18,16 +18,16 @@ internal abstract class EolScriptBase : FeatureGenerics.Scripts.FeatureScript
     private const int VALUE_MULTIPLY_FACTOR = 500;
 
     /// <summary>
-    /// Queued by ResetEnabledState as a read of the Enabled table; implementations are expected to
+    /// Queued by ReadEnabled as a read of the Enabled table; implementations are expected to
     /// fill it through AddEnabledRow.
     /// </summary>
-    protected abstract void OnNodeReset(NetworkNode node);
+    protected abstract void RequestEnabled(NetworkNode node);
 
     /// <summary>
     /// Queued by ReadEolValue as a read of the Value table; implementations are expected to fill it
     /// through AddEolValueRow.
     /// </summary>
-    protected abstract void OnNodeRefresh(NetworkNode node);
+    protected abstract void RequestEolValue(NetworkNode node);
 
     protected abstract void ApplyEnabled(bool enabled, NetworkNode node);
 
@@ -37,9 +37,9 @@ internal abstract class EolScriptBase : FeatureGenerics.Scripts.FeatureScript
     /// </summary>
     protected abstract void ApplyEolValue(int value, NetworkNode node);
 
-    protected abstract void OnMessageReceived(CommLayerInterface.CommunicationMessage message);
+    protected abstract void HandleEnabledReply(CommLayerInterface.CommunicationMessage message);
 
-    protected abstract void OnCommandMessage(CommLayerInterface.CommunicationMessage message);
+    protected abstract void HandleEolValueReply(CommLayerInterface.CommunicationMessage message);
 
     /// <summary>
     /// Initializes a new instance of the EolScriptBase class
@@ -78,13 +78,13 @@ internal abstract class EolScriptBase : FeatureGenerics.Scripts.FeatureScript
     /// Initiate read action of feature
     /// </summary>
     /// <param name="node">Node of the target device</param>
-    internal void ResetEnabledState(NetworkNode node)
+    internal void ReadEnabled(NetworkNode node)
     {
         // first, clear the DataTable containing the feature data
         this.FeatureData[FeatureSet.Eol.Enabled].Clear();
 
         // then queue an action containing one of the feature's read methods
-        this.QueueAction(() => this.OnNodeReset(node), FeatureSet.Eol.Enabled, CommLayerInterface.ReadWriteStatus.Read, node);
+        this.QueueAction(() => this.RequestEnabled(node), FeatureSet.Eol.Enabled, CommLayerInterface.ReadWriteStatus.Read, node);
     }
 
     /// <summary>
@@ -111,7 +111,7 @@ internal abstract class EolScriptBase : FeatureGenerics.Scripts.FeatureScript
         this.FeatureData[FeatureSet.Eol.Value].Clear();
 
         // then queue an action containing either the feature's read methods
-        this.QueueAction(() => this.OnNodeRefresh(node), FeatureSet.Eol.Value, CommLayerInterface.ReadWriteStatus.Read, node);
+        this.QueueAction(() => this.RequestEolValue(node), FeatureSet.Eol.Value, CommLayerInterface.ReadWriteStatus.Read, node);
     }
 
     /// <summary>
@@ -161,7 +161,7 @@ internal abstract class EolScriptBase : FeatureGenerics.Scripts.FeatureScript
     /// <param name="enabled">Enabled value to be set.</param>
     protected void AddEnabledRow(bool enabled)
     {
-        // Same rule as AddEolValueRow: rows build up unless ResetEnabledState or SetEnabled has
+        // Same rule as AddEolValueRow: rows build up unless ReadEnabled or SetEnabled has
         // cleared the table first.
         this.FeatureData[FeatureSet.Eol.Enabled].Rows.Add(new object[] { enabled });
     }

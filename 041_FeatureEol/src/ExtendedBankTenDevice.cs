@@ -9,12 +9,12 @@ using NetworkLayout;
 class ExtendedBankTenDevice : BankTenDevice
 {
     public ExtendedBankTenDevice(ICommunicationManager commManager) : base(commManager) { }
-    protected override void OnNodeReset(NetworkNode node)
+    protected override void RequestEnabled(NetworkNode node)
     {
         ReadMemoryBank((ushort)IndexCodes.cb(10),
             (byte)IndexCodes.cb(16),
             0x1,
-            OnMessageReceived,
+            HandleEnabledReply,
             node);
     }
     protected override void ApplyEnabled(bool enabled, NetworkNode node)
