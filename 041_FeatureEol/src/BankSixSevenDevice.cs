@@ -65,13 +65,13 @@ class BankSixSevenDevice : EolScriptBase
     protected override void HandleEnabledReply(CommunicationMessage message)
     {
         // Any byte other than exactly 1 reads as disabled.
-        bool word = message.Data[0] == 1;
-        AddEnabledRow(word);
+        bool enabled = message.Data[0] == 1;
+        AddEnabledRow(enabled);
     }
 
     protected override void HandleEolValueReply(CommunicationMessage message)
     {
-        int word = message.Data[0] * MultiplyFactor;
-        AddEolValueRow(word);
+        int eolValue = message.Data[0] * MultiplyFactor;
+        AddEolValueRow(eolValue);
     }
 }

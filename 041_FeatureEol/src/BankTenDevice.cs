@@ -68,13 +68,13 @@ class BankTenDevice : EolScriptBase
     {
         // Only the lowest bit counts here, so 3 reads as enabled, unlike the exact match in
         // BankSixSevenDevice.
-        bool word = (message.Data[0] & 1) == 1;
-        AddEnabledRow(word);
+        bool enabled = (message.Data[0] & 1) == 1;
+        AddEnabledRow(enabled);
     }
 
     protected override void HandleEolValueReply(CommunicationMessage message)
     {
-        int word = message.Data[0] * MultiplyFactor;
-        AddEolValueRow(word);
+        int eolValue = message.Data[0] * MultiplyFactor;
+        AddEolValueRow(eolValue);
     }
 }
