@@ -293,7 +293,7 @@ internal class StepDimmingDataHandler : FeatureDataHandlerBase, IFileDataHandler
 	{
 		internal void LoadEnabled()
 		{
-			this.script.ResetEnabled(this.Handler.ReadNode);
+			this.script.RefreshEnabled(this.Handler.ReadNode);
 		}
 
 		public StepDimmingFeatureScript script;

@@ -23,7 +23,7 @@ internal class StepDimmingFeature : StepDimmingFeatureScript
     }
 
 
-    protected override void ResetEnabledState(NetworkNode node)
+    protected override void ReadEnabledState(NetworkNode node)
     {
         ReadMemoryBank(MemoryBanksAndOffsets.TuningDataBank, MemoryBanksAndOffsets.CfgTuningDataAddress, 1, new Action<CommunicationMessage>(OnReadStepDimmingEnabled), node);
     }

@@ -41,12 +41,12 @@ internal abstract class StepDimmingFeatureScript : FeatureScript
         FeatureData.Add(StepDimming.TriLevelLine2ActiveDimLevel, line2LevelDimmingTable);
     }
 
-    internal void ResetEnabled(NetworkNode node)
+    internal void RefreshEnabled(NetworkNode node)
     {
         // The cached table is cleared before the read is queued, so the cleared table stands for a
         // value that is pending from the device rather than a known one.
         FeatureData[StepDimming.Enabled].Clear();
-        QueueAction(() => ResetEnabledState(node), StepDimming.Enabled, ReadWriteStatus.ReadRequested, node);
+        QueueAction(() => ReadEnabledState(node), StepDimming.Enabled, ReadWriteStatus.ReadRequested, node);
     }
 
     internal void SetEnabledState(bool enabled, NetworkNode node)
@@ -77,7 +77,7 @@ internal abstract class StepDimmingFeatureScript : FeatureScript
         QueueAction(() => SendDimmingValues(values, node), StepDimming.Values, ReadWriteStatus.WriteRequested, node);
     }
 
-    protected abstract void ResetEnabledState(NetworkNode node);
+    protected abstract void ReadEnabledState(NetworkNode node);
     protected abstract void SetEnabled(bool enabled, NetworkNode node);
     protected abstract void ReadDimmingValues(NetworkNode node);
     protected abstract void SendDimmingValues(System.Collections.Generic.Dictionary<string, byte> values, NetworkNode node);
