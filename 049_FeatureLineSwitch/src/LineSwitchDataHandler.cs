@@ -369,7 +369,7 @@ internal class LineSwitchDataHandler : FeatureDataHandlerBase, IFileDataHandler
         var lineSwitchScriptV2 = Script as FadeStateHandler;
 
         //read min dim observe minimum switch off delay time
-        ExecuteReadWriteFunction(() => lineSwitchScript.ClearMinDimData(ReadNode), FeatureSet.LineSwitch.MinDimLevel);
+        ExecuteReadWriteFunction(() => lineSwitchScript.ReadMinDimLevel(ReadNode), FeatureSet.LineSwitch.MinDimLevel);
 
         //read Low and high vreg
         ExecuteReadWriteFunction(() => lineSwitchScript.RefreshState(ReadNode), FeatureSet.LineSwitch.Values);
@@ -409,7 +409,7 @@ internal class LineSwitchDataHandler : FeatureDataHandlerBase, IFileDataHandler
             // This cast throws when the script is not a LineSwitchState, so it is done only when
             // the model has an enabled flag.
             var lineSwitchScript = (LineSwitchState)Script;
-            ExecuteReadWriteFunction(() => lineSwitchScript.ClearFeatureData(ReadNode), FeatureSet.LineSwitch.Enabled);
+            ExecuteReadWriteFunction(() => lineSwitchScript.QueueEnabledRead(ReadNode), FeatureSet.LineSwitch.Enabled);
         }
     }
 

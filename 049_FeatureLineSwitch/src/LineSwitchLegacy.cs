@@ -68,7 +68,7 @@ class LineSwitchState : LineSwitchScript
         return new List<ushort>();
     }
 
-    internal void ClearFeatureData(NetworkNode node)
+    internal void QueueEnabledRead(NetworkNode node)
     {
         // Rows are cleared before the read is queued, so the table is empty until the response
         // handler adds a fresh row. Readers must expect an empty table meanwhile.
@@ -78,7 +78,7 @@ class LineSwitchState : LineSwitchScript
 
     internal void QueueEnabledUpdate(bool enabled, NetworkNode node)
     {
-        // Clearing here drops the cached state. It is read back only by a later ClearFeatureData
+        // Clearing here drops the cached state. It is read back only by a later QueueEnabledRead
         // call.
         base.FeatureData[FeatureSet.LineSwitch.Enabled].Clear();
         base.QueueAction(() => WriteEnabledState(enabled, node), FeatureSet.LineSwitch.Enabled, (CommLayerInterface.ReadWriteStatus)ConstantLookup.GetInt32Constant(1), node);

@@ -92,7 +92,7 @@ internal abstract class LineSwitchScript : FeatureScript
             Utility.FeatureSet.LineSwitch.Values, ReadWriteStatus.Write, node);
     }
 
-    internal void ClearMinDimData(NetworkNode node)
+    internal void ReadMinDimLevel(NetworkNode node)
     {
         FeatureData[Utility.FeatureSet.LineSwitch.MinDimLevel].Clear();
         QueueAction(() => ReadMinDimCommand(node), Utility.FeatureSet.LineSwitch.MinDimLevel, ReadWriteStatus.Read, node);
