@@ -46,23 +46,23 @@ internal class EolDataHandler : FeatureDataHandlerBase, IFileDataHandler
         // are never written out.
         if (!Model.IsValid)
         {
-            InvokeErrorMessage(string.Format(FeatureGenerics.FeatureGenericStrings.DataHandler_Error_FeatureDataIsInvalid, (object)this.FeatureId), (string) null);
+            InvokeErrorMessage(string.Format(FeatureGenerics.FeatureGenericStrings.DataHandler_Error_FeatureDataIsInvalid, this.FeatureId), null);
             return featureData;
         }
         // With allowSaving false, the result holds only the feature id, extension and version,
         // with no items.
         if (!allowSaving)
             return featureData;
-        DataTable table = this.ap();
-        FeatureItemData featureItemData2 = new FeatureItemData();
-        featureItemData2.ItemName = FeatureSet.Eol.Enabled;
-        featureItemData2.FeatureData = table;
-        featureData.ItemData.Add(featureItemData2.ItemName, featureItemData2);
-        FeatureItemData featureItemData1 = new FeatureItemData();
-        DataTable valueTable = this.aq();
-        featureItemData1.ItemName = FeatureSet.Eol.Value;
-        featureItemData1.FeatureData = valueTable;
-        featureData.ItemData.Add(featureItemData1.ItemName, featureItemData1);
+        DataTable table = this.GetEnabledData();
+        FeatureItemData enabledItem = new FeatureItemData();
+        enabledItem.ItemName = FeatureSet.Eol.Enabled;
+        enabledItem.FeatureData = table;
+        featureData.ItemData.Add(enabledItem.ItemName, enabledItem);
+        FeatureItemData valueItem = new FeatureItemData();
+        DataTable valueTable = this.GetEolValueData();
+        valueItem.ItemName = FeatureSet.Eol.Value;
+        valueItem.FeatureData = valueTable;
+        featureData.ItemData.Add(valueItem.ItemName, valueItem);
         return featureData;
     }
 
@@ -72,8 +72,8 @@ internal class EolDataHandler : FeatureDataHandlerBase, IFileDataHandler
         // missing, the whole load fails and returns null.
         if (!data.ItemData.ContainsKey(FeatureSet.Eol.Enabled) || !data.ItemData.ContainsKey(FeatureSet.Eol.Value))
         {
-            InvokeErrorMessage(string.Format(FeatureGenerics.FeatureGenericStrings.DataHandler_Error_WhileLoadingFeatureValues, (object)this.FeatureId), (string) null);
-            return (FeatureViewModel) null;
+            InvokeErrorMessage(string.Format(FeatureGenerics.FeatureGenericStrings.DataHandler_Error_WhileLoadingFeatureValues, this.FeatureId), null);
+            return null;
         }
         // All changes go into a clone, so the live model is untouched even if loading stops
         // partway. The caller gets the clone back.
@@ -81,17 +81,17 @@ internal class EolDataHandler : FeatureDataHandlerBase, IFileDataHandler
         if (allowLoadingEnabled)
         {
             DataTable table = data.ItemData[FeatureSet.Eol.Enabled].FeatureData;
-            this.ap(table, featureEolViewModelData);
+            this.SetEnabledData(table, featureEolViewModelData);
         }
         if (allowLoadingConfiguration)
         {
             DataTable table = data.ItemData[FeatureSet.Eol.Value].FeatureData;
-            this.aq(table, featureEolViewModelData);
+            this.SetEolValueData(table, featureEolViewModelData);
         }
         // Runs after both optional loads, so the status reflects the combined result. This
         // includes the case where nothing was loaded.
         featureEolViewModelData.Validate();
-        return (FeatureViewModel) featureEolViewModelData;
+        return featureEolViewModelData;
     }
 
     #endregion
@@ -103,7 +103,7 @@ internal class EolDataHandler : FeatureDataHandlerBase, IFileDataHandler
     public override void ReadEnabled()
     {
         EolScriptBase eolScript = (EolScriptBase)Script;
-        this.ExecuteReadWriteFunction(() => eolScript.ResetEnabledState(this.ReadNode), FeatureSet.Eol.Enabled);
+        this.ExecuteReadWriteFunction(() => eolScript.ReadEnabled(this.ReadNode), FeatureSet.Eol.Enabled);
     }
 
     /// <summary>
@@ -146,29 +146,29 @@ internal class EolDataHandler : FeatureDataHandlerBase, IFileDataHandler
         DataTable data = Script.GetData(featureName);
         // Names other than the two EOL items are ignored.
         if (featureName == FeatureSet.Eol.Enabled)
-            this.ap(data, this.TempEolModel);
+            this.SetEnabledData(data, this.TempEolModel);
         else if (featureName == FeatureSet.Eol.Value)
-            this.aq(data, this.TempEolModel);
+            this.SetEolValueData(data, this.TempEolModel);
     }
 
-    private DataTable ap()
+    private DataTable GetEnabledData()
     {
         DataTable dataTable = new DataTable(FeatureSet.Eol.Enabled);
         dataTable.Columns.Add(FeatureSet.Eol.Enabled, typeof (bool));
-        dataTable.Rows.Add((object) Model.FeatureEnabled);
+        dataTable.Rows.Add(Model.FeatureEnabled);
         return dataTable;
     }
 
-    private DataTable aq()
+    private DataTable GetEolValueData()
     {
         DataTable dataTable = new DataTable(FeatureSet.Eol.Value);
         dataTable.Columns.Add(FeatureSet.Eol.Value, typeof (int));
         // The column is typed int to match the cast in the matching loader.
-        dataTable.Rows.Add((object) this.EolModel.EOLValue.Value);
+        dataTable.Rows.Add(this.EolModel.EOLValue.Value);
         return dataTable;
     }
 
-    private void ap(DataTable table, FeatureEol.EOLViewModelData model)
+    private void SetEnabledData(DataTable table, FeatureEol.EOLViewModelData model)
     {
         // A table without the expected column, or with anything other than exactly one row, is
         // ignored and the model keeps its current value.
@@ -177,7 +177,7 @@ internal class EolDataHandler : FeatureDataHandlerBase, IFileDataHandler
         model.FeatureEnabled = (bool) table.Rows[0][FeatureSet.Eol.Enabled];
     }
 
-    private void aq(DataTable table, FeatureEol.EOLViewModelData model)
+    private void SetEolValueData(DataTable table, FeatureEol.EOLViewModelData model)
     {
         // Same one-row rule as the flag loader. The cell must hold a boxed int, or the cast
         // throws.

@@ -13,22 +13,21 @@ using Utility;
 internal abstract class EolScriptBase : FeatureGenerics.Scripts.FeatureScript
 {
     /// <summary>
-    /// Step size of the EOL value; the range check in SetEolValue multiplies the literal 500 by 255
-    /// instead, so a different step means changing both this and MultiplyFactor.
+    /// Step size of the EOL value, given by MultiplyFactor and used by the range check in SetEolValue.
     /// </summary>
     private const int VALUE_MULTIPLY_FACTOR = 500;
 
     /// <summary>
-    /// Queued by ResetEnabledState as a read of the Enabled table; implementations are expected to
+    /// Queued by ReadEnabled as a read of the Enabled table; implementations are expected to
     /// fill it through AddEnabledRow.
     /// </summary>
-    protected abstract void OnNodeReset(NetworkNode node);
+    protected abstract void RequestEnabled(NetworkNode node);
 
     /// <summary>
     /// Queued by ReadEolValue as a read of the Value table; implementations are expected to fill it
     /// through AddEolValueRow.
     /// </summary>
-    protected abstract void OnNodeRefresh(NetworkNode node);
+    protected abstract void RequestEolValue(NetworkNode node);
 
     protected abstract void ApplyEnabled(bool enabled, NetworkNode node);
 
@@ -38,9 +37,9 @@ internal abstract class EolScriptBase : FeatureGenerics.Scripts.FeatureScript
     /// </summary>
     protected abstract void ApplyEolValue(int value, NetworkNode node);
 
-    protected abstract void OnMessageReceived(CommLayerInterface.CommunicationMessage message);
+    protected abstract void HandleEnabledReply(CommLayerInterface.CommunicationMessage message);
 
-    protected abstract void OnCommandMessage(CommLayerInterface.CommunicationMessage message);
+    protected abstract void HandleEolValueReply(CommLayerInterface.CommunicationMessage message);
 
     /// <summary>
     /// Initializes a new instance of the EolScriptBase class
@@ -73,19 +72,19 @@ internal abstract class EolScriptBase : FeatureGenerics.Scripts.FeatureScript
     /// <summary>
     /// Gets the EOL step size value
     /// </summary>
-    protected int MultiplyFactor { get { return 500; } }
+    protected int MultiplyFactor { get { return VALUE_MULTIPLY_FACTOR; } }
 
     /// <summary>
     /// Initiate read action of feature
     /// </summary>
     /// <param name="node">Node of the target device</param>
-    internal void ResetEnabledState(NetworkNode node)
+    internal void ReadEnabled(NetworkNode node)
     {
         // first, clear the DataTable containing the feature data
         this.FeatureData[FeatureSet.Eol.Enabled].Clear();
 
         // then queue an action containing one of the feature's read methods
-        this.QueueAction(() => this.OnNodeReset(node), FeatureSet.Eol.Enabled, CommLayerInterface.ReadWriteStatus.Read, node);
+        this.QueueAction(() => this.RequestEnabled(node), FeatureSet.Eol.Enabled, CommLayerInterface.ReadWriteStatus.Read, node);
     }
 
     /// <summary>
@@ -112,7 +111,7 @@ internal abstract class EolScriptBase : FeatureGenerics.Scripts.FeatureScript
         this.FeatureData[FeatureSet.Eol.Value].Clear();
 
         // then queue an action containing either the feature's read methods
-        this.QueueAction(() => this.OnNodeRefresh(node), FeatureSet.Eol.Value, CommLayerInterface.ReadWriteStatus.Read, node);
+        this.QueueAction(() => this.RequestEolValue(node), FeatureSet.Eol.Value, CommLayerInterface.ReadWriteStatus.Read, node);
     }
 
     /// <summary>
@@ -123,19 +122,19 @@ internal abstract class EolScriptBase : FeatureGenerics.Scripts.FeatureScript
     internal void SetEolValue(int eolValue, NetworkNode node)
     {
         // validate the value prior to writing it
-        if (eolValue < 0 || eolValue > 500 * 255)
+        if (eolValue < 0 || eolValue > VALUE_MULTIPLY_FACTOR * 255)
         {
             // Upper bound is 500 * 255 = 127,500, the same as MAX_EOL_VALUE in the view model.
             // Negative and too-large values throw here, before the table is cleared, so a rejected
             // write leaves earlier data in place.
-            throw new ArgumentException(string.Format(FeatureGenerics.FeatureGenericStrings.Script_FeatureValueNotWithinRange, EncodedStringTable.GetString(5996), "Max: " + 500 * 255));
+            throw new ArgumentException(string.Format(FeatureGenerics.FeatureGenericStrings.Script_FeatureValueNotWithinRange, EncodedStringTable.GetString(5996), "Max: " + VALUE_MULTIPLY_FACTOR * 255));
         }
 
         // Checked after the range test, so 127,400 passes the range test but fails here (127,400 %
         // 500 = 400), while 0 and 127,500 pass both.
         if (eolValue % this.MultiplyFactor != 0)
         {
-            throw new ArgumentException(string.Format(FeatureEol.Strings.EolMultipleError, 500));
+            throw new ArgumentException(string.Format(FeatureEol.Strings.EolMultipleError, VALUE_MULTIPLY_FACTOR));
         }
 
         // then clear the DataTables containing the feature data
@@ -162,7 +161,7 @@ internal abstract class EolScriptBase : FeatureGenerics.Scripts.FeatureScript
     /// <param name="enabled">Enabled value to be set.</param>
     protected void AddEnabledRow(bool enabled)
     {
-        // Same rule as AddEolValueRow: rows build up unless ResetEnabledState or SetEnabled has
+        // Same rule as AddEolValueRow: rows build up unless ReadEnabled or SetEnabled has
         // cleared the table first.
         this.FeatureData[FeatureSet.Eol.Enabled].Rows.Add(new object[] { enabled });
     }

@@ -86,10 +86,10 @@ internal class LampSelectionFeature : LampSelectionScriptBase
 
     public override List<ushort> UsedMemoryBanks()
     {
-        return new List<ushort>{0xC80D};
+        return new List<ushort>{FEATURE_MB};
     }
 
-    internal override void _retreiveAvailableLamps(NetworkNode node)
+    internal override void RetrieveAvailableLamps(NetworkNode node)
     {
         // The table is emptied before the fetch is queued, so it stays empty until the device
         // replies.
@@ -98,7 +98,7 @@ internal class LampSelectionFeature : LampSelectionScriptBase
         QueueAction(readAvailableLampsAction, FeatureSet.GenericLampSelection.AvailableLamps, ReadWriteStatus.Fetch, node);
     }
 
-    internal override void ClearSelectedLamps(NetworkNode node)
+    internal override void RetrieveSelectedLamp(NetworkNode node)
     {
         FeatureData[FeatureSet.GenericLampSelection.SelectedLamp].Clear();
         Action readSelectedLampAction = () => ReadSelectedLampBank(node);
