@@ -158,8 +158,8 @@ internal class ActiLumeWirelessModeDataHandler : FeatureDataHandlerBase, IFileDa
         ActiLumeWirelessModeFeature modeScript = (ActiLumeWirelessModeFeature) Script;
         // The table name passed here is the feature name that HandleFeatureDataReceived later
         // receives to route the reply.
-        ExecuteReadWriteFunction(() => modeScript.QueueModeSettingsWrite(Model.Mode, ReadNode), Utility.FeatureSet.ActiLumeWirelessMode.GeneralValues);
-        ExecuteReadWriteFunction(() => modeScript.QueueChannelSettingsWrite(Model.Mode, ReadNode), Utility.FeatureSet.ActiLumeWirelessMode.GroupValues);
+        ExecuteReadWriteFunction(() => modeScript.QueueModeSettingsRead(Model.Mode, ReadNode), Utility.FeatureSet.ActiLumeWirelessMode.GeneralValues);
+        ExecuteReadWriteFunction(() => modeScript.QueueChannelSettingsRead(Model.Mode, ReadNode), Utility.FeatureSet.ActiLumeWirelessMode.GroupValues);
     }
 
     public override void WriteConfiguration()

@@ -59,7 +59,7 @@ class ActiLumeWirelessModeFeature : FeatureGenerics.Scripts.FeatureScript
     }
     #region read
 
-    internal void QueueModeSettingsWrite(int modeNumber, NetworkNode node)
+    internal void QueueModeSettingsRead(int modeNumber, NetworkNode node)
     {
         string table = FeatureSet.ActiLumeWirelessMode.GeneralValues;
         // Clearing the table and replacing the buffer means each queued read fills exactly one
@@ -77,7 +77,7 @@ class ActiLumeWirelessModeFeature : FeatureGenerics.Scripts.FeatureScript
         QueueActions(actions, table, CommLayerInterface.ReadWriteStatus.Read, node);
     }
 
-    internal void QueueChannelSettingsWrite(int modeNumber, NetworkNode node)
+    internal void QueueChannelSettingsRead(int modeNumber, NetworkNode node)
     {
         string table = FeatureSet.ActiLumeWirelessMode.GroupValues;
         FeatureData[table].Clear();
