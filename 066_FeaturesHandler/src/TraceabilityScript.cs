@@ -54,7 +54,7 @@ internal class TraceabilityScript : TraceabilityScriptBase
 
     public override List<ushort> UsedMemoryBanks()
     {
-        return new List<ushort> {0x6433};
+        return new List<ushort> {ZENTEVIK_TRACEABILITY_MB};
     }
 
     /// <summary>
@@ -106,7 +106,7 @@ internal class TraceabilityScript : TraceabilityScriptBase
     {
         // Reads one timestamp byte at a time, so a mismatch stops the comparison for this record
         // early. Example: record 0x12 keeps its timestamp at 0x1B to 0x1D.
-        ReadMemoryBank(0x6433, (byte) (_recordAddresses[_currentRecord].VersionUpdateAddress + _currentAddress), 0x1, 
+        ReadMemoryBank(ZENTEVIK_TRACEABILITY_MB, (byte) (_recordAddresses[_currentRecord].VersionUpdateAddress + _currentAddress), 0x1, 
             ReadTraceabilityProgrammerIdTail, _node);
     }
 
@@ -115,10 +115,10 @@ internal class TraceabilityScript : TraceabilityScriptBase
         RecordAddress recordAddr = _recordAddresses[recordIndex];
         _readRecordIndex = recordIndex;
 
-        ReadMemoryBank(0x6433, recordAddr.ProgrammerIdAddress, recordAddr.ProgrammerIdLength, ReadTraceabilityRecordField, node);
-        ReadMemoryBank(0x6433, recordAddr.InterfaceIdAddress, recordAddr.InterfaceIdLength, ReadTraceabilityRecordField, node);
-        ReadMemoryBank(0x6433, recordAddr.UserIdAddress, recordAddr.UserIdLength, ReadTraceabilityRecordField, node);
-        ReadMemoryBank(0x6433, recordAddr.VersionAddress, recordAddr.VersionLength, ReadTraceabilityRecordField, node);
+        ReadMemoryBank(ZENTEVIK_TRACEABILITY_MB, recordAddr.ProgrammerIdAddress, recordAddr.ProgrammerIdLength, ReadTraceabilityRecordField, node);
+        ReadMemoryBank(ZENTEVIK_TRACEABILITY_MB, recordAddr.InterfaceIdAddress, recordAddr.InterfaceIdLength, ReadTraceabilityRecordField, node);
+        ReadMemoryBank(ZENTEVIK_TRACEABILITY_MB, recordAddr.UserIdAddress, recordAddr.UserIdLength, ReadTraceabilityRecordField, node);
+        ReadMemoryBank(ZENTEVIK_TRACEABILITY_MB, recordAddr.VersionAddress, recordAddr.VersionLength, ReadTraceabilityRecordField, node);
     }
 
     private void ReadTraceabilityProgrammerIdTail(CommunicationMessage message)
