@@ -82,7 +82,7 @@ internal class TraceabilityScript : TraceabilityScriptBase
         StartSearchingAtZero();
         _currentAddress = 0x0;
 
-        QueueAction(ReadTraceabilityProgrammerIdTail, FEATURE_NAME_RECORD_INDEX, ReadWriteStatus.PriorityNormal, node);
+        QueueAction(ReadTimeStampByte, FEATURE_NAME_RECORD_INDEX, ReadWriteStatus.PriorityNormal, node);
     }
 
     internal override void ReadRecord(int recordIndex, NetworkNode node)
@@ -99,18 +99,18 @@ internal class TraceabilityScript : TraceabilityScriptBase
         _recordDataReadBuffer = new TraceabilityRecordData();
         // All four fields are queued together and decoded by ReadTraceabilityRecordField, which
         // tells them apart by address.
-        QueueAction(() => ReadTraceabilityProgrammerIdTail(recordIndex, node), FEATURE_NAME_RECORD_DATA, ReadWriteStatus.PriorityNormal, node);
+        QueueAction(() => ReadRecordFields(recordIndex, node), FEATURE_NAME_RECORD_DATA, ReadWriteStatus.PriorityNormal, node);
     }
 
-    private void ReadTraceabilityProgrammerIdTail()
+    private void ReadTimeStampByte()
     {
         // Reads one timestamp byte at a time, so a mismatch stops the comparison for this record
         // early. Example: record 0x12 keeps its timestamp at 0x1B to 0x1D.
         ReadMemoryBank(ZENTEVIK_TRACEABILITY_MB, (byte) (_recordAddresses[_currentRecord].VersionUpdateAddress + _currentAddress), 0x1, 
-            ReadTraceabilityProgrammerIdTail, _node);
+            CompareTimeStampByte, _node);
     }
 
-    private void ReadTraceabilityProgrammerIdTail(int recordIndex, NetworkNode node)
+    private void ReadRecordFields(int recordIndex, NetworkNode node)
     {
         RecordAddress recordAddr = _recordAddresses[recordIndex];
         _readRecordIndex = recordIndex;
@@ -121,7 +121,7 @@ internal class TraceabilityScript : TraceabilityScriptBase
         ReadMemoryBank(ZENTEVIK_TRACEABILITY_MB, recordAddr.VersionAddress, recordAddr.VersionLength, ReadTraceabilityRecordField, node);
     }
 
-    private void ReadTraceabilityProgrammerIdTail(CommunicationMessage message)
+    private void CompareTimeStampByte(CommunicationMessage message)
     {
         // _currentAddress is the byte offset inside the timestamp, 0 to 2, used to index the
         // expected bytes.
@@ -137,7 +137,7 @@ internal class TraceabilityScript : TraceabilityScriptBase
             else
             {
                 _currentAddress = (byte)(_currentAddress + 0x1);
-                QueueActionsToExistingSubQueue(new List<Action> { ReadTraceabilityProgrammerIdTail }, FEATURE_NAME_RECORD_INDEX, ReadWriteStatus.PriorityNormal, message.Node);
+                QueueActionsToExistingSubQueue(new List<Action> { ReadTimeStampByte }, FEATURE_NAME_RECORD_INDEX, ReadWriteStatus.PriorityNormal, message.Node);
             }
         }
         else
@@ -148,7 +148,7 @@ internal class TraceabilityScript : TraceabilityScriptBase
             {
                 NextRecordForSearch();
                 _currentAddress = 0x0;
-                QueueActionsToExistingSubQueue(new List<Action> { ReadTraceabilityProgrammerIdTail }, FEATURE_NAME_RECORD_INDEX, ReadWriteStatus.PriorityNormal, message.Node);
+                QueueActionsToExistingSubQueue(new List<Action> { ReadTimeStampByte }, FEATURE_NAME_RECORD_INDEX, ReadWriteStatus.PriorityNormal, message.Node);
             }
             else
             {
