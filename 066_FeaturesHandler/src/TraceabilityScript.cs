@@ -106,7 +106,7 @@ internal class TraceabilityScript : TraceabilityScriptBase
     {
         // Reads one timestamp byte at a time, so a mismatch stops the comparison for this record
         // early. Example: record 0x12 keeps its timestamp at 0x1B to 0x1D.
-        ReadMemoryBank(ZENTEVIK_TRACEABILITY_MB, (byte) (_recordAddresses[_currentRecord].VersionUpdateAddress + _currentAddress), 0x1, 
+        ReadMemoryBank(ZENTEVIK_TRACEABILITY_MB, (byte) (_recordAddresses[_currentRecord].TimeStampAddress + _currentAddress), 0x1, 
             CompareTimeStampByte, _node);
     }
 
@@ -130,7 +130,7 @@ internal class TraceabilityScript : TraceabilityScriptBase
         if (timeStampCurrentAddress == readValue)
         {
             // All three bytes matched, so this record is the result and no further read is queued.
-            if (_currentAddress >= _recordAddresses[_currentRecord].VersionUpdateLength - 0x1)
+            if (_currentAddress >= _recordAddresses[_currentRecord].TimeStampLength - 0x1)
             {
                 _determinedRecordIndex = _currentRecord;
             }
@@ -265,12 +265,12 @@ internal class TraceabilityScript : TraceabilityScriptBase
             get { return 0x2; }
         }
 
-        public byte VersionUpdateAddress
+        public byte TimeStampAddress
         {
             get { return (byte)(VersionAddress + VersionLength); }
         }
 
-        public byte VersionUpdateLength
+        public byte TimeStampLength
         {
             get { return 0x3; }
         }
