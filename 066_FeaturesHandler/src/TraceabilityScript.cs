@@ -144,7 +144,7 @@ internal class TraceabilityScript : TraceabilityScriptBase
         {
             // On a mismatch, moves to the next record in the search direction and restarts at its
             // first timestamp byte; if none is left the result is null.
-            if (IncrementRecordSearch())
+            if (HasNextRecordForSearch())
             {
                 NextRecordForSearch();
                 _currentAddress = 0x0;
@@ -170,7 +170,7 @@ internal class TraceabilityScript : TraceabilityScriptBase
             _currentRecord += 0x1;
     }
 
-    private bool IncrementRecordSearch()
+    private bool HasNextRecordForSearch()
     {
         if (_reversedSearch)
         {
