@@ -152,12 +152,11 @@ namespace FeaturesHandler.Activity
 
             foreach (FeatureData readFeature in _activityContent.FeatureConfigFileData.Features)
             {
-                ReadFeatureDataActivity fd = this;
                 FeatureSettings featureSettings;
                 featureSettings = new FeatureSettings(readFeature.FeatureId, readFeature.FeatureVersion, readFeature.FeatureIdExtension);
                 // SingleOrDefault throws if two feature infos have equal settings; a config entry
                 // with no matching feature is skipped.
-                IFeatureInfo featureInfo = fd._featuresToRead.SelectMany(f => f.FeatureInfos).SingleOrDefault(x => x.FeatureSettings.Equals(featureSettings));
+                IFeatureInfo featureInfo = _featuresToRead.SelectMany(f => f.FeatureInfos).SingleOrDefault(x => x.FeatureSettings.Equals(featureSettings));
                 if (featureInfo != null)
                 {
                     // Paired with the removal in FinishReading; without it each run adds another

@@ -164,9 +164,7 @@ namespace FeaturesHandler.ViewModel
             // Status and message are taken from the source as they stand, not recomputed from the
             // copied parameters.
             Status = schedule.Status;
-            MTPOutdoorSchedule mtpOutdoorSchedule = this;
-            string statusMessage = schedule.StatusMessage;
-            mtpOutdoorSchedule.StatusMessage = statusMessage;
+            StatusMessage = schedule.StatusMessage;
             AddOnParameterChangedHandler();
         }
 
