@@ -229,17 +229,17 @@ internal class ActiLumeWirelessModeDataHandler : FeatureDataHandlerBase, IFileDa
         // device gets 255 for infinite.
         ActiLumeWirelessModeGeneralData actiLumeWirelessModeGeneralData = new ActiLumeWirelessModeGeneralData
         {
-            FirstValue = Model.HoldTimer.Value,
-            SecondValue = Model.ProlongTimeInfinite.Value ? PROLONG_TIME_INFINITE_VALUE : Model.ProlongTimer.Value,
-            FourthValue = Model.ProlongTimeBackgroundLevel.Value,
-            ThirdValue = Model.LightStatus.Value,
-            FifthValue = Model.CalibratedSetpoint.Value
+            HoldTimer = Model.HoldTimer.Value,
+            ProlongTimer = Model.ProlongTimeInfinite.Value ? PROLONG_TIME_INFINITE_VALUE : Model.ProlongTimer.Value,
+            ProlongTimeBackgroundLevel = Model.ProlongTimeBackgroundLevel.Value,
+            LightStatusOnPowerUp = Model.LightStatus.Value,
+            CalibratedSetpoint = Model.CalibratedSetpoint.Value
         };
-        // SixthValue is set only when the model has retention time. Otherwise it keeps its
+        // RetentionTime is set only when the model has retention time. Otherwise it keeps its
         // default.
         if (Model.HasRetentionTime)
         {
-            actiLumeWirelessModeGeneralData.SixthValue = Model.RetentionTime.Value;
+            actiLumeWirelessModeGeneralData.RetentionTime = Model.RetentionTime.Value;
         }            
         return actiLumeWirelessModeGeneralData;
     }

@@ -100,26 +100,26 @@ class ActiLumeWirelessModeFeature : FeatureGenerics.Scripts.FeatureScript
         {
             throw new ArgumentNullException(StringResolver.GetString(5327));
         }
-        if (generalData.FirstValue < 0 || generalData.FirstValue > ResourceReader.GetInt(96))
+        if (generalData.HoldTimer < 0 || generalData.HoldTimer > ResourceReader.GetInt(96))
         {
             throw new ArgumentException(string.Format(Strings.ScriptMessage6, StringResolver.GetString(12885), StringResolver.GetString(5615)));
         }
         // && binds tighter than ||, so this rejects negatives, values above GetInt(85), and values
         // between GetInt(97) and GetInt(85) exclusive; GetInt(85) itself stays allowed along with
         // 0..GetInt(97).
-        if (generalData.SecondValue < 0 || generalData.SecondValue > ResourceReader.GetInt(97) && generalData.SecondValue < ResourceReader.GetInt(85) || generalData.SecondValue > ResourceReader.GetInt(85))
+        if (generalData.ProlongTimer < 0 || generalData.ProlongTimer > ResourceReader.GetInt(97) && generalData.ProlongTimer < ResourceReader.GetInt(85) || generalData.ProlongTimer > ResourceReader.GetInt(85))
         {
             throw new ArgumentException(string.Format(Strings.ScriptMessage6, StringResolver.GetString(12895), StringResolver.GetString(5589)));
         }
-        if (generalData.ThirdValue < 0 || generalData.ThirdValue > 1)
+        if (generalData.LightStatusOnPowerUp < 0 || generalData.LightStatusOnPowerUp > 1)
         {
             throw new ArgumentException(string.Format(Strings.ScriptMessage6, StringResolver.GetString(5598), StringResolver.GetString(5375)));
         }
-        if (generalData.FourthValue < 0 || generalData.FourthValue > ResourceReader.GetInt(86))
+        if (generalData.ProlongTimeBackgroundLevel < 0 || generalData.ProlongTimeBackgroundLevel > ResourceReader.GetInt(86))
         {
             throw new ArgumentException(string.Format(Strings.ScriptMessage6, StringResolver.GetString(12583), StringResolver.GetString(5552)));
         }
-        if (generalData.FifthValue < 0 || generalData.FifthValue > ResourceReader.GetInt(95))
+        if (generalData.CalibratedSetpoint < 0 || generalData.CalibratedSetpoint > ResourceReader.GetInt(95))
         {
             throw new ArgumentException(string.Format(Strings.ScriptMessage6, StringResolver.GetString(15722), StringResolver.GetString(5350)));
         }
@@ -195,12 +195,12 @@ class ActiLumeWirelessModeFeature : FeatureGenerics.Scripts.FeatureScript
         // The setpoint is sent as two bytes, high byte first, so on little-endian hosts the bytes
         // are reversed; e.g. 300 is written as 0x01,0x2C. Values above 65535 make Convert.ToUInt16
         // throw.
-        var calibratedSetPoint = BitConverter.GetBytes(Convert.ToUInt16(generalData.FifthValue));
+        var calibratedSetPoint = BitConverter.GetBytes(Convert.ToUInt16(generalData.CalibratedSetpoint));
         var setPoint = BitConverter.IsLittleEndian ? calibratedSetPoint.Reverse().ToArray() : calibratedSetPoint;
-        WriteMemoryBank(CONTROLS_APPLICATION_MODE_SETTINGS_MB, HOLD_TIME, new byte[] { (byte)generalData.FirstValue }, node);
-        WriteMemoryBank(CONTROLS_APPLICATION_MODE_SETTINGS_MB, PROLONG_TIME, new byte[] { (byte)generalData.SecondValue }, node);
-        WriteMemoryBank(CONTROLS_APPLICATION_MODE_SETTINGS_MB, POWER_UP, new byte[] { (byte)generalData.ThirdValue }, node);
-        WriteMemoryBank(CONTROLS_APPLICATION_MODE_SETTINGS_MB, BACKGROUND_LEVEL, new byte[] { (byte)generalData.FourthValue }, node);
+        WriteMemoryBank(CONTROLS_APPLICATION_MODE_SETTINGS_MB, HOLD_TIME, new byte[] { (byte)generalData.HoldTimer }, node);
+        WriteMemoryBank(CONTROLS_APPLICATION_MODE_SETTINGS_MB, PROLONG_TIME, new byte[] { (byte)generalData.ProlongTimer }, node);
+        WriteMemoryBank(CONTROLS_APPLICATION_MODE_SETTINGS_MB, POWER_UP, new byte[] { (byte)generalData.LightStatusOnPowerUp }, node);
+        WriteMemoryBank(CONTROLS_APPLICATION_MODE_SETTINGS_MB, BACKGROUND_LEVEL, new byte[] { (byte)generalData.ProlongTimeBackgroundLevel }, node);
         WriteMemoryBank(CONTROLS_APPLICATION_MODE_SETTINGS_MB, TASK_LEVEL, setPoint, node);
     }
 
@@ -259,23 +259,23 @@ class ActiLumeWirelessModeFeature : FeatureGenerics.Scripts.FeatureScript
         switch (message.Addr)
         {
             case HOLD_TIME:
-                GeneralDataReadBuffer.FirstValue = message.Data[0];
+                GeneralDataReadBuffer.HoldTimer = message.Data[0];
                 break;
             case PROLONG_TIME:
-                GeneralDataReadBuffer.SecondValue = message.Data[0];
+                GeneralDataReadBuffer.ProlongTimer = message.Data[0];
                 break;
             case POWER_UP:
                 // Only bit 0 is kept, matching the 0..1 range accepted on write.
-                GeneralDataReadBuffer.ThirdValue = message.Data[0] & 0x01;
+                GeneralDataReadBuffer.LightStatusOnPowerUp = message.Data[0] & 0x01;
                 break;
             case BACKGROUND_LEVEL:
-                GeneralDataReadBuffer.FourthValue = message.Data[0];
+                GeneralDataReadBuffer.ProlongTimeBackgroundLevel = message.Data[0];
                 break;
             case TASK_LEVEL:
                 // The setpoint arrives big-endian in two bytes; e.g. Data 0x01,0x2C gives 300. Its
                 // row is added here because TASK_LEVEL is the last of the five reads queued, so
                 // the buffer is full by now.
-                GeneralDataReadBuffer.FifthValue = (message.Data[0] << 0x08) + message.Data[1];
+                GeneralDataReadBuffer.CalibratedSetpoint = (message.Data[0] << 0x08) + message.Data[1];
                 AddGeneralDataRow(GeneralDataReadBuffer);
                 break;
         }
@@ -298,11 +298,11 @@ class ActiLumeWirelessModeFeature : FeatureGenerics.Scripts.FeatureScript
     internal virtual void AddGeneralDataRow(ActiLumeWirelessModeGeneralData actiLumeModeGeneralData)
     {
         FeatureData[FeatureSet.ActiLumeWirelessMode.GeneralValues].Rows.Add(
-            actiLumeModeGeneralData.FirstValue,
-            actiLumeModeGeneralData.SecondValue,
-            actiLumeModeGeneralData.ThirdValue,
-            actiLumeModeGeneralData.FourthValue,
-            actiLumeModeGeneralData.FifthValue);
+            actiLumeModeGeneralData.HoldTimer,
+            actiLumeModeGeneralData.ProlongTimer,
+            actiLumeModeGeneralData.LightStatusOnPowerUp,
+            actiLumeModeGeneralData.ProlongTimeBackgroundLevel,
+            actiLumeModeGeneralData.CalibratedSetpoint);
     }
 
     private void AddActiLumeGroupData(ActiLumeWirelessModeGroupData actiLumeModeGroupData)

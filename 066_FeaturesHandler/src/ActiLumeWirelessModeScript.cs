@@ -18,7 +18,7 @@ internal class ActiLumeWirelessModeScript : ActiLumeWirelessModeFeature
 
 	/// <summary>
 	/// The base table gets the retention time column appended last, so AddGeneralDataRow must pass
-	/// SixthValue as the final argument.
+	/// RetentionTime as the final argument.
 	/// </summary>
 	public ActiLumeWirelessModeScript(ICommunicationManager commManager) : base(commManager)
 	{
@@ -43,7 +43,7 @@ internal class ActiLumeWirelessModeScript : ActiLumeWirelessModeFeature
 		// A retention-time response is consumed here and never reaches the base handler.
 		if (message.Addr == RETENTION_TIME)
 		{
-			GeneralDataReadBuffer.SixthValue = message.Data[0];
+			GeneralDataReadBuffer.RetentionTime = message.Data[0];
 			return;
 		}
 
@@ -53,8 +53,8 @@ internal class ActiLumeWirelessModeScript : ActiLumeWirelessModeFeature
 	internal override void WriteGeneralDataBanks(ActiLumeWirelessModeGeneralData generalData, NetworkNode node)
 	{
 		var data = new byte[1];
-		// Only the low byte of SixthValue is written; the cast drops anything above 255.
-		data[0] = (byte)generalData.SixthValue;
+		// Only the low byte of RetentionTime is written; the cast drops anything above 255.
+		data[0] = (byte)generalData.RetentionTime;
 		WriteMemoryBank((ushort)ResourceReader.GetInt(123), RETENTION_TIME, data, node);
 		base.WriteGeneralDataBanks(generalData, node);
 	}
@@ -63,9 +63,9 @@ internal class ActiLumeWirelessModeScript : ActiLumeWirelessModeFeature
 	{
 		var dataRowCollection = FeatureData[FeatureSet.ActiLumeWirelessMode.GeneralValues].Rows;
 
-		dataRowCollection.Add(actiLumeModeGeneralData.FirstValue, actiLumeModeGeneralData.SecondValue,
-			actiLumeModeGeneralData.ThirdValue, actiLumeModeGeneralData.FourthValue, actiLumeModeGeneralData.FifthValue,
-			actiLumeModeGeneralData.SixthValue);
+		dataRowCollection.Add(actiLumeModeGeneralData.HoldTimer, actiLumeModeGeneralData.ProlongTimer,
+			actiLumeModeGeneralData.LightStatusOnPowerUp, actiLumeModeGeneralData.ProlongTimeBackgroundLevel, actiLumeModeGeneralData.CalibratedSetpoint,
+			actiLumeModeGeneralData.RetentionTime);
 	}
 
 	#endregion

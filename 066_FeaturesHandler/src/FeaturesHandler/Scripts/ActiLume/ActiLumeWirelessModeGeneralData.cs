@@ -1,50 +1,50 @@
 namespace FeaturesHandler.Scripts.ActiLume
 {
     /// <summary>
-    /// Six unnamed integer slots with no range checks. All of them start at 0.
+    /// Six integer settings with no range checks. All of them start at 0.
     /// </summary>
     public class ActiLumeWirelessModeGeneralData
     {
-        private int _firstValue;
-        private int _secondValue;
-        private int _thirdValue;
-        private int _fourthValue;
-        private int _fifthValue;
-        private int _sixthValue;
+        private int _holdTimer;
+        private int _prolongTimer;
+        private int _lightStatusOnPowerUp;
+        private int _prolongTimeBackgroundLevel;
+        private int _calibratedSetpoint;
+        private int _retentionTime;
 
         /// <summary>
         /// The properties are internal, so only code in the same assembly can set them, even though
         /// the class is public.
         /// </summary>
-        internal int FirstValue
+        internal int HoldTimer
         {
-            get { return _firstValue; }
-            set { _firstValue = value; }
+            get { return _holdTimer; }
+            set { _holdTimer = value; }
         }
-        internal int SecondValue
+        internal int ProlongTimer
         {
-            get { return _secondValue; }
-            set { _secondValue = value; }
+            get { return _prolongTimer; }
+            set { _prolongTimer = value; }
         }
-        internal int ThirdValue
+        internal int LightStatusOnPowerUp
         {
-            get { return _thirdValue; }
-            set { _thirdValue = value; }
+            get { return _lightStatusOnPowerUp; }
+            set { _lightStatusOnPowerUp = value; }
         }
-        internal int FourthValue
+        internal int ProlongTimeBackgroundLevel
         {
-            get { return _fourthValue; }
-            set { _fourthValue = value; }
+            get { return _prolongTimeBackgroundLevel; }
+            set { _prolongTimeBackgroundLevel = value; }
         }
-        internal int FifthValue
+        internal int CalibratedSetpoint
         {
-            get { return _fifthValue; }
-            set { _fifthValue = value; }
+            get { return _calibratedSetpoint; }
+            set { _calibratedSetpoint = value; }
         }
-        internal int SixthValue
+        internal int RetentionTime
         {
-            get { return _sixthValue; }
-            set { _sixthValue = value; }
+            get { return _retentionTime; }
+            set { _retentionTime = value; }
         }
     }
 }
