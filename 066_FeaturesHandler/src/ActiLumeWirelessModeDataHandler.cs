@@ -251,7 +251,7 @@ internal class ActiLumeWirelessModeDataHandler : FeatureDataHandlerBase, IFileDa
         foreach (FeaturesHandler.ViewModel.ActiLumeWirelessModeGroupData data in Model.GroupData.Parameters)
         {
             FeaturesHandler.Scripts.ActiLume.ActiLumeWirelessModeGroupData groupData = new FeaturesHandler.Scripts.ActiLume.ActiLumeWirelessModeGroupData();
-            groupData.GroupIndex = data.OccupancyMode.Value;
+            groupData.OccupancyMode = data.OccupancyMode.Value;
             list.Add(groupData);
         }
         return list;

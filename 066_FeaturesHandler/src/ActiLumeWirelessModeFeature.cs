@@ -151,7 +151,7 @@ class ActiLumeWirelessModeFeature : FeatureGenerics.Scripts.FeatureScript
         // guarantees exists.
         for (var group = 0; group < NUMBER_OF_CHANNELS; group += NUMBER_OF_CHANNELS)
         {
-            if (groupData[group].GroupIndex < 0 || groupData[group].GroupIndex > 2)
+            if (groupData[group].OccupancyMode < 0 || groupData[group].OccupancyMode > 2)
             {
                 throw new ArgumentException(string.Format(Strings.ScriptMessage6, StringResolver.GetString(15810), StringResolver.GetString(5312)));
             }
@@ -245,8 +245,8 @@ class ActiLumeWirelessModeFeature : FeatureGenerics.Scripts.FeatureScript
         {
             throw new InvalidOperationException(Strings.ScriptMessage5);
         }
-        // GroupIndex was range-checked to 0..2, so the cast to byte cannot truncate.
-        byte occupancyMode = (byte)groupData.GroupIndex;
+        // OccupancyMode was range-checked to 0..2, so the cast to byte cannot truncate.
+        byte occupancyMode = (byte)groupData.OccupancyMode;
         UnlockMemoryBank(CONTROLS_APPLICATION_MODE_CHANNEL_SETTINGS_MB, node);
         WriteMemoryBank(CONTROLS_APPLICATION_MODE_CHANNEL_SETTINGS_MB, BASIC_CONTROL_CONFIGURATION, new byte[] { occupancyMode }, node);
         var data0 = new byte[] { (byte)group, (byte)modeNumber, 0x01 };
@@ -285,7 +285,7 @@ class ActiLumeWirelessModeFeature : FeatureGenerics.Scripts.FeatureScript
         if ((message.Addr == BASIC_CONTROL_CONFIGURATION))
         {
             // Only the low two bits are kept, giving 0..3, while writes accept 0..2.
-            _groupDataReadBuffer.GroupIndex = message.Data[0] & 0x03;
+            _groupDataReadBuffer.OccupancyMode = message.Data[0] & 0x03;
             AddActiLumeGroupData(_groupDataReadBuffer);
             // A fresh buffer is made so a later response does not change the row just added.
             _groupDataReadBuffer = new ActiLumeWirelessModeGroupData();
@@ -307,7 +307,7 @@ class ActiLumeWirelessModeFeature : FeatureGenerics.Scripts.FeatureScript
 
     private void AddActiLumeGroupData(ActiLumeWirelessModeGroupData actiLumeModeGroupData)
     {
-        FeatureData[FeatureSet.ActiLumeWirelessMode.GroupValues].Rows.Add(actiLumeModeGroupData.GroupIndex);
+        FeatureData[FeatureSet.ActiLumeWirelessMode.GroupValues].Rows.Add(actiLumeModeGroupData.OccupancyMode);
     }
 
     #endregion

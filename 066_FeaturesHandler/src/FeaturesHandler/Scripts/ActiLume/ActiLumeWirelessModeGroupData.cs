@@ -2,16 +2,15 @@ namespace FeaturesHandler.Scripts.ActiLume
 {
     public class ActiLumeWirelessModeGroupData
     {
-        private int _groupAddress;
+        private int _occupancyMode;
 
         /// <summary>
-        /// The property is named GroupIndex but is stored in _groupAddress. It defaults to 0 and
-        /// has no range check.
+        /// It defaults to 0 and has no range check.
         /// </summary>
-        internal int GroupIndex
+        internal int OccupancyMode
         {
-            get { return _groupAddress; }
-            set { _groupAddress = value; }
+            get { return _occupancyMode; }
+            set { _occupancyMode = value; }
         }
     }
 }
