@@ -72,32 +72,32 @@ internal class ActiLumeGeneralScript : FeatureScript
 			throw new ArgumentNullException(nameof(actiLumeGeneralData));
 		}
 
-		if (actiLumeGeneralData.FirstValue < 0 || actiLumeGeneralData.FirstValue > 1)
+		if (actiLumeGeneralData.Region < 0 || actiLumeGeneralData.Region > 1)
 		{
 			throw new ArgumentException(string.Format(Strings.ScriptMessage6, StringResolver.GetString(15742), StringResolver.GetString(5375)));
 		}
 
-		if (actiLumeGeneralData.SecondValue < 1 || actiLumeGeneralData.SecondValue > ResourceReader.GetInt(60))
+		if (actiLumeGeneralData.Mode < 1 || actiLumeGeneralData.Mode > ResourceReader.GetInt(60))
 		{
 			throw new ArgumentException(string.Format(Strings.ScriptMessage6, StringResolver.GetString(15719), StringResolver.GetString(5347)));
 		}
 
-		if (actiLumeGeneralData.ThirdValue < 0 || actiLumeGeneralData.ThirdValue > ResourceReader.GetInt(95))
+		if (actiLumeGeneralData.CalibratedSetpoint < 0 || actiLumeGeneralData.CalibratedSetpoint > ResourceReader.GetInt(95))
 		{
 			throw new ArgumentException(string.Format(Strings.ScriptMessage6, StringResolver.GetString(15722), StringResolver.GetString(5350)));
 		}
 
-		if (actiLumeGeneralData.SeventhValue < 0 || actiLumeGeneralData.SeventhValue > 3)
+		if (actiLumeGeneralData.DaliConfig < 0 || actiLumeGeneralData.DaliConfig > 3)
 		{
 			throw new ArgumentException(string.Format(Strings.ScriptMessage6, StringResolver.GetString(5358), StringResolver.GetString(5312)));
 		}
 
-		if (actiLumeGeneralData.FifthValue < 0 || actiLumeGeneralData.FifthValue > 7)
+		if (actiLumeGeneralData.IrChannel < 0 || actiLumeGeneralData.IrChannel > 7)
 		{
 			throw new ArgumentException(string.Format(Strings.ScriptMessage6, StringResolver.GetString(15766), StringResolver.GetString(5889)));
 		}
 
-		if (actiLumeGeneralData.SixthValue < 0 || actiLumeGeneralData.SixthValue > 3)
+		if (actiLumeGeneralData.OccupancySharing < 0 || actiLumeGeneralData.OccupancySharing > 3)
 		{
 			throw new ArgumentException(string.Format(Strings.ScriptMessage6, StringResolver.GetString(15804), StringResolver.GetString(5312)));
 		}
@@ -106,7 +106,7 @@ internal class ActiLumeGeneralScript : FeatureScript
 		// back from the device is written instead.
 		if (_fullFunctionality)
 		{
-			if (actiLumeGeneralData.FourthValue < 0 || actiLumeGeneralData.FourthValue > ResourceReader.GetInt(79))
+			if (actiLumeGeneralData.FadeTime < 0 || actiLumeGeneralData.FadeTime > ResourceReader.GetInt(79))
 			{
 				throw new ArgumentException(string.Format(Strings.ScriptMessage6, StringResolver.GetString(15791), StringResolver.GetString(6076)));
 			}
@@ -128,19 +128,17 @@ internal class ActiLumeGeneralScript : FeatureScript
 	protected void AddGeneralDataRow(ActiLumeGeneralData actiLumeGeneralData)
 	{
 		var dataRowCollection = FeatureData[FeatureSet.ActiLumeGeneral.Values].Rows;
-		// Column order differs from the property numbering: DALI config is SeventhValue, IR
-		// channel is FifthValue and fade time is FourthValue.
 		dataRowCollection.Add(
-			actiLumeGeneralData.FirstValue,
-			actiLumeGeneralData.SecondValue,
-			actiLumeGeneralData.ThirdValue,
-			actiLumeGeneralData.SeventhValue,
-			actiLumeGeneralData.SixthValue,
-			actiLumeGeneralData.FifthValue,
-			actiLumeGeneralData.SecondFlag,
-			actiLumeGeneralData.ThirdFlag,
-			actiLumeGeneralData.FourthValue,
-			actiLumeGeneralData.FirstFlag);
+			actiLumeGeneralData.Region,
+			actiLumeGeneralData.Mode,
+			actiLumeGeneralData.CalibratedSetpoint,
+			actiLumeGeneralData.DaliConfig,
+			actiLumeGeneralData.OccupancySharing,
+			actiLumeGeneralData.IrChannel,
+			actiLumeGeneralData.BurnIn,
+			actiLumeGeneralData.WalkTest,
+			actiLumeGeneralData.FadeTime,
+			actiLumeGeneralData.SendHvacMessages);
 	}
 
 	
@@ -160,29 +158,29 @@ internal class ActiLumeGeneralScript : FeatureScript
 
 	protected void WriteGeneralBanks(ActiLumeGeneralData actiLumeGeneralData, NetworkNode node)
 	{
-		byte daliData = (byte)actiLumeGeneralData.SeventhValue;
+		byte daliData = (byte)actiLumeGeneralData.DaliConfig;
 		// DALI port byte layout: bits 0-1 are the DALI config (0-3), bit 2 is burn-in, and bit 3
 		// is walk test. For example, config 2 with burn-in gives 0x06.
-		byte burnInData = (byte)((actiLumeGeneralData.SecondFlag ? 1 : 0) << 2);
-		byte walkTestActual = (byte)((actiLumeGeneralData.ThirdFlag ? 1 : 0) << 3);
+		byte burnInData = (byte)((actiLumeGeneralData.BurnIn ? 1 : 0) << 2);
+		byte walkTestActual = (byte)((actiLumeGeneralData.WalkTest ? 1 : 0) << 3);
 		byte endData = (byte)(daliData | burnInData | walkTestActual);
-		byte sendHvacMessagesData = (byte)(actiLumeGeneralData.FirstFlag ? 1 : 0);
+		byte sendHvacMessagesData = (byte)(actiLumeGeneralData.SendHvacMessages ? 1 : 0);
 		// Output configuration byte layout: bit 0 is HVAC messages and fade time is shifted up by
 		// one. For example, fade 5 with HVAC gives 0x0B.
-		byte fadeTime = _fullFunctionality ? (byte)(actiLumeGeneralData.FourthValue << 1) : (byte)(_fadeTimeBuffer << 1);
+		byte fadeTime = _fullFunctionality ? (byte)(actiLumeGeneralData.FadeTime << 1) : (byte)(_fadeTimeBuffer << 1);
 		byte outputConfigurationData = (byte)(sendHvacMessagesData | fadeTime);
 
 		// All writes sit between unlock and lock, and the settings command follows the writes so
 		// the device applies the new values.
 		UnlockMemoryBank(FEATURE_MB, node);
-		WriteMemoryBank(FEATURE_MB, REGION, new[] { (byte)actiLumeGeneralData.FirstValue }, node);
-		WriteMemoryBank(FEATURE_MB, APPLICATION_MODE, new[] { (byte)actiLumeGeneralData.SecondValue }, node);
+		WriteMemoryBank(FEATURE_MB, REGION, new[] { (byte)actiLumeGeneralData.Region }, node);
+		WriteMemoryBank(FEATURE_MB, APPLICATION_MODE, new[] { (byte)actiLumeGeneralData.Mode }, node);
 		// The setpoint is written as two big-endian bytes, matching how ParseGeneralMessage
 		// rebuilds it (high byte first).
-		WriteMemoryBank(FEATURE_MB, CALIBRATED_SETPOINT, Conversion.ToBigEndianByteArray((ushort)actiLumeGeneralData.ThirdValue), node);
+		WriteMemoryBank(FEATURE_MB, CALIBRATED_SETPOINT, Conversion.ToBigEndianByteArray((ushort)actiLumeGeneralData.CalibratedSetpoint), node);
 		WriteMemoryBank(FEATURE_MB, OUTPUT_CONFIGURATION, new[] { outputConfigurationData }, node);
-		WriteMemoryBank(FEATURE_MB, IR_GROUP_ADDR, new[] { (byte)actiLumeGeneralData.FifthValue }, node);
-		WriteMemoryBank(FEATURE_MB, OCCUPANCY_SHARING, new[] { (byte)actiLumeGeneralData.SixthValue }, node);
+		WriteMemoryBank(FEATURE_MB, IR_GROUP_ADDR, new[] { (byte)actiLumeGeneralData.IrChannel }, node);
+		WriteMemoryBank(FEATURE_MB, OCCUPANCY_SHARING, new[] { (byte)actiLumeGeneralData.OccupancySharing }, node);
 		WriteMemoryBank(FEATURE_MB, DALI_PORT_CONFIGURATION, new[] { endData }, node);
 		WriteCommandEntry(CONTROLS_COMMAND_ENTRY_MB, AREA_LIGHTING_CONTROL_SYSTEM_SETTINGS_CMD, new byte[] { 1 }, node, true);
 		LockMemoryBank(FEATURE_MB, node);
@@ -203,34 +201,34 @@ internal class ActiLumeGeneralScript : FeatureScript
 		switch (message.Addr)
 		{
 			case REGION:
-				_generalDataReadBuffer.FirstValue = message.Data[0];
+				_generalDataReadBuffer.Region = message.Data[0];
 				break;
 			case APPLICATION_MODE:
-				_generalDataReadBuffer.SecondValue = message.Data[0];
+				_generalDataReadBuffer.Mode = message.Data[0];
 				break;
 			case CALIBRATED_SETPOINT:
 				// The value is big-endian: bytes 0x01, 0x2C give 300.
-				_generalDataReadBuffer.ThirdValue = (message.Data[0] << 8) + message.Data[1];
+				_generalDataReadBuffer.CalibratedSetpoint = (message.Data[0] << 8) + message.Data[1];
 				break;
 
 			case OUTPUT_CONFIGURATION:
 				data = message.Data[0];
-				_generalDataReadBuffer.FirstFlag = (data & 0x01) == 0x01;
-				_generalDataReadBuffer.FourthValue = (data & ResourceReader.GetInt(10)) >> 1;
+				_generalDataReadBuffer.SendHvacMessages = (data & 0x01) == 0x01;
+				_generalDataReadBuffer.FadeTime = (data & ResourceReader.GetInt(10)) >> 1;
 				break;
 
 			case IR_GROUP_ADDR:
-				_generalDataReadBuffer.FifthValue = message.Data[0];
+				_generalDataReadBuffer.IrChannel = message.Data[0];
 				break;
 			case OCCUPANCY_SHARING:
-				_generalDataReadBuffer.SixthValue = message.Data[0];
+				_generalDataReadBuffer.OccupancySharing = message.Data[0];
 				break;
 
 			case DALI_PORT_CONFIGURATION:
 				data = message.Data[0];
-				_generalDataReadBuffer.SeventhValue = data & 0x03;
-				_generalDataReadBuffer.SecondFlag = ((data & 0x04) >> 2) == 0x01;
-				_generalDataReadBuffer.ThirdFlag = ((data & 0x08) >> 3) == 0x01;
+				_generalDataReadBuffer.DaliConfig = data & 0x03;
+				_generalDataReadBuffer.BurnIn = ((data & 0x04) >> 2) == 0x01;
+				_generalDataReadBuffer.WalkTest = ((data & 0x08) >> 3) == 0x01;
 				// A row is added only when this last read arrives, so the read buffer must be
 				// complete by then; RefreshGeneralData makes a new buffer each time.
 				AddGeneralDataRow(_generalDataReadBuffer);

@@ -264,16 +264,16 @@ namespace FeaturesHandler.DataHandler
             // changes what each value is written as on the device.
             ActiLumeGeneralData actilumeGeneralData = new ActiLumeGeneralData
             {
-                SixthValue = ActiLumeGeneralModel.OccupancySharing.Value,
-                FirstValue = ActiLumeGeneralModel.Region.Value,
-                FifthValue = ActiLumeGeneralModel.IrChannel.Value,
-                SecondValue = ActiLumeGeneralModel.Mode.Value,
-                FourthValue = ActiLumeGeneralModel.FadeTime.Value,
-                ThirdValue = ActiLumeGeneralModel.CalibratedSetpoint.Value,
-                SecondFlag = ActiLumeGeneralModel.BurnIn.Value,
-                FirstFlag = ActiLumeGeneralModel.SendHvacMessages.Value,
-                ThirdFlag = ActiLumeGeneralModel.WalkTest.Value,
-                SeventhValue = ActiLumeGeneralModel.Configuration.Value
+                OccupancySharing = ActiLumeGeneralModel.OccupancySharing.Value,
+                Region = ActiLumeGeneralModel.Region.Value,
+                IrChannel = ActiLumeGeneralModel.IrChannel.Value,
+                Mode = ActiLumeGeneralModel.Mode.Value,
+                FadeTime = ActiLumeGeneralModel.FadeTime.Value,
+                CalibratedSetpoint = ActiLumeGeneralModel.CalibratedSetpoint.Value,
+                BurnIn = ActiLumeGeneralModel.BurnIn.Value,
+                SendHvacMessages = ActiLumeGeneralModel.SendHvacMessages.Value,
+                WalkTest = ActiLumeGeneralModel.WalkTest.Value,
+                DaliConfig = ActiLumeGeneralModel.Configuration.Value
             };
 
             return actilumeGeneralData;

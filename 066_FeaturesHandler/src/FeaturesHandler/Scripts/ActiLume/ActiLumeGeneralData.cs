@@ -14,139 +14,139 @@ namespace FeaturesHandler.Scripts.ActiLume
         /// All fields start at their defaults, 0 for integers and false for flags, until a setter
         /// runs.
         /// </summary>
-        private int firstValue;
-        private int secondValue;
-        private int thirdValue;
-        private bool firstFlag;
-        private int fourthValue;
-        private int fifthValue;
-        private int sixthValue;
-        private int seventhValue;
-        private bool secondFlag;
-        private bool thirdFlag;
+        private int region;
+        private int mode;
+        private int calibratedSetpoint;
+        private bool sendHvacMessages;
+        private int fadeTime;
+        private int irChannel;
+        private int occupancySharing;
+        private int daliConfig;
+        private bool burnIn;
+        private bool walkTest;
 
         #region Internal
         /// <summary>
         /// Properties are internal, so XmlSerializer, which only handles public members, will not
         /// write or read them; saving or loading must copy them explicitly.
         /// </summary>
-        internal int FirstValue
+        internal int Region
         {
             get
             {
-                return this.firstValue;
+                return this.region;
             }
             set
             {               
-                this.firstValue = value;
+                this.region = value;
             }
         }
 
-        internal int SecondValue
+        internal int Mode
         {
             get
             {
-                return this.secondValue;
+                return this.mode;
             }
             set
             {
-                this.secondValue = value;
+                this.mode = value;
             }
         }
 
-        internal int ThirdValue
+        internal int CalibratedSetpoint
         {
             get
             {
-                return this.thirdValue;
+                return this.calibratedSetpoint;
             }
             set
             {
-                this.thirdValue = value;
+                this.calibratedSetpoint = value;
             }
         }
 
-        internal bool FirstFlag
+        internal bool SendHvacMessages
         {
             get
             {
-                return this.firstFlag;
+                return this.sendHvacMessages;
             }
             set
             {
-                this.firstFlag = value;
+                this.sendHvacMessages = value;
             }
         }
 
-        internal int FourthValue
+        internal int FadeTime
         {
             get
             {
-                return this.fourthValue;
+                return this.fadeTime;
             }
             set
             {
-                this.fourthValue = value;
+                this.fadeTime = value;
             }
         }
 
-        internal int FifthValue
+        internal int IrChannel
         {
             get
             {
-                return this.fifthValue;
+                return this.irChannel;
             }
             set
             {
-                this.fifthValue = value;
+                this.irChannel = value;
             }
         }
 
-        internal int SixthValue
+        internal int OccupancySharing
         {
             get
             {
-                return this.sixthValue;
+                return this.occupancySharing;
             }
             set
             {
-                this.sixthValue = value;
+                this.occupancySharing = value;
             }
         }
 
-        internal int SeventhValue
+        internal int DaliConfig
         {
             get
             {
-                return this.seventhValue;
+                return this.daliConfig;
             }
             set
             {
-                this.seventhValue = value;
+                this.daliConfig = value;
             }
         }
 
-        internal bool SecondFlag
+        internal bool BurnIn
         {
             get
             {
-                return this.secondFlag;
+                return this.burnIn;
             }
             set
             {
-                this.secondFlag = value;
+                this.burnIn = value;
             }
         }
 
-        internal bool ThirdFlag
+        internal bool WalkTest
         {
             get
             {
-                return this.thirdFlag;
+                return this.walkTest;
             }
             set
             {
-                this.thirdFlag = value;
+                this.walkTest = value;
             }
         }
         #endregion
