@@ -202,8 +202,7 @@ namespace FeaturesHandler.ViewModel
                 // it: a default equal to MaxProlongTimer is shown as infinite. For example, if
                 // MaxProlongTimer were 255 and the device default were 255, the flag becomes true.
                 ProlongTimer.Value = value.GetProlongTimer(_mode);
-                bool temp = ProlongTimer.Value == ActiLumeWiredModeViewModelDefaults.MaxProlongTimer;
-                ProlongTimeInfinite.Value = temp;
+                ProlongTimeInfinite.Value = ProlongTimer.Value == ActiLumeWiredModeViewModelDefaults.MaxProlongTimer;
                 SmartTimer.Value = value.GetSmartTimer(_mode);
                 LightStatus.Value = value.GetLightStatus(_mode);
                 BackgroundLevel.Value = value.GetBackgroundLevel(_mode);
