@@ -8,8 +8,8 @@ internal class SceneData
     /// Stored in 7 bits of the basic address, so values read back are 0-127.
     /// </summary>
     internal int Level { get; set; }
-    internal bool HasTimer { get; set; }
-    internal bool IsLocked { get; set; }
+    internal bool EnableDaylight { get; set; }
+    internal bool OverrideDaylight { get; set; }
 }
 
 internal class ChannelConfig

@@ -145,7 +145,7 @@ internal class ActiLumeSceneFeature : FeatureScript
         // Row order follows the column order added in the constructor: daylight enable, daylight
         // override, then dim level.
         var rows = FeatureData[ActiLumeScene.Values].Rows;
-        rows.Add(new object[] { actiLumeSceneData.HasTimer, actiLumeSceneData.IsLocked, actiLumeSceneData.Level });
+        rows.Add(new object[] { actiLumeSceneData.EnableDaylight, actiLumeSceneData.OverrideDaylight, actiLumeSceneData.Level });
     }
 
     private void ReadLevelDataComplete(NetworkNode node)
@@ -159,11 +159,11 @@ internal class ActiLumeSceneFeature : FeatureScript
     private void WriteChannelSceneSettings(SceneData actiLumeSceneData, int group, int sceneNumber, NetworkNode node)
     {
         byte enableDaylight;
-        if (actiLumeSceneData.HasTimer)
+        if (actiLumeSceneData.EnableDaylight)
             enableDaylight = 0x01;
         else
             enableDaylight = 0x00;
-        var overrideDaylight = (byte)((actiLumeSceneData.IsLocked ? 0x01 : 0x00));
+        var overrideDaylight = (byte)((actiLumeSceneData.OverrideDaylight ? 0x01 : 0x00));
         // Level goes in bits 1-7 and the daylight-enable flag in bit 0, e.g. level 40 with the
         // flag set gives (40 << 1) | 1 = 81.
         var groupState = (byte)(actiLumeSceneData.Level << 1);
@@ -187,12 +187,12 @@ internal class ActiLumeSceneFeature : FeatureScript
             var data = message.Data[0];
             // Inverse of the write packing: 81 gives level 40 and the flag set.
             _valuesReadBuffer.Level = (data & 0xFE) >> 1;
-            _valuesReadBuffer.HasTimer = (data & 0x01) == 0x01;
+            _valuesReadBuffer.EnableDaylight = (data & 0x01) == 0x01;
         }
         else if (message.Addr == EXTENDED_PRESET_CONFIGURATION)
         {
             var data = message.Data[0];
-            _valuesReadBuffer.IsLocked = (data & 0x01) == 0x01;
+            _valuesReadBuffer.OverrideDaylight = (data & 0x01) == 0x01;
             WriteSceneSettings(_valuesReadBuffer);
             // Resets the buffer so the next channel's values don't carry over.
             _valuesReadBuffer = new SceneData();

@@ -148,8 +148,8 @@ namespace FeaturesHandler.DataHandler
         var group = new SceneData
         {
           Level = parameter.DimLevel.Value,
-          HasTimer = parameter.EnableDaylight.Value,
-          IsLocked = parameter.OverrideDaylight.Value
+          EnableDaylight = parameter.EnableDaylight.Value,
+          OverrideDaylight = parameter.OverrideDaylight.Value
         };
         lightGroups.Add(group);
       }
