@@ -140,7 +140,7 @@ internal class ActiLumeSceneFeature : FeatureScript
     /// Adds the new reading data
     /// </summary>
     /// <param name="actiLumeSceneData">Scene settings data</param>
-    private void WriteSceneSettings(SceneData actiLumeSceneData)
+    private void AddSceneSettingsRow(SceneData actiLumeSceneData)
     {
         // Row order follows the column order added in the constructor: daylight enable, daylight
         // override, then dim level.
@@ -193,7 +193,7 @@ internal class ActiLumeSceneFeature : FeatureScript
         {
             var data = message.Data[0];
             _valuesReadBuffer.OverrideDaylight = (data & 0x01) == 0x01;
-            WriteSceneSettings(_valuesReadBuffer);
+            AddSceneSettingsRow(_valuesReadBuffer);
             // Resets the buffer so the next channel's values don't carry over.
             _valuesReadBuffer = new SceneData();
         }
