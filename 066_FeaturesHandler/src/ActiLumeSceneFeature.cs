@@ -86,8 +86,8 @@ internal class ActiLumeSceneFeature : FeatureScript
         {
             // Channels are numbered from 1 on the bus, so loop index 0 becomes channel 1.
             var ch = channel + 1;
-            actions.Add(() => ReadChannelSceneSettings(ch, sceneNumber, node));
-            actions.Add(() => ReadLevelDataComplete(node));
+            actions.Add(() => SelectChannelScene(ch, sceneNumber, node));
+            actions.Add(() => ReadSceneSettings(node));
         }
         QueueActions(actions, sceneData, ReadWriteStatus.Read, node);
     }
@@ -119,7 +119,7 @@ internal class ActiLumeSceneFeature : FeatureScript
             // Copied into loop locals so each queued lambda captures its own channel and data.
             var thisSceneData = sceneData[channel];
             var ch = channel + 1;
-            actions.Add(() => ReadChannelSceneSettings(ch, sceneNumber, node));
+            actions.Add(() => SelectChannelScene(ch, sceneNumber, node));
             actions.Add(() => WriteChannelSceneSettings(thisSceneData, ch, sceneNumber, node));
         }
         QueueActions(actions, sceneDataDetails, ReadWriteStatus.Write, node);
@@ -148,7 +148,7 @@ internal class ActiLumeSceneFeature : FeatureScript
         rows.Add(new object[] { actiLumeSceneData.EnableDaylight, actiLumeSceneData.OverrideDaylight, actiLumeSceneData.Level });
     }
 
-    private void ReadLevelDataComplete(NetworkNode node)
+    private void ReadSceneSettings(NetworkNode node)
     {
         // The basic address must complete before the extended one, because the extended completion
         // stores the row and resets the buffer.
@@ -199,7 +199,7 @@ internal class ActiLumeSceneFeature : FeatureScript
         }
     }
 
-    private void ReadChannelSceneSettings(int group, int sceneNumber, NetworkNode node)
+    private void SelectChannelScene(int group, int sceneNumber, NetworkNode node)
     {
         var sceneSettingsParametersToWrite = new byte[] { (byte)group, (byte)sceneNumber, 0x00 };
         WriteCommandEntry(CONTROLS_COMMAND_ENTRY_MB, PRESET_CHANNEL_SETTINGS_CMD, sceneSettingsParametersToWrite, node, true);
