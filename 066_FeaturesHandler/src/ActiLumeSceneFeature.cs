@@ -170,13 +170,13 @@ internal class ActiLumeSceneFeature : FeatureScript
         // The last parameter byte is 0x01 when selecting for writing, where the read path uses
         // 0x00.
         byte[] actiLumeGroupZentevikSceneParameters = new byte[] {(byte) group, (byte) sceneNumber, 0x01};
-        byte[] data01 = { (byte)(enableDaylight | groupState) };
-        byte[] data02 = { overrideDaylight };
+        byte[] basicPresetConfiguration = { (byte)(enableDaylight | groupState) };
+        byte[] extendedPresetConfiguration = { overrideDaylight };
         WriteCommandEntry(CONTROLS_COMMAND_ENTRY_MB, PRESET_CHANNEL_SETTINGS_CMD, actiLumeGroupZentevikSceneParameters, node, true);
         // Both addresses are written between one unlock and lock so the pair goes out together.
         UnlockMemoryBank(PRESET_CHANNEL_SETTINGS_MB, node);
-        WriteMemoryBank(PRESET_CHANNEL_SETTINGS_MB, BASIC_PRESET_CONFIGURATION, data01, node);
-        WriteMemoryBank(PRESET_CHANNEL_SETTINGS_MB, EXTENDED_PRESET_CONFIGURATION, data02, node);
+        WriteMemoryBank(PRESET_CHANNEL_SETTINGS_MB, BASIC_PRESET_CONFIGURATION, basicPresetConfiguration, node);
+        WriteMemoryBank(PRESET_CHANNEL_SETTINGS_MB, EXTENDED_PRESET_CONFIGURATION, extendedPresetConfiguration, node);
         LockMemoryBank(PRESET_CHANNEL_SETTINGS_MB, node);
     }
 

@@ -249,8 +249,8 @@ class ActiLumeWirelessModeFeature : FeatureGenerics.Scripts.FeatureScript
         byte occupancyMode = (byte)groupData.OccupancyMode;
         UnlockMemoryBank(CONTROLS_APPLICATION_MODE_CHANNEL_SETTINGS_MB, node);
         WriteMemoryBank(CONTROLS_APPLICATION_MODE_CHANNEL_SETTINGS_MB, BASIC_CONTROL_CONFIGURATION, new byte[] { occupancyMode }, node);
-        var data0 = new byte[] { (byte)group, (byte)modeNumber, 0x01 };
-        WriteCommandEntry(CONTROLS_COMMAND_ENTRY_MB, APPLICATION_MODE_CHANNEL_SETTINGS_CMD, data0, node, true);
+        var data = new byte[] { (byte)group, (byte)modeNumber, 0x01 };
+        WriteCommandEntry(CONTROLS_COMMAND_ENTRY_MB, APPLICATION_MODE_CHANNEL_SETTINGS_CMD, data, node, true);
         LockMemoryBank(CONTROLS_APPLICATION_MODE_CHANNEL_SETTINGS_MB, node);
     }
 
