@@ -57,7 +57,7 @@ internal class EnergyConsumedFeature : EnergyConsumedFeatureBase
         // The command is eight bytes with the subcommand in the last byte and every other byte
         // zero.
         var packet = new byte[8];
-        packet[7] = (byte)SUBCMD_ENERGY_RESET_COUNTER_CONSUMED;
+        packet[7] = SUBCMD_ENERGY_RESET_COUNTER_CONSUMED;
         this.WriteCommandEntry(GENERIC_CMD_ENTRY, COMMAND, packet, node, true);
     }
         
