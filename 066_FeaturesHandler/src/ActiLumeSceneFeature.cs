@@ -86,8 +86,8 @@ internal class ActiLumeSceneFeature : FeatureScript
         {
             // Channels are numbered from 1 on the bus, so loop index 0 becomes channel 1.
             var ch = channel + 1;
-            actions.Add(() => ReadChannelSceneSettings(ch, sceneNumber, node));
-            actions.Add(() => ReadLevelDataComplete(node));
+            actions.Add(() => SelectChannelScene(ch, sceneNumber, node));
+            actions.Add(() => ReadSceneSettings(node));
         }
         QueueActions(actions, sceneData, ReadWriteStatus.Read, node);
     }
@@ -119,7 +119,7 @@ internal class ActiLumeSceneFeature : FeatureScript
             // Copied into loop locals so each queued lambda captures its own channel and data.
             var thisSceneData = sceneData[channel];
             var ch = channel + 1;
-            actions.Add(() => ReadChannelSceneSettings(ch, sceneNumber, node));
+            actions.Add(() => SelectChannelScene(ch, sceneNumber, node));
             actions.Add(() => WriteChannelSceneSettings(thisSceneData, ch, sceneNumber, node));
         }
         QueueActions(actions, sceneDataDetails, ReadWriteStatus.Write, node);
@@ -140,15 +140,15 @@ internal class ActiLumeSceneFeature : FeatureScript
     /// Adds the new reading data
     /// </summary>
     /// <param name="actiLumeSceneData">Scene settings data</param>
-    private void WriteSceneSettings(SceneData actiLumeSceneData)
+    private void AddSceneSettingsRow(SceneData actiLumeSceneData)
     {
         // Row order follows the column order added in the constructor: daylight enable, daylight
         // override, then dim level.
         var rows = FeatureData[ActiLumeScene.Values].Rows;
-        rows.Add(new object[] { actiLumeSceneData.HasTimer, actiLumeSceneData.IsLocked, actiLumeSceneData.Level });
+        rows.Add(new object[] { actiLumeSceneData.EnableDaylight, actiLumeSceneData.OverrideDaylight, actiLumeSceneData.Level });
     }
 
-    private void ReadLevelDataComplete(NetworkNode node)
+    private void ReadSceneSettings(NetworkNode node)
     {
         // The basic address must complete before the extended one, because the extended completion
         // stores the row and resets the buffer.
@@ -159,24 +159,24 @@ internal class ActiLumeSceneFeature : FeatureScript
     private void WriteChannelSceneSettings(SceneData actiLumeSceneData, int group, int sceneNumber, NetworkNode node)
     {
         byte enableDaylight;
-        if (actiLumeSceneData.HasTimer)
+        if (actiLumeSceneData.EnableDaylight)
             enableDaylight = 0x01;
         else
             enableDaylight = 0x00;
-        var overrideDaylight = (byte)((actiLumeSceneData.IsLocked ? 0x01 : 0x00));
+        var overrideDaylight = (byte)((actiLumeSceneData.OverrideDaylight ? 0x01 : 0x00));
         // Level goes in bits 1-7 and the daylight-enable flag in bit 0, e.g. level 40 with the
         // flag set gives (40 << 1) | 1 = 81.
         var groupState = (byte)(actiLumeSceneData.Level << 1);
         // The last parameter byte is 0x01 when selecting for writing, where the read path uses
         // 0x00.
         byte[] actiLumeGroupZentevikSceneParameters = new byte[] {(byte) group, (byte) sceneNumber, 0x01};
-        byte[] data01 = { (byte)(enableDaylight | groupState) };
-        byte[] data02 = { overrideDaylight };
+        byte[] basicPresetConfiguration = { (byte)(enableDaylight | groupState) };
+        byte[] extendedPresetConfiguration = { overrideDaylight };
         WriteCommandEntry(CONTROLS_COMMAND_ENTRY_MB, PRESET_CHANNEL_SETTINGS_CMD, actiLumeGroupZentevikSceneParameters, node, true);
         // Both addresses are written between one unlock and lock so the pair goes out together.
         UnlockMemoryBank(PRESET_CHANNEL_SETTINGS_MB, node);
-        WriteMemoryBank(PRESET_CHANNEL_SETTINGS_MB, BASIC_PRESET_CONFIGURATION, data01, node);
-        WriteMemoryBank(PRESET_CHANNEL_SETTINGS_MB, EXTENDED_PRESET_CONFIGURATION, data02, node);
+        WriteMemoryBank(PRESET_CHANNEL_SETTINGS_MB, BASIC_PRESET_CONFIGURATION, basicPresetConfiguration, node);
+        WriteMemoryBank(PRESET_CHANNEL_SETTINGS_MB, EXTENDED_PRESET_CONFIGURATION, extendedPresetConfiguration, node);
         LockMemoryBank(PRESET_CHANNEL_SETTINGS_MB, node);
     }
 
@@ -187,19 +187,19 @@ internal class ActiLumeSceneFeature : FeatureScript
             var data = message.Data[0];
             // Inverse of the write packing: 81 gives level 40 and the flag set.
             _valuesReadBuffer.Level = (data & 0xFE) >> 1;
-            _valuesReadBuffer.HasTimer = (data & 0x01) == 0x01;
+            _valuesReadBuffer.EnableDaylight = (data & 0x01) == 0x01;
         }
         else if (message.Addr == EXTENDED_PRESET_CONFIGURATION)
         {
             var data = message.Data[0];
-            _valuesReadBuffer.IsLocked = (data & 0x01) == 0x01;
-            WriteSceneSettings(_valuesReadBuffer);
+            _valuesReadBuffer.OverrideDaylight = (data & 0x01) == 0x01;
+            AddSceneSettingsRow(_valuesReadBuffer);
             // Resets the buffer so the next channel's values don't carry over.
             _valuesReadBuffer = new SceneData();
         }
     }
 
-    private void ReadChannelSceneSettings(int group, int sceneNumber, NetworkNode node)
+    private void SelectChannelScene(int group, int sceneNumber, NetworkNode node)
     {
         var sceneSettingsParametersToWrite = new byte[] { (byte)group, (byte)sceneNumber, 0x00 };
         WriteCommandEntry(CONTROLS_COMMAND_ENTRY_MB, PRESET_CHANNEL_SETTINGS_CMD, sceneSettingsParametersToWrite, node, true);

@@ -158,8 +158,8 @@ internal class ActiLumeWirelessModeDataHandler : FeatureDataHandlerBase, IFileDa
         ActiLumeWirelessModeFeature modeScript = (ActiLumeWirelessModeFeature) Script;
         // The table name passed here is the feature name that HandleFeatureDataReceived later
         // receives to route the reply.
-        ExecuteReadWriteFunction(() => modeScript.QueueModeSettingsWrite(Model.Mode, ReadNode), Utility.FeatureSet.ActiLumeWirelessMode.GeneralValues);
-        ExecuteReadWriteFunction(() => modeScript.QueueChannelSettingsWrite(Model.Mode, ReadNode), Utility.FeatureSet.ActiLumeWirelessMode.GroupValues);
+        ExecuteReadWriteFunction(() => modeScript.QueueModeSettingsRead(Model.Mode, ReadNode), Utility.FeatureSet.ActiLumeWirelessMode.GeneralValues);
+        ExecuteReadWriteFunction(() => modeScript.QueueChannelSettingsRead(Model.Mode, ReadNode), Utility.FeatureSet.ActiLumeWirelessMode.GroupValues);
     }
 
     public override void WriteConfiguration()
@@ -229,17 +229,17 @@ internal class ActiLumeWirelessModeDataHandler : FeatureDataHandlerBase, IFileDa
         // device gets 255 for infinite.
         ActiLumeWirelessModeGeneralData actiLumeWirelessModeGeneralData = new ActiLumeWirelessModeGeneralData
         {
-            FirstValue = Model.HoldTimer.Value,
-            SecondValue = Model.ProlongTimeInfinite.Value ? PROLONG_TIME_INFINITE_VALUE : Model.ProlongTimer.Value,
-            FourthValue = Model.ProlongTimeBackgroundLevel.Value,
-            ThirdValue = Model.LightStatus.Value,
-            FifthValue = Model.CalibratedSetpoint.Value
+            HoldTimer = Model.HoldTimer.Value,
+            ProlongTimer = Model.ProlongTimeInfinite.Value ? PROLONG_TIME_INFINITE_VALUE : Model.ProlongTimer.Value,
+            ProlongTimeBackgroundLevel = Model.ProlongTimeBackgroundLevel.Value,
+            LightStatusOnPowerUp = Model.LightStatus.Value,
+            CalibratedSetpoint = Model.CalibratedSetpoint.Value
         };
-        // SixthValue is set only when the model has retention time. Otherwise it keeps its
+        // RetentionTime is set only when the model has retention time. Otherwise it keeps its
         // default.
         if (Model.HasRetentionTime)
         {
-            actiLumeWirelessModeGeneralData.SixthValue = Model.RetentionTime.Value;
+            actiLumeWirelessModeGeneralData.RetentionTime = Model.RetentionTime.Value;
         }            
         return actiLumeWirelessModeGeneralData;
     }
@@ -251,7 +251,7 @@ internal class ActiLumeWirelessModeDataHandler : FeatureDataHandlerBase, IFileDa
         foreach (FeaturesHandler.ViewModel.ActiLumeWirelessModeGroupData data in Model.GroupData.Parameters)
         {
             FeaturesHandler.Scripts.ActiLume.ActiLumeWirelessModeGroupData groupData = new FeaturesHandler.Scripts.ActiLume.ActiLumeWirelessModeGroupData();
-            groupData.GroupIndex = data.OccupancyMode.Value;
+            groupData.OccupancyMode = data.OccupancyMode.Value;
             list.Add(groupData);
         }
         return list;

@@ -59,7 +59,7 @@ class ActiLumeWirelessModeFeature : FeatureGenerics.Scripts.FeatureScript
     }
     #region read
 
-    internal void QueueModeSettingsWrite(int modeNumber, NetworkNode node)
+    internal void QueueModeSettingsRead(int modeNumber, NetworkNode node)
     {
         string table = FeatureSet.ActiLumeWirelessMode.GeneralValues;
         // Clearing the table and replacing the buffer means each queued read fills exactly one
@@ -77,7 +77,7 @@ class ActiLumeWirelessModeFeature : FeatureGenerics.Scripts.FeatureScript
         QueueActions(actions, table, CommLayerInterface.ReadWriteStatus.Read, node);
     }
 
-    internal void QueueChannelSettingsWrite(int modeNumber, NetworkNode node)
+    internal void QueueChannelSettingsRead(int modeNumber, NetworkNode node)
     {
         string table = FeatureSet.ActiLumeWirelessMode.GroupValues;
         FeatureData[table].Clear();
@@ -100,26 +100,26 @@ class ActiLumeWirelessModeFeature : FeatureGenerics.Scripts.FeatureScript
         {
             throw new ArgumentNullException(StringResolver.GetString(5327));
         }
-        if (generalData.FirstValue < 0 || generalData.FirstValue > ResourceReader.GetInt(96))
+        if (generalData.HoldTimer < 0 || generalData.HoldTimer > ResourceReader.GetInt(96))
         {
             throw new ArgumentException(string.Format(Strings.ScriptMessage6, StringResolver.GetString(12885), StringResolver.GetString(5615)));
         }
         // && binds tighter than ||, so this rejects negatives, values above GetInt(85), and values
         // between GetInt(97) and GetInt(85) exclusive; GetInt(85) itself stays allowed along with
         // 0..GetInt(97).
-        if (generalData.SecondValue < 0 || generalData.SecondValue > ResourceReader.GetInt(97) && generalData.SecondValue < ResourceReader.GetInt(85) || generalData.SecondValue > ResourceReader.GetInt(85))
+        if (generalData.ProlongTimer < 0 || generalData.ProlongTimer > ResourceReader.GetInt(97) && generalData.ProlongTimer < ResourceReader.GetInt(85) || generalData.ProlongTimer > ResourceReader.GetInt(85))
         {
             throw new ArgumentException(string.Format(Strings.ScriptMessage6, StringResolver.GetString(12895), StringResolver.GetString(5589)));
         }
-        if (generalData.ThirdValue < 0 || generalData.ThirdValue > 1)
+        if (generalData.LightStatusOnPowerUp < 0 || generalData.LightStatusOnPowerUp > 1)
         {
             throw new ArgumentException(string.Format(Strings.ScriptMessage6, StringResolver.GetString(5598), StringResolver.GetString(5375)));
         }
-        if (generalData.FourthValue < 0 || generalData.FourthValue > ResourceReader.GetInt(86))
+        if (generalData.ProlongTimeBackgroundLevel < 0 || generalData.ProlongTimeBackgroundLevel > ResourceReader.GetInt(86))
         {
             throw new ArgumentException(string.Format(Strings.ScriptMessage6, StringResolver.GetString(12583), StringResolver.GetString(5552)));
         }
-        if (generalData.FifthValue < 0 || generalData.FifthValue > ResourceReader.GetInt(95))
+        if (generalData.CalibratedSetpoint < 0 || generalData.CalibratedSetpoint > ResourceReader.GetInt(95))
         {
             throw new ArgumentException(string.Format(Strings.ScriptMessage6, StringResolver.GetString(15722), StringResolver.GetString(5350)));
         }
@@ -151,7 +151,7 @@ class ActiLumeWirelessModeFeature : FeatureGenerics.Scripts.FeatureScript
         // guarantees exists.
         for (var group = 0; group < NUMBER_OF_CHANNELS; group += NUMBER_OF_CHANNELS)
         {
-            if (groupData[group].GroupIndex < 0 || groupData[group].GroupIndex > 2)
+            if (groupData[group].OccupancyMode < 0 || groupData[group].OccupancyMode > 2)
             {
                 throw new ArgumentException(string.Format(Strings.ScriptMessage6, StringResolver.GetString(15810), StringResolver.GetString(5312)));
             }
@@ -195,12 +195,12 @@ class ActiLumeWirelessModeFeature : FeatureGenerics.Scripts.FeatureScript
         // The setpoint is sent as two bytes, high byte first, so on little-endian hosts the bytes
         // are reversed; e.g. 300 is written as 0x01,0x2C. Values above 65535 make Convert.ToUInt16
         // throw.
-        var calibratedSetPoint = BitConverter.GetBytes(Convert.ToUInt16(generalData.FifthValue));
+        var calibratedSetPoint = BitConverter.GetBytes(Convert.ToUInt16(generalData.CalibratedSetpoint));
         var setPoint = BitConverter.IsLittleEndian ? calibratedSetPoint.Reverse().ToArray() : calibratedSetPoint;
-        WriteMemoryBank(CONTROLS_APPLICATION_MODE_SETTINGS_MB, HOLD_TIME, new byte[] { (byte)generalData.FirstValue }, node);
-        WriteMemoryBank(CONTROLS_APPLICATION_MODE_SETTINGS_MB, PROLONG_TIME, new byte[] { (byte)generalData.SecondValue }, node);
-        WriteMemoryBank(CONTROLS_APPLICATION_MODE_SETTINGS_MB, POWER_UP, new byte[] { (byte)generalData.ThirdValue }, node);
-        WriteMemoryBank(CONTROLS_APPLICATION_MODE_SETTINGS_MB, BACKGROUND_LEVEL, new byte[] { (byte)generalData.FourthValue }, node);
+        WriteMemoryBank(CONTROLS_APPLICATION_MODE_SETTINGS_MB, HOLD_TIME, new byte[] { (byte)generalData.HoldTimer }, node);
+        WriteMemoryBank(CONTROLS_APPLICATION_MODE_SETTINGS_MB, PROLONG_TIME, new byte[] { (byte)generalData.ProlongTimer }, node);
+        WriteMemoryBank(CONTROLS_APPLICATION_MODE_SETTINGS_MB, POWER_UP, new byte[] { (byte)generalData.LightStatusOnPowerUp }, node);
+        WriteMemoryBank(CONTROLS_APPLICATION_MODE_SETTINGS_MB, BACKGROUND_LEVEL, new byte[] { (byte)generalData.ProlongTimeBackgroundLevel }, node);
         WriteMemoryBank(CONTROLS_APPLICATION_MODE_SETTINGS_MB, TASK_LEVEL, setPoint, node);
     }
 
@@ -245,12 +245,12 @@ class ActiLumeWirelessModeFeature : FeatureGenerics.Scripts.FeatureScript
         {
             throw new InvalidOperationException(Strings.ScriptMessage5);
         }
-        // GroupIndex was range-checked to 0..2, so the cast to byte cannot truncate.
-        byte occupancyMode = (byte)groupData.GroupIndex;
+        // OccupancyMode was range-checked to 0..2, so the cast to byte cannot truncate.
+        byte occupancyMode = (byte)groupData.OccupancyMode;
         UnlockMemoryBank(CONTROLS_APPLICATION_MODE_CHANNEL_SETTINGS_MB, node);
         WriteMemoryBank(CONTROLS_APPLICATION_MODE_CHANNEL_SETTINGS_MB, BASIC_CONTROL_CONFIGURATION, new byte[] { occupancyMode }, node);
-        var data0 = new byte[] { (byte)group, (byte)modeNumber, 0x01 };
-        WriteCommandEntry(CONTROLS_COMMAND_ENTRY_MB, APPLICATION_MODE_CHANNEL_SETTINGS_CMD, data0, node, true);
+        var data = new byte[] { (byte)group, (byte)modeNumber, 0x01 };
+        WriteCommandEntry(CONTROLS_COMMAND_ENTRY_MB, APPLICATION_MODE_CHANNEL_SETTINGS_CMD, data, node, true);
         LockMemoryBank(CONTROLS_APPLICATION_MODE_CHANNEL_SETTINGS_MB, node);
     }
 
@@ -259,23 +259,23 @@ class ActiLumeWirelessModeFeature : FeatureGenerics.Scripts.FeatureScript
         switch (message.Addr)
         {
             case HOLD_TIME:
-                GeneralDataReadBuffer.FirstValue = message.Data[0];
+                GeneralDataReadBuffer.HoldTimer = message.Data[0];
                 break;
             case PROLONG_TIME:
-                GeneralDataReadBuffer.SecondValue = message.Data[0];
+                GeneralDataReadBuffer.ProlongTimer = message.Data[0];
                 break;
             case POWER_UP:
                 // Only bit 0 is kept, matching the 0..1 range accepted on write.
-                GeneralDataReadBuffer.ThirdValue = message.Data[0] & 0x01;
+                GeneralDataReadBuffer.LightStatusOnPowerUp = message.Data[0] & 0x01;
                 break;
             case BACKGROUND_LEVEL:
-                GeneralDataReadBuffer.FourthValue = message.Data[0];
+                GeneralDataReadBuffer.ProlongTimeBackgroundLevel = message.Data[0];
                 break;
             case TASK_LEVEL:
                 // The setpoint arrives big-endian in two bytes; e.g. Data 0x01,0x2C gives 300. Its
                 // row is added here because TASK_LEVEL is the last of the five reads queued, so
                 // the buffer is full by now.
-                GeneralDataReadBuffer.FifthValue = (message.Data[0] << 0x08) + message.Data[1];
+                GeneralDataReadBuffer.CalibratedSetpoint = (message.Data[0] << 0x08) + message.Data[1];
                 AddGeneralDataRow(GeneralDataReadBuffer);
                 break;
         }
@@ -285,7 +285,7 @@ class ActiLumeWirelessModeFeature : FeatureGenerics.Scripts.FeatureScript
         if ((message.Addr == BASIC_CONTROL_CONFIGURATION))
         {
             // Only the low two bits are kept, giving 0..3, while writes accept 0..2.
-            _groupDataReadBuffer.GroupIndex = message.Data[0] & 0x03;
+            _groupDataReadBuffer.OccupancyMode = message.Data[0] & 0x03;
             AddActiLumeGroupData(_groupDataReadBuffer);
             // A fresh buffer is made so a later response does not change the row just added.
             _groupDataReadBuffer = new ActiLumeWirelessModeGroupData();
@@ -298,16 +298,16 @@ class ActiLumeWirelessModeFeature : FeatureGenerics.Scripts.FeatureScript
     internal virtual void AddGeneralDataRow(ActiLumeWirelessModeGeneralData actiLumeModeGeneralData)
     {
         FeatureData[FeatureSet.ActiLumeWirelessMode.GeneralValues].Rows.Add(
-            actiLumeModeGeneralData.FirstValue,
-            actiLumeModeGeneralData.SecondValue,
-            actiLumeModeGeneralData.ThirdValue,
-            actiLumeModeGeneralData.FourthValue,
-            actiLumeModeGeneralData.FifthValue);
+            actiLumeModeGeneralData.HoldTimer,
+            actiLumeModeGeneralData.ProlongTimer,
+            actiLumeModeGeneralData.LightStatusOnPowerUp,
+            actiLumeModeGeneralData.ProlongTimeBackgroundLevel,
+            actiLumeModeGeneralData.CalibratedSetpoint);
     }
 
     private void AddActiLumeGroupData(ActiLumeWirelessModeGroupData actiLumeModeGroupData)
     {
-        FeatureData[FeatureSet.ActiLumeWirelessMode.GroupValues].Rows.Add(actiLumeModeGroupData.GroupIndex);
+        FeatureData[FeatureSet.ActiLumeWirelessMode.GroupValues].Rows.Add(actiLumeModeGroupData.OccupancyMode);
     }
 
     #endregion

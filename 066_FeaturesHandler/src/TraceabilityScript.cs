@@ -54,7 +54,7 @@ internal class TraceabilityScript : TraceabilityScriptBase
 
     public override List<ushort> UsedMemoryBanks()
     {
-        return new List<ushort> {0x6433};
+        return new List<ushort> {ZENTEVIK_TRACEABILITY_MB};
     }
 
     /// <summary>
@@ -82,7 +82,7 @@ internal class TraceabilityScript : TraceabilityScriptBase
         StartSearchingAtZero();
         _currentAddress = 0x0;
 
-        QueueAction(ReadTraceabilityProgrammerIdTail, FEATURE_NAME_RECORD_INDEX, ReadWriteStatus.PriorityNormal, node);
+        QueueAction(ReadTimeStampByte, FEATURE_NAME_RECORD_INDEX, ReadWriteStatus.PriorityNormal, node);
     }
 
     internal override void ReadRecord(int recordIndex, NetworkNode node)
@@ -99,29 +99,29 @@ internal class TraceabilityScript : TraceabilityScriptBase
         _recordDataReadBuffer = new TraceabilityRecordData();
         // All four fields are queued together and decoded by ReadTraceabilityRecordField, which
         // tells them apart by address.
-        QueueAction(() => ReadTraceabilityProgrammerIdTail(recordIndex, node), FEATURE_NAME_RECORD_DATA, ReadWriteStatus.PriorityNormal, node);
+        QueueAction(() => ReadRecordFields(recordIndex, node), FEATURE_NAME_RECORD_DATA, ReadWriteStatus.PriorityNormal, node);
     }
 
-    private void ReadTraceabilityProgrammerIdTail()
+    private void ReadTimeStampByte()
     {
         // Reads one timestamp byte at a time, so a mismatch stops the comparison for this record
         // early. Example: record 0x12 keeps its timestamp at 0x1B to 0x1D.
-        ReadMemoryBank(0x6433, (byte) (_recordAddresses[_currentRecord].VersionUpdateAddress + _currentAddress), 0x1, 
-            ReadTraceabilityProgrammerIdTail, _node);
+        ReadMemoryBank(ZENTEVIK_TRACEABILITY_MB, (byte) (_recordAddresses[_currentRecord].TimeStampAddress + _currentAddress), 0x1, 
+            CompareTimeStampByte, _node);
     }
 
-    private void ReadTraceabilityProgrammerIdTail(int recordIndex, NetworkNode node)
+    private void ReadRecordFields(int recordIndex, NetworkNode node)
     {
         RecordAddress recordAddr = _recordAddresses[recordIndex];
         _readRecordIndex = recordIndex;
 
-        ReadMemoryBank(0x6433, recordAddr.ProgrammerIdAddress, recordAddr.ProgrammerIdLength, ReadTraceabilityRecordField, node);
-        ReadMemoryBank(0x6433, recordAddr.InterfaceIdAddress, recordAddr.InterfaceIdLength, ReadTraceabilityRecordField, node);
-        ReadMemoryBank(0x6433, recordAddr.UserIdAddress, recordAddr.UserIdLength, ReadTraceabilityRecordField, node);
-        ReadMemoryBank(0x6433, recordAddr.VersionAddress, recordAddr.VersionLength, ReadTraceabilityRecordField, node);
+        ReadMemoryBank(ZENTEVIK_TRACEABILITY_MB, recordAddr.ProgrammerIdAddress, recordAddr.ProgrammerIdLength, ReadTraceabilityRecordField, node);
+        ReadMemoryBank(ZENTEVIK_TRACEABILITY_MB, recordAddr.InterfaceIdAddress, recordAddr.InterfaceIdLength, ReadTraceabilityRecordField, node);
+        ReadMemoryBank(ZENTEVIK_TRACEABILITY_MB, recordAddr.UserIdAddress, recordAddr.UserIdLength, ReadTraceabilityRecordField, node);
+        ReadMemoryBank(ZENTEVIK_TRACEABILITY_MB, recordAddr.VersionAddress, recordAddr.VersionLength, ReadTraceabilityRecordField, node);
     }
 
-    private void ReadTraceabilityProgrammerIdTail(CommunicationMessage message)
+    private void CompareTimeStampByte(CommunicationMessage message)
     {
         // _currentAddress is the byte offset inside the timestamp, 0 to 2, used to index the
         // expected bytes.
@@ -130,25 +130,25 @@ internal class TraceabilityScript : TraceabilityScriptBase
         if (timeStampCurrentAddress == readValue)
         {
             // All three bytes matched, so this record is the result and no further read is queued.
-            if (_currentAddress >= _recordAddresses[_currentRecord].VersionUpdateLength - 0x1)
+            if (_currentAddress >= _recordAddresses[_currentRecord].TimeStampLength - 0x1)
             {
                 _determinedRecordIndex = _currentRecord;
             }
             else
             {
                 _currentAddress = (byte)(_currentAddress + 0x1);
-                QueueActionsToExistingSubQueue(new List<Action> { ReadTraceabilityProgrammerIdTail }, FEATURE_NAME_RECORD_INDEX, ReadWriteStatus.PriorityNormal, message.Node);
+                QueueActionsToExistingSubQueue(new List<Action> { ReadTimeStampByte }, FEATURE_NAME_RECORD_INDEX, ReadWriteStatus.PriorityNormal, message.Node);
             }
         }
         else
         {
             // On a mismatch, moves to the next record in the search direction and restarts at its
             // first timestamp byte; if none is left the result is null.
-            if (IncrementRecordSearch())
+            if (HasNextRecordForSearch())
             {
                 NextRecordForSearch();
                 _currentAddress = 0x0;
-                QueueActionsToExistingSubQueue(new List<Action> { ReadTraceabilityProgrammerIdTail }, FEATURE_NAME_RECORD_INDEX, ReadWriteStatus.PriorityNormal, message.Node);
+                QueueActionsToExistingSubQueue(new List<Action> { ReadTimeStampByte }, FEATURE_NAME_RECORD_INDEX, ReadWriteStatus.PriorityNormal, message.Node);
             }
             else
             {
@@ -170,7 +170,7 @@ internal class TraceabilityScript : TraceabilityScriptBase
             _currentRecord += 0x1;
     }
 
-    private bool IncrementRecordSearch()
+    private bool HasNextRecordForSearch()
     {
         if (_reversedSearch)
         {
@@ -265,12 +265,12 @@ internal class TraceabilityScript : TraceabilityScriptBase
             get { return 0x2; }
         }
 
-        public byte VersionUpdateAddress
+        public byte TimeStampAddress
         {
             get { return (byte)(VersionAddress + VersionLength); }
         }
 
-        public byte VersionUpdateLength
+        public byte TimeStampLength
         {
             get { return 0x3; }
         }
