@@ -416,25 +416,25 @@ internal partial class WorkflowStateMachineFactory2 : IAbstractStateMachineFacto
         }
 
         // When this check holds, ADD_SPECIFIC_LABEL_DATA is inserted after CHECK_SCHEDULE. Its
-        // success target depends on the mode: ConfigurationMode.T still goes through
+        // success target depends on the mode: Data_Logging still goes through
         // ENTER_BATCH_SIZE, and every other mode goes straight to WAIT_FOR_CONNECTED_DEVICE.
-        if (al(workflowStorage))
+        if (NfcButtonFeatureIsAvailable(workflowStorage))
         {
             stateMachine.AddTransition(ADD_SPECIFIC_LABEL_DATA, new Transition(new AddSpecificLabelDataActivity(workflowStorage,waitForUserInput))
                                                      {
-                                                         OnSuccess = workflowStorage.ConfigurationMode == ConfigurationMode.T ? ENTER_BATCH_SIZE : WAIT_FOR_CONNECTED_DEVICE,
+                                                         OnSuccess = workflowStorage.ConfigurationMode == DeviceConfigurationMode.Data_Logging ? ENTER_BATCH_SIZE : WAIT_FOR_CONNECTED_DEVICE,
                                                          OnCancel = DefaultNextActivityId
                                                      });
             stateMachine.ModifyTransition(CHECK_SCHEDULE, TransitionType.OnSuccess, ADD_SPECIFIC_LABEL_DATA);
         }
-        else if (workflowStorage.ConfigurationMode != ConfigurationMode.T)
+        else if (workflowStorage.ConfigurationMode != DeviceConfigurationMode.Data_Logging)
             stateMachine.ModifyTransition(CHECK_SCHEDULE, TransitionType.OnSuccess, WAIT_FOR_CONNECTED_DEVICE);
 
-        // Every mode other than ConfigurationMode.T drops the batch steps. Logging now leads
+        // Every mode other than Data_Logging drops the batch steps. Logging now leads
         // directly to the next device, and the batch-size, guard and finish states are removed.
         // The redirect on the next line has to come before the removals so DATA_LOGGING no longer
         // points at BATCH_COMPLETED_GUARD once it is gone.
-        if (workflowStorage.ConfigurationMode != ConfigurationMode.T)
+        if (workflowStorage.ConfigurationMode != DeviceConfigurationMode.Data_Logging)
         {
 
             stateMachine.ModifyTransition(DATA_LOGGING, TransitionType.OnSuccess, DONE_AND_CONNECT_NEXT_DEVICE);

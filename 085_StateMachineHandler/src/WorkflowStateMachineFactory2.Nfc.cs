@@ -1,0 +1,9 @@
+using WorkflowActivities.Storage;
+
+internal partial class WorkflowStateMachineFactory2
+{
+    private static bool NfcButtonFeatureIsAvailable(WorkflowStorage workflowStorage)
+    {
+        return DeviceWorkflowStateMachineFactory.NfcButtonFeatureIsAvailable(workflowStorage);
+    }
+}
