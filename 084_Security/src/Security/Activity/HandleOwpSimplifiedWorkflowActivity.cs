@@ -40,7 +40,7 @@ namespace Security.Activity
         protected override void ResetActivity()
         {
             //Don't reset done steps
-            _activityContent.SetCurrentStep(Enum.GetName(typeof(HandleOwpActivityStep), (HandleOwpActivityStep)0));
+            _activityContent.SetCurrentStep(Enum.GetName(typeof(HandleOwpActivityStep), HandleOwpActivityStep.HandleOwp));
         }
 
         /// <summary>
@@ -108,8 +108,7 @@ namespace Security.Activity
 
                 // The step name and its numeric value as text form the pair; the text is the
                 // number, e.g. "2" if HandleOwp is 2, not a localized message.
-                int x = (int)HandleOwpActivityStep.HandleOwp;
-                _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(HandleOwpActivityStep), (HandleOwpActivityStep)x), x.ToString());
+                _activityContent.StepAndGuiMessage = new Tuple<string, string>(Enum.GetName(typeof(HandleOwpActivityStep), HandleOwpActivityStep.HandleOwp), ((int)HandleOwpActivityStep.HandleOwp).ToString());
                 FinishAsUnsuccessful();
             }
         }
@@ -152,10 +151,7 @@ namespace Security.Activity
             // already selected but absent stay as they are.
             List<OwpFeature> deviceEnabledFeatures = owp.Features.Where(owpFeature => owpFeature.Selected).ToList();
             foreach (IFeatureInfo featureInfo in GetFeatures().Where(featureInfo =>
-                {
-                    bool any = deviceEnabledFeatures.Any(owpFeature => owpFeature.FeatureId == featureInfo.Feature.FeatureId);
-                    return any;
-                }))
+                deviceEnabledFeatures.Any(owpFeature => owpFeature.FeatureId == featureInfo.Feature.FeatureId)))
             {
                 featureInfo.Selected = true;
             }
