@@ -13,7 +13,7 @@ using DeviceLayerInterface;
 
 internal class OemAccessStrategy : OrpStrategy
 {
-    private const byte OEM_ACCESS_LEVEL_ID = (byte)10;
+    private const byte OEM_ACCESS_LEVEL_ID = 10;
     private static readonly byte[] _readManufacturerPassword = { (byte)'M', (byte)'F', (byte)'G', (byte)'_', (byte)'P', (byte)'W', (byte)'D' };
 
     public override bool UserNeedToPresentPassword(ApplicationProfile profile)

@@ -13,9 +13,9 @@ using DeviceLayerInterface;
 
 internal class OwpAccessStrategy : OwpStrategy
 {
-    private const byte ZENTEVIK_ACCESS_LEVEL_ID = (byte)10;
-    private const byte OEM_ACCESS_LEVEL_ID = (byte)12;
-    private const byte NOT_LOGGED_IN_ACCESS_LEVEL_ID = (byte)255;
+    private const byte ZENTEVIK_ACCESS_LEVEL_ID = 10;
+    private const byte OEM_ACCESS_LEVEL_ID = 12;
+    private const byte NOT_LOGGED_IN_ACCESS_LEVEL_ID = 255;
 
     private static readonly byte[] _readManufacturerPassword = { (byte)'M', (byte)'F', (byte)'G', (byte)'_', (byte)'P', (byte)'W', (byte)'D' };
 
