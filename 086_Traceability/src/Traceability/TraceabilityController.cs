@@ -61,10 +61,10 @@ namespace Traceability
             {
                 // The reported mode mirrors the request, so listeners follow the same path as with
                 // a real device.
-                TraceabilitySessionMode feature = verifySessionData
+                TraceabilitySessionMode sessionMode = verifySessionData
                     ? TraceabilitySessionMode.VerifySessionData
                     : TraceabilitySessionMode.StartSession;
-                handler(this, new TraceabilitySessionEventArgs(feature, true));
+                handler(this, new TraceabilitySessionEventArgs(sessionMode, true));
             }
         }
 
@@ -247,7 +247,7 @@ internal class FacadeTraceabilityController : ProgrammerBase
                         InterfaceType = ConvertInterfaceIdToType(record.InterfaceId)
                     };
                     // Alphabetic user ids hold a letter prefix plus a number; all others split
-                    // into group, user and an alphaFirst flag.
+                    // into order id, sub-order id and a validity flag.
                     if (OrderIdCodec.IsAlphabeticUserId(record.UserId))
                     {
                         long orderId = OrderIdCodec.ExtractUserIdPrefix(record.UserId, out string prefix);
@@ -255,9 +255,9 @@ internal class FacadeTraceabilityController : ProgrammerBase
                     }
                     else
                     {
-                        OrderIdCodec.SplitUserId(record.UserId, out long group, out int user,
-                                                 out bool alphaFirst);
-                        knownRecord.OrderInformation = new RegularOrderInformation(group, user, alphaFirst);
+                        OrderIdCodec.SplitUserId(record.UserId, out long orderId, out int subOrderId,
+                                                 out bool validOrderIds);
+                        knownRecord.OrderInformation = new RegularOrderInformation(orderId, subOrderId, validOrderIds);
                     }
 
                     knownRecord.SessionTimeStamp = OrderIdCodec.FromTimestamp(record.SessionTimeStamp);
@@ -325,8 +325,8 @@ internal class FacadeTraceabilityController : ProgrammerBase
             return OrderIdCodec.ComposeUserIdFromPrefix(numericPart, prefix);
         }
 
-        OrderIdCodec.ParseOrderId(orderString, out long group, out int user);
-        return OrderIdCodec.ComposeUserId(group, user);
+        OrderIdCodec.ParseOrderId(orderString, out long orderId, out int subOrderId);
+        return OrderIdCodec.ComposeUserId(orderId, subOrderId);
     }
 
     private bool IsReversedSearch(TraceabilityProgrammerType programmerType)
