@@ -68,10 +68,9 @@ namespace Scheduler
 
                 for (var i = 0; i < DataArray.Length; i++)
                 {
-                    byte temp = DataArray[i];
                     if (i != 0)
                         outpString += ",";
-                    outpString += temp;
+                    outpString += DataArray[i];
                 }
 
                 return outpString;

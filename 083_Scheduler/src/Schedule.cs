@@ -192,8 +192,7 @@ namespace Scheduler
 
         public void ClearAll()
         {
-            var itens = ScheduleItems.Count;
-            if (itens <= 0)
+            if (ScheduleItems.Count <= 0)
                 return;
 
             foreach (var scheduleItem in ScheduleItems)

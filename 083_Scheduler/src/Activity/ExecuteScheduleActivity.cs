@@ -198,8 +198,7 @@ namespace Scheduler.Activity
         {
             // Nothing happens until every executor is Finished; the loop returns on its first
             // pass, so it acts as an if.
-            var wasScheduleInterface = IsFinished;
-            while (!wasScheduleInterface)
+            while (!IsFinished)
             {
                 return;
             }
