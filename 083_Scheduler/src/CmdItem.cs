@@ -85,9 +85,9 @@ namespace Scheduler
                 bool wrongValue = false;
                 for (int i = 0; i < valueArray.Length; i++)
                 {
-                    if (byte.TryParse(splitString[i], out var zw))
+                    if (byte.TryParse(splitString[i], out var parsedValue))
                     {
-                        valueArray[i] = zw;
+                        valueArray[i] = parsedValue;
                     }
                     else
                     {

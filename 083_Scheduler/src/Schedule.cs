@@ -258,10 +258,10 @@ namespace Scheduler
         
         private void AddCommand(int index)
         {
-            var newMove = new CmdItem();
+            var newItem = new CmdItem();
             // CommandsDictionary must be set and must contain the default CmdId, otherwise the
             // lookup throws before anything is inserted.
-            newMove.CmdName = CommandsDictionary[newMove.CmdId];
+            newItem.CmdName = CommandsDictionary[newItem.CmdId];
 
             // The new item goes after the item at the given index. When that index is the last
             // one, or -1 on an empty list, the item is appended.
@@ -269,30 +269,30 @@ namespace Scheduler
             {
                 var current = ScheduleItems.ElementAt(index);
                 var node = ScheduleItems.Find(current);
-                ScheduleItems.AddAfter(node, newMove);
+                ScheduleItems.AddAfter(node, newItem);
             }
             else
-                ScheduleItems.AddLast(newMove);
+                ScheduleItems.AddLast(newItem);
 
             // The handler is attached only after insertion, so adding an item does not fire
             // ScheduleItemChanged.
-            newMove.PropertyChanged += ScheduleItem_PropertyChanged;
+            newItem.PropertyChanged += ScheduleItem_PropertyChanged;
         }
 
         private void AddMemoryBank(int index)
         {
-            var newMove = new DcItem(){ShowMemoryBankDetails = _showMemoryBankDetails};
+            var newItem = new DcItem(){ShowMemoryBankDetails = _showMemoryBankDetails};
 
             if (index != ScheduleItems.Count - 1)
             {
                 var current = ScheduleItems.ElementAt(index);
                 var node = ScheduleItems.Find(current);
-                ScheduleItems.AddAfter(node, newMove);
+                ScheduleItems.AddAfter(node, newItem);
             }
             else
-                ScheduleItems.AddLast(newMove);
+                ScheduleItems.AddLast(newItem);
 
-            newMove.PropertyChanged += ScheduleItem_PropertyChanged;
+            newItem.PropertyChanged += ScheduleItem_PropertyChanged;
         }
 
         private void AddFor(int index)
@@ -303,10 +303,10 @@ namespace Scheduler
             if (index != ScheduleItems.Count - 1)
             {
                 var current = ScheduleItems.ElementAt(index);
-                var n1 = ScheduleItems.Find(current);
+                var node = ScheduleItems.Find(current);
                 // The begin and end are inserted next to each other, so a new loop always starts
                 // out empty and balanced.
-                var next = ScheduleItems.AddAfter(n1, newBegin);
+                var next = ScheduleItems.AddAfter(node, newBegin);
                 ScheduleItems.AddAfter(next, newEnd);
             }
             else

@@ -488,10 +488,10 @@ namespace Scheduler
         {
             foreach (var item in schedule.ScheduleItems)
             {
-                var tmp = item as BeginForItem;
-                if (tmp != null)
+                var beginFor = item as BeginForItem;
+                if (beginFor != null)
                 {
-                    tmp.CurrCount = 0;
+                    beginFor.CurrCount = 0;
                 }
             }
         }

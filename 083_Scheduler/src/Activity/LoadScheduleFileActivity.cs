@@ -74,10 +74,10 @@ namespace Scheduler.Activity
             // and the activity ends unsuccessfully.
             if (!string.IsNullOrEmpty(_activityContent.SingleShotSchedulerFileLocation))
             {
-                var singleExec = LoadScheduleFile(_activityContent.SingleShotSchedulerFileLocation, ScheduleFileTypes.Single);
-                if (singleExec != null)
+                var singleSchedule = LoadScheduleFile(_activityContent.SingleShotSchedulerFileLocation, ScheduleFileTypes.Single);
+                if (singleSchedule != null)
                 {
-                    _activityContent.Schedules.Add(ScheduleFileTypes.Single, singleExec);
+                    _activityContent.Schedules.Add(ScheduleFileTypes.Single, singleSchedule);
                 }
                 else
                 {
@@ -89,10 +89,10 @@ namespace Scheduler.Activity
             // An empty or null location skips this file without error.
             if (!string.IsNullOrEmpty(_activityContent.SchedulerFileLocation))
             {
-                var schedulerExec = LoadScheduleFile(_activityContent.SchedulerFileLocation, ScheduleFileTypes.Scheduler);
-                if (schedulerExec != null)
+                var schedule = LoadScheduleFile(_activityContent.SchedulerFileLocation, ScheduleFileTypes.Scheduler);
+                if (schedule != null)
                 {
-                    _activityContent.Schedules.Add(ScheduleFileTypes.Scheduler, schedulerExec);
+                    _activityContent.Schedules.Add(ScheduleFileTypes.Scheduler, schedule);
                 }
                 else
                 {
