@@ -105,7 +105,7 @@ namespace Scheduler
                     FileVersion = SCHEDULE_VERSION;
                     break;
                 case 3:
-                case 4:
+                case SCHEDULE_VERSION:
                     break;
                 default:
                     throw new InvalidOperationException(SchedulerResources.InvalidScheduleFileVersion);
