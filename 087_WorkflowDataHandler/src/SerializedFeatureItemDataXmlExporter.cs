@@ -64,20 +64,19 @@ namespace WorkflowDataHandler
 
         private void CreateNewDocument(List<SerializedFeatureItemData> data)
         {
-            XmlElement root = _savefile.CreateElement("Commissioning");
-            XmlNode mainNode = root;
+            XmlNode mainNode = _savefile.CreateElement("Commissioning");
 
             _savefile.AppendChild(mainNode);
 
             foreach (var item in data)
             {
-                XmlNode temp;
+                XmlNode nodeToAdd;
 
                 XmlNode node = _savefile.CreateElement(FormatName(item.ItemName));
-                foreach (var x in item.ItemValues)
+                foreach (var value in item.ItemValues)
                 {
-                    temp = _savefile.CreateElement(FormatName(x.ItemName));
-                    node.AppendChild(SetMembersWithData(_savefile, temp, x));
+                    nodeToAdd = _savefile.CreateElement(FormatName(value.ItemName));
+                    node.AppendChild(SetMembersWithData(_savefile, nodeToAdd, value));
                 }
                 mainNode.AppendChild(node);
             }
@@ -162,11 +161,10 @@ namespace WorkflowDataHandler
                 string[] nameSplitted = nameFirstPart.Split('_', ' ');
 
                 int i = 0;
-                string[] nameSplittedArray = nameSplitted;
 
-                while (i < nameSplittedArray.Length)
+                while (i < nameSplitted.Length)
                 {
-                    var part = nameSplittedArray[i];
+                    var part = nameSplitted[i];
                     if (!string.IsNullOrEmpty(nameFirstPart) && Char.IsDigit(nameFirstPart[0]))
                     {
                         formattedName += part;
@@ -190,11 +188,10 @@ namespace WorkflowDataHandler
 
 
                 int i = 0;
-                string[] nameSplittedArray = nameSplitted;
 
-                while (i < nameSplittedArray.Length)
+                while (i < nameSplitted.Length)
                 {
-                    var part = nameSplittedArray[i];
+                    var part = nameSplitted[i];
                     if (!string.IsNullOrEmpty(nameWithGlobals))
                     {
                         if (Char.IsDigit(nameWithGlobals[0]))
