@@ -18,13 +18,12 @@ namespace Utility
         {
             // A null suffix concatenates as nothing, so the two-argument overload measures the
             // bare input.
-            var str1 = inputString + suffix;
-            var str2 = str1;
-            var sizeF = g.MeasureString(str2, font);
+            var truncated = inputString + suffix;
+            var sizeF = g.MeasureString(truncated, font);
             // The measured width is truncated to int before comparing, so a string measuring 100.9
             // fits a width of 100.
             if ((int)sizeF.Width <= width)
-                return str2;
+                return truncated;
 
             // The suffix stays after the ellipsis, so "report" with suffix ".txt" shortens to
             // forms like "rep....txt".
@@ -34,13 +33,13 @@ namespace Utility
             // the one-character form is returned although it overflows.
             for (var index = inputString.Length; index >= 1; --index)
             {
-                str2 = inputString.Substring(0, index) + ending;
-                sizeF = g.MeasureString(str2, font);
+                truncated = inputString.Substring(0, index) + ending;
+                sizeF = g.MeasureString(truncated, font);
                 if ((int)sizeF.Width <= width)
-                    return str2;
+                    return truncated;
             }
 
-            return str2;
+            return truncated;
         }
 
         /// <summary>
@@ -170,24 +169,24 @@ namespace Utility
             if (subDirectoryInfo.Exists)
                 return subDirectoryInfo;
 
-            var directoryInfo1 = subDirectoryInfo.Parent;
-            if (directoryInfo1 == null)
+            var parentDirectory = subDirectoryInfo.Parent;
+            if (parentDirectory == null)
                 throw new ArgumentException(string.Format("Not a valid DirectoryInfo reference: {0}",
                     subDirectoryInfo.FullName), nameof(subDirectoryInfo));
 
-            var num = 0;
-            while (!directoryInfo1.Exists)
+            var levels = 0;
+            while (!parentDirectory.Exists)
             {
                 // Stops after 255 levels upward so the climb has a fixed bound.
-                if (++num > 255)
+                if (++levels > 255)
                     throw new ArgumentException("Not a valid DirectoryInfo reference", nameof(subDirectoryInfo));
-                directoryInfo1 = directoryInfo1.Parent;
-                if (directoryInfo1 == null)
+                parentDirectory = parentDirectory.Parent;
+                if (parentDirectory == null)
                     throw new ArgumentException(string.Format("Not a valid DirectoryInfo reference: {0}",
                         subDirectoryInfo.FullName), nameof(subDirectoryInfo));
             }
 
-            return directoryInfo1;
+            return parentDirectory;
         }
     }
 }

@@ -60,10 +60,7 @@ namespace Utility
 		{
 			// Only row and column counts and cell values are compared, in row order; column names
 			// and types are not compared.
-			var rows = dataTable1.Rows.Count;
-			var num2 = dataTable2.Rows.Count;
-
-			if (rows != num2) return false;
+			if (dataTable1.Rows.Count != dataTable2.Rows.Count) return false;
 			if (dataTable1.Columns.Count != dataTable2.Columns.Count) return false;
 
 			// Cells are compared with object.Equals, so 1 stored as int and 1 stored as long count
