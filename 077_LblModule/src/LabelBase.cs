@@ -76,8 +76,6 @@ internal abstract partial class LabelBase
   /// </summary>
   public Bitmap RenderLabel(List<LabelContentItem> labelItemsToDisplay, Dictionary<LabelContentItem, String> labelItemsContent)
   {
-    Bitmap labelToReturn;
-
     var frame = CreateBitmap();
     var drawFrame = new RectangleF(TableAccessor.ReadFloat(1), TableAccessor.ReadFloat(2), frame.Width, frame.Height);
     using (var bitmapGraphicsText = Graphics.FromImage(frame))
@@ -117,9 +115,7 @@ internal abstract partial class LabelBase
       bitmapGraphicsText.Flush();
     }
 
-    labelToReturn = frame;
-
-    return labelToReturn;
+    return frame;
   }
 
   /// <summary>
