@@ -11,8 +11,8 @@ namespace FileHandler.MemoryMap
         public string Key2 { get; set; }
         public override bool Equals(object obj)
         {
-            var varkey = (CompositeKey)obj;
-            return varkey != null && varkey.Key1 == Key1 && varkey.Key2 == Key2;
+            var other = (CompositeKey)obj;
+            return other != null && other.Key1 == Key1 && other.Key2 == Key2;
         }
         public override int GetHashCode()
         {
