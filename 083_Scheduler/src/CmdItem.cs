@@ -68,10 +68,9 @@ namespace Scheduler
 
                 for (var i = 0; i < DataArray.Length; i++)
                 {
-                    byte temp = DataArray[i];
                     if (i != 0)
                         outpString += ",";
-                    outpString += temp;
+                    outpString += DataArray[i];
                 }
 
                 return outpString;
@@ -86,9 +85,9 @@ namespace Scheduler
                 bool wrongValue = false;
                 for (int i = 0; i < valueArray.Length; i++)
                 {
-                    if (byte.TryParse(splitString[i], out var zw))
+                    if (byte.TryParse(splitString[i], out var parsedValue))
                     {
-                        valueArray[i] = zw;
+                        valueArray[i] = parsedValue;
                     }
                     else
                     {
