@@ -147,8 +147,8 @@ internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInte
 
     public event EventHandler<BooleanResultEventArgs> CompleteResetDone
     {
-        add { booleanResultHandler += value; }
-        remove { booleanResultHandler -= value; }
+        add { completeResetDoneHandler += value; }
+        remove { completeResetDoneHandler -= value; }
     }
 
     #endregion

@@ -163,7 +163,7 @@ internal sealed partial class DaliCommLayer : ICommunicationInterface, ICommissi
 
     private void RaiseResetCompleted(bool success)
     {
-        booleanResultHandler?.Invoke(this, new BooleanResultEventArgs(success));
+        completeResetDoneHandler?.Invoke(this, new BooleanResultEventArgs(success));
     }
 
     #endregion // Arg Converters
@@ -225,13 +225,10 @@ internal sealed partial class DaliCommLayer : ICommunicationInterface, ICommissi
 
     #region IGrouping Implementation                  
 
-    /// <summary>
-    /// GroupsQueried is backed by the firstResult delegate.
-    /// </summary>
     public event EventHandler<Utility.EventArgs.ResultEventArgs> GroupsQueried
     {
-        add { firstResult += value; }
-        remove { firstResult -= value; }
+        add { groupsQueriedHandler += value; }
+        remove { groupsQueriedHandler -= value; }
     }
 
     public event EventHandler<Utility.EventArgs.ResultEventArgs> DeviceAddedToGroup

@@ -145,9 +145,9 @@ internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInte
             EventHandler<EventArgs> newHandler;
             do
             {
-                prevHandler = cancelledEventHandler;
+                prevHandler = nodePropertiesChangedHandler;
                 newHandler = (EventHandler<EventArgs>)Delegate.Combine(prevHandler, value);
-            } while (Interlocked.CompareExchange(ref cancelledEventHandler, newHandler, prevHandler) != prevHandler);
+            } while (Interlocked.CompareExchange(ref nodePropertiesChangedHandler, newHandler, prevHandler) != prevHandler);
         }
         remove
         {
@@ -155,9 +155,9 @@ internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInte
             EventHandler<EventArgs> newHandler;
             do
             {
-                prevHandler = cancelledEventHandler;
+                prevHandler = nodePropertiesChangedHandler;
                 newHandler = (EventHandler<EventArgs>)Delegate.Remove(prevHandler, value);
-            } while (Interlocked.CompareExchange(ref cancelledEventHandler, newHandler, prevHandler) != prevHandler);
+            } while (Interlocked.CompareExchange(ref nodePropertiesChangedHandler, newHandler, prevHandler) != prevHandler);
         }
     }
 
@@ -177,7 +177,7 @@ internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInte
 
     private void RaiseNodePropertiesChanged()
     {
-        cancelledEventHandler?.Invoke(this, new EventArgs());
+        nodePropertiesChangedHandler?.Invoke(this, new EventArgs());
     }
 
     /// <summary>
@@ -197,23 +197,23 @@ internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInte
         return IsRevealable(node);
     }
     #region Events
-    private void RaiseFirstResult(bool result)
+    private void RaiseGroupsQueried(bool result)
     {
-        firstResult?.Invoke(this, new ResultEventArgs(result));
+        groupsQueriedHandler?.Invoke(this, new ResultEventArgs(result));
     }
-    private void RaiseSecondResult(bool result)
+    private void RaiseDeviceAddedToGroup(bool result)
     {
         deviceAddedToGroupHandler?.Invoke(this, new ResultEventArgs(result));
     }
 
-    private void RaiseThirdResult(bool result)
+    private void RaiseDeviceRemovedFromGroup(bool result)
     {
         deviceRemovedFromGroupHandler?.Invoke(this, new ResultEventArgs(result));
     }
 
-    private void RaiseFourthResult(bool result)
+    private void RaiseGroupRemoved(bool result)
     {
-        fourthResult?.Invoke(this, new ResultEventArgs(result));
+        groupRemovedHandler?.Invoke(this, new ResultEventArgs(result));
     }
     #endregion
 }

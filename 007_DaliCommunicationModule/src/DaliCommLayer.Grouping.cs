@@ -18,8 +18,8 @@ internal sealed partial class DaliCommLayer:IGrouping
     /// </summary>
     public event EventHandler<Utility.EventArgs.ResultEventArgs> GroupRemoved
     {
-        add { fourthResult += value; }
-        remove { fourthResult -= value; }
+        add { groupRemovedHandler += value; }
+        remove { groupRemovedHandler -= value; }
     }
 
     #endregion
@@ -41,7 +41,7 @@ internal sealed partial class DaliCommLayer:IGrouping
         }
 
         var result = LoadDeviceGroups(node);
-        RaiseFirstResult(result);
+        RaiseGroupsQueried(result);
         return result;
     }
 
@@ -69,7 +69,7 @@ internal sealed partial class DaliCommLayer:IGrouping
         if (result)
             groupNode.AddNode(node);
 
-        RaiseSecondResult(result);
+        RaiseDeviceAddedToGroup(result);
         // Returns true once the request was sent; whether the device joined the group is given
         // only by the event argument.
         return true;
@@ -93,7 +93,7 @@ internal sealed partial class DaliCommLayer:IGrouping
         var result = AddDeviceToGroup(node.Address as DaliAddress, group.Address as DaliAddress);
         if (result)
             group.AddNode(node);
-        RaiseSecondResult(result);
+        RaiseDeviceAddedToGroup(result);
         return result;
     }
 
@@ -119,7 +119,7 @@ internal sealed partial class DaliCommLayer:IGrouping
         if (result)
             group.RemoveNode(node);            
 
-        RaiseThirdResult(result);
+        RaiseDeviceRemovedFromGroup(result);
         // As in AddToNewGroup, true means the request was sent, and the outcome comes through the
         // event.
         return true;
@@ -171,7 +171,7 @@ internal sealed partial class DaliCommLayer:IGrouping
         if (result)
             destinationGroup.AddNode(node);            
 
-        RaiseSecondResult(result);
+        RaiseDeviceAddedToGroup(result);
         return result;
     }
 
@@ -290,7 +290,7 @@ internal sealed partial class DaliCommLayer:IGrouping
             }
         }
 
-        RaiseFourthResult(result);
+        RaiseGroupRemoved(result);
     }
 
     private bool LoadDeviceGroups(NetworkNode rootNode)

@@ -65,13 +65,13 @@ internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInte
     private EventHandler<ScanByShortAddressEventArgs> scanByShortAddressHandler;
     private EventHandler<ScanByRandomAddressAndCommissionEventArgs> scanByRandomAddressHandler;
     private EventHandler<ScanSingleDeviceAndCommissionEventArgs> scanSingleDeviceHandler;
-    private EventHandler<BooleanResultEventArgs> booleanResultHandler;
+    private EventHandler<BooleanResultEventArgs> completeResetDoneHandler;
     private EventHandler<NetworkStatusEventArgs> networkStatusHandler;
-    private EventHandler<Utility.EventArgs.ResultEventArgs> firstResult;
+    private EventHandler<Utility.EventArgs.ResultEventArgs> groupsQueriedHandler;
     private EventHandler<Utility.EventArgs.ResultEventArgs> deviceAddedToGroupHandler;
     private EventHandler<Utility.EventArgs.ResultEventArgs> deviceRemovedFromGroupHandler;
-    private EventHandler<Utility.EventArgs.ResultEventArgs> fourthResult;
-    private EventHandler<EventArgs> cancelledEventHandler;
+    private EventHandler<Utility.EventArgs.ResultEventArgs> groupRemovedHandler;
+    private EventHandler<EventArgs> nodePropertiesChangedHandler;
 
     /// <summary>
     /// The handler shares the cancellation token with the module's discovery, so AbortScan and
