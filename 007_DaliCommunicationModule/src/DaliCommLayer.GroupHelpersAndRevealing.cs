@@ -71,10 +71,9 @@ internal sealed partial class DaliCommLayer : ICommissioning, ICommunicationInte
     }
 
     /// <summary>
-    /// Despite the name, returns the group number converted from the node's address, and throws
-    /// when the address is not a DaliAddress.
+    /// Throws when the address is not a DaliAddress.
     /// </summary>
-    private int GetShortAddress(NetworkNode node)
+    private int GetGroupNumber(NetworkNode node)
     {
         if (!(node.Address is DaliAddress network))
         {

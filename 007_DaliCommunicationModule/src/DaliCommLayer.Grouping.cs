@@ -148,7 +148,7 @@ internal sealed partial class DaliCommLayer:IGrouping
 
         // Origin and destination must be different groups, otherwise the device would be removed
         // and then added back to the same group.
-        if (GetShortAddress(originGroup) == GetShortAddress(destinationGroup))
+        if (GetGroupNumber(originGroup) == GetGroupNumber(destinationGroup))
             return false;
 
         if (!originGroup.Nodes.Contains(node))
