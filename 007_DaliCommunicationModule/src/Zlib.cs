@@ -188,7 +188,7 @@ internal sealed class Inflater
 			{
 				// Fixed
 				storedRemaining = 0;
-				trees = bb.li;
+				trees = DeflateTables.FixedTables;
 				endOfBlock = false;
 			}
 			else if (blockType == 3)
@@ -197,7 +197,7 @@ internal sealed class Inflater
 				IntPair[] literalLengths, distanceLengths;
 				ReadDynamicTables(reader, out literalLengths, out distanceLengths);
 				storedRemaining = 0;
-				trees = bb.lo(literalLengths, distanceLengths);
+				trees = DeflateTables.BuildTables(literalLengths, distanceLengths);
 				endOfBlock = false;
 			}
 
@@ -339,7 +339,7 @@ internal sealed class Inflater
 		private static int DecodeLength(BitReader reader, int symbol)
 		{
 			int length, extraBits;
-			bb.lo(symbol, out length, out extraBits);
+			DeflateTables.GetLengthInfo(symbol, out length, out extraBits);
 			if (extraBits > 0)
 			{
 				return length + reader.ReadBits(extraBits);
@@ -350,8 +350,8 @@ internal sealed class Inflater
 		private static int DecodeDistance(BitReader reader, HuffmanNode tree)
 		{
 			int code = DecodeSymbol(reader, tree);
-			int distance = bb.lm[code];
-			int extraBits = bb.ln[code];
+			int distance = DeflateTables.DistanceBase[code];
+			int extraBits = DeflateTables.DistanceExtraBits[code];
 			if (extraBits <= 0)
 			{
 				return distance;
@@ -366,7 +366,7 @@ internal sealed class Inflater
 			int literalCount = reader.ReadBits(5) + 257;
 			int distanceCount = reader.ReadBits(5) + 1;
 			int codeLengthCount = reader.ReadBits(4) + 4;
-			int[] order = bb.lj;
+			int[] order = DeflateTables.CodeLengthOrder;
 			int[] codeLengthLengths = new int[19];
 
 			// Put each bit length into the table according to the specific order.
@@ -377,7 +377,7 @@ internal sealed class Inflater
 				codeLengthLengths[order[i]] = reader.ReadBits(3);
 			}
 
-			HuffmanNode codeLengthTree = bb.qk(bb.lo(codeLengthLengths));
+			HuffmanNode codeLengthTree = DeflateTables.BuildTree(DeflateTables.ToCodeEntries(codeLengthLengths));
 			// Literal and distance lengths are read as one sequence, so a repeat run may cross
 			// from one table into the other.
 			int[] lengths = ReadCodeLengths(reader, codeLengthTree, literalCount + distanceCount);
@@ -387,14 +387,14 @@ internal sealed class Inflater
 			{
 				literalLengths[i].SecondValue = lengths[i];
 			}
-			bb.lo(literalLengths);
+			DeflateTables.AssignCodes(literalLengths);
 
 			distanceLengths = new IntPair[distanceCount];
 			for (int i = 0; i < distanceCount; i++)
 			{
 				distanceLengths[i].SecondValue = lengths[i + literalCount];
 			}
-			bb.lo(distanceLengths);
+			DeflateTables.AssignCodes(distanceLengths);
 		}
 
 		private static int[] ReadCodeLengths(BitReader reader, HuffmanNode tree, int total)
