@@ -1,340 +1,178 @@
 using System;
-using System.Collections.Generic;
 using System.Linq;
 using CommLayer;
-using CommLayerInterface;
 using DeviceLayerInterface;
 using FeaturesHandler;
+using Traceability.Activity;
+using CommLayerInterface;
 using NetworkLayout;
-using Traceability;
 using Utility;
 
 namespace Traceability
 {
-    #region NullTraceabilityController class
-
-    public class NullTraceabilityController : ITraceabilityController
+    /// <summary>
+    /// This class handles the traceability function
+    /// </summary>
+    public class TraceabilityController : ITraceabilityController
     {
-        #region Events
+        private readonly ICommunicationManager _commManager;
+        private readonly LicenseManager _privilegesAdapter;
+        private ProgrammerBase _traceabilityStrategy;
 
+        public TraceabilityController(ICommunicationManager commManager)
+        {
+            _commManager = commManager;
+            _privilegesAdapter = new LicenseManager();
+        }
+
+        /// <summary>
+        /// Event that is raised when session request has been acknowledged.
+        /// If the session was not recorded, success is false.
+        /// </summary>
         public event EventHandler<TraceabilitySessionEventArgs> SessionStarted;
+        
+        /// <summary>
+        /// Event that is raised when asynchronous traceability log reading flow is completed.
+        /// If the read operation has failed, the object is an empty traceability log.
+        /// </summary>
         public event EventHandler<TraceabilityEventArgs> LogRead;
 
-        #endregion
-        
-        #region Properties
+        /// <summary>
+        /// Get the traceability controller's currrent record
+        /// </summary>
+        public TraceabilityFormData TraceabilityData => _traceabilityStrategy.FormData;
 
         /// <summary>
-        /// Always a new empty instance, so callers get no session data from this controller.
+        /// Store device session traceability data
         /// </summary>
-        public TraceabilityFormData TraceabilityData
-        {
-            get { return new TraceabilityFormData(); }
-        }
-
-        #endregion
-        
-        #region ITraceabilityController Methods
-
+        /// <param name="device">Device to store info in</param>
+        /// <param name="programmerType">Type of the programmer</param>
+        /// <param name="verifySessionData">If true, an "empty" record will be stored if verification failed</param>
         public void StartSession(IDevice device, TraceabilityProgrammerType programmerType, bool verifySessionData)
         {
-            OnSessionStarted(verifySessionData);
+            // Named constant so the early-exit paths read as success or failure; the verification
+            // path below never reports this value itself, it forwards whatever the strategy
+            // reports.
+            const bool success = true;
+            // An unsupported device is still reported as started, and no strategy is created and
+            // nothing is sent to the device; only the mode tells the listener whether an empty
+            // record was requested.
+            if (!VerifyDevice(device))
+            {
+                // Note: if for some reason the session could not be verified and the flag was up, write an empty record
+                RaiseSessionStartedEvent(verifySessionData ? TraceabilitySessionMode.EmptySession : TraceabilitySessionMode.KnownSession, success);
+                return;
+            }
+
+            // A null device means the selected node of the current communication type's network
+            // layout is used.
+            var node = GetNetworkNode(device);
+            var version = AssemblyInfo.GetApplicationVersionSimple();
+            // Throws ArgumentException for Bsl or any unmapped communication type, before a
+            // strategy is created or subscribed.
+            var interfaceType = GetInterfaceType(_commManager.CurrentCommType);
+            var privileges = _privilegesAdapter.GetOrderNumber();
+            // A new strategy replaces the previous one on every call, so TraceabilityData reflects
+            // only the latest session or read.
+            _traceabilityStrategy = ProgrammerFactory.CreateProgrammer(_commManager);
+            // Subscribe before starting, since the strategy may raise the event during
+            // StartProgramming.
+            _traceabilityStrategy.SessionStartedEvent += OnSessionStarted;
+            _traceabilityStrategy.StartProgramming(_commManager, node, programmerType, interfaceType, version, privileges, verifySessionData);
         }
-
-        public void ReadTraceabilityLog(DeviceLayerInterface.IDevice device)
-        {
-            OnLogRead(new TraceabilityEventArgs(true));
-        }
-
-        #endregion
-
-        #region Event Handlers
 
         /// <summary>
-        /// The event is copied to a local first so a handler removed on another thread between the
-        /// check and the call cannot cause a null invocation.
+        /// Get an existing traceability log from device. The log is being embedded in a FormData object.
+        /// Asynchronous event raised as soon as asynchronous flow completes, or immediately if an error occurs before asynchronous flow is initiated.
         /// </summary>
-        private void OnSessionStarted(bool verifySessionData)
+        /// <param name="device">Device to store info in</param>
+        public void ReadTraceabilityLog(IDevice device)
         {
-            EventHandler<TraceabilitySessionEventArgs> handler = SessionStarted;
-            if (handler != null)
+            // Used negated below, so an unsupported device yields a failed, empty log event.
+            const bool success = true;
+            // An unsupported device gets its LogRead event synchronously, before this method
+            // returns.
+            if (!VerifyDevice(device))
             {
-                // The reported mode mirrors the request, so listeners follow the same path as with
-                // a real device.
-                TraceabilitySessionMode sessionMode = verifySessionData
-                    ? TraceabilitySessionMode.VerifySessionData
-                    : TraceabilitySessionMode.StartSession;
-                handler(this, new TraceabilitySessionEventArgs(sessionMode, true));
-            }
-        }
-
-        private void OnLogRead(TraceabilityEventArgs traceabilityEventArgs)
-        {
-            EventHandler<TraceabilityEventArgs> handler = LogRead;
-            if (handler == null)
+                // Raise an empty log event
+                RaiseLogReadEvent(new TraceabilityEventArgs(!success));
                 return;
-
-            handler(this, traceabilityEventArgs);
-        }
-
-        #endregion
-    }
-
-    #endregion
-}
-
-#region FacadeTraceabilityController class
-
-/// <summary>
-/// Drives a real device through TraceabilityFacade; each operation completes asynchronously by
-/// raising a base-class event.
-/// </summary>
-internal class FacadeTraceabilityController : ProgrammerBase
-{
-    #region Constants
-
-    /// <summary>
-    /// The unambiguous alphabetic prefix identifier for the Expert Ordering Software programmer
-    /// </summary>
-    private const string EXPERT_PREFIX = "e";
-
-    #endregion
-
-    #region Fields
-
-    private TraceabilityFacade _facade;
-    private long _userId;
-    private int _programmerType;
-    private int _interfaceType;
-    private SimpleVersion _programmerVersion;
-    private int _timeStamp;
-    private NetworkNode _node;
-    private bool _reversedSearch;
-    private bool _verifySessionData;
-
-    #endregion
-    
-    #region Properties
-    
-    /// <summary>
-    /// Converted again on every read, so each access returns a new object.
-    /// </summary>
-    internal override TraceabilityFormData FormData
-    {
-        get { return ConvertToFormData(_facade.TraceabilityData); }
-    }
-    
-    #endregion
-    
-    #region ProgrammerBase methods
-
-    internal override void StartProgramming(ICommunicationManager commManager, NetworkNode node,
-                                            TraceabilityProgrammerType programmerType,
-                                            TraceabilityInterfaceType interfaceType, SimpleVersion programmerVersion,
-                                            string orderString, bool verifySessionData)
-    {
-        _verifySessionData = verifySessionData;
-        _programmerType = (int)programmerType;
-        _interfaceType = (int)interfaceType;
-        _programmerVersion = programmerVersion;
-        _userId = ConvertOrderString(orderString);
-        // Captured once so the same minute-based timestamp goes to both StartSession and a later
-        // VerifySession, letting verification match the entry just written.
-        _timeStamp = (int)OrderIdCodec.ToTimestampMinutes(DateTime.Now);
-        _node = node;
-        // Every programmer type except ExpertOrderingSoftware searches the log in reverse when
-        // verifying.
-        _reversedSearch = IsReversedSearch(programmerType);
-        // A new facade per session; the handler below unsubscribes itself, so handlers do not pile
-        // up across sessions.
-        _facade = new TraceabilityFacade(commManager);
-        // Subscribed before StartSession so a completion raised during the call is still caught.
-        _facade.SessionStarted += FeaturesHandlerOnSessionStarted;
-        _facade.StartSession(_programmerType, _interfaceType, _userId, _programmerVersion, _timeStamp, _node);
-    }
-
-    /// <summary>
-    /// Replaces any earlier facade; its log-read handler removes itself after the first result.
-    /// </summary>
-    internal override void ReadTraceabilityLog(ICommunicationManager commManager, NetworkNode node)
-    {
-        _facade = new TraceabilityFacade(commManager);
-        _facade.TraceabilityLogRead += FeaturesHandlerOnLogRead;
-        _facade.ReadTraceabilityLog(node);
-    }
-
-    #endregion
-
-    #region Event Handlers
-    
-    private void FeaturesHandlerOnSessionStarted(object sender, TraceabilityEventArgs traceabilityEventArgs)
-    {
-        // Unsubscribe first so a repeated SessionStarted from this facade does not trigger a
-        // second verification.
-        _facade.SessionStarted -= FeaturesHandlerOnSessionStarted;
-
-        // Without verification the start result is reported directly; with it, the caller hears
-        // only the verification result, never the start result.
-        if (!_verifySessionData)
-        {
-            OnSessionStarted(TraceabilitySessionMode.StartSession, traceabilityEventArgs.Success);
-            return;
-        }
-
-        // Subscribed before VerifySession so a synchronously raised result is not missed.
-        _facade.SessionDataVerified += FeaturesHandlerOnSessionDataVerified;
-        // Verification reuses the exact fields sent at start, including the stored timestamp, so
-        // any field changed between the two calls would fail to match.
-        _facade.VerifySession(_programmerType, _interfaceType, _userId, _programmerVersion, _timeStamp, _node,
-                              _reversedSearch);
-    }
-
-    private void FeaturesHandlerOnSessionDataVerified(object sender, TraceabilityEventArgs traceabilityEventArgs)
-    {
-        _facade.SessionDataVerified -= FeaturesHandlerOnSessionDataVerified;
-        OnSessionStarted(TraceabilitySessionMode.VerifySessionData, traceabilityEventArgs.Success);
-    }
-
-    private void FeaturesHandlerOnLogRead(object sender, TraceabilityEventArgs traceabilityEventArgs)
-    {
-        _facade.TraceabilityLogRead -= FeaturesHandlerOnLogRead;
-        OnTraceabilityLogRead(traceabilityEventArgs);
-    }
-
-    #endregion
-
-    #region Helper methods
-
-    /// <summary>
-    /// Convert from TraceabilityData to TraceabilityForm data
-    /// </summary>
-    private TraceabilityFormData ConvertToFormData(TraceabilityData data)
-    {
-        var output = new TraceabilityFormData
-        {
-            SessionCount = data.SessionCount,
-            LastUnknownConfigurationTimeStamp = data.InternalTimeCode
-        };
-        foreach (TraceabilityRecord record in data.TraceabilityRecords)
-        {
-            TraceabilityFormRecord formRecord;
-            // A zero session timestamp marks an unused log slot, shown as a blank record.
-            if (record.SessionTimeStamp == 0)
-            {
-                // No session timestamp, just blank
-                formRecord = new TraceabilityEmptyRecord();
             }
+
+            var node = GetNetworkNode(device);
+            _traceabilityStrategy = ProgrammerFactory.CreateProgrammer(_commManager);
+            // Subscribe before reading, since the strategy may raise the event during
+            // ReadTraceabilityLog.
+            _traceabilityStrategy.TraceabilityLogReadEvent += OnLogRead;
+            _traceabilityStrategy.ReadTraceabilityLog(_commManager, node);
+        }
+
+        /// <summary>
+        /// Verify that the device supports traceability
+        /// </summary>
+        /// <param name="device">Target device, if null, device will be considered supported</param>
+        private bool VerifyDevice(IDevice device)
+        {
+            // A null device stands for the selected network node, whose support is not checked
+            // here.
+            if (device == null)
+                return true;
             else
+                return device.DeviceProperties.SupportsZentevikTraceability ?? false;
+        }
+
+        private NetworkNode GetNetworkNode(IDevice device)
+        {
+            return device == null ? _commManager.GetNetworkLayout(_commManager.CurrentCommType).SelectedNode : device.Node;
+        }
+
+        private void OnSessionStarted(object sender, TraceabilitySessionEventArgs eventArgs)
+        {
+            // Detach so the handler runs once per strategy; each call creates a fresh strategy and
+            // subscribes again.
+            _traceabilityStrategy.SessionStartedEvent -= OnSessionStarted;
+            RaiseSessionStartedEvent(eventArgs.SessionMode, eventArgs.Success);
+        }
+
+        private void OnLogRead(object sender, TraceabilityEventArgs traceabilityEventArgs)
+        {
+            _traceabilityStrategy.TraceabilityLogReadEvent -= OnLogRead;
+            RaiseLogReadEvent(traceabilityEventArgs);
+        }
+
+        private void RaiseSessionStartedEvent(TraceabilitySessionMode sessionMode, bool success)
+        {
+            // Copy the delegate so an unsubscribe on another thread between the check and the call
+            // cannot cause a null reference.
+            var handler = SessionStarted;
+            handler?.Invoke(this, new TraceabilitySessionEventArgs(sessionMode, success));
+        }
+
+        private void RaiseLogReadEvent(TraceabilityEventArgs traceabilityEventArgs)
+        {
+            var handler = LogRead;
+            handler?.Invoke(this, traceabilityEventArgs);
+        }
+
+        private TraceabilityInterfaceType GetInterfaceType(CommType commType)
+        {
+            switch (commType)
             {
-                // A set timestamp but zero programmer id keeps only the timestamp and type fields,
-                // without order or version data.
-                if (record.ProgrammerId == 0)
-                {
-                    // If the record is invalid just store the timestamp
-                    var unknownRecord = new TraceabilityUnknownRecord
-                    {
-                        ProgrammerType = ConvertProgrammerIdToType(record.ProgrammerId),
-                        InterfaceType = ConvertInterfaceIdToType(record.InterfaceId),
-                        UnknownConfigurationTimeStamp = record.SessionTimeStamp
-                    };
-                    formRecord = unknownRecord;
-                }
-                else
-                {
-                    var knownRecord = new TraceabilityKnownRecord
-                    {
-                        ProgrammerType = ConvertProgrammerIdToType(record.ProgrammerId),
-                        InterfaceType = ConvertInterfaceIdToType(record.InterfaceId)
-                    };
-                    // Alphabetic user ids hold a letter prefix plus a number; all others split
-                    // into order id, sub-order id and a validity flag.
-                    if (OrderIdCodec.IsAlphabeticUserId(record.UserId))
-                    {
-                        long orderId = OrderIdCodec.ExtractUserIdPrefix(record.UserId, out string prefix);
-                        knownRecord.OrderInformation = ConvertToOrderInformation(orderId, prefix);
-                    }
-                    else
-                    {
-                        OrderIdCodec.SplitUserId(record.UserId, out long orderId, out int subOrderId,
-                                                 out bool validOrderIds);
-                        knownRecord.OrderInformation = new RegularOrderInformation(orderId, subOrderId, validOrderIds);
-                    }
-
-                    knownRecord.SessionTimeStamp = OrderIdCodec.FromTimestamp(record.SessionTimeStamp);
-                    knownRecord.ProgrammerVersionNumber = new SimpleVersion(record.ProgrammerVersionMajor,
-                                                                            record.ProgrammerVersionMinor,
-                                                                            record.ProgrammerVersionMicro,
-                                                                            record.ProgrammerVersionUpdate);
-                    formRecord = knownRecord;
-                }
+                case CommType.Bootloader: return TraceabilityInterfaceType.Bootloader;
+                case CommType.Mac: return TraceabilityInterfaceType.MAC;
+                case CommType.I2C: return TraceabilityInterfaceType.I2C;
+                case CommType.Lin: return TraceabilityInterfaceType.LIN;
+                case CommType.XcpOnETH: return TraceabilityInterfaceType.ETH;
+                case CommType.XcpOnLin: return TraceabilityInterfaceType.XCPOnLIN;
+                case CommType.XcpOnCAN: return TraceabilityInterfaceType.XCP;
+                case CommType.XcpOnUsb: return TraceabilityInterfaceType.USB;
+                case CommType.Local:
+                case CommType.DaliUsb:
+                case CommType.Nfc: return TraceabilityInterfaceType.Other;
+                // Bsl has no traceability interface type and is rejected like any unknown value.
+                case CommType.Bsl: throw new ArgumentException();
+                default: throw new ArgumentException();
             }
-            output.TraceabilityRecords.Add(formRecord);
-        }
-        // Only one trailing blank record is dropped; earlier blanks and any further trailing ones
-        // stay.
-        if (output.TraceabilityRecords.Any() &&
-            output.TraceabilityRecords.Last() is TraceabilityEmptyRecord)
-        {
-            output.TraceabilityRecords.Remove(output.TraceabilityRecords.Last());
-        }
-        return output;
-    }
-
-    private  AlphabeticOrderInformation ConvertToOrderInformation(long orderId, string alphabeticPrefix)
-    {
-        // Exact, case-sensitive match, so only "e" yields expert order information.
-        if (alphabeticPrefix == EXPERT_PREFIX)
-        {
-            return new ExpertOrderInformation(orderId, alphabeticPrefix);
-        }
-        else
-        {
-            return new AlphabeticOrderInformation(orderId, alphabeticPrefix);
         }
     }
-
-    private TraceabilityProgrammerType ConvertProgrammerIdToType(int programmerId)
-    {
-        // Ids outside the enum's Unknown..Dynamic6Programmer range map to Unknown rather than to
-        // an undefined enum value.
-        return programmerId is >= (int)TraceabilityProgrammerType.Unknown and <=
-            (int)TraceabilityProgrammerType.Dynamic6Programmer
-                   ? (TraceabilityProgrammerType)programmerId
-                   : TraceabilityProgrammerType.Unknown;
-    }
-
-    private TraceabilityInterfaceType ConvertInterfaceIdToType(int interfaceId)
-    {
-        // Ids outside Unknown..Other map to Unknown rather than to an undefined enum value.
-        return interfaceId is >= (int)TraceabilityInterfaceType.Unknown and <=
-            (int)TraceabilityInterfaceType.Other
-                   ? (TraceabilityInterfaceType)interfaceId
-                   : TraceabilityInterfaceType.Unknown;
-    }
-
-    /// <summary>
-    /// Converts the order string to a user id, with or without an alphabetic prefix
-    /// </summary>
-    private long ConvertOrderString(string orderString)
-    {
-        // Prefixed order strings keep their prefix in the user id, which lets ConvertToFormData
-        // later tell alphabetic ids apart.
-        if (OrderIdCodec.TryGetPrefix(orderString, out string prefix))
-        {
-            long numericPart = OrderIdCodec.ParseNumericPart(orderString);
-            return OrderIdCodec.ComposeUserIdFromPrefix(numericPart, prefix);
-        }
-
-        OrderIdCodec.ParseOrderId(orderString, out long orderId, out int subOrderId);
-        return OrderIdCodec.ComposeUserId(orderId, subOrderId);
-    }
-
-    private bool IsReversedSearch(TraceabilityProgrammerType programmerType)
-    {
-        return programmerType != TraceabilityProgrammerType.ExpertOrderingSoftware;
-    }
-
-    #endregion
 }
-
-#endregion
