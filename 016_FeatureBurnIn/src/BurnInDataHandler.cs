@@ -186,7 +186,7 @@ internal class BurnInDataHandler : FeatureDataHandlerBase, IFileDataHandler
         // Reading starts with the enabled flag only; the remaining values are requested from
         // HandleFeatureDataReceived once the flag arrives.
         ExecuteReadWriteFunction(
-            () => ((BurnInFeatureScript)Script).RequestClearBurnInEnabled(ReadNode),
+            () => ((BurnInFeatureScript)Script).RequestReadBurnInEnabled(ReadNode),
             FeatureSet.BurnIn.BurnInEnabled);
     }
 
@@ -275,10 +275,10 @@ internal class BurnInDataHandler : FeatureDataHandlerBase, IFileDataHandler
     {
         var script = (BurnInFeatureScript)Script;
         ExecuteReadWriteFunction(
-            () => script.RequestClearBurnInLevel(ReadNode),
+            () => script.RequestReadBurnInLevel(ReadNode),
             FeatureSet.BurnIn.BurnInLevel);
         ExecuteReadWriteFunction(
-            () => script.RequestClearBurnInTime(ReadNode),
+            () => script.RequestReadBurnInTime(ReadNode),
             FeatureSet.BurnIn.BurnInTime);
         ExecuteReadWriteFunction(
             () => script.RequestClearDefaultBurnInLevel(ReadNode),

@@ -19,9 +19,9 @@ internal abstract class BurnInFeatureScript : FeatureGenerics.Scripts.FeatureScr
 {
     private const byte BURNIN_ABSOLUTE_MIN_LEVEL = 229;
 
-    protected abstract void ClearBurnInEnabled(NetworkNode node);
-    protected abstract void ClearBurnInLevel(NetworkNode node);
-    protected abstract void ClearBurnInTime(NetworkNode node);
+    protected abstract void ReadBurnInEnabled(NetworkNode node);
+    protected abstract void ReadBurnInLevel(NetworkNode node);
+    protected abstract void ReadBurnInTime(NetworkNode node);
     protected abstract void ClearDefaultBurnInTime(NetworkNode node);
     protected abstract void ClearDefaultBurnInLevel(NetworkNode node);
     protected abstract void SetBurnInLevel(int burnInLevel, NetworkNode node);
@@ -58,30 +58,29 @@ internal abstract class BurnInFeatureScript : FeatureGenerics.Scripts.FeatureScr
         this.FeatureData.Add(Utility.FeatureSet.BurnIn.DefaultBurnInTime, defaultBurnInTimeTable);
     }
 
-    internal void RequestClearBurnInEnabled(NetworkNode node)
+    internal void RequestReadBurnInEnabled(NetworkNode node)
     {
         // Cached rows are dropped before queuing, so a reader never sees the previous value while
         // the new operation is pending. A failed operation leaves the table empty rather than
         // stale.
         this.FeatureData[BurnIn.BurnInEnabled].Clear();
 
-        // Clearing a value is queued with Reading status, not Writing, the same as the other Clear
-        // requests.
-        this.QueueAction(() => this.ClearBurnInEnabled(node), BurnIn.BurnInEnabled, ReadWriteStatus.Reading, node);
+        // The read is queued with Reading status, the same as the other read requests.
+        this.QueueAction(() => this.ReadBurnInEnabled(node), BurnIn.BurnInEnabled, ReadWriteStatus.Reading, node);
     }
 
-    internal void RequestClearBurnInLevel(NetworkNode node)
+    internal void RequestReadBurnInLevel(NetworkNode node)
     {
         this.FeatureData[BurnIn.BurnInLevel].Clear();
 
-        this.QueueAction(() => this.ClearBurnInLevel(node), BurnIn.BurnInLevel, ReadWriteStatus.Reading, node);   
+        this.QueueAction(() => this.ReadBurnInLevel(node), BurnIn.BurnInLevel, ReadWriteStatus.Reading, node);   
     }
 
-    internal void RequestClearBurnInTime(NetworkNode node)
+    internal void RequestReadBurnInTime(NetworkNode node)
     {
         this.FeatureData[BurnIn.BurnInTime].Clear();
 
-        this.QueueAction(() => this.ClearBurnInTime(node), BurnIn.BurnInTime, ReadWriteStatus.Reading, node);   
+        this.QueueAction(() => this.ReadBurnInTime(node), BurnIn.BurnInTime, ReadWriteStatus.Reading, node);   
     }
 
     internal void RequestClearDefaultBurnInTime(NetworkNode node)

@@ -23,17 +23,17 @@ internal class BurnInSettingsCommand : BurnInFeatureScript
         };
     }
 
-    protected override void ClearBurnInEnabled(NetworkNode node)
+    protected override void ReadBurnInEnabled(NetworkNode node)
     {
         ReadMemoryBank((ushort)ConstantSource.cu(9), (byte)ConstantSource.cu(5), (byte)ConstantSource.cu(1), ReadBurnInEnabledResponseHandler, node);
     }
 
-    protected override void ClearBurnInLevel(NetworkNode node)
+    protected override void ReadBurnInLevel(NetworkNode node)
     {
         ReadMemoryBank((ushort)ConstantSource.cu(9), (byte)ConstantSource.cu(2), (byte)ConstantSource.cu(1), ReadBurnInLevelResponseHandler, node);
     }
 
-    protected override void ClearBurnInTime(NetworkNode node)
+    protected override void ReadBurnInTime(NetworkNode node)
     {
         // Reads the two bytes that make up the burn-in time.
         ReadMemoryBank((ushort)ConstantSource.cu(9), (byte)ConstantSource.cu(10), (byte)ConstantSource.cu(3), ReadBurnInTimeResponseHandler, node);
