@@ -95,25 +95,17 @@ namespace FeatureCloMultiChannel
 
                 newTime.WorkingHours.Value = (model.StepValue) * currentScoopTime;
                 newTime.DimLevel.Value = FeatureScoopConfigurationOffchannelScheduler.MAXPOWERLEVEL;
-                // Each channel receives its own scene instance, so a change to one
+                // Each channel receives its own copy of the scene, so a change to one
                 // channel's entry does not show in the other five.
                 model.ChannelOneSchedule.Parameters.Add(newTime);
-                model.ChannelTwoSchedule.Parameters.Add(CreateScene(model, currentMaxDimLevel, currentScoopTime));
-                model.ChannelThreeSchedule.Parameters.Add(CreateScene(model, currentMaxDimLevel, currentScoopTime));
-                model.ChannelFourSchedule.Parameters.Add(CreateScene(model, currentMaxDimLevel, currentScoopTime));
-                model.ChannelFiveSchedule.Parameters.Add(CreateScene(model, currentMaxDimLevel, currentScoopTime));
-                model.ChannelSixSchedule.Parameters.Add(CreateScene(model, currentMaxDimLevel, currentScoopTime));
+                model.ChannelTwoSchedule.Parameters.Add((CLOScene)newTime.Clone());
+                model.ChannelThreeSchedule.Parameters.Add((CLOScene)newTime.Clone());
+                model.ChannelFourSchedule.Parameters.Add((CLOScene)newTime.Clone());
+                model.ChannelFiveSchedule.Parameters.Add((CLOScene)newTime.Clone());
+                model.ChannelSixSchedule.Parameters.Add((CLOScene)newTime.Clone());
 
                 currentScoopTime += 1;
             }
-        }
-
-        private static CLOScene CreateScene(CloMultiChannelViewModelData model, int currentMaxDimLevel, int currentScoopTime)
-        {
-            var scene = new CLOScene(model.StepValue, model.MaxBurningHours, currentMaxDimLevel);
-            scene.WorkingHours.Value = (model.StepValue) * currentScoopTime;
-            scene.DimLevel.Value = FeatureScoopConfigurationOffchannelScheduler.MAXPOWERLEVEL;
-            return scene;
         }
     }
 }
