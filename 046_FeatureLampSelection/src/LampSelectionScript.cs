@@ -190,7 +190,7 @@ internal class LampSelectionScript : LampSelectionScriptBase
         var length = message.Data[2];
 
         // Reading stops at the first repeated name and length pair or at a result other than Ok.
-        if (!_retreivedTypes.Contains(lampType + "$$" + length) && message.Result == Result.Ok)
+        if (!_retreivedTypes.Contains(lampType + "$$" + length))
         {
             // Id 0 is not listed but does not end the loop; reading carries on.
             if (lampNumber != 0)
