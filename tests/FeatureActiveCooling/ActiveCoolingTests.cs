@@ -103,5 +103,22 @@ namespace Tests.FeatureActiveCooling
             Assert.Equal(ParameterStatus.Warning, model.Schedule.RFanMaxTemperature.Status);
             Assert.False(string.IsNullOrEmpty(model.Schedule.RFanStartTemperature.StatusMessage));
         }
+
+        [Fact]
+        public void CopyRecalculatesTheTemperaturesBeforeTellingListeners()
+        {
+            var model = Model();
+            var other = Model();
+            other.UnsubscribeEvents();
+            other.BetaValue.Value = 3500;
+            int before = model.TempSchedule.FanStart;
+            int? seen = null;
+            model.ViewModelReplaced += (sender, e) => seen = seen ?? model.TempSchedule.FanStart;
+
+            model.Copy(other);
+
+            Assert.NotEqual(before, model.TempSchedule.FanStart);
+            Assert.Equal(model.TempSchedule.FanStart, seen);
+        }
     }
 }

@@ -103,13 +103,13 @@ namespace FeatureActiveCooling
 
             base.Copy(coolingViewModel);
 
-            // Listeners are told of the change before the temperatures are recalculated, so
-            // TempSchedule can still hold values from before the copy while they run.
-            InvokeViewModelChanged(true);
-
             // TempSchedule is not part of the parameter dictionary, so the base copy leaves it
             // unchanged and it is derived again from the copied thresholds.
             CalculateTempvalues();
+
+            // Listeners are told of the change only after the temperatures are recalculated, so
+            // they read TempSchedule as it follows from the copied values.
+            InvokeViewModelChanged(true);
         }
 
         /// <summary>
