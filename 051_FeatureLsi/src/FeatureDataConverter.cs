@@ -37,11 +37,11 @@ class FeatureDataConverter :  IFeatureConversion
     public void ConvertData(FeatureData data, int targetVersion, List<string> warnings)
     {
 
-        // Only version 1 data is actually rewritten; other source versions pass through unchanged
-        // apart from what callers do.
+        // Version 0 and 1 data, which hold the same percent tables, are rewritten for version 2;
+        // other source versions pass through unchanged apart from what callers do.
         if (data.FeatureVersion < targetVersion)
         {
-            if (data.FeatureVersion == 1)
+            if (data.FeatureVersion <= 1)
             {
                 if (targetVersion > 1)
                 {

@@ -118,5 +118,18 @@ namespace Tests.FeatureLsi
             Assert.Null(((IFileDataHandler)newer).SetFeatureData(newerData, true, true));
             Assert.Single(errors);
         }
+
+        [Fact]
+        public void ConvertsVersionZeroPercentagesToLevels()
+        {
+            var older = Handler(0);
+            ((LsiViewModelData)older.Model).ActiveDimLevel.Value = 4;
+            ((LsiViewModelData)older.Model).InactiveDimLevel.Value = 5;
+            var data = ((IFileDataHandler)older).GetFeatureData(true);
+
+            var loaded = (LsiViewModelData)((IFileDataHandler)Handler()).SetFeatureData(data, true, true);
+
+            Assert.Equal((10, 13), (loaded.ActiveDimLevel.Value, loaded.InactiveDimLevel.Value));
+        }
     }
 }
