@@ -175,16 +175,16 @@ internal static class MotorControlValidator
 
     private static void ValidateZoomRange(MotorControlViewModelData viewModel)
     {
-        // Same pattern as pan. The default indices read below are the same ones the pan reset
-        // uses.
+        // Same pattern as pan. The zoom defaults are the model's own: the range bounds and
+        // 3333 steps.
         if (viewModel.MinZoomRange.Value < viewModel.MinZoomRange.Min ||
             viewModel.MaxZoomRange.Value > viewModel.MaxZoomRange.Max ||
             viewModel.MinZoomRange.Value > viewModel.MaxZoomRange.Value)
         {
             //Resetting to default values in appropriate order
-            viewModel.MinZoomRange.Value = ResourceTable.ReadInt(17);
-            viewModel.MaxZoomRange.Value = ResourceTable.ReadInt(18);
-            viewModel.ZoomFullRangeSteps.Value = ResourceTable.ReadInt(19);
+            viewModel.MinZoomRange.Value = viewModel.MinZoomRange.Min;
+            viewModel.MaxZoomRange.Value = viewModel.MaxZoomRange.Max;
+            viewModel.ZoomFullRangeSteps.Value = 3333;
 
             viewModel.MinZoomRange.Status = (ParameterStatus)ResourceTable.ReadInt(6);
             viewModel.MaxZoomRange.Status = (ParameterStatus)ResourceTable.ReadInt(6);

@@ -98,5 +98,18 @@ namespace Tests.FeatureMotorControl
 
             Assert.Equal((14, 15, 16), (Model.MinTiltRange.Value, Model.MaxTiltRange.Value, Model.TiltFullRangeSteps.Value));
         }
+
+        [Fact]
+        public void ResetsACrossedZoomRangeToTheZoomDefaults()
+        {
+            Model.UnsubscribeEvents();
+            Model.MinZoomRange.Value = 7;
+            Model.MaxZoomRange.Value = 2;
+            Model.ZoomFullRangeSteps.Value = 2000;
+
+            Model.ValidateAndCorrect();
+
+            Assert.Equal((0, 9, 3333), (Model.MinZoomRange.Value, Model.MaxZoomRange.Value, Model.ZoomFullRangeSteps.Value));
+        }
     }
 }
