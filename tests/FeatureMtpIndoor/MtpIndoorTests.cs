@@ -119,6 +119,16 @@ namespace Tests.FeatureMtpIndoor
         }
 
         [Fact]
+        public void KeepsTheDefaultResistanceOfANewModel()
+        {
+            var model = (MTPIndoorViewModelData)((IFeaturePlugin)_plugin).GetViewModel(4);
+
+            model.ValidateAndCorrect();
+
+            Assert.Equal(MTPIndoorViewModelData.DefaultViewModelResistanceValue, model.ResistanceValue.Value);
+        }
+
+        [Fact]
         public void MarksAStartAfterTheStopWhenLoaded()
         {
             SetSchedule(Model, 80, 95, 110);

@@ -250,7 +250,7 @@ namespace FeatureMtpIndoor
             ((Parameter<int>)Parameters[MTPIndoorParameters.MinValueDistance]).Min = 0;
             ((Parameter<int>)Parameters[MTPIndoorParameters.MinValueDistance]).Max = MIN_VALUES_DISTANCE + 10;
             ((Parameter<int>)Parameters[MTPIndoorParameters.Resistancevalue]).Min = 1;
-            ((Parameter<int>)Parameters[MTPIndoorParameters.Resistancevalue]).Max = 10000;
+            ((Parameter<int>)Parameters[MTPIndoorParameters.Resistancevalue]).Max = 65535;
             ((Parameter<int>)Parameters[MTPIndoorParameters.Betavalue]).Min = 0;
             ((Parameter<int>)Parameters[MTPIndoorParameters.Betavalue]).Max = 5000;
             ((Parameter<int>)Parameters[MTPIndoorParameters.SelectedResistance]).Max = _availableResistances.Count - 1;
