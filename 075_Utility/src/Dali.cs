@@ -15,20 +15,20 @@ namespace Utility
                 default:
                 case 0: return 0.5;
                 case 1: return 0.7;
-                case 2: return 0.2;
-                case 3: return 0.8;
-                case 4: return 1.0;
-                case 5: return 1.4;
-                case 6: return 2.0;
-                case 7: return 4.0;
-                case 8: return 5.7;
-                case 9: return 8.0;
-                case 10: return 11.3;
-                case 11: return 16.0;
-                case 12: return 22.6;
-                case 13: return 32.0;
-                case 14: return 45.3;
-                case 15: return 64.0;
+                case 2: return 1.0;
+                case 3: return 1.4;
+                case 4: return 2.0;
+                case 5: return 2.8;
+                case 6: return 4.0;
+                case 7: return 5.7;
+                case 8: return 8.0;
+                case 9: return 11.3;
+                case 10: return 16.0;
+                case 11: return 22.6;
+                case 12: return 32.0;
+                case 13: return 45.3;
+                case 14: return 64.0;
+                case 15: return 90.5;
             }
         }
         //! [Fade timing]

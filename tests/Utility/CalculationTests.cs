@@ -74,5 +74,16 @@ namespace Tests.Utility
         {
             Assert.Equal(arcPower, Dali.LightLevelToArcPower(lightLevel));
         }
+
+        [Theory]
+        [InlineData(1, 0.7)]
+        [InlineData(2, 1.0)]
+        [InlineData(3, 1.4)]
+        [InlineData(5, 2.8)]
+        [InlineData(15, 90.5)]
+        public void FadeIndexGivesTheDaliFadeTime(int index, double seconds)
+        {
+            Assert.Equal(seconds, Dali.FadeIndexToSecond(index));
+        }
     }
 }
