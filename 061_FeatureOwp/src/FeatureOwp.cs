@@ -121,8 +121,8 @@ internal class OwpFeatureConverter : IFeatureConversion
     public void ConvertData(FeatureData data, int targetVersion, List<string> warnings)
     {
         // Each step below sets the new version before the next check runs, so one call walks the
-        // chain in order (1 or 2 to 4, then 5, then 6) until the target is reached. For example,
-        // version 2 with target 6 passes through 4 and 5 and ends at 6.
+        // chain in order (1 or 2 to 4, then 5, then 6, then 7) until the target is reached. For
+        // example, version 2 with target 6 passes through 4 and 5 and ends at 6.
         if (data.FeatureVersion < targetVersion)
         {
             if (data.FeatureVersion == 1 && targetVersion > 2)
@@ -145,11 +145,9 @@ internal class OwpFeatureConverter : IFeatureConversion
                 ConvertToV6(data);
             }
 
-            // This check runs last and its step moves the version to 2, so the earlier checks are
-            // not re-run within the same call.
             if (data.FeatureVersion == 6 && targetVersion > 6)
             {
-                ConvertToOwpV3(data);
+                ConvertToV7(data);
             }
         }
     }
@@ -217,10 +215,10 @@ internal class OwpFeatureConverter : IFeatureConversion
         data.FeatureVersion = 6;
     }
 
-    // Switches owp back to the legacy version
-    private static void ConvertToOwpV3(FeatureData data)
+    // Converts to owp version 7
+    private static void ConvertToV7(FeatureData data)
     {
-        data.FeatureVersion = 2;
+        data.FeatureVersion = 7;
     }
 
     // Builds the enabled features data, or an empty password when owp is not enabled

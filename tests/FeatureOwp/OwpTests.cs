@@ -141,6 +141,17 @@ namespace Tests.FeatureOwp
             Assert.Equal("3", loaded.Password3.Value);
         }
 
+        [Fact]
+        public void LoadsVersionSixDataIntoAVersionSevenModel()
+        {
+            var saved = ((IFileDataHandler)HandlerFor("OwpEnumerationScript", 6, Protected[2])).GetFeatureData(true);
+
+            var loaded = Data(((IFileDataHandler)HandlerFor("OwpEnumerationScript", 7)).SetFeatureData(saved, true, true));
+
+            Assert.Equal(7, saved.FeatureVersion);
+            Assert.Equal(new[] { Protected[2] }, Selected(loaded));
+        }
+
         [Theory]
         [InlineData("8", "1", "2", "3")]
         [InlineData("7", "7", "7", "7")]
