@@ -12,9 +12,9 @@ namespace FeatureOccupancyDaylight
                 // other caller.
                 return new Dictionary<byte, string>()
                 {
-                    { (byte)0,                    Strings.OccupancyModeLabelForTwo  },
-                    { (byte)ValueProvider.dx(0), Strings.OccupancyModeLabelForZero },
-                    { (byte)ValueProvider.dx(1), Strings.OccupancyModeLabelForOne  },
+                    { (byte)0,                    Strings.OccupancyModeLabelForZero },
+                    { (byte)ValueProvider.dx(0), Strings.OccupancyModeLabelForOne  },
+                    { (byte)ValueProvider.dx(1), Strings.OccupancyModeLabelForTwo  },
                 };
             }
         }
