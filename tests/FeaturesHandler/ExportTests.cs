@@ -1,8 +1,14 @@
 using System;
 using System.IO;
+using System.Threading;
 using System.Xml.Linq;
+using DeviceLayerInterface;
 using FeatureGenerics.ViewModel;
+using FeaturesHandler.Export;
+using FeaturesHandler.Export.Feature;
 using FeaturesHandler.Export.FileHandler;
+using NetworkLayout;
+using Utility;
 using Xunit;
 using Lanralin = FeatureLanralin.FeatureLanralin;
 
@@ -41,6 +47,31 @@ namespace Tests.FeaturesHandler
             SerializedFeatureItemDataExporterFactory.CreateExporter(FileFormat.Excel).Export(Lanralin().Serialize(), _path + ".xlsx");
 
             Assert.NotEmpty(Directory.GetFiles(Path.GetTempPath(), Path.GetFileName(_path) + "*"));
+        }
+    }
+
+    /// <summary>
+    /// The export of the features of the connected devices, one device after the other.
+    /// </summary>
+    [Collection("CommunicationManager")]
+    public class FeatureExportTests : FeaturesHandlerBusTest
+    {
+        [Fact]
+        public void ExportsTheDevicesAfterOneWithoutExportableFeatures()
+        {
+            var viewModel = new ExportViewModel();
+            var handler = new ExportFeatureHandler(viewModel, ApplicationProfile.LightDesigner, null);
+            // A driver that reports write protection errors offers no feature to export.
+            for (var i = 0; i < 2; i++)
+                handler.AddDevice(new TestDevice(new DeviceNode(ProtocolType.Dali))
+                    { AnswersInitialization = true, DeviceProperties = new DeviceProperties { SupportsWriteProtectionError = true } });
+            var finished = new ManualResetEventSlim();
+            handler.ActionFinished += (s, e) => finished.Set();
+
+            handler.Export(null);
+
+            Assert.True(finished.Wait(10000));
+            Assert.All(viewModel.Devices, d => Assert.Equal(ExportProcessState.Done, d.ExportState));
         }
     }
 }

@@ -53,7 +53,17 @@ namespace Tests.FeaturesHandler
         public void SetDefaultAccessLevel() { }
         public void SetAccessLevel(int id) { }
         public void SetAccessLevel(string name) { }
-        public void InitializeCommunication(ReadWriteStatus status, List<ushort> featuresToWrite = null, List<ushort> writableMemoryBanks = null) { }
+        /// <summary>
+        /// Whether the device reports, a moment later, that its communication is initialized.
+        /// </summary>
+        public bool AnswersInitialization { get; set; }
+
+        public void InitializeCommunication(ReadWriteStatus status, List<ushort> featuresToWrite = null, List<ushort> writableMemoryBanks = null)
+        {
+            if (AnswersInitialization)
+                System.Threading.Tasks.Task.Delay(50).ContinueWith(t => CommInitializationDone?.Invoke(this, new StatusEventArgs(true)));
+        }
+
         public void FinalizeCommunication() { }
         public void FinalizeMemorybankWrite() { }
         public bool FinalizeMemorybankWriteRequired() => false;

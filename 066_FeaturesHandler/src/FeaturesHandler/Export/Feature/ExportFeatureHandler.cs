@@ -292,10 +292,10 @@ namespace FeaturesHandler.Export.Feature
 				return;
 			}
 
-			// When a device has no exportable features, the whole export ends here, even if other
-			// devices are still queued.
-			IsExporting = false;
-			HandleExportDone();
+			// A device with no exportable features is finished at once, and the export goes on
+			// with the devices still queued.
+			_currentFeatureHandler = null;
+			HandleNextOrStatuses();
 		}// OnCommunicationInitDone
 
 		private void SetFeatureEvents(IMasterFeatureHandler masterFeatureHandler, IFeatureInfo featureInfo)
@@ -322,7 +322,7 @@ namespace FeaturesHandler.Export.Feature
 		/// </summary>
 		private void HandleNextOrStatuses()
 		{
-			var nextLinkedListNode = _currentFeatureHandler.Next;
+			var nextLinkedListNode = _currentFeatureHandler?.Next;
 			if (nextLinkedListNode != null)
 			{
 				HandleMasterFeatureHandler(nextLinkedListNode);
