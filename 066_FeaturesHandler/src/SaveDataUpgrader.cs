@@ -650,9 +650,10 @@ internal static class SaveDataUpgrader
 
     private static void UpdateMtp(FeatureGenerics.FileHandler.SaveData data, DeviceLayerInterface.FeatureProperties.IPropertiesMtpIndoor properties)
     {
-        // properties is the result of an "as" cast and must be non-null here. A device that
-        // reports no minimum dim level leaves every stored level unchanged.
-        int? startFrom = properties.MinimumDimLevel;
+        // properties is the result of an "as" cast and is null for a device without these
+        // properties. Such a device, like one that reports no minimum dim level, leaves every
+        // stored level unchanged.
+        int? startFrom = properties?.MinimumDimLevel;
 
         if (startFrom == null)
         {

@@ -90,5 +90,26 @@ namespace Tests.FeaturesHandler
             Assert.Equal("MTPOutdoor", Assert.Single(file.Features).FeatureId);
             Assert.True(file.Version >= SaveData.SAVE_DATA_VERSION);
         }
+
+        private class PropertiesWithoutTemperatureProtection : DeviceLayerInterface.IDeviceProperties
+        {
+            public bool AccessLevelRequired => false;
+            public bool SupportsWriteProtectionError => false;
+            public bool? SupportsZentevikTraceability => null;
+            public bool? AutoResetEnergyConsumedEnabled => null;
+            public DeviceLayerInterface.StoreSubmbToNvram? StoreSubmbToNvram => null;
+        }
+
+        [Fact]
+        public void LoadsACurrentFileForADeviceWithoutTemperatureProtectionProperties()
+        {
+            var file = LanralinFile();
+            file.Version = SaveData.SAVE_DATA_VERSION;
+            var device = new TestDevice(new DeviceNode(ProtocolType.Dali)) { DeviceProperties = new PropertiesWithoutTemperatureProtection() };
+
+            SaveDataUpgrader.UpgradeSaveData(file, false, device, new System.Collections.Generic.List<string>());
+
+            Assert.Equal(FeatureSet.Lanralin.FeatureId, Assert.Single(file.Features).FeatureId);
+        }
     }
 }
