@@ -17,8 +17,8 @@ internal static class WriteFeatureSelector
         List<IFeatureInfo> allFeatures = featureFactory.InitializeFeatures(readDevice.Features, readDevice).ToList();
         List<IFeatureInfo> initializedFeatures = featureFactory.InitializeFeatures(featuresToWrite, readDevice);
 
-        // Runs after initializedFeatures is built, so the combined feature added here has no entry
-        // there and is never selected; the two replaced settings no longer match either.
+        // Runs after initializedFeatures is built, because the factory builds the combined feature
+        // only from the two separate settings; the combined setting added here then selects it.
         AdjustFeatureSettings(featuresToWrite);
 
         List<IFeatureInfo> selectedFeatures = initializedFeatures

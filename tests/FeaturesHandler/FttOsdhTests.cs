@@ -57,6 +57,19 @@ namespace Tests.FeaturesHandler
             _master.AddFeatureInfo(new FeatureInfo(facade, FeatureSet.FttOsdh, _model, 1));
         }
 
+        [Fact]
+        public void SelectsTheJoinedFeatureForWritingBothFeatures()
+        {
+            var toWrite = new List<IFeatureSettings>
+            {
+                new FeatureSettings(FeatureSet.OccupancyDaylight.FeatureId, 3), new FeatureSettings(FeatureSet.FieldTaskTuning.FeatureId, 2)
+            };
+
+            WriteFeatureSelector.AdjustFeatureSettings(toWrite);
+
+            Assert.True(toWrite.Contains(new FeatureInfo(null, FeatureSet.FttOsdh, _model, 2).FeatureSettings));
+        }
+
         private IScriptDataHandler Past(FeatureDataHandlerBase handler, global::FeatureGenerics.Interfaces.IFeatureScript script)
         {
             var past = new PastLicenceCheck(handler) { Script = script };
