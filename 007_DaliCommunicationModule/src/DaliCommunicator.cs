@@ -109,8 +109,8 @@ internal partial class DaliCommunicator : IDaliMemory
     }
 
     /// <summary>
-    /// Writes are sent only after ENABLE_WRITE_MEMORY succeeds. The result reflects only the last
-    /// byte's reply, so an earlier failure is hidden if a later byte succeeds; an empty array
+    /// Writes are sent only after ENABLE_WRITE_MEMORY succeeds. The loop stops at the first failed
+    /// reply, so later bytes are not written and the result reports that failure; an empty array
     /// returns the enable result.
     /// </summary>
     private CommunicationData WriteData(byte shortAddress, byte[] data)
@@ -124,6 +124,8 @@ internal partial class DaliCommunicator : IDaliMemory
             foreach (var t in data)
             {
                 result = comm.SendCommand(shortAddress, new Dali_WRITE_MEMORY_LOCATION(), t);
+                if (DaliResults.OK != result)
+                    break;
             }
         }
 

@@ -79,6 +79,12 @@ namespace IOLab.DaliBuster2Driver
         public Dictionary<ushort, byte[]> MemoryBanks { get; } = new Dictionary<ushort, byte[]>();
 
         /// <summary>
+        /// Locations (DTR0 values) that refuse a write in every bank: nothing is stored and no answer
+        /// given, but DTR0 moves on.
+        /// </summary>
+        public HashSet<byte> ReadOnlyLocations { get; } = new HashSet<byte>();
+
+        /// <summary>
         /// Takes one forward frame and returns the backward frame, if the gear answers.
         /// </summary>
         public byte? Receive(byte first, byte second, bool sentTwice)
@@ -205,17 +211,20 @@ namespace IOLab.DaliBuster2Driver
         }
 
         /// <summary>
-        /// After ENABLE WRITE MEMORY: stores the byte at DTR0, moves DTR0 on and answers the byte.
+        /// After ENABLE WRITE MEMORY: stores the byte at DTR0, moves DTR0 on and answers the byte; a
+        /// read-only location stores and answers nothing.
         /// </summary>
         private byte? WriteMemoryLocation(byte data)
         {
             var bank = SelectedBank();
             if (!_writeEnabled || bank == null || Dtr1 == 0 && Dtr2 == 0 || Dtr0 >= bank.Length)
                 return null;
-            bank[Dtr0] = data;
+            var writable = !ReadOnlyLocations.Contains(Dtr0);
+            if (writable)
+                bank[Dtr0] = data;
             if (Dtr0 < 0xFF)
                 Dtr0++;
-            return data;
+            return writable ? data : (byte?)null;
         }
     }
 }

@@ -44,6 +44,18 @@ namespace Tests.DaliCommunicationModule
         }
 
         [Fact]
+        public void AWriteStopsAtALocationThatRefusesItAndReportsTheFailure()
+        {
+            Gear.ReadOnlyLocations.Add(2);
+            Connect();
+
+            var write = Reply(h => Manager.DataContainerWrite(Device(3), 1, 1, new byte[] { 0xA1, 0xA2, 0xA3 }, h, null));
+
+            Assert.Equal(Result.NoDataAvail, write.Result);
+            Assert.Equal(new byte[] { 0x10, 0xA1, 0x12, 0x13, 0x14, 0x15 }, Gear.MemoryBanks[1]);
+        }
+
+        [Fact]
         public void AWriteNoGearTakesFails()
         {
             Gear.MemoryBanks[0] = new byte[] { 0x01, 0x02 };
