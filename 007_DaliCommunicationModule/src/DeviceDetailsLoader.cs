@@ -18,20 +18,20 @@ internal static class DeviceDetailsLoader
         int version = 0;
         int subFamilyType = 0;
         string nodeName = "", nodeVersion = "";
-        // Registers 107 and 108 give family and subtype; the later 4-byte read from 106 takes
-        // major from Data[1] and minor from Data[3].
+        // Registers 107 and 108 give family and subtype; the later 4-byte read from 107 takes
+        // major from Data[2] (register 109) and minor from Data[3] (register 110).
         data = comm.Read(address, DALIMB0, 107, 1);
         response = response & (data.Result == CommunicationResult.Success);
         version = data.Data[0];
         data = comm.Read(address, DALIMB0, 108, 1);
         response = response & (data.Result == CommunicationResult.Success);
         subFamilyType = data.Data[0];
-        data = comm.Read(address, DALIMB0, 106, 4);
+        data = comm.Read(address, DALIMB0, 107, 4);
         response = response && (data.Result == CommunicationResult.Success);
-        // For example, Data[1] = 2 and Data[3] = 5 give "v2.5".
-        nodeVersion = $"v{data.Data[1]}.{data.Data[3]}"; 
+        // For example, Data[2] = 2 and Data[3] = 5 give "v2.5".
+        nodeVersion = $"v{data.Data[2]}.{data.Data[3]}"; 
 
-        nodeName = GetDeviceName(version, subFamilyType, (int)data.Data[1], (int)data.Data[3]);
+        nodeName = GetDeviceName(version, subFamilyType, (int)data.Data[2], (int)data.Data[3]);
 
         node.Name = nodeName;
         node.Version = nodeVersion;

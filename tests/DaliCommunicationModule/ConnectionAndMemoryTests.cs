@@ -1,8 +1,11 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using CommLayerInterface;
+using DaliCommunicationModule;
 using IOLab.DaliBuster2;
 using IOLab.DaliBuster2Driver;
+using NetworkLayout;
 using Xunit;
 
 namespace Tests.DaliCommunicationModule
@@ -53,6 +56,29 @@ namespace Tests.DaliCommunicationModule
 
             Assert.Equal(Result.NoDataAvail, write.Result);
             Assert.Equal(new byte[] { 0x10, 0xA1, 0x12, 0x13, 0x14, 0x15 }, Gear.MemoryBanks[1]);
+        }
+
+        [Fact]
+        public void NodeDetailsTakeTheVersionFromTheRegistersAfterFamilyAndSubtype()
+        {
+            var bank = new byte[111];
+            bank[107] = 1;
+            bank[108] = 1;
+            bank[109] = 2;
+            bank[110] = 5;
+            Gear.MemoryBanks[0] = bank;
+            var comm = DaliCommunicationFactory.CreateDaliCommunicationModule();
+            comm.SelectedInterface = Usb + "," + Port;
+            comm.Connect();
+            var node = Device(3);
+            node.NodeInfo = new DaliNodeInfo();
+
+            typeof(DaliCommunicationFactory).Assembly.GetType("DeviceDetailsLoader")
+                .GetMethod("ReadNodeDetails", BindingFlags.Static | BindingFlags.NonPublic)
+                .Invoke(null, new object[] { node, comm });
+
+            Assert.Equal("v2.5", node.Version);
+            Assert.Equal("DALI HIGH", node.Name);
         }
 
         [Fact]
