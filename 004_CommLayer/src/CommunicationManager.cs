@@ -563,10 +563,11 @@ namespace CommLayer
             else
             {
                 // When no layer is registered for the protocol nothing is sent; the message is
-                // marked as failed and given a one-byte data buffer in place of a reply, and the
-                // caller's handler is still registered for its transaction id.
+                // marked as failed, given a one-byte data buffer in place of a reply and handed to
+                // the collector, so the caller's handler registered for its transaction id gets it.
                 message.Result = Result.Error;
                 message.Data = new byte[1];
+                _dataCollector.MessageReceived(message);
             }
         }
 

@@ -86,6 +86,15 @@ namespace Tests.CommLayer
         }
 
         [Fact]
+        public void AProtocolWithoutALayerAnswersAtOnceWithAnError()
+        {
+            var reply = Reply((h, t) => _manager.DataContainerRead(new NetworkNode(ProtocolType.Nfc), 1, 0, 4, h, t), out int id);
+
+            Assert.Equal(Result.Error, reply.Result);
+            Assert.Equal(id, reply.TransactionId);
+        }
+
+        [Fact]
         public void AbortCommunicationDropsQueuedMessagesAndTellsTheHandler()
         {
             _manager.DataContainerRead(_node, 1, 0, 1, DateTime.Now.AddHours(1), message => { }, null);

@@ -48,6 +48,17 @@ namespace Tests.DevLayer
         }
 
         [Fact]
+        public void AnAbortWhileNoLoadRunsDoesNotCarryOverIntoTheNextLoad()
+        {
+            var node = AddNode(3, "Unknown driver");
+            Layer.AbortLoadDevices(true);
+
+            LoadDevices();
+
+            Assert.True(node.IsInitialized);
+        }
+
+        [Fact]
         public void ReadsAFieldOfTheSelectedCatalogueDevice()
         {
             var node = AddNode(3, CatalogueName);

@@ -594,6 +594,8 @@ namespace DevLayer
         private void GetCapabilities()
         {
             _capabilitiesFacade.InitializationDone += OnCapabilitiesInitializationDone;
+            // Like the facade's cancellation, an abort from an earlier load does not carry over.
+            _isInstantlyAborted = false;
             _capabilitiesFacade.Initialize(ReadWriteStatus.Online, CapabilitiesModule.CapabilitiesMode.FirstInit);
         }
 

@@ -484,7 +484,9 @@ namespace DevLayer
 
             // The queue is a snapshot of every physical device of the current comm type, including
             // those created by earlier loads. Devices that are already loaded are queued and
-            // loaded again.
+            // loaded again. An abort from before this run, or from a run that ended with an
+            // exception, does not carry over into it.
+            _isAborted = false;
             _physicalDevicesToLoad = new Queue<IDevice>(_physicalDevices[_commManager.CurrentCommType].Values);
             LoadNextDevice();
         }
@@ -520,8 +522,9 @@ namespace DevLayer
             else
             {
                 onDevicesLoadedEvent();
-                // The abort flag is cleared only once the queue is empty. An abort therefore
-                // covers the rest of the current load run and does not carry over to the next one.
+                // The abort flag is cleared once the queue is empty, as well as when a run starts.
+                // An abort therefore covers the rest of the current load run and does not carry
+                // over to the next one.
                 _isAborted = false;
             }
         }
