@@ -70,34 +70,48 @@ internal class PwmConfigurationBank : CodedLightPwmScript
         if (offsets.Last().Percent > 50)
         {
             UnlockMemoryBank(Offset60To100Bank, node);
-            foreach (var offset in offsets)
+            try
             {
-                // Each percent owns a 50-byte block, five buffers of 10 bytes, starting at 4: 60%
-                // at 4, 70% at 54, up to 100% at 204, which still fits in a byte.
-                var address = (byte) (4 + (offset.Percent / 10 - 6) * 50);
-                PackAndWriteOffsets(offset.FirstBuffer, address, Offset60To100Bank, node);
-                PackAndWriteOffsets(offset.SecondBuffer, (byte) (address + 10), Offset60To100Bank, node);
-                PackAndWriteOffsets(offset.ThirdBuffer, (byte) (address + 20), Offset60To100Bank, node);
-                PackAndWriteOffsets(offset.FourthBuffer, (byte) (address + 30), Offset60To100Bank, node);
-                PackAndWriteOffsets(offset.FifthBuffer, (byte) (address + 40), Offset60To100Bank, node);
+                foreach (var offset in offsets)
+                {
+                    // Each percent owns a 50-byte block, five buffers of 10 bytes, starting at 4:
+                    // 60% at 4, 70% at 54, up to 100% at 204, which still fits in a byte.
+                    var address = (byte) (4 + (offset.Percent / 10 - 6) * 50);
+                    PackAndWriteOffsets(offset.FirstBuffer, address, Offset60To100Bank, node);
+                    PackAndWriteOffsets(offset.SecondBuffer, (byte) (address + 10), Offset60To100Bank, node);
+                    PackAndWriteOffsets(offset.ThirdBuffer, (byte) (address + 20), Offset60To100Bank, node);
+                    PackAndWriteOffsets(offset.FourthBuffer, (byte) (address + 30), Offset60To100Bank, node);
+                    PackAndWriteOffsets(offset.FifthBuffer, (byte) (address + 40), Offset60To100Bank, node);
+                }
             }
-            LockMemoryBank(Offset60To100Bank, node);
+            finally
+            {
+                // A value out of range throws from PackAndWriteOffsets; the bank is locked again
+                // all the same.
+                LockMemoryBank(Offset60To100Bank, node);
+            }
             return;
         }
 
         UnlockMemoryBank(Offset10To50Bank, node);
-        foreach (var offset in offsets)
+        try
         {
-            // Same layout as the upper bank, from 10% at 4 to 50% at 204; percents above 50 would
-            // overflow the byte cast.
-            var address = (byte) (4 + (offset.Percent / 10 - 1) * 50);
-            PackAndWriteOffsets(offset.FirstBuffer, address, Offset10To50Bank, node);
-            PackAndWriteOffsets(offset.SecondBuffer, (byte) (address + 10), Offset10To50Bank, node);
-            PackAndWriteOffsets(offset.ThirdBuffer, (byte) (address + 20), Offset10To50Bank, node);
-            PackAndWriteOffsets(offset.FourthBuffer, (byte) (address + 30), Offset10To50Bank, node);
-            PackAndWriteOffsets(offset.FifthBuffer, (byte) (address + 40), Offset10To50Bank, node);
+            foreach (var offset in offsets)
+            {
+                // Same layout as the upper bank, from 10% at 4 to 50% at 204; percents above 50
+                // would overflow the byte cast.
+                var address = (byte) (4 + (offset.Percent / 10 - 1) * 50);
+                PackAndWriteOffsets(offset.FirstBuffer, address, Offset10To50Bank, node);
+                PackAndWriteOffsets(offset.SecondBuffer, (byte) (address + 10), Offset10To50Bank, node);
+                PackAndWriteOffsets(offset.ThirdBuffer, (byte) (address + 20), Offset10To50Bank, node);
+                PackAndWriteOffsets(offset.FourthBuffer, (byte) (address + 30), Offset10To50Bank, node);
+                PackAndWriteOffsets(offset.FifthBuffer, (byte) (address + 40), Offset10To50Bank, node);
+            }
         }
-        LockMemoryBank(Offset10To50Bank, node);
+        finally
+        {
+            LockMemoryBank(Offset10To50Bank, node);
+        }
     }
 
     protected override void ApplyOffsetPercent(NetworkNode node, int percent)
@@ -266,7 +280,7 @@ internal class PwmConfigurationBank : CodedLightPwmScript
     {
         // The whole buffer is checked before any byte is packed or sent, so a value out of range
         // writes nothing for this buffer, though buffers written earlier in the same call stay
-        // written and the bank stays unlocked.
+        // written; WriteOffsets locks the bank again.
         if (data.Any(value => (value > MaxOffsetValue) || (value < MinOffsetValue)))
         {
             throw new ArgumentException(string.Format(FeatureGenericStrings.Script_FeatureValueNotWithinRange,

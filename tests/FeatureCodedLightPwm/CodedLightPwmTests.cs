@@ -1,4 +1,8 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using FeatureCodedLightPwm;
 using FeatureGenerics.DataHandler;
 using FeatureGenerics.ViewModel;
@@ -49,6 +53,24 @@ namespace Tests.FeatureCodedLightPwm
             Assert.Equal((1, -2, 3), (first.MinusOne.Value, first.MinusH.Value, first.Zero.Value));
             Assert.Equal(-63, read.Offset100Percent.Parameters[4].PlusOne.Value);
             Assert.Equal(5, read.Offset60Percent.Parameters.Count);
+        }
+
+        [Fact]
+        public void AnOffsetOutOfRangeStopsTheWriteAndLocksTheBankAgain()
+        {
+            // The hidden limits make 32 the highest offset and 33 the lowest, so the zeros of a new
+            // offset set are out of range and the write throws at its first buffer.
+            var script = _plugin.GetScript(ScriptId, Manager);
+            var offset = Activator.CreateInstance(script.GetType().Assembly.GetType("FeatureCodedLightPwm.CodedLightBuffers"),
+                BindingFlags.NonPublic | BindingFlags.Instance, null, new object[] { (byte)10 }, null);
+            var offsets = (IList)Activator.CreateInstance(typeof(List<>).MakeGenericType(offset.GetType()));
+            offsets.Add(offset);
+            var write = script.GetType().GetMethod("QueueOffsetWrite", BindingFlags.NonPublic | BindingFlags.Instance);
+
+            var error = Assert.Throws<TargetInvocationException>(() => write.Invoke(script, new object[] { offsets, Node }));
+
+            Assert.IsType<ArgumentException>(error.InnerException);
+            WaitFor(() => Gear.MemoryBanks[25][2] == 255);
         }
 
         [Fact]
