@@ -9,11 +9,11 @@ internal class DriverAddressingConverter : IFeatureConversion
     public bool ConversionPossible(FeatureData data, int targetVersion)
     {
         // Going from version 2 down to 1 drops the personality, so this is only possible while it
-        // holds no more than the default value of 1; any higher value would be lost.
-        if (data.FeatureVersion == 2 && targetVersion == 1)
+        // holds no more than the default value of 1; any higher value would be lost. Data saved
+        // for a device without personality has none to lose.
+        if (data.FeatureVersion == 2 && targetVersion == 1 && data.ItemData.ContainsKey(FeatureSet.DriverAddressing.Personality))
         {
-            // Assumes version 2 data always carries a personality table with at least one row; a
-            // missing key or empty table throws here rather than returning false.
+            // An empty personality table throws here rather than returning false.
             FeatureItemData data2 = data.ItemData[FeatureSet.DriverAddressing.Personality];
             byte personality = (byte) data2.FeatureData.Rows[0][FeatureSet.DriverAddressing.Personality];
             if (personality > 1)

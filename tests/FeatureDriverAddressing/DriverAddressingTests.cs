@@ -64,6 +64,17 @@ namespace Tests.FeatureDriverAddressing
         }
 
         [Fact]
+        public void AVersion2FileWithoutPersonalityLoadsIntoVersion1()
+        {
+            var saved = Saved(2, 1);
+            saved.ItemData.Remove(FeatureSet.DriverAddressing.Personality);
+
+            var loaded = (DriverAddressingViewModelData)File(Model(1)).SetFeatureData(saved, true, true);
+
+            Assert.Equal((3, 5, 2), (loaded.DmxAddress.Value, loaded.GroupSize.Value, loaded.GroupAddress.Value));
+        }
+
+        [Fact]
         public void FromVersion2TheDeviceGivesThePersonalities()
         {
             var version1 = Model(1);
