@@ -68,15 +68,15 @@ internal static class MinDimFeatureMapper
         {
             AddCurvedSelectableLinearIfEnabled(properties, availableCurves, 2);
             AddLinearSelectableLinearIfEnabled(properties, availableCurves, 0);
-            AddLinear1To9VSelectableLinearIfEnabled(properties, availableCurves, 4);
-            AddLogarithmicSelectableLinearIfEnabled(properties, availableCurves, 5);
+            AddLinear1To9VSelectableLinearIfEnabled(properties, availableCurves, 3);
+            AddLogarithmicSelectableLinearIfEnabled(properties, availableCurves, 1);
 
             // The two reversed curves are only offered from feature version 1 onward, matching the
             // version gate on dim-to-off.
             if (model.FeatureVersion >= 1)
             {
-                AddReversedLinearSelectableLinearIfEnabled(properties, availableCurves, 3);
-                AddReversed0to5VLinearSelectableLinearIfEnabled(properties, availableCurves, 1);
+                AddReversedLinearSelectableLinearIfEnabled(properties, availableCurves, 4);
+                AddReversed0to5VLinearSelectableLinearIfEnabled(properties, availableCurves, 5);
             }
         }
 
@@ -86,13 +86,13 @@ internal static class MinDimFeatureMapper
         {
             availableCurves.Add(2, Strings.CurvedCurveName);
             availableCurves.Add(0, Strings.Linear1To8VCurveName);
-            availableCurves.Add(4, Strings.Linear1To9VCurveName);
-            availableCurves.Add(5, Strings.Log1To8VCurveName);
+            availableCurves.Add(3, Strings.Linear1To9VCurveName);
+            availableCurves.Add(1, Strings.Log1To8VCurveName);
 
             if (model.FeatureVersion >= 1)
             {
-                availableCurves.Add(3, Strings.ReversedLinear1To9VCurveName);
-                availableCurves.Add(1, Strings.ReversedLinear0To5VCurveName);
+                availableCurves.Add(4, Strings.ReversedLinear1To9VCurveName);
+                availableCurves.Add(5, Strings.ReversedLinear0To5VCurveName);
             }
         }
 

@@ -72,7 +72,7 @@ namespace Tests.FeatureMinDimLevel1To10V
                 MinDimLvl1To8VLinearSelectable = true, MinDimLvl1To8VLogSelectable = true
             });
 
-            Assert.Equal(new byte[] { 0, 5 }, model.AvailableCurves.Keys);
+            Assert.Equal(new byte[] { 0, 1 }, model.AvailableCurves.Keys);
             Assert.Equal((byte)0, model.CurveSelection.Value);
             Assert.Equal((10, 90, 10), (model.LightLevel.Min, model.LightLevel.Max, model.LightLevel.Value));
             Assert.True(model.HasCurveSelection);
@@ -80,16 +80,16 @@ namespace Tests.FeatureMinDimLevel1To10V
         }
 
         [Theory]
-        [InlineData((byte)5, (byte)2, true, 10)]
+        [InlineData((byte)1, (byte)2, true, 10)]
         [InlineData((byte)2, (byte)2, false, 10)]
         [InlineData((byte)4, (byte)2, true, 2)]
-        [InlineData((byte)5, (byte)1, false, 10)]
+        [InlineData((byte)1, (byte)1, false, 10)]
         public void RefusesCurvesTheDeviceLacksAndFadeTimesNotOffered(byte curve, byte fadeOn, bool valid, int minimum)
         {
             var model = Model(5, new DeviceProperties
             {
                 MinDimLvl1To10VMin = 10, MinDimLvl1To10VMax = 90, MinDimLvl1To10VCurveSelection = true, HasDimToOff = true,
-                MinDimLvl1To8VLogSelectable = true, MinDimLvl1To9VLinearSelectable = true
+                MinDimLvl1To8VLogSelectable = true, MinDimLvl1To9VReversedLinearSelectable = true
             });
             model.CurveSelection.Value = curve;
             model.LightLevel.Value = 20;
@@ -174,6 +174,17 @@ namespace Tests.FeatureMinDimLevel1To10V
             var loaded = ((IFileDataHandler)handler).SetFeatureData(data, true, true);
 
             Assert.Equal((loads, loads ? 0 : 1), (loaded != null, errors.Count));
+        }
+
+        [Fact]
+        public void RefusesToDropTheReversedCurveTheDeviceOffers()
+        {
+            var model = Model(5, new DeviceProperties { MinDimLvl1To10VMin = 10, MinDimLvl1To10VMax = 90, MinDimLvl1To10VCurveSelection = true, MinDimLvl0To5VReversedLinearSelectable = true });
+            model.Validate();
+            var saved = ((IFileDataHandler)_plugin.GetDataHandler(model)).GetFeatureData(true);
+            var older = (IFileDataHandler)_plugin.GetDataHandler(Model(4, new DeviceProperties { MinDimLvl1To10VMin = 10, MinDimLvl1To10VMax = 90, MinDimLvl1To10VCurveSelection = true }));
+
+            Assert.Null(older.SetFeatureData(saved, true, true));
         }
     }
 }

@@ -21,10 +21,10 @@ namespace FeatureMinDimLevel1To10V
 				{
 					{ 2, Strings.CurvedCurveName },
 					{ 0, Strings.Linear1To8VCurveName },
-					{ 4, Strings.Linear1To9VCurveName },
-					{ 5, Strings.Log1To8VCurveName },
-					{ 3, Strings.ReversedLinear1To9VCurveName },
-					{ 1, Strings.ReversedLinear0To5VCurveName }
+					{ 3, Strings.Linear1To9VCurveName },
+					{ 1, Strings.Log1To8VCurveName },
+					{ 4, Strings.ReversedLinear1To9VCurveName },
+					{ 5, Strings.ReversedLinear0To5VCurveName }
                 };
 				return curveSelectionDefaults;
 			}
