@@ -282,8 +282,11 @@ internal static class SaveDataUpgrader
                 dataTable.Columns.Add(ACTILUME_MODE, typeof(int));
                 dataTable.Rows.Add(value);
                 feature.ItemData[ACTILUME_MODE].FeatureData = dataTable;
-                // The wired mode is converted in the same way. It reads an item that the scene
-                // feature must contain.
+            }
+
+            if (feature.FeatureId == ACTILUME_WIRED_SCENE)
+            {
+                // The wired scene is converted in the same way, from its wired-mode item.
                 int wiredValue = Utility.Dali.LightLevelToArcPower((int)feature.ItemData[ACTILUME_WIRED_MODE].FeatureData.Rows[0][ACTILUME_WIRED_MODE]);
 
                 System.Data.DataTable wiredDataTable = new System.Data.DataTable();

@@ -91,6 +91,29 @@ namespace Tests.FeaturesHandler
             Assert.True(file.Version >= SaveData.SAVE_DATA_VERSION);
         }
 
+        private static FeatureData SceneOfVersionTwo(string featureId, string item, int lightLevel)
+        {
+            var table = new System.Data.DataTable();
+            table.Columns.Add(item, typeof(int));
+            table.Rows.Add(lightLevel);
+            var feature = new FeatureData { FeatureId = featureId };
+            feature.ItemData.Add(item, new FeatureItemData { ItemName = item, FeatureData = table });
+            return feature;
+        }
+
+        [Fact]
+        public void UpgradesTheWirelessAndTheWiredSceneOfAVersionTwoFileToArcPower()
+        {
+            var file = new SaveData { Version = 2 };
+            file.Features.Add(SceneOfVersionTwo("ActiLumeScene", "ActiLumeMode", 10));
+            file.Features.Add(SceneOfVersionTwo("ActiLumeWiredScene", "ActiLumeWiredMode", 20));
+
+            SaveDataUpgrader.UpgradeSaveData(file, false, new TestDevice(new DeviceNode(ProtocolType.Dali)), new System.Collections.Generic.List<string>());
+
+            Assert.Equal(Dali.LightLevelToArcPower(10), file.Features[0].ItemData["ActiLumeMode"].FeatureData.Rows[0][0]);
+            Assert.Equal(Dali.LightLevelToArcPower(20), file.Features[1].ItemData["ActiLumeWiredMode"].FeatureData.Rows[0][0]);
+        }
+
         private class PropertiesWithoutTemperatureProtection : DeviceLayerInterface.IDeviceProperties
         {
             public bool AccessLevelRequired => false;
