@@ -1,9 +1,12 @@
 using System.Collections.Concurrent;
 using System.Linq;
+using System.Threading;
 using FeatureDiagnostics;
 using FeatureGenerics;
 using FeaturesHandler;
 using FeaturesHandler.DataHandler.Diagnostics;
+using FeaturesHandler.Export;
+using FeaturesHandler.Export.Diagnostics;
 using FeaturesHandler.MasterFeatureHandler;
 using Utility;
 using Utility.Constants;
@@ -36,6 +39,21 @@ namespace Tests.FeaturesHandler
             Assert.Equal(7, values.Count);
             Assert.Equal(values.Select(v => v.DisplayName).OrderBy(n => n), values.Select(v => v.DisplayName));
             Assert.Contains(0x107u, wrapper.DiagnosticsViewModel.TimeDiagnosticsValues.Select(v => v.DriverValue));
+        }
+
+        [Fact]
+        public void ADiagnosticsExportStartedAlreadyCancelledReportsThatItIsFinished()
+        {
+            var viewModel = new ExportViewModel();
+            viewModel.AddSelectedDevice(new ExportDevice(new TestDevice(Node)) { Selected = true });
+            var handler = new ExportDiagnosticsHandler(viewModel, null, ApplicationProfile.LightDesigner);
+            var finished = new ManualResetEventSlim();
+            handler.ActionFinished += (s, e) => finished.Set();
+
+            handler.Export(null, new global::Utility.Types.CancellationToken { IsCancellationRequested = true });
+
+            Assert.True(finished.Wait(10000));
+            Assert.False(handler.IsExporting);
         }
     }
 }

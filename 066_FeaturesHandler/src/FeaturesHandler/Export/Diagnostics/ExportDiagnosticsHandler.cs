@@ -176,6 +176,7 @@ namespace FeaturesHandler.Export.Diagnostics
 
             if (OnTaskCancelled(cancellationToken))
             {
+                ExportReady();
                 return;
             }
 
