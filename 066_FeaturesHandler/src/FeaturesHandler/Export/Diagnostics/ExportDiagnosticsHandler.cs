@@ -290,12 +290,13 @@ namespace FeaturesHandler.Export.Diagnostics
 
             if (diagnosticsDataHandler != null)
             {
-                diagnosticsDataHandler.ReadDone += OnExportFeatureDone;
-                diagnosticsDataHandler.ReadConfiguration();
-
-
+                // Set before the read starts: a read that fails at once reports ReadDone during
+                // ReadConfiguration, and OnExportFeatureDone needs this pair.
                 _currentDiagnosticsInfo = new KeyValuePair<IExportDevice, IDiagnosticsDataHandler>(deviceToReadValuesFrom,
                     diagnosticsDataHandler);
+
+                diagnosticsDataHandler.ReadDone += OnExportFeatureDone;
+                diagnosticsDataHandler.ReadConfiguration();
             }
         }
 
