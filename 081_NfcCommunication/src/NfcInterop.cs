@@ -350,6 +350,10 @@ internal static class MemoryBankIo
             Array.Copy(writeData, blockCounter * BYTES_PER_RF_BLOCK, blockDataToWrite, 0, BYTES_PER_RF_BLOCK);
 
             writeResult = adapter.WriteBlock(blockNumberToWrite + blockCounter, blockDataToWrite);
+
+            if (writeResult != ResultValue.Success)
+                break;
+
             blockCounter++;
         }
 

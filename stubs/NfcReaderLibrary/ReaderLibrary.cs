@@ -56,6 +56,11 @@ namespace NfcReaderLibrary
 
         public static string TagUid { get; set; } = string.Empty;
 
+        /// <summary>
+        /// Blocks of the tag that refuse a write (a protocol error); they can still be read.
+        /// </summary>
+        public static HashSet<int> ReadOnlyBlocks { get; } = new HashSet<int>();
+
         public static int OdmId { get; private set; }
 
         private static bool Connected => _connected != null && Readers.Contains(_connected);
@@ -68,6 +73,7 @@ namespace NfcReaderLibrary
             Readers.Clear();
             Tag = null;
             TagUid = string.Empty;
+            ReadOnlyBlocks.Clear();
             _wantedUniqueId = null;
             _wantedName = null;
             _connected = null;
@@ -168,13 +174,15 @@ namespace NfcReaderLibrary
         }
 
         /// <summary>
-        /// Writes one block given as hex text of exactly four bytes.
+        /// Writes one block given as hex text of exactly four bytes; a read-only block is refused.
         /// </summary>
         public static int WriteDataBytes(int block, string hex)
         {
             var result = CheckBlock(block);
             if (result != Ok)
                 return result;
+            if (ReadOnlyBlocks.Contains(block))
+                return ProtocolError;
             if (hex == null || hex.Length != BytesPerBlock * 2)
                 return DataError;
             for (var i = 0; i < BytesPerBlock; i++)

@@ -142,6 +142,18 @@ namespace Tests.NfcCommunication
         }
 
         [Fact]
+        public void AWriteWhoseFirstBlockIsRefusedFailsAndLeavesTheNextBlock()
+        {
+            Initialize(ReadWriteStatus.Write);
+            ReaderLibrary.ReadOnlyBlocks.Add(BankStart / 4);
+
+            var write = Send((h, t) => _manager.DataContainerWrite(_node, 0, 6, new byte[] { 0xA2, 0xA3, 0xA4, 0xA5 }, h, t));
+
+            Assert.NotEqual(Result.Success, write.Result);
+            Assert.Equal(new byte[] { 0x14, 0x15, 0x16, 0x17 }, ReaderLibrary.Tag.Skip(BankStart + 4).Take(4).ToArray());
+        }
+
+        [Fact]
         public void DirtyBitsAreSetBeforeWritingAndClearedWhenFinalizing()
         {
             Initialize(ReadWriteStatus.Write);
