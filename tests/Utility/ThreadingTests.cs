@@ -1,6 +1,7 @@
 using System.Globalization;
 using System.Threading;
 using Utility;
+using Utility.IO;
 using Xunit;
 
 namespace Tests.Utility
@@ -43,6 +44,23 @@ namespace Tests.Utility
             Assert.True(pulse.Wait(5000));
             Assert.Equal("worker", name);
             Assert.Equal("nl-NL", culture.Name);
+        }
+
+        /// <summary>
+        /// A stick just plugged in, whose port lookup on the thread pool has not ended yet.
+        /// </summary>
+        private class StickBeforeItsPortLookup : ZigbeeUsbDeviceDetector
+        {
+            public StickBeforeItsPortLookup() : base(0x10C4, 0x8A2A)
+            {
+                ListOfConnectedUsbDevices.Add(new ZigbeeUsbDevice(0x10C4, 0x8A2A, "S1", "stick"));
+            }
+        }
+
+        [Fact]
+        public void APortIsNotInUseByAStickWhosePortLookupHasNotEnded()
+        {
+            Assert.False(new StickBeforeItsPortLookup().IsComportInUseByUsbDevices("COM3"));
         }
     }
 }

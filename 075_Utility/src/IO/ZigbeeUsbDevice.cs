@@ -6,9 +6,10 @@ namespace Utility.IO
     public class ZigbeeUsbDevice : UsbDevice, IEquatable<ZigbeeUsbDevice>
     {
         /// <summary>
-        /// Settable list of the device's serial ports; it is not filled in by the constructor.
+        /// Settable list of the device's serial ports; it starts empty and is not filled in by the
+        /// constructor.
         /// </summary>
-        public List<string> ComPorts { get; set; }
+        public List<string> ComPorts { get; set; } = new List<string>();
 
         public ZigbeeUsbDevice(int vendorId, int productId, string serialNumber, string name) : base(vendorId, productId, serialNumber, name)
         {
