@@ -111,7 +111,7 @@ namespace NetworkLayout
         {
             DaliAddress addressToCompare = obj as DaliAddress;
             // A null or non-DaliAddress argument is never equal.
-            return (addressToCompare == null || IsBroadcastAddress) ? false : addressToCompare.Address == this._shortAddress;
+            return (addressToCompare == null) ? false : addressToCompare.Address == this._shortAddress;
         }
 
         /// <summary>

@@ -22,6 +22,16 @@ namespace Tests.NetworkLayout
         }
 
         [Fact]
+        public void ADaliBroadcastAddressEqualsItselfAndAnotherBroadcastAddress()
+        {
+            var broadcast = DaliAddress.BroadCastAddress;
+
+            Assert.True(broadcast.Equals(broadcast));
+            Assert.True(broadcast.Equals(DaliAddress.BroadCastAddress));
+            Assert.False(broadcast.Equals(new DaliAddress(5)));
+        }
+
+        [Fact]
         public void CreatesDmxBroadcastAddress()
         {
             var address = (DMXAddress)NetworkAddressFactory.Create(ProtocolType.DMX512, AddressType.BroadCast, "ignored");
