@@ -25,12 +25,12 @@ internal class OwpFeatureHandler {
     private string _enabledName = FeatureSet.Owp.Enabled;
     public OwpFeatureHandler(ICommunicationManager commManager, int featureVersion) {
         var owpFeature = new FeatureOwp.FeatureOwp();
-        // FeatureOwp offers no script for versions 5, 6, 7, 9 and above 9, so _owpScript stays
+        // FeatureOwp offers no script for versions 5, 6, 8, 9 and above 9, so _owpScript stays
         // null and Initialize then throws; versions 3 and below use the base feature id.
         if (featureVersion > 3) {
             if (featureVersion == 7)
             {
-                _owpScript = (OwpScript)owpFeature.GetScript("owpV6", commManager);
+                _owpScript = (OwpScript)owpFeature.GetScript("OwpEnumerationScript", commManager);
                 return;
             }
 
@@ -42,7 +42,7 @@ internal class OwpFeatureHandler {
 
             if (featureVersion == 8)
             {
-                _owpScript = (OwpScript)owpFeature.GetScript("OwpEnumerationScript", commManager);
+                _owpScript = (OwpScript)owpFeature.GetScript("owpV6", commManager);
                 return;
             }
 

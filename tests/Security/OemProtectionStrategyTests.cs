@@ -1,8 +1,10 @@
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using CommLayerInterface;
 using DeviceLayerInterface;
+using FeaturesHandler;
 using Moq;
 using Security.Factory;
 using SecurityInterface;
@@ -39,6 +41,20 @@ namespace Tests.Security
             Select(CommType.IP);
 
             Assert.Equal(expected, Verify(password));
+        }
+
+        [Fact]
+        public void OverIpAVersion7DeviceIsReadWithTheLayoutThatHoldsDriverTemperatureProtection()
+        {
+            Protect(1, 2, 3, 4);
+            Gear.MemoryBanks[0x2B00][8] = 4;
+            Select(CommType.IP);
+            var strategy = OemProtectionStrategyFactory.GetOwpStrategy(Manager, 7, new List<IFeatureInfo> { Selected(FeatureSet.DriverTemperatureProtection) });
+            strategy.PasswordVerified += (s, e) => _outcomes.Add(e);
+
+            strategy.VerifyPassword(new byte[] { 1, 2, 3, 5 }, ApplicationProfile.OptimaPlus, Manager, true, Node);
+
+            Assert.Equal(OemProtectionStatus.InvalidPassword, Next(_outcomes).Status);
         }
 
         [Fact]
