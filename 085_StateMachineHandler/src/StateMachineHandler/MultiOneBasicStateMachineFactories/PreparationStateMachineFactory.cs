@@ -32,7 +32,7 @@ namespace StateMachineHandler.MultiOneBasicStateMachineFactories
 
             //Failure handling - Shutting down.
             stateMachine.ShutdownActivityId = STOP;
-            // Stop is both the shutdown state and the only final state.
+            // Stop is both the shutdown state and a final state.
             stateMachine.AddTransition(STOP, new Transition(new StopActivity(workflowStorage, waitForUserInput)));
 
             //Failure handling - Fail stop.

@@ -8,7 +8,7 @@ namespace StateMachineHandler.MultiOneExpressStateMachineFactories
 {
     /// <summary>
     /// Builds the opening workflow: prepare the system, then let the user choose an action. The
-    /// choice ends in Stop, the only final state.
+    /// choice ends in Stop; a failed preparation or choice ends in FailStop.
     /// </summary>
     public class PreparationStateMachineFactory : IMultiOneExpressStateMachineFactory
     {
@@ -38,7 +38,7 @@ namespace StateMachineHandler.MultiOneExpressStateMachineFactories
 
             //Failure handling - Shutting down.
             stateMachine.ShutdownActivityId = STOP;
-            // Stop is both the shutdown state and the only final state, so it has no outgoing
+            // Stop is both the shutdown state and a final state, so it has no outgoing
             // transitions.
             stateMachine.AddTransition(STOP, new Transition(new StopActivity(workflowStorage, waitForUserInput)));
 
