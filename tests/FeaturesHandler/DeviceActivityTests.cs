@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using ActivitiesInterface;
+using CommLayerInterface;
 using DeviceLayerInterface;
 using FeatureGenerics.FileHandler;
 using FeatureLanralin;
@@ -8,6 +9,8 @@ using FeaturesHandler;
 using FeaturesHandler.Activity;
 using FeaturesHandler.FeatureFactories;
 using FeaturesHandler.MasterFeatureHandler;
+using NetworkLayout;
+using Tests.CommLayer;
 using Utility;
 using Xunit;
 using Lanralin = FeatureLanralin.FeatureLanralin;
@@ -97,6 +100,21 @@ namespace Tests.FeaturesHandler
 
             Assert.True(Model.FeatureEnabled);
             Assert.Equal(600, Model.LanralinValue.Value);
+        }
+
+        [Fact]
+        public void WriteFlagsStopAsAFailureWhenABankNoSelectedFeatureWritesHoldsInvalidDirtyBytes()
+        {
+            var tag = new CapableCommHandler();
+            Manager.InitProtocol(CommType.Nfc, tag);
+            _storage.WriteDevice = new TestDevice(new DeviceNode(ProtocolType.Nfc));
+            _lanralin.Selected = false;
+            _storage.InvalidDirtyBitsMemoryBanks = new List<ushort> { 60000 };
+
+            Assert.IsType<FailurePurpose>(ActivityRun.Run(new SetFeatureWriteFlagsActivity(_storage, false)));
+
+            Assert.Equal(ExitCode.Failure, _storage.LastExitCode);
+            Assert.Empty(tag.Calls);
         }
 
         /// <summary>

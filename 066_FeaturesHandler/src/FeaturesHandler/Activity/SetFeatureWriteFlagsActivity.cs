@@ -56,11 +56,11 @@ namespace FeaturesHandler.Activity
                 // {3,5} with selected {5} leaves {3}.
                 IEnumerable<UInt16> result = invalidDirtyBitsMemoryBanks.Except(featMembanks.Distinct());
 
-                // Any leftover bank ends the activity through FinishAsUnsuccessful, even though
-                // the exit code and message say Success.
+                // Any leftover bank ends the activity as a failure before anything is written: a
+                // write of the selected features would leave that bank invalid.
                 if (result.Any())
                 {
-                    SetActivityStepPrintMessage(SetFeatureWriteFlagsActivityStep.Completed, ActivitiesInterface.ExitCode.Success, Strings.SetFeatureWriteFlagsActivity_RunActivity_Only_valid_dirty_bytes_found__Writing__Success);
+                    SetActivityStepPrintMessage(SetFeatureWriteFlagsActivityStep.Error, ActivitiesInterface.ExitCode.Failure, Strings.SetFeatureWriteFlagsActivity_RunActivity_Failed);
                     return;
                 }
                 SetWriteFlags(writableMemoryBanks, featMembanks);
