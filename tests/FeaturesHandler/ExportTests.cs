@@ -73,5 +73,18 @@ namespace Tests.FeaturesHandler
             Assert.True(finished.Wait(10000));
             Assert.All(viewModel.Devices, d => Assert.Equal(ExportProcessState.Done, d.ExportState));
         }
+
+        [Fact]
+        public void AnExportWithNoDeviceSelectedReportsThatItIsFinished()
+        {
+            var handler = new ExportFeatureHandler(new ExportViewModel(), ApplicationProfile.LightDesigner, null);
+            var finished = new ManualResetEventSlim();
+            handler.ActionFinished += (s, e) => finished.Set();
+
+            handler.Export(null);
+
+            Assert.True(finished.Wait(10000));
+            Assert.False(handler.IsExporting);
+        }
     }
 }
