@@ -1,3 +1,5 @@
+using System.Collections.Concurrent;
+using System.Diagnostics;
 using System.Linq;
 using ActivitiesInterface;
 using DeviceLayerInterface;
@@ -48,6 +50,27 @@ namespace Tests.DevLayer
 
             Assert.Equal(new[] { "id0", "id0" }, Content.UniqueDeviceIds);
             Assert.Equal(2u, Content.BatchProgress);
+        }
+
+        [Fact]
+        public void NfcCommunicationWaitingForATagEndsAsCancelledWhenTheUserCancels()
+        {
+            UseNfcDevice(StoreSubmbToNvram.Immediately);
+            ReaderLibrary.Tag = null;
+            var done = new BlockingCollection<IMessagePurpose>();
+            var activity = new InitializeNfcCommunicationActivity(Content, false);
+            activity.Done += (s, e) => done.Add(e.Purpose);
+            activity.Run();
+
+            IMessagePurpose purpose;
+            var waited = Stopwatch.StartNew();
+            while (!done.TryTake(out purpose, 100))
+            {
+                Assert.True(waited.Elapsed.TotalSeconds < 10, "the cancel did not end the wait for a tag");
+                Content.Answer(UserAction.CancelOperation);
+            }
+
+            Assert.IsType<CancelPurpose>(purpose);
         }
 
         [Fact]

@@ -72,10 +72,13 @@ namespace DevLayer.Activity
 
         void ActivityContent_StorageChangedEvent(object sender, EventArgs e)
         {
-            // Only a CancelOperation user action raises the cancel flag; all other storage changes
-            // are ignored.
+            // Only a CancelOperation user action raises the cancel flag and asks the protocol to
+            // abort the pending initialization; all other storage changes are ignored.
             if (ActivityContent.UserAction == UserAction.CancelOperation)
+            {
                 _cancellationToken.IsCancellationRequested = true;
+                _proxy.AbortInitialization(ActivityContent.CommunicationType);
+            }
         }
 
         protected abstract void OnCommInitializationDone(StatusEventArgs eventArgs);
