@@ -124,5 +124,15 @@ namespace Tests.Scheduler
             Assert.Equal(ExitCode.ScheduleExecutionFailed, _content.LastExitCode);
             Assert.Equal(new byte[] { 0x14, 0x15 }, new[] { Gear.MemoryBanks[1][4], Gear.MemoryBanks[1][5] });
         }
+
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void WithNoSchedulesLoadedTheExecutionSucceeds(bool empty)
+        {
+            _content.Schedules = empty ? new Dictionary<ScheduleFileTypes, Schedule>() : null;
+
+            Assert.IsType<SuccessPurpose>(Run(new ExecuteScheduleActivity(_content, false)));
+        }
     }
 }

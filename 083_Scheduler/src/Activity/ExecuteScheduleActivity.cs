@@ -90,6 +90,7 @@ namespace Scheduler.Activity
             // One executor per loaded schedule, keyed by file type, and in the order the schedules
             // dictionary enumerates them.
             _schedulersExecutor = new Dictionary<ScheduleFileTypes, ScheduleExecutor>();
+            if (_activityContent.Schedules == null) return;
             foreach (var schedule in _activityContent.Schedules)
             {
                 var scheduleExec = new ScheduleExecutor(_activityContent.CommunicationManager, _activityContent.DevLayer, new Traceability.NullTraceabilityController())
@@ -106,7 +107,7 @@ namespace Scheduler.Activity
         /// </summary>
         protected override void RunActivity()
         {
-            if (_activityContent.Schedules != null)
+            if (_activityContent.Schedules != null && _activityContent.Schedules.Any())
             {
                 // Enumerates the executors built in ResetActivity, not the Schedules property
                 // checked above.
