@@ -75,6 +75,16 @@ namespace Tests.FeatureDeviceInfo
         }
 
         [Fact]
+        public void ReadsAShortOrderCodeWithoutItsPadding()
+        {
+            Put(131, "123\0\0\0\0\0\0\0");
+
+            var read = (DeviceInfoViewModelData)Read(Handler(_plugin, ScriptId));
+
+            Assert.Equal("123", read.OrderCode.Value);
+        }
+
+        [Fact]
         public void WritesNoOrderCodeWhileNoneIsKnownAndRefusesOneWithLetters()
         {
             var handler = Handler(_plugin, ScriptId);

@@ -106,8 +106,8 @@ namespace FeatureDeviceInfo
 
         protected override void WriteOrderCodeValue(string orderCode, NetworkNode node)
         {
-            // The order code is padded with NUL characters rather than the default pad char, and
-            // its reader does no trimming, so the NULs come back as part of the text.
+            // The order code is padded with NUL characters rather than the default pad char; its
+            // reader trims them off again.
             var data = PadToLength(orderCode, (int)DataSize.OrderCode, '\0');
 
             var dataBytes = Encoding.ASCII.GetBytes(data);
@@ -168,9 +168,9 @@ namespace FeatureDeviceInfo
 
         protected override void HandleOrderCodeMessage(CommunicationMessage message)
         {
-            // Untrimmed on purpose to match the NUL padding written for order codes; trimming with
-            // the default pad char would not remove NULs anyway.
-            var str = System.Text.Encoding.ASCII.GetString(message.Data);
+            // Trims the NUL padding written for order codes, so a shorter code reads back as
+            // written.
+            var str = System.Text.Encoding.ASCII.GetString(message.Data).TrimEnd('\0');
             AddOrderCodeRow(str);
         }
 
